@@ -1,0 +1,126 @@
+using UnityEngine;
+
+public class AcidDamage : MonoBehaviour
+{
+    private float percentageSpeed;
+    private float lifeTime;
+    private float timeToDamage;
+    private float Damage;
+    private float zoneRate = 5f;
+
+    public GameObject damageEffect, fxOnEnemyEnterZone;
+
+
+    private float _timer;
+
+    /// <summary>
+    /// Parameter order differs from the field names: width sets the zone radius, damageTimer sets
+    /// the damage interval.
+    /// </summary>
+    public void setValues(float _acidWidth, float _damageTimer, int _acidDamagePerSecond, float _acidDuration, float _PrecnetageSpeedAcid)
+    {
+        zoneRate = _acidWidth;
+        Damage = _acidDamagePerSecond;
+        lifeTime = _acidDuration;
+        percentageSpeed = _PrecnetageSpeedAcid;
+        timeToDamage = _damageTimer;
+    }
+
+    // Start is called before the first frame update
+    void Start()
+    {
+        gameObject.GetComponent<SphereCollider>().radius = zoneRate;
+    }
+    public void OnTriggerEnter(Collider other)
+    {
+        EnemyBase enemyBase = other.GetComponent<EnemyBase>();
+        if (enemyBase != null)
+        {
+            // Store the exact original speed when entering
+            enemyBase._speed = enemyBase.GetMyAIPath().maxSpeed;
+
+
+            float speedTillChange = GetPercent(enemyBase._speed, percentageSpeed);
+
+            enemyBase.GetMyAIPath().maxSpeed = speedTillChange;
+
+            enemyBase.speed = speedTillChange;
+
+            if (fxOnEnemyEnterZone == null) { return; }
+            Instantiate(fxOnEnemyEnterZone, enemyBase.transform.position, Quaternion.identity);
+        }
+    }
+
+
+    private void OnTriggerStay(Collider other)
+    {
+        EnemyBase enemyBase = other.GetComponent<EnemyBase>();
+        if (enemyBase != null)
+        {
+            // Writes back the stored speed while inside, undoing the slow set on entry.
+            enemyBase.GetMyAIPath().maxSpeed = enemyBase._speed;
+            if (_timer >= timeToDamage )
+            {
+                enemyBase.TakeDamage(Damage,0, enemyBase.transform.position, enemyBase.transform.forward, 0, null);
+                if (damageEffect != null)
+                {
+                    Instantiate(damageEffect, enemyBase.transform.position, Quaternion.identity);
+                }
+            }
+            // Reset runs for every enemy staying inside, so with several enemies the timer
+            // restarts each frame.
+            _timer = 0;
+        }
+    }
+    void Update()
+    {
+        // Subtracting a negative deltaTime advances the timer.
+        _timer -= -Time.deltaTime;
+
+        // Reduce the lifetime of this effect
+        lifeTime -= Time.deltaTime;
+
+        if (lifeTime <= 0)
+        {
+
+            // Optionally, restore speed for all enemies in range when the effect expires
+            Collider[] objectsInRange = Physics.OverlapSphere(transform.position, zoneRate);
+            foreach (Collider obj in objectsInRange)
+            {
+                EnemyBase enemyBase = obj.GetComponent<EnemyBase>();
+                if (enemyBase != null)
+                {
+                    if (enemyBase != null)
+                    {
+                        enemyBase.GetMyAIPath().maxSpeed = enemyBase._speed;
+                    }
+                }
+            }
+            Destroy(this.gameObject);
+        }
+    }
+
+    private void OnTriggerExit(Collider other)
+    {
+        EnemyBase enemyBase = other.GetComponent<EnemyBase>();
+        if (enemyBase != null)
+        {
+            enemyBase.GetMyAIPath().maxSpeed = enemyBase._speed;
+        }
+    }
+    private float GetPercent(float Speed, float percentage)
+    {
+        // Percentage reduction: speed 5 at 40 percent gives 5 - 2 = 3; values over 100 clamp to 0.
+        float percentageOfSpeed = Speed * (percentage / 100f);
+        return Mathf.Max(Speed - percentageOfSpeed, 0f);
+    }
+
+    // Optional: Visualize the effect range in the editor
+    void OnDrawGizmos()
+    {
+        Gizmos.color = Color.green;
+        Gizmos.DrawWireSphere(transform.position, zoneRate);
+        // Keeps the collider radius in sync with zoneRate while drawing in the editor.
+        gameObject.GetComponent<SphereCollider>().radius = zoneRate;
+    }
+}

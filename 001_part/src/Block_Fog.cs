@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// Has no members; only its presence on a GameObject can matter.
+/// </summary>
+public class Block_Fog : MonoBehaviour
+{
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+/// <summary>
+/// Empty component; it adds no behaviour to its object.
+/// </summary>
+public class ElectricEffect : MonoBehaviour
+{
+
+}

@@ -1,0 +1,47 @@
+using UnityEngine;
+
+/// <summary>
+/// Spawns copies of Enemy, one every timeToRespown seconds, up to EnemyToSpownNumber in total.
+/// </summary>
+public class EnemySpown : MonoBehaviour
+{
+    public GameObject Enemy;
+    public int EnemyToSpownNumber;
+    public float timeToRespown =5;
+    public Vector3 ResponArea;
+    float _timer;
+    int enemySpown;
+    // Start is called before the first frame update
+    void Start()
+    {
+        
+    }
+    // Update is called once per frame
+    void Update()
+    {
+        if (Enemy == null) return;
+        _timer += Time.deltaTime;
+
+        if (_timer > timeToRespown )
+        {
+            if (enemySpown < EnemyToSpownNumber)
+            {
+                // A random point in the x/z rectangle centred on this object, always at height 0
+                // whatever this object's height.
+                Vector3 respown = new Vector3(Random.Range(transform.position.x - ResponArea.x * .5f, transform.position.x + ResponArea.x * .5f),
+                0, Random.Range(transform.position.z - ResponArea.z * .5f, transform.position.z + ResponArea.z * .5f));
+                Instantiate(Enemy, respown, Quaternion.identity);
+                _timer = 0;
+                enemySpown+=1;
+
+            }
+        }
+    }
+    private void OnDrawGizmos()
+    {
+        Color ColorRef = Color.red;
+        ColorRef.a = 0.3f;
+        Gizmos.color = ColorRef;
+        Gizmos.DrawCube(transform.position, ResponArea);
+    }
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+/// <summary>
+/// No members; attaching it does nothing.
+/// </summary>
+public class FogOfWar : MonoBehaviour
+{
+
+}

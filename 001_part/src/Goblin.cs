@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class Goblin : EnemyBase
+{
+    [Header("Goblin Vars")]
+    public int health = 50;
+
+ 
+}

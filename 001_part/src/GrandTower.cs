@@ -1,0 +1,118 @@
+using System;
+using UnityEngine;
+
+/// <summary>
+/// Acid tower: its projectiles leave slowing damage zones, and the third upgrade scales damage by
+/// broken junk towers nearby.
+/// </summary>
+public class GrandTower : TurretBase
+{
+    [Space(10)]
+    public GameObject projectilePrefab;
+    [SerializeField] private float damageTimer;
+    [SerializeField] private float percentageSpeedAcid;
+    [SerializeField] private int acidDamagePerSecond = 10;
+    [SerializeField] private float acidDuration = 2;
+    [Space(10)]
+    [SerializeField] private float acidWidth = 2f;
+
+    [Space(10)]
+    [Header("Upgrate Values")]
+    [SerializeField]
+    private float UpgrateAcidWidth;
+    [SerializeField] private float UpgratePercentageSpeedAcid;
+    bool ThierdUpgrade;
+    [SerializeField] private int UpgrateDamageWithJunk = 3;
+
+
+
+    public static Action<TurretBase> feedGrandTorwe;
+
+    public override void AttackSingleTarget()
+    {
+        if (PauseMenuManager.GameIsPause)
+        {
+            return;
+        }
+
+        if (target != null && currentAmmo > 0)
+        {
+            GameObject projoecle = Instantiate(projectilePrefab, muzzle.position, Quaternion.identity);
+            grandTowerBullet Bullet = projoecle.GetComponent<grandTowerBullet>();
+            // Zone settings are copied per shot, so upgrades apply to later shots only.
+            Bullet.setValues(acidWidth, damageTimer, acidDamagePerSecond, acidDuration, percentageSpeedAcid);
+            Bullet.Initialize(target, currentDamage, missChance, turretStats.lifetime, turretStats.speed, this, storedElement, null);
+            currentAmmo--;
+            base.AttackSingleTarget();
+        }
+    }
+
+    public void FeedMe(TurretBase tower)
+    {
+        Debug.Log("Grand, tower destroy in the range feed me!");
+    }
+
+    public override void ApplySpecialUpgrade(int upgradeIndex)
+    {
+        base.ApplySpecialUpgrade(upgradeIndex);
+        switch (upgradeIndex)
+        {
+            case 0:
+                FirstSpecialUpgarde();
+                break;
+            case 1:
+                SecondSpecialUpgarde();
+                break;
+            case 2:
+                ThirdSpecialUpgarde();
+                break;
+
+            default:
+                break;
+        }
+    }
+    private void FirstSpecialUpgarde()
+    {
+        acidWidth = UpgrateAcidWidth;
+    }
+    void SecondSpecialUpgarde()
+    {
+        percentageSpeedAcid = UpgratePercentageSpeedAcid;
+    }
+    void ThirdSpecialUpgarde()
+    {
+        ThierdUpgrade = true;
+    }
+
+
+    public override void Update()
+    {
+        base.Update();
+        if (ThierdUpgrade)
+        {
+            CheckJunk();
+        }
+    }
+
+    /// <summary>
+    /// Runs every frame once unlocked; each broken JunkTower within attackRange adds
+    /// UpgrateDamageWithJunk, e.g. base 20 with 2 junk at 3 gives 26.
+    /// </summary>
+    public void CheckJunk()
+    {
+        int JunkNumer = 0;
+        foreach (var Collider in Physics.OverlapSphere(transform.position, attackRange))
+        {
+
+            JunkTower junk = Collider.GetComponent<JunkTower>();
+            if (junk == null) { continue; }
+            if (junk.isBroke)
+            {
+                JunkNumer++;
+            }
+
+        }
+        currentDamage = turretStats.damage + JunkNumer * UpgrateDamageWithJunk;
+
+    }
+}

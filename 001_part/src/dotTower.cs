@@ -1,0 +1,135 @@
+using UnityEngine;
+
+/// <summary>
+/// Spread-shot tower: each shot spawns a main projectile that fans extra pellets, with every
+/// fifth-plus shot explosive after the third upgrade.
+/// </summary>
+public class dotTower : TurretBase
+{
+    public GameObject projectoleObject;
+    [SerializeField] private int Numberbullets = 6;
+    private float angle = 20;
+
+    [Header("upgrate Tower")]
+    [SerializeField] private int NumberbulletsPerShot = 10;
+    [SerializeField] private float angleShot = 60;
+
+    [Space(2)]
+    [SerializeField] private float ReloadTime = 1f;
+    [Space(2)]
+    private bool explosive;
+    private bool TimerExplosive;
+
+
+
+    private Animator anim => GetComponent<Animator>();
+    private Animator GardAnimator => wheel.GetComponent<Animator>();
+
+    private int Number;
+
+    public override void Update()
+    {
+        base.Update();
+        GardAnimator.SetBool("IsShooting", anim.GetBool("IsShooting"));
+        // Mirrors the main animator's state onto the wheel's animator each frame.
+        GardAnimator.SetBool("IsReloadingIsReloading", anim.GetBool("IsReloading"));
+
+
+        // Re-applies the upgrade for the current level every frame, overwriting values set
+        // elsewhere for that level.
+        switch (currentUpgradeLevel)
+        {
+            case 0:
+                FirstSpecialUpgarde();
+                break;
+            case 1:
+                SecondSpecialUpgarde();
+                break;
+            case 2:
+                ThirdSpecialUpgarde();
+                break;
+            default:
+                break;
+        }
+    }
+
+    public override void AttackSingleTarget()
+    {
+        Debug.LogError("Attack!");
+        // Counts before the pause check, so calls during pause still advance the explosive
+        // cadence.
+        Number++;
+        if (PauseMenuManager.GameIsPause)
+        {
+            return;
+        }
+
+        if (target != null && currentAmmo > 0)
+        {
+
+            GameObject projoecle = Instantiate(projectoleObject, muzzle.position, Quaternion.identity);
+            shootgun Bullet = projoecle.GetComponent<shootgun>();
+            if (explosive)
+            {
+                // After the explosive upgrade, a shot is explosive once Number reaches 5, then the
+                // count restarts at 0.
+                if (Number < 5)
+                {
+                    TimerExplosive = false;
+                }
+                else
+                {
+                    TimerExplosive = true;
+                    Number = 0;
+                }
+            }
+            else
+            {
+                TimerExplosive = false;
+            }
+            Bullet.getvalues(this, Numberbullets, angle, TimerExplosive);
+            Bullet.Initialize(target, currentDamage, missChance, turretStats.lifetime, turretStats.speed, this, storedElement, null);
+            Debug.LogError("shot with d: " + currentDamage);
+            currentAmmo--;
+            base.AttackSingleTarget();
+
+        }
+    }
+
+    public override void ApplySpecialUpgrade(int upgradeIndex)
+    {
+        base.ApplySpecialUpgrade(upgradeIndex);
+        switch (upgradeIndex)
+        {
+            case 0:
+                FirstSpecialUpgarde();
+                break;
+            case 1:
+                SecondSpecialUpgarde();
+                break;
+            case 2:
+                ThirdSpecialUpgarde();
+                break;
+
+            default:
+                break;
+        }
+    }
+    private void FirstSpecialUpgarde()
+    {
+        angle = angleShot;
+        Numberbullets = NumberbulletsPerShot;
+    }
+
+
+    void SecondSpecialUpgarde()
+    {
+        reloadingTime = ReloadTime;
+    }
+    void ThirdSpecialUpgarde()
+    {
+        explosive = true;
+    }
+
+
+}

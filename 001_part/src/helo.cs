@@ -1,0 +1,12 @@
+using UnityEngine;
+public class helo : MonoBehaviour
+{
+    /// <summary>
+    /// Requests the trap sound every frame while this component is active.
+    /// </summary>
+    void Update()
+    {
+        AudioManager.Instance.PlaySFX(SoundKey.Traps, netId: 0, worldPos: transform.position);
+    }
+
+}
