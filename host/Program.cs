@@ -1,0 +1,114 @@
+// The start: plays Unity's part. Loads scene 0, runs the player loop at a fixed time step and reads typed
+// commands on standard input as the player's input; prints the game's log and the screen's texts as they change.
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using TMPro;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.SceneManagement;
+
+public static class Program
+{
+    public static int Main(string[] args)
+    {
+        Host.Start();
+        string line;
+        while ((line = Console.ReadLine()) != null)
+        {
+            if (!Host.Command(line)) break;
+        }
+        return 0;
+    }
+}
+
+public static class Host
+{
+    public const string Help = "commands: wait <seconds> | key <KeyCode> | hold <KeyCode> | release <KeyCode> | mouse <x> <y> <z> | point <UI name> | click [<UI name>] | button <0|1|2> | scroll <delta> | quit";
+    static readonly Dictionary<int, string> shown = new Dictionary<int, string>();
+    public static Action<string> Out = Console.WriteLine;
+
+    public static void Start()
+    {
+        Engine.RegisterScenes(Scenes.Names, Scenes.Build);
+        SceneManager.LoadScene(0);
+        Frames(1);
+    }
+
+    public static void Frames(int n)
+    {
+        for (int i = 0; i < n && !Engine.QuitRequested; i++)
+        {
+            Engine.Step();
+            ShowTexts();
+        }
+    }
+
+    public static void Wait(float seconds) => Frames(Mathf.Max(1, Mathf.RoundToInt(seconds / Engine.FrameTime)));
+
+    // One typed command; false ends the run.
+    public static bool Command(string line)
+    {
+        var w = line.Trim().Split(' ', StringSplitOptions.RemoveEmptyEntries);
+        if (w.Length == 0 || w[0].StartsWith("#")) return true;
+        float F(int i) => float.Parse(w[i], CultureInfo.InvariantCulture);
+        switch (w[0])
+        {
+            case "quit": return false;
+            case "wait": Wait(F(1)); break;
+            case "key": Press(Key(w[1])); break;
+            case "hold": Input.SetKey(Key(w[1]), true); Frames(1); break;
+            case "release": Input.SetKey(Key(w[1]), false); Frames(1); break;
+            case "mouse": Input.SetMousePosition(Camera.main.WorldToScreenPoint(new Vector3(F(1), F(2), F(3)))); Frames(1); break;
+            case "point": EventSystem.PointAt(Ui(w[1])); Frames(1); break;
+            case "click":
+                if (w.Length > 1) { EventSystem.Click(Ui(w[1])); Frames(1); }
+                else MouseButton(0);
+                break;
+            case "button": MouseButton(int.Parse(w[1])); break;
+            case "scroll": Input.SetScroll(F(1)); Frames(1); Input.SetScroll(0); break;
+            default: Out(Help); break;
+        }
+        return !Engine.QuitRequested;
+    }
+
+    static KeyCode Key(string name) => (KeyCode)Enum.Parse(typeof(KeyCode), name, true);
+
+    static void Press(KeyCode k)
+    {
+        Input.SetKey(k, true); Frames(1);
+        Input.SetKey(k, false); Frames(1);
+    }
+
+    static void MouseButton(int b)
+    {
+        Input.SetMouseButton(b, true); Frames(1);
+        Input.SetMouseButton(b, false); Frames(1);
+    }
+
+    // An active UI element by name; the last one made wins, as the one drawn on top.
+    static GameObject Ui(string name)
+    {
+        GameObject found = null;
+        foreach (var t in UnityEngine.Object.FindObjectsOfType<RectTransform>())
+            if (t.name == name) found = t.gameObject;
+        if (found == null) Out("no UI element named " + name);
+        return found;
+    }
+
+    // Prints each text on screen when it appears or changes.
+    static void ShowTexts()
+    {
+        foreach (var t in UnityEngine.Object.FindObjectsOfType<TMP_Text>()) Show(t, t.text);
+        foreach (var t in UnityEngine.Object.FindObjectsOfType<UnityEngine.UI.Text>()) Show(t, t.text);
+    }
+
+    static void Show(Component c, string text)
+    {
+        if (string.IsNullOrEmpty(text) || !c.gameObject.activeInHierarchy) return;
+        int id = c.GetInstanceID();
+        if (shown.TryGetValue(id, out var old) && old == text) return;
+        shown[id] = text;
+        Out("[screen] " + c.name + ": " + text);
+    }
+}
