@@ -30,8 +30,9 @@ public static class Host
 
     public static void Start()
     {
+        foreach (var l in Scenes.Layers) LayerMask.RegisterLayer(l);
         Engine.RegisterScenes(Scenes.Names, Scenes.Build);
-        SceneManager.LoadScene(0);
+        Engine.LoadScene(0);
         Frames(1);
     }
 
@@ -44,7 +45,7 @@ public static class Host
         }
     }
 
-    public static void Wait(float seconds) => Frames(Mathf.Max(1, Mathf.RoundToInt(seconds / Engine.FrameTime)));
+    public static void Wait(float seconds) => Frames(Mathf.Max(1, Mathf.RoundToInt(seconds / Engine.TimeStep)));
 
     // One typed command; false ends the run.
     public static bool Command(string line)

@@ -169,14 +169,14 @@ public class ArrowIndicator : MonoBehaviour
     /// <summary>
     /// A distance of zero or less keeps the previous hideDistance rather than resetting it to 3.5.
     /// </summary>
-    public void EnableTheIndicator(Transform target, bool hide = true, float distanceToDisappear = 0f)
+    public void EnableTheIndicator(Transform target, bool bounce = true, float offSet = 0f)
     {
-        if (distanceToDisappear > 0f)
+        if (offSet > 0f)
         {
-            hideDistance = distanceToDisappear;
+            hideDistance = offSet;
         }
         this.target = target;
-        hideMe = hide;
+        hideMe = bounce;
 
         Debug.Log("Enable Arrow Indicator.");
         arrowUI.enabled = true;

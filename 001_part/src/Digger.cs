@@ -77,7 +77,7 @@ public class Digger : UnitBase
         // ═══════════════════════════════════════════════════════════
         //  شغل المُنقِّب – فقط إذا ما عندو block
         // ═══════════════════════════════════════════════════════════
-        if (CurrentBlock == null && PhaseManager.Instance.currentPhase == PhaseManager.Phase.BASE_DEFENSE)
+        if (CurrentBlock == null && PhaseManager.Instance.currentPhase == PhaseManager.Phase.Mining)
         {
             // التحقق من إكتمال الشجرة الحالية قبل كل شيء
             if (CurrentTree != null)
@@ -195,7 +195,7 @@ public class Digger : UnitBase
         }
 
         // ── البحث العشوائي (عند عادم وجود شجرة) ──
-        if (CurrentTree == null && CurrentBlock == null && TutorialManager.Instance == null && PhaseManager.Instance.currentPhase == PhaseManager.Phase.BASE_DEFENSE && readyToSearchNewBlock)
+        if (CurrentTree == null && CurrentBlock == null && TutorialManager.Instance == null && PhaseManager.Instance.currentPhase == PhaseManager.Phase.Mining && readyToSearchNewBlock)
         {
             blockSearchTimer -= Time.deltaTime;
             if (blockSearchTimer <= 0f)

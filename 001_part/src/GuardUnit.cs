@@ -32,7 +32,7 @@ public class GuardUnit : UnitBase
     private float patrolTimer;
     private float reloadTimer;
 
-    public WorkerType myWorkerType = WorkerType.Guard;
+    public CollectorBase.WorkerType myWorkerType = CollectorBase.WorkerType.Guard;
 
     private enum GuardState
     {

@@ -209,7 +209,7 @@ public class ObjectPlacer : MonoBehaviour
             DestroyPreview(); // This destroys renderer and fade tweens.
             
             // Footprints are only shown again while the wave phase is Build.
-            if(PhaseManager.Instance.currentPhase == PhaseManager.WavePhase.Build)
+            if(PhaseManager.Instance.currentPhase == PhaseManager.Phase.Preparing)
             {
                 targetGrid.ToggleFootprints(true);
             }
@@ -233,7 +233,7 @@ public class ObjectPlacer : MonoBehaviour
             // read without a null check.
             TurretBase turret = (newObj as TurretBase);
             string tName = turret.turretStats.turretName;
-            AnalyticsEvents.Towers("built",tName);
+            AnalyticsEvents.Towers("built",tName,turret.currentUpgradeLevel);
 
             
             
@@ -245,7 +245,7 @@ public class ObjectPlacer : MonoBehaviour
             
             float goldCout = EconomyManager.Instance.GetMineralAmount("Gold");
             // Reads "TechParts", while spending and the affordability check use "Tech".
-            float TechCount = EconomyManager.Instance.GetMineralAmount("TechParts");
+            float TechCount = EconomyManager.Instance.GetMineralAmount("Tech");
 
             // The can't-afford sound and messages play only for a real shortfall; an invalid tile
             // with enough funds stays silent.

@@ -74,7 +74,7 @@ public class RevealArea : MonoBehaviour
         }
         // Alerts are placed one unit above the block.
         Vector3 alertPos = block.transform.position + new Vector3(0, 1, 0);
-        if (block.trap != TrapType.None)
+        if (block.trap != Block.TrapType.None)
         {
             trapCounter++;
             // The check is strictly greater, so with threshold 5 only every sixth trap block

@@ -225,7 +225,7 @@ public class SROptions : INotifyPropertyChanged
         {
             // Toggles only between BASE_DEFENSE and DAY; any other current phase switches to
             // BASE_DEFENSE.
-            PhaseManager.Instance.SwitchPhase(PhaseManager.Instance.currentPhase == PhaseManager.Phase.BASE_DEFENSE ? PhaseManager.Phase.DAY : PhaseManager.Phase.BASE_DEFENSE);
+            PhaseManager.Instance.SwitchPhase(PhaseManager.Instance.currentPhase == PhaseManager.Phase.Mining ? PhaseManager.Phase.Preparing : PhaseManager.Phase.Mining);
         }
     }
     [Category("Phase Manager")]

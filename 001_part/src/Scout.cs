@@ -56,7 +56,7 @@ public class Scout : UnitBase
             // preparation phase.
             if (TutorialManager.Instance == null)
             {
-                if (PhaseManager.Instance.currentPhase == GamePhase.PreparationPhase)
+                if (PhaseManager.Instance.currentPhase == PhaseManager.Phase.Mining)
                 {
                     // Stays blocked from picking until SearchDone sets this back to true.
                     if (readyToSearchNewBlock == false)

@@ -120,7 +120,7 @@ public class TutorialManager : MonoBehaviour
         }
         else if (CurrentStepNumber == 17) // Benefits Text
         {
-            PowerUpManager.Instance.lastItem.ShowHighlight();
+            PowerUpManager.Instance.lastItem.ShowHighlight(true);
         }
         else if (CurrentStepNumber == 18) // Select The Powerup
         {
@@ -143,7 +143,7 @@ public class TutorialManager : MonoBehaviour
             PhaseManager.Instance.SwitchPhase(PhaseManager.Phase.Preparing);
             angryEnemy.gameObject.SetActive(true);
             HealthbarUIController.Instance.ShowHighlight(true);
-            PauseMenuManager.Instance.PauseGame(time: 3, true);
+            PauseMenuManager.Instance.PauseGame(delay: 3, true);
         }
         else if (CurrentStepNumber == 26)
         {
@@ -170,7 +170,7 @@ public class TutorialManager : MonoBehaviour
         }
         else if (CurrentStepNumber == 41)
         {
-            PauseMenuManager.Instance.PauseGame(time: 1, true);
+            PauseMenuManager.Instance.PauseGame(delay: 1, true);
         }
 
         // The previous highlight is cleared here as well as in GoToStep, covering StartTutorial,

@@ -1,3 +1,4 @@
+using static CollectorBase;
 using System;
 using System.Collections.Generic;
 using DG.Tweening;

@@ -1,3 +1,4 @@
+using static CollectorBase;
 using UnityEngine;
 using UnityEngine.UI;
 using TMPro;

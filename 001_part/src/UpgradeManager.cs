@@ -35,7 +35,7 @@ public class UpgradeManager : MonoBehaviour
         Debug.Log("Unlocked upgrade:" + upgrade.upgradeName);
     }
 
-    public List<UpgradeSO> GetUpgradesForWorker(WorkerType type)
+    public List<UpgradeSO> GetUpgradesForWorker(CollectorBase.WorkerType type)
     {
         WorkerUpgradesSO group = allWorkerUpgrades.Find(w => w.workerType == type);
         // A worker type with no group gets a fresh empty list rather than null.

@@ -17,7 +17,7 @@ public class Upgrade
 [System.Serializable]
 public class WorkerUpgradeData
 {
-    public WorkerType workerType;
+    public CollectorBase.WorkerType workerType;
     public List<Upgrade> upgrades;
 }
 

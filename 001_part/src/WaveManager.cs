@@ -269,7 +269,7 @@ public class WaveManager : MonoBehaviour
         // Checks again half a second after each death, but outside the tutorial only. This runs
         // off the main loop timing and ignores pause.
         await System.Threading.Tasks.Task.Delay(500);
-        if (PhaseManager.Instance.currentPhase != PhaseManager.Phase.SceneInitialization)
+        if (PhaseManager.Instance.currentPhase != PhaseManager.Phase.Mining)
         {
             if (TutorialManager.Instance == null)
                 AreAllEnemiesDead();

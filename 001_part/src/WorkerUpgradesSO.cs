@@ -7,6 +7,6 @@ public class WorkerUpgradesSO : ScriptableObject
     /// <summary>
     /// The save file is matched on this value.
     /// </summary>
-    public WorkerType workerType; // Enum для типа работника
+    public CollectorBase.WorkerType workerType; // Enum для типа работника
     public List<UpgradeSO> upgrades; // Список улучшений
 }

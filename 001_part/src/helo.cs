@@ -6,7 +6,7 @@ public class helo : MonoBehaviour
     /// </summary>
     void Update()
     {
-        AudioManager.Instance.PlaySFX(SoundKey.Traps, netId: 0, worldPos: transform.position);
+        AudioManager.Instance.PlaySFX(SoundKey.Traps, index: 0, position: transform.position);
     }
 
 }

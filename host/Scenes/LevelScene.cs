@@ -1,0 +1,213 @@
+// Scenes 1 and 2, a level: camera with the health-bar controllers, ground, the HUD canvas (tagged MainGamePlayCanvas,
+// child 0/2 holding the six slots UIManager fills by index), the managers, the object placer, the build grid, the
+// portals and the mining blocks. The tutorial level adds the TutorialManager and its steps.
+using System.Collections.Generic;
+using TMPro;
+using UnityEngine;
+using Pathfinding;
+using UnityEngine.UI;
+using static Build;
+
+public static class LevelScene
+{
+    static int L(string layer) { return System.Math.Max(0, LayerMask.NameToLayer(layer)); }
+
+    public static void Build(bool tutorial)
+    {
+        Common.CameraAndEvents(true);
+        Common.Persistent();
+
+        var ground = Obj("Ground", null, typeof(BoxCollider));
+        ground.tag = "Ground"; ground.layer = L("Ground");
+        ground.transform.position = new Vector3(0, -0.5f, 0);
+        ground.GetComponent<BoxCollider>().size = new Vector3(80, 1, 80);
+
+        // The canvas: 0 HUD (0 popups, 1 weapon UI, 2 slots: 0 status, 1, 2 phase, 3 units, 4 towers, 5 start combat).
+        var canvas = Common.Canvas("GameplayCanvas");
+        var hud = Obj("HUD", canvas.transform);
+        var popups = Obj("Popups", hud.transform);
+        var weaponUI = Obj("WeaponUI", hud.transform);
+        weaponUI.tag = "WeaponUI";
+        Obj("WeaponIcon", weaponUI.transform, typeof(Image));
+        var ammo = Obj("Ammo", weaponUI.transform);
+        Obj("AmmoIcon", ammo.transform, typeof(Image));
+        Obj("AmmoText", ammo.transform, typeof(TextMeshProUGUI));
+        var slots = Obj("Slots", hud.transform);
+        foreach (var n in new[] { "Status", "Info", "Phase", "Units", "Towers", "StartCombat" }) Obj(n, slots.transform);
+        UpgradePanel(popups);
+
+        // Managers. Those that destroy their whole object as a duplicate stand on their own objects.
+        var m = Obj("Managers");
+        var level = Obj("LevelManager", null, typeof(LevelManager)).GetComponent<LevelManager>();
+        Set(level, "collectorBasePrefab", Prefabs.Base);
+        Set(level, "collectorBasePosition", Obj("BasePosition", level.transform).transform);
+        Set(level, "playerCharacterPrefab", Prefabs.Player);
+        var pp = Obj("PlayerPosition", level.transform).transform;
+        pp.position = new Vector3(0, 0, -3);
+        Set(level, "playerPosition", pp);
+        Set(level, "audioManager", Prefabs.Audio);
+        Set(level, "trapPrefab", new List<GameObject>());
+        Set(level, "traprPosition", new List<Transform>());
+
+        var phase = Obj("PhaseManager", m.transform, typeof(PhaseManager)).GetComponent<PhaseManager>();
+        Set(phase, "miningPhaseColor", new Color(1f, 0.8f, 0.2f));
+        Set(phase, "combatPhaseColor", new Color(0.8f, 0.1f, 0.1f));
+        Set(phase, "combatArea", Obj("CombatArea", null).transform);
+        Set(phase, "miningArea", Obj("MiningArea", null).transform);
+
+        var eco = Obj("EconomyManager", m.transform, typeof(EconomyManager)).GetComponent<EconomyManager>();
+        Set(eco, "startingGold", 50f);
+
+        var unlocks = Obj("TowerUnlockSystem", m.transform, typeof(TowerUnlockSystem)).GetComponent<TowerUnlockSystem>();
+        unlocks.globalUnlockConfig = UnlockConfig();
+        Obj("MultiLevelManager", m.transform, typeof(MultiLevelManager));
+        Obj("GridSystem", m.transform, typeof(GridSystem));
+        Obj("MiningManager", m.transform, typeof(MiningManager));
+        Obj("NameManager", m.transform, typeof(NameManager));
+        Obj("DiggerManager", m.transform, typeof(DiggerManager));
+        Obj("CollectorManager", m.transform, typeof(CollectorManager));
+        Obj("GameTimer", m.transform, typeof(GameTimer));
+        var cursor = Obj("CursorManager", m.transform, typeof(CursorManager)).GetComponent<CursorManager>();
+        Set(cursor, "cursors", new List<Sprite> { Sprite("CursorInteract"), Sprite("CursorAttack") });
+        Fill(Obj("JoystickAimingCursor", m.transform, typeof(JoystickAimingCursor)), true);
+        Fill(Obj("TooltipManager", m.transform, typeof(TooltipManager)), true);
+        var wd = Obj("WeaponDiscoveryManager", m.transform, typeof(WeaponDiscoveryManager)).GetComponent<WeaponDiscoveryManager>();
+        var drop = Prefab("WeaponDrop", typeof(SphereCollider), typeof(WeaponPickupDrop));
+        drop.GetComponent<SphereCollider>().isTrigger = true;
+        Fill(drop, true);
+        wd.weaponDropPrefabs = new[] { drop };
+        var pu = Obj("PowerUpManager", m.transform, typeof(PowerUpManager)).GetComponent<PowerUpManager>();
+        pu.allPowerUps = PowerUps();
+        foreach (PowerUpCategory c in System.Enum.GetValues(typeof(PowerUpCategory)))
+            pu.powerUpsTypes.Add(new PowerUpManager.PowerUpsType { powerUpCategory = c, powerUpTypeIcon = Sprite(c.ToString()), powerUpTypeColor = Color.white });
+        Fill(pu.gameObject, true);
+
+        // UIManager keeps itself across loads, so it stands alone; its HUD prefabs go into the canvas slots.
+        var ui = Obj("UIManager", null, typeof(UIManager)).GetComponent<UIManager>();
+        Prefabs.Hud(ui);
+
+        // The object placer and the build grid between the portals and the base.
+        var placer = Obj("ObjectPlacer", null, typeof(ObjectPlacer)).GetComponent<ObjectPlacer>();
+        placer.tag = "ObjectPlacer";
+        placer.towerPrefabs = Prefabs.Towers;
+        placer.towerIcons = new List<Sprite>(); placer.disabledTowerIcons = new List<Sprite>();
+        foreach (var t in placer.towerPrefabs) { placer.towerIcons.Add(Sprite(t.name)); placer.disabledTowerIcons.Add(Sprite(t.name + "Off")); }
+        placer.groundMask = LayerMask.GetMask("Ground");
+        var grid = Obj("BuildGrid", null, typeof(GridManager)).GetComponent<GridManager>();
+        grid.transform.position = new Vector3(-8, 0, 3);
+        grid.width = 16; grid.height = 10;
+        var tile = Prefab("Tile", typeof(MeshRenderer));
+        grid.gridTilePrefab = tile;
+        grid.footprintPrefab = Prefab("Footprint", typeof(MeshRenderer));
+        grid.gambleTowerArea = Obj("GambleTowerArea", null);
+
+        // Portals (tagged Spawner) at the far side; the enemies walk to the base at the origin.
+        var wave = Obj("WaveManager", null, typeof(WaveManager)).GetComponent<WaveManager>();
+        wave.Waves = Prefabs.Waves;
+        var groups = new List<WaveManager.SpawnPointGroup>();
+        var portals = new List<Transform>();
+        for (int i = 0; i < 2; i++)
+        {
+            var portal = Obj("Portal" + i, null, typeof(Seeker), typeof(LineRenderer), typeof(pathView), typeof(EnemyPortal));
+            portal.GetComponent<LineRenderer>().material = new Material(Shader.Find("Sprites/Default"));
+            portal.tag = "Spawner";
+            portal.transform.position = new Vector3(i == 0 ? -6 : 6, 0, 18);
+            Fill(portal, true);
+            portals.Add(portal.transform);
+            groups.Add(new WaveManager.SpawnPointGroup { spawnPoints = new[] { portal.transform }, spawnPercentage = 50 });
+        }
+        wave.spawnPointGroups = groups.ToArray();
+        wave.ropeGoblinSpawnPoints = portals.ToArray();
+        Set(wave, "incomingWaveUIs", new List<WaveIconFollower>());
+        Fill(wave.gameObject, true);
+        var paths = Obj("CustomPathManager", null, typeof(CustomPathManager)).GetComponent<CustomPathManager>();
+        paths.spawners = portals; paths.seekers = new List<Seeker>();
+        paths.footprintPrefab = grid.footprintPrefab;
+
+        Mining(tutorial);
+        if (tutorial) TutorialScene.Add(canvas);
+        foreach (var root in new GameObject[] { m, level.gameObject }) Fill(root);
+    }
+
+    // The upgrade panel: the level texts and buttons, and three special-upgrade buttons (each: 0 text, 1 lock).
+    static void UpgradePanel(GameObject parent)
+    {
+        var panel = Obj("UpgradePanel", parent.transform, typeof(UpgradeUI));
+        var up = panel.GetComponent<UpgradeUI>();
+        up.ShowUpgrades = Obj("ShowUpgrades", panel.transform);
+        up.specialUpgradeBtns = Obj("SpecialUpgrades", up.ShowUpgrades.transform);
+        for (int i = 0; i < 3; i++)
+        {
+            var b = Common.Button(up.specialUpgradeBtns, "Special" + i);
+            Obj("Lock", b.transform, typeof(Image));
+        }
+        foreach (var (n, f) in new[] { ("Damage", "damageButton"), ("Range", "attackRangeButton"), ("FireRate", "firerateButton") })
+            Set(up, f, Common.Button(up.ShowUpgrades, n));
+        Fill(panel, true);
+        up.ShowUpgrades.SetActive(false);
+    }
+
+    // The mining field: 40 blocks (4 rows of 10) that BlocksGenerator lays out when RuntimeGridEditor starts the grids.
+    static void Mining(bool tutorial)
+    {
+        var bm = Obj("BlockManager", null, typeof(BlockManager)).GetComponent<BlockManager>();
+        var gen = Obj("BlockGenerator", null, typeof(BlockGenerator)).GetComponent<BlockGenerator>();
+        gen.blockPrefab = new[] { Prefabs.Block };
+        Set(gen, "fracturatedBlocks", new[] { Prefabs.Debris });
+        Set(gen, "blockHighlightDigColor", Color.yellow); Set(gen, "blockHoverColor", Color.white);
+        var field = Obj("MiningGrid", null, typeof(GridGenerator), typeof(BlocksGenerator));
+        field.transform.position = new Vector3(-5, 0.5f, -14);
+        var bg = field.GetComponent<BlocksGenerator>();
+        Set(bg, "blockGenerator", gen);
+        field.GetComponent<GridGenerator>()._blocksGenerator = bg;
+        var blocks = new List<Block>();
+        for (int i = 0; i < 40; i++)
+        {
+            var b = Object.Instantiate(Prefabs.Block, field.transform);
+            b.name = "Block" + i;
+            b.transform.position = field.transform.position + new Vector3(i % 10, 0, i / 10);
+            blocks.Add(b.GetComponent<Block>());
+        }
+        bm.allGrids = new List<BlockManager.GridInformation> { new BlockManager.GridInformation { gridAllBlocks = blocks, gridGenerator = field.GetComponent<GridGenerator>() } };
+        var editor = Obj("RuntimeGridEditor", null, typeof(RuntimeGridEditor)).GetComponent<RuntimeGridEditor>();
+        editor.miningCenter = new Vector3(0, 0, -12); editor.miningSize = new Vector2(30, 16);
+        editor.combatCenter = new Vector3(0, 0, 8); editor.combatSize = new Vector2(40, 30);
+    }
+
+    // Which towers each level unlocks (index = level): the first adds the sniper, the second the gamble tower.
+    static towerUnlockObject UnlockConfig()
+    {
+        var c = Asset<towerUnlockObject>("TowerUnlocks");
+        var towers = Prefabs.Towers;
+        foreach (var names in new[] { new[] { "sniperTower" }, new[] { "gambleTower" } })
+        {
+            var lvl = new towerUnlock { name = "level" + (c.levelsUnlock.Count + 1) };
+            foreach (var n in names)
+            {
+                var t = towers.Find(x => x.turretStats.turretName == n);
+                lvl.towers.Add(new Tower { towerName = n, OnAvilable = Sprite(n), OnNotAvilable = Sprite(n + "Off"), towerBase = t });
+            }
+            c.levelsUnlock.Add(lvl);
+        }
+        return c;
+    }
+
+    // One power-up card of each kind the data asset switches on.
+    static List<PowerUpData> PowerUps()
+    {
+        var list = new List<PowerUpData>();
+        void Add(string name, PowerUpCategory cat, System.Action<PowerUpData> set)
+        {
+            var d = Asset<PowerUpData>(name);
+            d.powerUpName = name; d.description = name; d.category = cat; d.mainIcon = Sprite(name); d.equippedIcon = Sprite(name);
+            set(d);
+            list.Add(d);
+        }
+        Add("InstaKill", PowerUpCategory.Weapon, d => d.enableInstaKill = true);
+        Add("DoubleDamage", PowerUpCategory.Weapon, d => d.enableDoubleDamage = true);
+        Add("Stun", PowerUpCategory.Weapon, d => d.enableStun = true);
+        Add("DiggerSpeed", PowerUpCategory.Worker, d => { d.enableDiggerSpeedBoost = true; d.workerSpeedBoostMultiplier = 1.5f; });
+        Add("CollectorDiscount", PowerUpCategory.Worker, d => d.enableCollectorDiscount = true);
+        return list;
+    }
+}

@@ -1,0 +1,39 @@
+// Scene 0, the main menu: camera, event system, the persistent scene loader, and the menu canvas tagged
+// MainGamePlayCanvas whose first child holds the buttons (Start, Tutorial, Continue, Options, Tree, Discord, Quit)
+// and, third, the slot the options panel goes into.
+using System;
+using TMPro;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
+using static Build;
+
+public static class MenuScene
+{
+    public static void Build()
+    {
+        Common.CameraAndEvents(false);
+        Common.Persistent();
+
+        var canvas = Common.Canvas("MenuCanvas");
+        var menu = Obj("Menu", canvas.transform);
+        var buttons = Obj("Buttons", menu.transform);
+        Obj("Logo", menu.transform, typeof(Image), typeof(LogoLocsManager));
+        Obj("OptionsHolder", menu.transform);
+
+        var mm = Obj("MainMenuManager", null, typeof(MainMenuManager)).GetComponent<MainMenuManager>();
+        mm.settingsprefab = Prefabs.Settings;
+        Set(mm, "audioManagerPref", Prefabs.Audio);
+        foreach (var (name, act) in new (string, Action)[] { ("Start", mm.OnStartClicked), ("Tutorial", mm.OnTutorialClicked),
+            ("Continue", mm.OnContinueClicked), ("Options", mm.OnOptionsClicked), ("CloseOptions", mm.OnCloseOptionsClicked),
+            ("Tree", mm.OnTreeClicked), ("Discord", mm.OnDiscordClicked), ("Quit", mm.OnQuitClicked) })
+        {
+            var b = Common.Button(buttons, name);
+            b.onClick.AddListener(() => act());
+            if (name == "Continue") { Set(mm, "contiuneButton", b.gameObject); Set(mm, "continurButtno", b); b.gameObject.SetActive(false); }
+            if (name == "Discord") Set(mm, "discordButton", b.transform);
+        }
+        Obj("Wishlist", null, typeof(whishlistManager));
+        Fill(GameObject.Find("Wishlist"), true);
+    }
+}

@@ -1,0 +1,86 @@
+// Stand-in for UnityEngine's AnimationClip, AnimationEvent and RuntimeAnimatorController (Unity engine, not available here): placeholder clips with a length, a loop flag and events.
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+    public sealed class AnimationEvent
+    {
+        public string functionName = "";
+        public float time;
+        public string stringParameter = "";
+        public int intParameter;
+        public float floatParameter;
+        public Object objectReferenceParameter;
+    }
+
+    /// <summary>A placeholder clip: name, length in seconds, isLooping, and its events. AnimationClip.Create makes one.</summary>
+    public class AnimationClip : Object
+    {
+        readonly List<AnimationEvent> m_Events = new List<AnimationEvent>();
+        public float length { get; private set; }
+        public bool isLooping { get; set; }
+        public float frameRate = 60f;
+        public AnimationEvent[] events
+        {
+            get { return m_Events.ToArray(); }
+            set { m_Events.Clear(); if (value != null) m_Events.AddRange(value); m_Events.Sort((a, b) => a.time.CompareTo(b.time)); }
+        }
+        public void AddEvent(AnimationEvent evt) { m_Events.Add(evt); m_Events.Sort((a, b) => a.time.CompareTo(b.time)); }
+
+        /// <summary>Host-facing: a blank clip of that name and length, looping or not, with events.</summary>
+        public static AnimationClip Create(string name, float length, bool loop = false, params AnimationEvent[] events)
+        {
+            var c = new AnimationClip { length = Mathf.Max(0f, length), isLooping = loop };
+            c.name = name;
+            c.events = events;
+            return c;
+        }
+
+        /// <summary>Host-facing: an event calling functionName at time (seconds into the clip).</summary>
+        public static AnimationEvent Event(string functionName, float time)
+        {
+            return new AnimationEvent { functionName = functionName, time = time };
+        }
+    }
+
+    /// <summary>
+    /// A placeholder controller: its clips, a default clip (played when the Animator is enabled and when a
+    /// bound clip ends or its bool turns false), and bindings parameter -> clip name (see Animator for the rule).
+    /// </summary>
+    public class RuntimeAnimatorController : Object
+    {
+        readonly List<AnimationClip> m_Clips = new List<AnimationClip>();
+        internal readonly Dictionary<string, string> bindings = new Dictionary<string, string>();
+        public string defaultClip;
+
+        public AnimationClip[] animationClips { get { return m_Clips.ToArray(); } }
+
+        /// <summary>Host-facing: a controller with these clips; the first is the default.</summary>
+        public static RuntimeAnimatorController Create(string name, params AnimationClip[] clips)
+        {
+            var r = new RuntimeAnimatorController();
+            r.name = name;
+            foreach (var c in clips) r.AddClip(c);
+            return r;
+        }
+
+        public RuntimeAnimatorController AddClip(AnimationClip clip)
+        {
+            m_Clips.Add(clip);
+            if (defaultClip == null) defaultClip = clip.name;
+            return this;
+        }
+
+        /// <summary>Host-facing: a bool or trigger parameter that starts the named clip (Unity's transition, plainly).</summary>
+        public RuntimeAnimatorController Bind(string parameter, string clipName) { bindings[parameter] = clipName; return this; }
+
+        internal AnimationClip Find(string stateName)
+        {
+            if (stateName == null) return null;
+            foreach (var c in m_Clips) if (c != null && c.name == stateName) return c;
+            int dot = stateName.IndexOf('.');
+            if (dot >= 0) { var shortName = stateName.Substring(dot + 1); foreach (var c in m_Clips) if (c != null && c.name == shortName) return c; }
+            return null;
+        }
+    }
+}
