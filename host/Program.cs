@@ -110,6 +110,6 @@ public static class Host
         int id = c.GetInstanceID();
         if (shown.TryGetValue(id, out var old) && old == text) return;
         shown[id] = text;
-        Out("[screen] " + c.name + ": " + text);
+        Out("[screen] " + (c.transform.parent != null ? c.transform.parent.name + "/" : "") + c.name + ": " + text);
     }
 }

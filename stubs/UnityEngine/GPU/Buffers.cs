@@ -1,12 +1,11 @@
 // Stand-in for UnityEngine's ComputeBuffer and GraphicsBuffer (Unity engine, not available here): GPU memory kept as a managed array that SetData/BeginWrite fill and GetData reads.
 using System;
-using System.Collections.Generic;
 using Unity.Collections;
 
 namespace UnityEngine
 {
-    public enum ComputeBufferType { Default = 0, Raw = 1, Append = 2, Counter = 4, Constant = 8, Structured = 16, IndirectArguments = 256 }
-    public enum ComputeBufferMode { Immutable = 0, Dynamic = 1, SubUpdates = 3 }
+    public enum ComputeBufferType { Default = 0, Structured = 16 }
+    public enum ComputeBufferMode { Immutable = 0, SubUpdates = 3 }
 
     /// <summary>The buffer's elements, typed by the first write.</summary>
     internal class BufferStore
@@ -40,8 +39,6 @@ namespace UnityEngine
     {
         internal readonly BufferStore store;
 
-        public ComputeBuffer(int count, int stride) : this(count, stride, ComputeBufferType.Default, ComputeBufferMode.Immutable) { }
-        public ComputeBuffer(int count, int stride, ComputeBufferType type) : this(count, stride, type, ComputeBufferMode.Immutable) { }
         public ComputeBuffer(int count, int stride, ComputeBufferType type, ComputeBufferMode usage)
         {
             store = new BufferStore(count, stride);
@@ -80,7 +77,7 @@ namespace UnityEngine
     public class GraphicsBuffer : IDisposable
     {
         [Flags]
-        public enum Target { Vertex = 1, Index = 2, CopySource = 4, CopyDestination = 8, Structured = 16, Raw = 32, Append = 64, Counter = 128, IndirectArguments = 256, Constant = 512 }
+        public enum Target { Structured = 16 }
 
         internal readonly BufferStore store;
 
