@@ -12,7 +12,7 @@ public static class Program
 {
     public static int Main(string[] args)
     {
-        Host.Start();
+        Host.Start(args.Length > 0 ? int.Parse(args[0]) : 0);
         string line;
         while ((line = Console.ReadLine()) != null)
         {
@@ -28,11 +28,12 @@ public static class Host
     static readonly Dictionary<int, string> shown = new Dictionary<int, string>();
     public static Action<string> Out = Console.WriteLine;
 
-    public static void Start()
+    // Loads the given scene of the build's list (0, the main menu, is where the game starts).
+    public static void Start(int scene = 0)
     {
-        foreach (var l in Scenes.Layers) LayerMask.RegisterLayer(l);
+        foreach (var l in Scenes.Layers) if (LayerMask.NameToLayer(l) < 0) LayerMask.RegisterLayer(l);
         Engine.RegisterScenes(Scenes.Names, Scenes.Build);
-        Engine.LoadScene(0);
+        Engine.LoadScene(scene);
         Frames(1);
     }
 
