@@ -3,6 +3,7 @@
 using System;
 using System.Collections.Generic;
 using System.Globalization;
+using GimmeInstancedHealthBars.Runtime;
 using TMPro;
 using UnityEngine;
 using UnityEngine.EventSystems;
@@ -12,7 +13,8 @@ public static class Program
 {
     public static int Main(string[] args)
     {
-        Host.Start(args.Length > 0 ? int.Parse(args[0]) : 0);
+        if (args.Length > 0 && args[0] == "sample") Host.StartSample();
+        else Host.Start(args.Length > 0 ? int.Parse(args[0]) : 0);
         string line;
         while ((line = Console.ReadLine()) != null)
         {
@@ -24,7 +26,7 @@ public static class Program
 
 public static class Host
 {
-    public const string Help = "commands: wait <seconds> | key <KeyCode> | hold <KeyCode> | release <KeyCode> | mouse <x> <y> <z> | point <UI name> | click [<UI name>] | button <0|1|2> | scroll <delta> | quit";
+    public const string Help = "commands: wait <seconds> | key <KeyCode> | hold <KeyCode> | release <KeyCode> | mouse <x> <y> <z> | point <UI name> | click [<UI name> [<n>]] | button <0|1|2> | scroll <delta> | set <UI name> <value> | look <UI name> | bars | quit";
     static readonly Dictionary<int, string> shown = new Dictionary<int, string>();
     public static Action<string> Out = Console.WriteLine;
 
@@ -34,6 +36,13 @@ public static class Host
         foreach (var l in Scenes.Layers) if (LayerMask.NameToLayer(l) < 0) LayerMask.RegisterLayer(l);
         Engine.RegisterScenes(Scenes.Names, Scenes.Build);
         Engine.LoadScene(scene);
+        Frames(1);
+    }
+
+    // The health-bar library's sample scene, as its own build would open it.
+    public static void StartSample()
+    {
+        Engine.BuildScene(SampleScene.Build);
         Frames(1);
     }
 
@@ -64,14 +73,33 @@ public static class Host
             case "mouse": Input.SetMousePosition(Camera.main.WorldToScreenPoint(new Vector3(F(1), F(2), F(3)))); Frames(1); break;
             case "point": EventSystem.PointAt(Ui(w[1])); Frames(1); break;
             case "click":
-                if (w.Length > 1) { EventSystem.Click(Ui(w[1])); Frames(1); }
+                if (w.Length > 1) { EventSystem.Click(Ui(w[1], w.Length > 2 ? int.Parse(w[2]) : -1)); Frames(1); }
                 else MouseButton(0);
                 break;
             case "button": MouseButton(int.Parse(w[1])); break;
+            case "bars": ShowBars(); break;
             case "scroll": Input.SetScroll(F(1)); Frames(1); Input.SetScroll(0); break;
+            case "look": { var g = Ui(w[1]); var s = g?.GetComponent<UnityEngine.UI.Slider>(); var d = g?.GetComponent<TMP_Dropdown>(); Out("[screen] " + w[1] + ": " + (s != null ? s.value.ToString(CultureInfo.InvariantCulture) : d != null && d.options.Count > 0 ? d.options[d.value].text : "")); Frames(1); } break;
+            case "set": { var g = Ui(w[1]); var s = g?.GetComponent<UnityEngine.UI.Slider>(); if (s != null) s.value = F(2); else if (g?.GetComponent<TMP_Dropdown>() is TMP_Dropdown d) d.value = (int)F(2); Frames(1); } break;
             default: Out(Help); break;
         }
         return !Engine.QuitRequested;
+    }
+
+    // What the instanced health bars drawn in the last frame show: each bar's health, transition and colour, from the
+    // controller's GPU buffer, and where it stands.
+    static void ShowBars()
+    {
+        foreach (var d in Graphics.drawCalls)
+        {
+            if (!(d.renderParams.matProps?.GetBuffer(ShaderConstants.GIHB_HEALTHBAR_DATA_ID) is ComputeBuffer buffer)) continue;
+            var bars = new HealthbarGPUData[d.instanceCount];
+            buffer.GetData(bars);
+            Out("[bars] " + d.material.name + ": " + d.instanceCount);
+            for (int i = 0; i < bars.Length; i++)
+                Out(string.Format(CultureInfo.InvariantCulture, "[bar] {0} profile {1} health {2:0.##} transition {3:0.##} of {4} colour {5} at {6}",
+                    i, bars[i].profileID, bars[i].healthPercentage, bars[i].transitionPercentage, bars[i].maxHealth, (Color)bars[i].foregroundColor, d.matrices[i].GetColumn(3)));
+        }
     }
 
     static KeyCode Key(string name) => (KeyCode)Enum.Parse(typeof(KeyCode), name, true);
@@ -88,12 +116,13 @@ public static class Host
         Input.SetMouseButton(b, false); Frames(1);
     }
 
-    // An active UI element by name; the last one made wins, as the one drawn on top.
-    static GameObject Ui(string name)
+    // An active UI element by name; the last one made wins, as the one drawn on top (or the nth made, from 0, of those so named).
+    static GameObject Ui(string name, int nth = -1)
     {
         GameObject found = null;
+        int seen = 0;
         foreach (var t in UnityEngine.Object.FindObjectsOfType<RectTransform>())
-            if (t.name == name) found = t.gameObject;
+            if (t.name == name && (nth < 0 || seen++ <= nth)) found = t.gameObject;
         if (found == null) Out("no UI element named " + name);
         return found;
     }

@@ -26,16 +26,22 @@ public static class Common
     }
 
     // A health-bar controller drawing one plain profile (ID 0) for the main camera.
-    static void HealthBars(GameObject go, Camera cam, string name, Color color)
+    public static GimmeInstancedHealthBars.Runtime.HealthbarController HealthBars(GameObject go, Camera cam, string name, Color color)
     {
         var hc = go.AddComponent<GimmeInstancedHealthBars.Runtime.HealthbarController>();
         hc.cameras.Add(cam);
-        hc.healthbarMaterial = new Material(Shader.Find("Healthbar")) { name = name };
+        hc.healthbarMaterial = new Material(Shader.Find("Healthbar")) { name = name, enableInstancing = true };
+        Fill(go);
+        AddProfile(hc, name, color);
+        return hc;
+    }
+
+    public static void AddProfile(GimmeInstancedHealthBars.Runtime.HealthbarController hc, string name, Color color)
+    {
         var profile = Asset<GimmeInstancedHealthBars.Runtime.HealthbarProfile>(name);
         profile.profileName = name;
         profile.percentageGradient = new Gradient();
         profile.percentageGradient.SetKeys(new[] { new GradientColorKey(color, 0), new GradientColorKey(color, 1) }, new[] { new GradientAlphaKey(1, 0), new GradientAlphaKey(1, 1) });
-        Fill(go);
         Build.Set(profile, "backgroundTextureParams", new GimmeInstancedHealthBars.Runtime.HealthbarTextureParams { color = Color.black });
         Build.Set(profile, "foregroundTextureParams", new GimmeInstancedHealthBars.Runtime.HealthbarTextureParams { color = color });
         hc.profiles.Add(profile);

@@ -1,0 +1,101 @@
+using System;
+using System.Linq;
+using GimmeInstancedHealthBars.Runtime;
+using UnityEngine;
+using Xunit;
+
+public class JobHealthbarTests
+{
+    [Fact]
+    public void SampleDrawsItsCubesBarsAndMovesThemWithTransitions()
+    {
+        var output = HostRun.PlayArgs(HostRun.NewDataDir(), "sample", "bars", "wait 1", "bars");
+        Assert.Contains("[bars] Green: 6", output);
+        var later = output.After("[bars] Green: 6").After("[bars] Green: 6");
+        Assert.Contains("[bar] 5 profile", later);
+        Assert.DoesNotContain("health 0.22 transition 0.22", later);
+    }
+
+    static HealthbarController controller;
+
+    static Transform[] Scene(int bars)
+    {
+        Environment.SetEnvironmentVariable("GAME_DATA_DIR", HostRun.NewDataDir());
+        Engine.Reset();
+        Engine.BuildScene(() =>
+        {
+            var cam = Common.CameraAndEvents(false);
+            controller = Common.HealthBars(new GameObject("Healthbars"), cam.GetComponent<Camera>(), "Green", Color.green);
+        });
+        Engine.Step();
+        return Enumerable.Range(0, bars).Select(i => new GameObject("Unit" + i) { transform = { position = new Vector3(i * 10, 0, 0) } }.transform).ToArray();
+    }
+
+    static HealthbarData Add(Transform t, float health)
+    {
+        var data = new HealthbarData { attachedObject = t, currentHealth = health, maxHealth = 100, offset = Vector3.up };
+        controller.AddHealthbar(ref data);
+        return data;
+    }
+
+    // The bars the last frame drew, as the GPU buffer holds them, with where each stands.
+    static (HealthbarGPUData bar, Vector3 at)[] Drawn()
+    {
+        Engine.Step(2);
+        var d = Graphics.drawCalls.Single(c => c.material == controller.healthbarMaterial);
+        var bars = new HealthbarGPUData[d.instanceCount];
+        ((ComputeBuffer)d.renderParams.matProps.GetBuffer(ShaderConstants.GIHB_HEALTHBAR_DATA_ID)).GetData(bars);
+        return bars.Select((b, i) => (b, (Vector3)d.matrices[i].GetColumn(3))).ToArray();
+    }
+
+    [Fact]
+    public void AddedBarsStandOverTheirObjectsWithTheirHealth()
+    {
+        var units = Scene(2);
+        Add(units[0], 30);
+        Add(units[1], 80);
+        var drawn = Drawn();
+        Assert.Equal(2, drawn.Length);
+        Assert.Equal(0.3f, drawn[0].bar.healthPercentage, 3);
+        Assert.Equal(0.8f, drawn[1].bar.healthPercentage, 3);
+        Assert.Equal(new Vector3(10, 1, 0), drawn[1].at);
+        units[1].position = new Vector3(0, 0, 5);
+        Assert.Equal(new Vector3(0, 1, 5), Drawn()[1].at);
+    }
+
+    [Fact]
+    public void AnUpdateWithATransitionAndOverridesReachTheBuffer()
+    {
+        var units = Scene(1);
+        var data = Add(units[0], 100);
+        data.CreateSimpleTransition(100, 40);
+        data.currentHealth = 40;
+        data.OverrideForegroundColor(Color.blue);
+        controller.UpdateHealthbar(data);
+        var bar = Drawn()[0].bar;
+        Assert.Equal(1f, bar.healthPercentage, 3);
+        Assert.Equal(0.4f, bar.transitionPercentage, 3);
+        Assert.True(bar.transitionTimes.y > bar.transitionTimes.x);
+        Assert.Equal((Vector4)Color.blue, bar.foregroundColor);
+        data.ClearForegroundColor();
+        controller.UpdateHealthbar(data);
+        Assert.Equal((Vector4)Color.green, Drawn()[0].bar.foregroundColor);
+    }
+
+    [Fact]
+    public void RemovingABarMovesTheLastIntoItsPlaceAndKeepsItsIdentifier()
+    {
+        var units = Scene(3);
+        var a = Add(units[0], 10);
+        Add(units[1], 20);
+        var c = Add(units[2], 30);
+        Assert.True(controller.RemoveHealthbar(a));
+        Assert.Equal(0, c.GetIdentifier().id);
+        var drawn = Drawn();
+        Assert.Equal(new[] { 0.3f, 0.2f }, drawn.Select(d => (float)Math.Round(d.bar.healthPercentage, 3)));
+        c.currentHealth = 90;
+        controller.UpdateHealthbar(c);
+        Assert.Equal(0.9f, Drawn()[0].bar.healthPercentage, 3);
+        Assert.Equal(new Vector3(20, 1, 0), Drawn()[0].at);
+    }
+}
