@@ -26,7 +26,7 @@ public static class Program
 
 public static class Host
 {
-    public const string Help = "commands: wait <seconds> | key <KeyCode> | hold <KeyCode> | release <KeyCode> | mouse <x> <y> <z> | point <UI name> | click [<UI name> [<n>]] | button <0|1|2> | scroll <delta> | set <UI name> <value> | look <UI name> | bars | quit";
+    public const string Help = "commands: wait <seconds> | key <KeyCode> | hold <KeyCode> | release <KeyCode> | mouse <x> <y> <z> | point <UI name> | click [<UI name> [<n>]] | button <0|1|2> | scroll <delta> | set <UI name> <value> | cheat <SROptions method> | look <UI name> | bars | quit";
     static readonly Dictionary<int, string> shown = new Dictionary<int, string>();
     public static Action<string> Out = Console.WriteLine;
 
@@ -70,16 +70,17 @@ public static class Host
             case "key": Press(Key(w[1])); break;
             case "hold": Input.SetKey(Key(w[1]), true); Frames(1); break;
             case "release": Input.SetKey(Key(w[1]), false); Frames(1); break;
-            case "mouse": Input.SetMousePosition(Camera.main.WorldToScreenPoint(new Vector3(F(1), F(2), F(3)))); Frames(1); break;
+            case "mouse": EventSystem.PointAt((GameObject)null); Input.SetMousePosition(Camera.main.WorldToScreenPoint(new Vector3(F(1), F(2), F(3)))); Frames(1); break;
             case "point": EventSystem.PointAt(Ui(w[1])); Frames(1); break;
             case "click":
                 if (w.Length > 1) { EventSystem.Click(Ui(w[1], w.Length > 2 ? int.Parse(w[2]) : -1)); Frames(1); }
                 else MouseButton(0);
                 break;
             case "button": MouseButton(int.Parse(w[1])); break;
+            case "cheat": foreach (var o in SRF.Service.SRServiceManager.GetService<SRDebugger.Internal.InternalOptionsRegistry>().Containers) o.GetType().GetMethod(w[1])?.Invoke(o, null); Frames(1); break;
             case "bars": ShowBars(); break;
             case "scroll": Input.SetScroll(F(1)); Frames(1); Input.SetScroll(0); break;
-            case "look": { var g = Ui(w[1]); var s = g?.GetComponent<UnityEngine.UI.Slider>(); var d = g?.GetComponent<TMP_Dropdown>(); Out("[screen] " + w[1] + ": " + (s != null ? s.value.ToString(CultureInfo.InvariantCulture) : d != null && d.options.Count > 0 ? d.options[d.value].text : "")); Frames(1); } break;
+            case "look": { var g = Ui(w[1]); var s = g?.GetComponent<UnityEngine.UI.Slider>(); var d = g?.GetComponent<TMP_Dropdown>(); Out("[screen] " + w[1] + ": " + (s != null ? s.value.ToString(CultureInfo.InvariantCulture) : d != null && d.options.Count > 0 ? d.options[d.value].text : g?.GetComponent<UnityEngine.UI.Image>() is UnityEngine.UI.Image im ? im.fillAmount.ToString(CultureInfo.InvariantCulture) : "")); Frames(1); } break;
             case "set": { var g = Ui(w[1]); var s = g?.GetComponent<UnityEngine.UI.Slider>(); if (s != null) s.value = F(2); else if (g?.GetComponent<TMP_Dropdown>() is TMP_Dropdown d) d.value = (int)F(2); Frames(1); } break;
             default: Out(Help); break;
         }
@@ -130,14 +131,17 @@ public static class Host
     // Prints each text on screen when it appears or changes.
     static void ShowTexts()
     {
-        foreach (var t in UnityEngine.Object.FindObjectsOfType<TMP_Text>()) Show(t, t.text);
-        foreach (var t in UnityEngine.Object.FindObjectsOfType<UnityEngine.UI.Text>()) Show(t, t.text);
+        var seen = new HashSet<int>();
+        foreach (var t in UnityEngine.Object.FindObjectsOfType<TMP_Text>()) Show(t, t.text, seen);
+        foreach (var t in UnityEngine.Object.FindObjectsOfType<UnityEngine.UI.Text>()) Show(t, t.text, seen);
+        foreach (var id in new List<int>(shown.Keys)) if (!seen.Contains(id)) shown.Remove(id); // gone: shown again when it comes back
     }
 
-    static void Show(Component c, string text)
+    static void Show(Component c, string text, HashSet<int> seen)
     {
         if (string.IsNullOrEmpty(text) || !c.gameObject.activeInHierarchy) return;
         int id = c.GetInstanceID();
+        seen.Add(id);
         if (shown.TryGetValue(id, out var old) && old == text) return;
         shown[id] = text;
         Out("[screen] " + (c.transform.parent != null ? c.transform.parent.name + "/" : "") + c.name + ": " + text);

@@ -48,7 +48,7 @@ public class BarrelProjectile : ProjectileBase
                 enemy.TakeDamage(damage, 0, contactPoint, transform.forward, explosionForce, myTower);
                 // Kill checks require exactly two special upgrades on the barrel tower; the tower
                 // also gates its own spawn with a cooldown.
-                if (enemy.IsDead() && barrelTower.turretStats.specialUpgradesApplied == 2)
+                if (enemy.IsDead() && barrelTower.specialUpgradesApplied.Count == 2)
                 {
                     barrelTower.OnEnemyKilled();
                 } 
@@ -97,7 +97,7 @@ public class BarrelProjectile : ProjectileBase
             }
         }
         enemy.ApplyPoisonEffect(5f);
-        if (enemy.IsDead() && barrelTower.turretStats.specialUpgradesApplied == 2)
+        if (enemy.IsDead() && barrelTower.specialUpgradesApplied.Count == 2)
         {
             barrelTower.OnEnemyKilled();
         }
@@ -125,7 +125,7 @@ public class BarrelProjectile : ProjectileBase
                 // The explosive blast deals double damage to every enemy in the radius, including
                 // the one already hit directly.
                 enemy.TakeDamage(damage * 2, 0, contactPoint , transform.forward, explosionForce, myTower);
-                if (enemy.IsDead() && barrelTower.turretStats.specialUpgradesApplied == 2)
+                if (enemy.IsDead() && barrelTower.specialUpgradesApplied.Count == 2)
                 {
                     barrelTower.OnEnemyKilled();
                 }
@@ -144,7 +144,7 @@ public class BarrelProjectile : ProjectileBase
             }
         }
         enemy.ApplyElectricEffect(5f);
-        if (enemy.IsDead() && barrelTower.turretStats.specialUpgradesApplied == 2)
+        if (enemy.IsDead() && barrelTower.specialUpgradesApplied.Count == 2)
         {
             barrelTower.OnEnemyKilled();
         }

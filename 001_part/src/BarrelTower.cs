@@ -16,7 +16,7 @@ public class BarrelTower : TurretBase
         {
             // With exactly three special upgrades, one attack releases three barrels and spends
             // three ammo.
-            if (turretStats.specialUpgradesApplied == 3)
+            if (specialUpgradesApplied.Count == 3)
             {
                 ReleaseThreeBarrels();
             }
@@ -57,7 +57,7 @@ public class BarrelTower : TurretBase
 
         // The switch keys on the applied-upgrade count after the base call, so the first special
         // upgrade enlarges the explosion radius by two.
-        switch (turretStats.specialUpgradesApplied)
+        switch (specialUpgradesApplied.Count)
         { 
             case 0:
                 IncreaseAreaOfDamage();
@@ -76,7 +76,7 @@ public class BarrelTower : TurretBase
     {
         // Bonus barrel only at exactly two special upgrades, and at most one per five seconds
         // through the flag reset by CanSpawnBarrel.
-        if (canSpawnBarrelAfterKill && turretStats.specialUpgradesApplied == 2)
+        if (canSpawnBarrelAfterKill && specialUpgradesApplied.Count == 2)
         {
             canSpawnBarrelAfterKill = false;
             GameObject newBarrel = Instantiate(barrelPrefab, muzzle.position, Quaternion.identity);

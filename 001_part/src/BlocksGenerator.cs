@@ -14,6 +14,8 @@ public class BlocksGenerator : MonoBehaviour
     [Range(0f, 1f)] [SerializeField] private float trapChance = 0.1f;
     [Range(0f, 1f)] [SerializeField] private float mineralChance = 0.3f;
     [SerializeField] private int maxMineralsPerBlock = 3;
+    // The minerals the block prefab has a mesh for and the base collects; Silver has neither.
+    static readonly Block.MineralType[] minerals = { Block.MineralType.Gold, Block.MineralType.Tech, Block.MineralType.Gem, Block.MineralType.Coal };
 
     /// <summary>
     /// Block i sits at column i % columns and row i / columns, spacing apart on X and Z. A block
@@ -28,14 +30,14 @@ public class BlocksGenerator : MonoBehaviour
             var mineral = Block.MineralType.None;
             var trap = Block.TrapType.None;
             float roll = Random.value;
-            // The int Range excludes its upper bound, so any value but None can be picked.
+            // The int Range excludes its upper bound, so any trap but None can be picked.
             if (roll < trapChance)
             {
                 trap = (Block.TrapType)Random.Range(1, System.Enum.GetValues(typeof(Block.TrapType)).Length);
             }
             else if (roll < trapChance + mineralChance)
             {
-                mineral = (Block.MineralType)Random.Range(1, System.Enum.GetValues(typeof(Block.MineralType)).Length);
+                mineral = minerals[Random.Range(0, minerals.Length)];
             }
             blockGenerator.GenerateBlock(position, hitsToBreak, mineral != Block.MineralType.None, gridIndex, i, mineral, Random.Range(1, maxMineralsPerBlock + 1), trap);
         }

@@ -106,7 +106,7 @@ public class ChargingBombgTower : TurretBase
 
         // Keyed on the applied-upgrade count after the base call: first widens range by 1.5 times,
         // second enables absorbing, third enables stuns.
-        switch (turretStats.specialUpgradesApplied)
+        switch (specialUpgradesApplied.Count)
         {
             case 0:
                 chargingRange *= 1.5f;

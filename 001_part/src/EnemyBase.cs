@@ -389,6 +389,10 @@ public class EnemyBase : MonoBehaviour
         {
             damage += 10000;
         }
+        if (hitBy == null && WeaponManager.Instance.canDoubleDamage)
+        {
+            damage *= 2;
+        }
 
         lastAttackingTurret = hitBy;
 
@@ -427,9 +431,8 @@ public class EnemyBase : MonoBehaviour
 
         ApplyDamage(damageDealt, hitPoint, bulletDir, explosionForce, hitBy);
        
-        // 如果這次傷害足以把敵人的生命值維持大於 0，說明敵人還沒死亡
         // 當生命值減少後小於0，傳回死亡回報
-        if (currentHealth - damage <= 0)
+        if (currentHealth <= 0)
         {
             return true;
         }
@@ -501,8 +504,9 @@ public class EnemyBase : MonoBehaviour
         // 播放敵人死亡音效
         AudioManager.Instance.PlaySFX(SoundKey.EnemyDeath, position: transform.position);
 
-        // Only the health bar is removed here; the armour bar, when present, is not.
+        // Both bars are removed here, the armour bar when present.
         controller.RemoveHealthbar(healthbarData);
+        if (!noArmor) healthbarArmorController.RemoveHealthbar(healthbarArmorData);
 
         // 死亡時給金錢
         if (EconomyManager.Instance != null)

@@ -10,13 +10,13 @@ public static class EnemyTypeIndexMap
             { "AngryEnemy", 0 },
             { "BalloonEnemy", 1 },
             { "BarrelEnemy", 2 },
-            { "BlackSmithEnemy", 3 },
+            { "BlacksmithGoblin", 3 },
             { "ChefEnemy", 4 },
             { "DrumEnemy", 5 },
             { "FlagEnemy", 6 },
             { "HagEnemy", 7 },
             { "KingEnemy", 8 },
-            { "LooterEnemy", 9 },
+            { "looterEnemy", 9 },
             { "MagEnemy", 10 },
             { "MagnetEnemy", 11 },
             { "PogoEnemy", 12 },
@@ -24,6 +24,8 @@ public static class EnemyTypeIndexMap
             { "RopeEnemy", 14 },
             { "SmokeEnemy", 15 },
             { "StackedEnemy", 16 },
-            { "bossBarrelEnemy", 17}
+            { "bossBarrelEnemy", 17},
+            { "FastEnemy", 18 },
+            { "Goblin", 19 }
             };
 }

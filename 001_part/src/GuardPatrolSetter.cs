@@ -8,6 +8,12 @@ public class GuardPatrolSetter : MonoBehaviour
 {
     [SerializeField] private GameObject patrolPointPreviewPrefab;
     private GuardUnit selectedGuard;
+    void Update()
+    {
+        HandleGuardSelection();
+        if (selectedGuard != null) ShowPreviewPoints(selectedGuard.transform.position, previewRadius);
+        else if (previewPoints.Count > 0) ClearPreviewPoints();
+    }
     void HandleGuardSelection()
     {
         // Only a left click on a collider that carries a GuardUnit changes the selection. A miss

@@ -244,7 +244,6 @@ public class ObjectPlacer : MonoBehaviour
             int tech = towerPrefabs[currentObjectIndex].techCost;
             
             float goldCout = EconomyManager.Instance.GetMineralAmount("Gold");
-            // Reads "TechParts", while spending and the affordability check use "Tech".
             float TechCount = EconomyManager.Instance.GetMineralAmount("Tech");
 
             // The can't-afford sound and messages play only for a real shortfall; an invalid tile

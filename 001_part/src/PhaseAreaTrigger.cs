@@ -12,6 +12,7 @@ public class PhaseAreaTrigger : MonoBehaviour
         // Check if it's the main character
         if (other.CompareTag("MainCharacter"))
         {
+            if (TutorialManager.Instance != null) TutorialManager.Instance.OnAreaEntered(tag);
             // Check if current phase matches
             if (PhaseManager.Instance != null && PhaseManager.Instance.currentPhase == triggerPhase)
             {

@@ -121,6 +121,8 @@ public class PlayerController : MonoBehaviour
     {
         // While paused, neither movement nor boost expiry runs.
         if(PauseMenuManager.GameIsPause)return;
+        // The weapons aim at lookingPoint: the world point under the mouse.
+        if (Physics.Raycast(Camera.main.ScreenPointToRay(Input.mousePosition), out RaycastHit aimHit)) lookingPoint.position = aimHit.point;
 
             if (TutorialManager.Instance == null)
             {

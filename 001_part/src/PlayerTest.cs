@@ -47,11 +47,10 @@ public class PlayerPowerSclles : MonoBehaviour
         {
             foreach (Scalls power in PlayerPower)   
             {
-                // Matches on slot or name; after a match, Index is overwritten with the tree
-                // index, which changes how later items match.
+                // Matches on slot or name.
                 if (item.Index == power.Index || item.nameID == power.NameId)
                 {
-                    power.Index = item.TreeIndex;
+                    power.Index = item.Index;
                     power.NameId = item.nameID;
                     power.Unlock = item.UnlockPower;
                 }

@@ -85,6 +85,7 @@ public class PowerTree : MonoBehaviour
             if (power.UnlockPower)
             {
                 manager.TreesState[power.TreeIndex].powers[power.Index].unLock = true;
+                ActivePowerByIndex(power.Index);
             }
         }
     }

@@ -223,8 +223,8 @@ public class SROptions : INotifyPropertyChanged
     {
         if (PhaseManager.Instance != null)
         {
-            // Toggles only between BASE_DEFENSE and DAY; any other current phase switches to
-            // BASE_DEFENSE.
+            // Toggles only between Mining and Preparing; any other current phase switches to
+            // Mining.
             PhaseManager.Instance.SwitchPhase(PhaseManager.Instance.currentPhase == PhaseManager.Phase.Mining ? PhaseManager.Phase.Preparing : PhaseManager.Phase.Mining);
         }
     }

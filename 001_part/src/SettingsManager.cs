@@ -67,9 +67,7 @@ public class SettingsManager : MonoBehaviour
     {
         instance = this;
         float sens = PlayerPrefs.GetFloat("MouseSensitivity");
-        // The saved value is read into sens but this assignment sets the live value to 2000 on
-        // every launch, whatever was stored.
-        mouseSensitivity = 2000;
+        mouseSensitivity = PlayerPrefs.HasKey("MouseSensitivity") ? sens : 2000;
 
         if (languageDropdown != null)
         {

@@ -27,7 +27,7 @@ public class TeslaCoilTower : TurretBase
 
             // Compares the count of applied upgrades, not one index, so overcharge builds only
             // when exactly three are applied; five shots reach the default threshold of 100.
-            if (turretStats.specialUpgradesApplied == 3)
+            if (specialUpgradesApplied.Count == 3)
             {
                 currentOvercharge += 20f;
                 if (currentOvercharge >= overchargeThreshold)
@@ -169,7 +169,7 @@ public class TeslaCoilTower : TurretBase
     {
         // Switches on the number of upgrades already applied, not on upgradeIndex, so the outcome
         // depends on purchase order.
-        switch (turretStats.specialUpgradesApplied)
+        switch (specialUpgradesApplied.Count)
         {
 
             case 1:

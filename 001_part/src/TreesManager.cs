@@ -25,6 +25,7 @@ public class TreesManager : MonoBehaviour
 
     private void Start()
     {
+        gemToken = PlayerPrefs.GetFloat("gemToken", gemToken);
         //Instantiate for all TreeObject
         foreach (TreeInfo info in TreesState)
         {
@@ -105,6 +106,7 @@ public class TreesManager : MonoBehaviour
 
                 // Not checked against the balance here; PowerItem checks before calling.
                 gemToken -= Cost;
+                PlayerPrefs.SetFloat("gemToken", gemToken);
 
                 // call save 
                 saveUpdate(treeIndex);

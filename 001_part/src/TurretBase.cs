@@ -560,6 +560,12 @@ public class TurretBase : Building
 
     public void OnDestroy()
     {
+        // A placed tower that goes frees its grid cell for building.
+        if (ObjectPlacer.Instance && ObjectPlacer.Instance.placedObjects.TryGetValue(transform.position, out GameObject placed) && placed == gameObject)
+        {
+            ObjectPlacer.Instance.placedObjects.Remove(transform.position);
+            if (GridSystem.Instance) GridSystem.Instance.GetNearestGrid(transform.position).MarkPositionUnOccupied(transform.position);
+        }
         // Special upgrade index 0 marks a turret whose removal feeds the recycle tower.
         if (specialUpgradesApplied.Contains(0))
         {

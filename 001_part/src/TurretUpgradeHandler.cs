@@ -58,9 +58,12 @@ public class TurretUpgradeHandler : MonoBehaviour
                 if (selectedObject != null && selectedObject != this)
                     selectedObject.Deselect();
 
+                // With the gamble tower picked on the build bar, the clicked tower becomes its bet.
+                if (turretBase != null && !UIManager.Instance.IsBuildMode() && ObjectPlacer.Instance.towerPrefabs[ObjectPlacer.Instance.currentObjectIndex] is GambleTower && !(turretBase is GambleTower))
+                    SelectForGamble();
                 // Gamble towers and any phase other than Preparing never open the upgrade panel,
                 // but the previous selection is still cleared above.
-                if (turretBase != null && turretBase.turretStats.turretName != "gambleTower" && PhaseManager.Instance.currentPhase == PhaseManager.Phase.Preparing)
+                else if (turretBase != null && turretBase.turretStats.turretName != "gambleTower" && PhaseManager.Instance.currentPhase == PhaseManager.Phase.Preparing)
                 {
                     this.Select();
                     // Stop the player while the tower is selected

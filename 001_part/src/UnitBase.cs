@@ -85,6 +85,7 @@ public class UnitBase : MonoBehaviour
         // speed are not passed on to maxSpeed.
         myAIPath.maxSpeed = speed;
         MakeHealth();
+        AssignNameLabel();
 
         // Every unit except a guard is limited to the "Mining" graph.
         if (!(this as GuardUnit)) SetGraphByName("Mining");

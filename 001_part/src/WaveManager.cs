@@ -62,6 +62,7 @@ public class WaveManager : MonoBehaviour
         if (Instance == null)
         {
             Instance = this;
+            activeSpawnGroups.AddRange(spawnPointGroups);
         }
         else
         {
@@ -230,19 +231,19 @@ public class WaveManager : MonoBehaviour
         }
         if (TutorialManager.Instance != null)
         {
-            if (enemyPrefab.enemyName == "Magnet")
+            if (enemyPrefab.enemyName == "MagnetEnemy")
             {
                 TutorialManager.Instance.OnEventTriggered("MagnetGoblin");
                 enemy.GetComponent<Outline>().enabled = true;
                 PauseMenuManager.Instance.PauseGame(3, true);
             }
-            else if (enemyPrefab.enemyName == "Police")
+            else if (enemyPrefab.enemyName == "PoliceEnemy")
             {
                 TutorialManager.Instance.OnEventTriggered("PoliceGoblin");
                 enemy.GetComponent<Outline>().enabled = true;
                 PauseMenuManager.Instance.PauseGame(3, true);
             }
-             else if (enemyPrefab.enemyName == "MagShield")
+             else if (enemyPrefab.enemyName == "MagEnemy")
             {
                 TutorialManager.Instance.OnEventTriggered("ShieldGoblin");
                 enemy.GetComponent<Outline>().enabled = true;

@@ -454,6 +454,8 @@ namespace GimmeInstancedHealthBars.Runtime
                 updateRange.y = Mathf.Max(updateRange.y, updatedIndex);
             
                 count--;
+                // Draw must not render past the shortened lists before the next transfer commits.
+                gpuReadyCount = Mathf.Min(gpuReadyCount, healthbarData.Length);
                 return true;
             }
 

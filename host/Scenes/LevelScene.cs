@@ -12,8 +12,10 @@ public static class LevelScene
 {
     static int L(string layer) { return System.Math.Max(0, LayerMask.NameToLayer(layer)); }
 
-    public static void Build(bool tutorial)
+    // lives: the base's lives in this level (the next level, scene 4, gives 5).
+    public static void Build(bool tutorial, int lives = 20)
     {
+        Prefabs.Base.maxLives = lives;
         Common.CameraAndEvents(true);
         Common.Persistent();
 
@@ -46,8 +48,10 @@ public static class LevelScene
         pp.position = new Vector3(0, 0, -3);
         Set(level, "playerPosition", pp);
         Set(level, "audioManager", Prefabs.Audio);
-        Set(level, "trapPrefab", new List<GameObject>());
-        Set(level, "traprPosition", new List<Transform>());
+        var trapAt = Obj("TrapPosition", level.transform).transform;
+        trapAt.position = new Vector3(-3, 0, 9);
+        Set(level, "trapPrefab", new List<GameObject> { Prefabs.SpikeTrap });
+        Set(level, "traprPosition", new List<Transform> { trapAt });
 
         var phase = Obj("PhaseManager", m.transform, typeof(PhaseManager)).GetComponent<PhaseManager>();
         Set(phase, "miningPhaseColor", new Color(1f, 0.8f, 0.2f));
@@ -60,10 +64,13 @@ public static class LevelScene
 
         var unlocks = Obj("TowerUnlockSystem", m.transform, typeof(TowerUnlockSystem)).GetComponent<TowerUnlockSystem>();
         unlocks.globalUnlockConfig = UnlockConfig();
-        Obj("MultiLevelManager", m.transform, typeof(MultiLevelManager));
+        // The level's tower-lock object: marks on each listed tower the level that unlocks it (its tooltip on a locked button).
+        var towerLock = Obj("TowerLockSSystem", m.transform, typeof(TowerLockSSystem)).GetComponent<TowerLockSSystem>();
+        towerLock.unlockList = unlocks.globalUnlockConfig; towerLock.levelIndex = UnityEngine.SceneManagement.SceneManager.GetActiveScene().buildIndex;
+        Set(Obj("MultiLevelManager", m.transform, typeof(MultiLevelManager)).GetComponent<MultiLevelManager>(), "levelBuildIndices", new List<int> { 1, 2, 4 });
         Obj("GridSystem", m.transform, typeof(GridSystem));
         Obj("MiningManager", m.transform, typeof(MiningManager));
-        Obj("NameManager", m.transform, typeof(NameManager));
+        Obj("NameManager", m.transform, typeof(NameManager)).GetComponent<NameManager>().availableNames.AddRange(new[] { "Borin", "Dala", "Grim", "Hilda", "Orik", "Thora", "Ulf", "Yrsa" });
         Obj("DiggerManager", m.transform, typeof(DiggerManager));
         Obj("CollectorManager", m.transform, typeof(CollectorManager));
         Obj("GameTimer", m.transform, typeof(GameTimer));
@@ -72,18 +79,25 @@ public static class LevelScene
         Fill(Obj("JoystickAimingCursor", m.transform, typeof(JoystickAimingCursor)), true);
         Fill(Obj("TooltipManager", m.transform, typeof(TooltipManager)), true);
         var wd = Obj("WeaponDiscoveryManager", m.transform, typeof(WeaponDiscoveryManager)).GetComponent<WeaponDiscoveryManager>();
-        var drop = Prefab("WeaponDrop", typeof(SphereCollider), typeof(WeaponPickupDrop));
-        drop.GetComponent<SphereCollider>().isTrigger = true;
-        Fill(drop, true);
-        wd.weaponDropPrefabs = new[] { drop };
+        var drops = new List<GameObject>();
+        foreach (var (n, i) in new[] { ("AK47", 1), ("Sniper", 2), ("RPG", 3) })
+        {
+            var drop = Prefab(n + "Drop", typeof(SphereCollider), typeof(WeaponPickupDrop));
+            drop.GetComponent<SphereCollider>().isTrigger = true;
+            drop.GetComponent<WeaponPickupDrop>().weaponIndexInManager = i;
+            drops.Add(Fill(drop, true));
+        }
+        wd.weaponDropPrefabs = drops.ToArray();
+        Set(Obj("GuardPatrolSetter", m.transform, typeof(GuardPatrolSetter)).GetComponent<GuardPatrolSetter>(), "patrolPointPreviewPrefab", Prefab("PatrolPoint", typeof(MeshRenderer)));
         var pu = Obj("PowerUpManager", m.transform, typeof(PowerUpManager)).GetComponent<PowerUpManager>();
         pu.allPowerUps = PowerUps();
         foreach (PowerUpCategory c in System.Enum.GetValues(typeof(PowerUpCategory)))
             pu.powerUpsTypes.Add(new PowerUpManager.PowerUpsType { powerUpCategory = c, powerUpTypeIcon = Sprite(c.ToString()), powerUpTypeColor = Color.white });
         Fill(pu.gameObject, true);
 
-        // UIManager keeps itself across loads, so it stands alone; its HUD prefabs go into the canvas slots.
-        var ui = Obj("UIManager", null, typeof(UIManager)).GetComponent<UIManager>();
+        // UIManager stands among the managers (so its DontDestroyOnLoad, for root objects only, keeps it in no later
+        // scene, whose HUD it could not reach); its HUD prefabs go into the canvas slots.
+        var ui = Obj("UIManager", m.transform, typeof(UIManager)).GetComponent<UIManager>();
         Prefabs.Hud(ui);
 
         // The object placer and the build grid between the portals and the base.
@@ -93,6 +107,9 @@ public static class LevelScene
         placer.towerIcons = new List<Sprite>(); placer.disabledTowerIcons = new List<Sprite>();
         foreach (var t in placer.towerPrefabs) { placer.towerIcons.Add(Sprite(t.name)); placer.disabledTowerIcons.Add(Sprite(t.name + "Off")); }
         placer.groundMask = LayerMask.GetMask("Ground");
+        var hover = Obj("HoverManager", m.transform, typeof(HoverManager)).GetComponent<HoverManager>();
+        Set(hover, "buildModeMask", (LayerMask)LayerMask.GetMask("Ground")); Set(hover, "interactModeMask", (LayerMask)LayerMask.GetMask("Building", "Block"));
+        Obj("GambleUnitsHud", null, typeof(GambleUnitsHud));
         var grid = Obj("BuildGrid", null, typeof(GridManager)).GetComponent<GridManager>();
         grid.transform.position = new Vector3(-8, 0, 3);
         grid.width = 16; grid.height = 10;
@@ -104,6 +121,8 @@ public static class LevelScene
         // Portals (tagged Spawner) at the far side; the enemies walk to the base at the origin.
         var wave = Obj("WaveManager", null, typeof(WaveManager)).GetComponent<WaveManager>();
         wave.Waves = Prefabs.Waves;
+        wave.autoStartNextWave = false; // each wave starts with its Defending phase
+        Prefabs.EnemyDatabases(wave);
         var groups = new List<WaveManager.SpawnPointGroup>();
         var portals = new List<Transform>();
         for (int i = 0; i < 2; i++)
@@ -111,6 +130,8 @@ public static class LevelScene
             var portal = Obj("Portal" + i, null, typeof(Seeker), typeof(LineRenderer), typeof(pathView), typeof(EnemyPortal));
             portal.GetComponent<LineRenderer>().material = new Material(Shader.Find("Sprites/Default"));
             portal.tag = "Spawner";
+            Set(portal.GetComponent<EnemyPortal>(), "portalIndex", i);
+            Set(portal.GetComponent<EnemyPortal>(), "portalUIPrefab", Prefabs.WaveIcon);
             portal.transform.position = new Vector3(i == 0 ? -6 : 6, 0, 18);
             Fill(portal, true);
             portals.Add(portal.transform);
@@ -139,10 +160,13 @@ public static class LevelScene
         for (int i = 0; i < 3; i++)
         {
             var b = Common.Button(up.specialUpgradeBtns, "Special" + i);
+            b.gameObject.AddComponent<TooltipTrigger>();
             Obj("Lock", b.transform, typeof(Image));
         }
         foreach (var (n, f) in new[] { ("Damage", "damageButton"), ("Range", "attackRangeButton"), ("FireRate", "firerateButton") })
             Set(up, f, Common.Button(up.ShowUpgrades, n));
+        foreach (var f in new[] { "damageLevelText", "attackRangeLevelText", "firerateLevelText", "specialLevelText", "normalUpgradeCostText" })
+            Set(up, f, Obj(f, up.ShowUpgrades.transform, typeof(TextMeshProUGUI)).GetComponent<TextMeshProUGUI>());
         Fill(panel, true);
         up.ShowUpgrades.SetActive(false);
     }
@@ -155,6 +179,17 @@ public static class LevelScene
         gen.blockPrefab = new[] { Prefabs.Block };
         Set(gen, "fracturatedBlocks", new[] { Prefabs.Debris });
         Set(gen, "blockHighlightDigColor", Color.yellow); Set(gen, "blockHoverColor", Color.white);
+        // A sprung trap: its clip calls Trap.Explode, which hits the units around it; the looter trap opens a portal.
+        var trap = Prefab("TrapObject", typeof(Trap));
+        Anim(trap, ("Spring", 1, "Explode", 0.5f));
+        var tr = trap.GetComponent<Trap>();
+        tr.PoisonTime = 3; tr.ElectricTime = 2; tr.FireTime = 3; tr.ExplosionDamage = 20; tr.minusSpeed = 0.2f;
+        gen.PoisonTrapObject = gen.SpikeTrapObject = gen.FireTrapObject = trap;
+        gen.ExplosionTrap_VFX = gen.FireTrap_VFX = gen.SpikeTrap_VFX = gen.PoisonTrap_VFX = Prefab("TrapVFX");
+        var portal = Prefab("LotterPortal", typeof(LotterPortal)).GetComponent<LotterPortal>();
+        portal.Lotter = Prefabs.Enemy<looterEnemy>("Looter", 30, 2, 0).gameObject;
+        portal.spawnPoint = Child(portal.gameObject, "SpawnPoint").transform;
+        gen._portalTrapLotter = portal.gameObject;
         var field = Obj("MiningGrid", null, typeof(GridGenerator), typeof(BlocksGenerator));
         field.transform.position = new Vector3(-5, 0.5f, -14);
         var bg = field.GetComponent<BlocksGenerator>();
@@ -174,12 +209,14 @@ public static class LevelScene
         editor.combatCenter = new Vector3(0, 0, 8); editor.combatSize = new Vector2(40, 30);
     }
 
-    // Which towers each level unlocks (index = level): the first adds the sniper, the second the gamble tower.
+    // Which towers each level unlocks, by build index as MultiLevelManager counts: Level_Test_01 (2) adds the sniper,
+    // Level_Test_02 (4) the gamble tower; the other scenes none (the list runs one past the last level, as uiUnlockTower reads it).
     static towerUnlockObject UnlockConfig()
     {
         var c = Asset<towerUnlockObject>("TowerUnlocks");
         var towers = Prefabs.Towers;
-        foreach (var names in new[] { new[] { "sniperTower" }, new[] { "gambleTower" } })
+        var none = new string[0];
+        foreach (var names in new[] { none, none, new[] { "sniperTower" }, none, new[] { "gambleTower" }, none })
         {
             var lvl = new towerUnlock { name = "level" + (c.levelsUnlock.Count + 1) };
             foreach (var n in names)
@@ -208,6 +245,17 @@ public static class LevelScene
         Add("Stun", PowerUpCategory.Weapon, d => d.enableStun = true);
         Add("DiggerSpeed", PowerUpCategory.Worker, d => { d.enableDiggerSpeedBoost = true; d.workerSpeedBoostMultiplier = 1.5f; });
         Add("CollectorDiscount", PowerUpCategory.Worker, d => d.enableCollectorDiscount = true);
+        // The rest, so the list reaches the indices the tutorial (12) and the cheats panel (15) pick.
+        Add("Slow", PowerUpCategory.Weapon, d => d.enableSlow = true);
+        Add("DoubleAmmo", PowerUpCategory.Weapon, d => d.enableDoubleAmmo = true);
+        Add("Penetrating", PowerUpCategory.Weapon, d => d.enablePenetrating = true);
+        Add("DiggerDiscount", PowerUpCategory.Worker, d => d.enableDiggerDiscount = true);
+        Add("DiggingSpeed", PowerUpCategory.Worker, d => { d.enableDiggerDiggingSpeedBoost = true; d.workerSpeedBoostMultiplier = 1.5f; });
+        Add("CollectorSpeed", PowerUpCategory.Worker, d => { d.enableCollectorSpeedBoost = true; d.workerSpeedBoostMultiplier = 1.5f; });
+        Add("DepositMultiplier", PowerUpCategory.Worker, d => { d.enableCollectorDepositMultiplier = true; d.workerSpeedBoostMultiplier = 1.5f; });
+        Add("InstaDig", PowerUpCategory.MainCharacter, d => d.enableMaincharacterInstaDig = true);
+        Add("MiningTime", PowerUpCategory.MainCharacter, d => d.increaseMiningtime = true);
+        for (int w = 1; w < 4; w++) { int i = w; Add("Weapon" + i, PowerUpCategory.Weapon, d => d.weaponIndex = i); }
         return list;
     }
 }

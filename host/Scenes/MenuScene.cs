@@ -1,4 +1,4 @@
-// Scene 0, the main menu: camera, event system, the persistent scene loader, and the menu canvas tagged
+// Scene 0, the main menu: camera, event system, the persistent scene loader, the game services (EconomyServices), and the menu canvas tagged
 // MainGamePlayCanvas whose first child holds the buttons (Start, Tutorial, Continue, Options, Tree, Discord, Quit)
 // and, third, the slot the options panel goes into.
 using System;
@@ -18,7 +18,9 @@ public static class MenuScene
         var canvas = Common.Canvas("MenuCanvas");
         var menu = Obj("Menu", canvas.transform);
         var buttons = Obj("Buttons", menu.transform);
-        Obj("Logo", menu.transform, typeof(Image), typeof(LogoLocsManager));
+        var logo = Obj("Logo", menu.transform, typeof(Image), typeof(LogoLocsManager));
+        Set(Set(logo.GetComponent<LogoLocsManager>(), "logoImage", logo.GetComponent<Image>()), "logos",
+            new[] { Sprite("Logo_TCH"), Sprite("Logo_SCH"), Sprite("Logo_JP"), Sprite("Logo_KR"), Sprite("Logo"), Sprite("Logo_Default") });
         Obj("OptionsHolder", menu.transform);
 
         var mm = Obj("MainMenuManager", null, typeof(MainMenuManager)).GetComponent<MainMenuManager>();
@@ -33,7 +35,12 @@ public static class MenuScene
             if (name == "Continue") { Set(mm, "contiuneButton", b.gameObject); Set(mm, "continurButtno", b); b.gameObject.SetActive(false); }
             if (name == "Discord") Set(mm, "discordButton", b.transform);
         }
-        Obj("Wishlist", null, typeof(whishlistManager));
-        Fill(GameObject.Find("Wishlist"), true);
+        Obj("EconomyServices", null, typeof(EconomyServices));
+        // The wishlist prompt over the menu: its view, the follow-up view (hidden) and the buttons.
+        var wish = Obj("Wishlist", canvas.transform, typeof(whishlistManager));
+        var views = new[] { Obj("WishlistView", wish.transform), Obj("WishlistThanks", wish.transform) };
+        views[1].SetActive(false);
+        Set(Set(Set(wish.GetComponent<whishlistManager>(), "wishlistGameObjects", views), "proceedButton", Common.Button(views[0], "WishlistNow")),
+            "okButton", Common.Button(wish, "WishlistOk"));
     }
 }

@@ -45,7 +45,8 @@ public static class Prefabs
         am.audioMixer = new UnityEngine.Audio.AudioMixer { name = "Mixer" };
         var groups = new List<AudioManager.SoundGroup>();
         foreach (SoundKey k in Enum.GetValues(typeof(SoundKey)))
-            groups.Add(new AudioManager.SoundGroup { name = k.ToString(), key = k, clips = new[] { Clip(k.ToString()) } });
+            groups.Add(new AudioManager.SoundGroup { name = k.ToString(), key = k, clips = k == SoundKey.Traps // one per trap kind Trap plays by index
+                ? new[] { Clip("Poison"), Clip("Explosion"), Clip("Fire"), Clip("Spike") } : new[] { Clip(k.ToString()) } });
         am.soundGroups = groups.ToArray();
         Fill(p, true);
         return am;
@@ -61,12 +62,21 @@ public static class Prefabs
         Set(pm, "backGround", Child(p, "Background", typeof(Image)).GetComponent<Image>());
         foreach (var (n, a) in new (string, string)[] { ("Resume", "ResumeGame"), ("Options", "ShowOptions"), ("CloseOptions", "CloseOptions"), ("MainMenu", "LoadMainMenu") })
         {
-            var m = typeof(PauseMenuManager).GetMethod(a);
-            if (m != null) Btn(Child(pm.pauseMenuUI, n)).onClick.AddListener(() => m.Invoke(pm, null));
+            var b = Child(pm.pauseMenuUI, n);
+            Text(b, "0", "Text", n);
+            Btn(b).onClick.AddPersistentListener(pm, a);
         }
+        pm.pauseMenuUI.SetActive(false);
+        pm.optionsMenuUI.SetActive(false);
         var sm = p.GetComponent<SettingsManager>();
         foreach (var f in new[] { "fullScreenDropdown", "resolutionDropdown", "graphicsDropdown", "shadowsDropdown", "languageDropdown" })
             Set(sm, f, Child(pm.optionsMenuUI, f, typeof(TMP_Dropdown)).GetComponent<TMP_Dropdown>());
+        sm.languageDropdown.onValueChanged.AddPersistentListener(sm, "UpdateLanguage");
+        sm.resolutionDropdown.onValueChanged.AddPersistentListener(sm, "ApplyResolution");
+        sm.graphicsDropdown.onValueChanged.AddPersistentListener(sm, "ApplySettings");
+        var sens = Child(pm.optionsMenuUI, "mouseSensitivity", typeof(Slider)).GetComponent<Slider>();
+        sens.maxValue = 5000;
+        sens.onValueChanged.AddPersistentListener(sm, "mouseSensitivitySlider_");
         foreach (var f in new[] { "masterSlider", "musicSlider", "sfxSlider" })
         {
             var s = Child(pm.optionsMenuUI, f, typeof(Slider)).GetComponent<Slider>();
@@ -92,11 +102,13 @@ public static class Prefabs
             new CollectorBase.Worker { type = CollectorBase.WorkerType.Scout, queueTime = 2, cost = 8, icon = Sprite("Scout"), prefab = new[] { Worker<Scout>("Scout") } },
         };
         cb.pickupsPrefab = new List<Mineral>();
-        foreach (Mineral.MineralType t in Enum.GetValues(typeof(Mineral.MineralType)))
+        // The slots Block reads: 0 Gold, 1 Tech, 2 Gem, 3 Coal; a gold piece is worth 5, the others 1.
+        foreach (var t in new[] { Mineral.MineralType.Gold, Mineral.MineralType.Tech, Mineral.MineralType.Gem, Mineral.MineralType.Coal })
         {
             var m = Prefab("Mineral_" + t, typeof(SphereCollider), typeof(Mineral));
             m.GetComponent<SphereCollider>().isTrigger = true;
             m.GetComponent<Mineral>().Type = t;
+            m.GetComponent<Mineral>().amount = t == Mineral.MineralType.Gold ? 5 : 1;
             Fill(m);
             cb.pickupsPrefab.Add(m.GetComponent<Mineral>());
         }
@@ -112,18 +124,68 @@ public static class Prefabs
         var p = Prefab(name, typeof(CapsuleCollider), typeof(Rigidbody), typeof(T));
         p.tag = "MainCharacter";
         p.GetComponent<Rigidbody>().isKinematic = true;
-        Anim(p, ("Idle", 1, null, 0), ("Walk", 1, null, 0), ("Dig", 1, null, 0), ("Idle0", 1, null, 0), ("Idle1", 1, null, 0),
-            ("Searching0", 2, "SearchDone", 1.9f), ("Searching1", 2, "SearchDone", 1.9f)).Bind("haveTarget", "Walk").Bind("Digging", "Dig");
+        Anim(p, ("Idle", 1, null, 0), ("Walk", 1, null, 0), ("Dig", 1, typeof(T) == typeof(Digger) ? "DigBlock" : null, 0.5f), ("Idle0", 1, null, 0), ("Idle1", 1, null, 0),
+            ("Searching0", 2, "SearchDone", 1.9f), ("Searching1", 2, "SearchDone", 1.9f)).Bind("Digging", "Dig").Bind("haveTarget", "Walk"); // digging wins: a digger at its block has both
         for (int i = 0; i < children; i++) Child(p, "Mesh" + i, typeof(MeshRenderer)).SetActive(i == 0);
-        if (typeof(T) == typeof(Scout)) p.AddComponent<Scout_Scanner>();
+        if (p.GetComponent<T>() is UnitBase u) { u.HeadPos = Child(p, "HeadPos"); u.HeadStunVFX = Prefab("StunVFX"); }
+        if (typeof(T) == typeof(Scout)) Scout(p);
+        if (p.GetComponent<T>() is Digger d)
+        {
+            Set(d, "pickaxeHead", Child(p, "PickaxeHead").transform);
+            Set(d, "diggingPS", Prefab("DigDust", typeof(ParticleSystem)).GetComponent<ParticleSystem>());
+            d.blockLayer = LayerMask.GetMask("Block");
+        }
+        if (typeof(T) == typeof(GuardUnit)) Guard(p);
+        if (typeof(T) == typeof(Digger)) { p.AddComponent<PlayerPowerSclles>(); Powers(p.GetComponent<T>(), 1, "PowerMovmentSpeed", "PowerDiggingSpeed", "UpgrateHealth"); }
         Fill(p);
         return p;
     }
+
+    // The scout: its scanner's ring material, and a child trigger sphere (RevealArea) that drops a gold or trap alert sign.
+    static void Scout(GameObject p)
+    {
+        p.AddComponent<Scout_Scanner>().screenMat = new Material(Shader.Find("ScanRing"));
+        var area = Child(p, "RevealArea", typeof(SphereCollider), typeof(RevealArea)).GetComponent<RevealArea>();
+        foreach (var (f, n) in new[] { ("goldAlert", "Gold"), ("trapAlert", "Trap") })
+        {
+            var a = Prefab(n + "Alert");
+            Child(a, "Sign", typeof(TextMeshPro)).GetComponent<TextMeshPro>().text = n + "?";
+            Set(area, f, a);
+        }
+        p.GetComponent<Scout>().myRecealArea = area;
+        p.GetComponent<Scout>().blockLayer = LayerMask.GetMask("Block");
+    }
+
+    // The guard: a fire point, its bullet, and a Shoot clip whose event fires it (GuardUnit.SpawnProjectile).
+    static void Guard(GameObject p)
+    {
+        Anim(p, ("Idle", 1, null, 0), ("Walk", 1, null, 0), ("Shoot", 0.5f, "SpawnProjectile", 0.25f), ("Reload", 1, null, 0))
+            .Bind("IsMoving", "Walk").Bind("IsShooting", "Shoot").Bind("IsReloading", "Reload");
+        Set(p.GetComponent<GuardUnit>(), "firePoint", Child(p, "FirePoint").transform);
+        Set(p.GetComponent<GuardUnit>(), "bulletPrefab", Projectile("GuardBullet", typeof(Guard_bullet)));
+    }
+
+    // A trap on the enemies' way: a trigger the spikes hit in, its charge bar and ready sign (TrapCarUIFollower: 0/0 the
+    // bar, 1 the ready image).
+    public static GameObject SpikeTrap => Once("spiketrap", () =>
+    {
+        var p = Prefab("SpikeTrap", typeof(BoxCollider), typeof(spikeTrap));
+        p.GetComponent<BoxCollider>().isTrigger = true;
+        p.GetComponent<BoxCollider>().size = new Vector3(3, 1, 3);
+        Anim(p, ("Down", 1, null, 0), ("Up", 0.3f, null, 0)).Bind("up", "Up");
+        var ui = UIPrefab("TrapUI", typeof(TrapCarUIFollower));
+        Img(ui, "0/0", "ChargeBar").type = Image.Type.Filled;
+        Img(ui, "0", "ChargeBack"); Img(ui, "1", "Ready");
+        Set(p.GetComponent<spikeTrap>(), "trapUIPrefab", ui.GetComponent<TrapCarUIFollower>());
+        Fill(p);
+        return p;
+    });
 
     public static PlayerController Player => Once("player", () =>
     {
         var p = Prefab("Player", typeof(CharacterController), typeof(PlayerController), typeof(PlayerAnimationController),
             typeof(WeaponManager), typeof(coinEffects), typeof(PlayerPowerSclles));
+        p.GetComponent<coinEffects>().coin = Prefab("Coin", typeof(coin));
         p.tag = "MainCharacter";
         Anim(p, ("Idle", 1, null, 0), ("Run", 1, null, 0), ("Mine", 1, null, 0));
         p.GetComponent<PlayerAnimationController>().animator = p.GetComponent<Animator>();
@@ -137,11 +199,34 @@ public static class Prefabs
             Weapon<Pistol>(p, "Pistol", 10, 12, 0.4f, 1.5f, bullet),
             Weapon<AK47Weapon>(p, "AK47", 8, 30, 0.1f, 2f, bullet),
             Weapon<SniperWeapon>(p, "Sniper", 50, 5, 1.2f, 2.5f, bullet),
-            Weapon<RPGWeapon>(p, "RPG", 40, 3, 1.5f, 3f, bullet),
+            Weapon<RPGWeapon>(p, "RPG", 40, 3, 1.5f, 3f, Projectile("Rocket", typeof(RPGProjecctile))),
         };
+        Powers(pc, 0, "SpeedPower", "DiggingSpeedPower", "AmmoWeaponPower");
         Fill(p, true);
         return pc;
     });
+
+    // ---- the power tree's powers (tree 0 the player's, tree 1 the workers'), bought with gems in scene 3; a holder's
+    // PlayerPowerSclles lists its tree's powers in order, each calling its method on the holder when unlocked ----
+    public static readonly string[][] PowerNames = { new[] { "Speed", "MiningSpeed", "Ammo" }, new[] { "WorkerSpeed", "DigSpeed", "WorkerHealth" } };
+    public static powers Power(int tree, int i) => Once("power" + tree + i, () =>
+    {
+        var p = Asset<powers>(PowerNames[tree][i]);
+        p.nameID = p.name; p.Description = p.name; p.GumToPay = 2 * (i + 1); p.index = i; p.TreeIndex = tree; p.PowerValue = 20;
+        p.Icon = Sprite(p.name); p.IconWhenUnlock = Sprite(p.name + "On"); p.LineWhenUnlock = Sprite("LineOn");
+        return p;
+    });
+
+    static void Powers(Component holder, int tree, params string[] methods)
+    {
+        var ps = holder.GetComponent<PlayerPowerSclles>();
+        for (int i = 0; i < methods.Length; i++)
+        {
+            var s = new Scalls { power = Power(tree, i), NameId = PowerNames[tree][i], TreeIndex = tree, Index = i, OnAction = new UnityEngine.Events.UnityEvent() };
+            s.OnAction.AddPersistentListener(holder, methods[i], i);
+            ps.PlayerPower.Add(s);
+        }
+    }
 
     static WeaponBase Weapon<T>(GameObject player, string name, float damage, int ammo, float rate, float reload, GameObject bullet) where T : WeaponBase
     {
@@ -150,8 +235,7 @@ public static class Prefabs
         w.projectileSpeed = 20; w.missChance = 0;
         w.weaponIcon = Sprite(name); w.weaponAmmoIcon = Sprite(name + "Ammo");
         w.weaponFirePoint = Child(w.gameObject, "FirePoint").transform;
-        foreach (var f in new[] { "projectilePrefab", "bulletPrefab", "ProjectilePrefab" })
-            try { Set(w, f, bullet); } catch (MissingFieldException) { }
+        Set(w, "shootEffect", bullet);
         return w;
     }
 
@@ -166,6 +250,7 @@ public static class Prefabs
             p.GetComponent<SphereCollider>().radius = 0.2f;
             p.GetComponent<Rigidbody>().useGravity = false;
             Fill(p);
+            if (p.GetComponent<BombProjectile>() is BombProjectile b) { b.rb = p.GetComponent<Rigidbody>(); b.rb.useGravity = true; } // lobbed
             return p;
         });
     }
@@ -181,14 +266,16 @@ public static class Prefabs
     });
 
     // A tower: stats asset, collider on the Building layer tagged Tower, muzzle, and an Animator whose Attack clip calls
-    // onAttack (applyAnimation → TurretBase.DoAttack); the gamble tower's Win/Lose clips call Done.
+    // onAttack (applyAnimation → TurretBase.DoAttack); the gamble tower's Even/Odd bet runs 10 s to Done, whose Win clips pay
+    // out (GiveGold, GiveTechParts) and, as the Lose clips, end it (FinishAnim).
     static TurretBase Tower<T>(string name, int gold, int tech, float range, float cooldown, int damage, int ammo) where T : TurretBase
     {
         var p = Prefab(name, typeof(BoxCollider), typeof(T), typeof(TurretUpgradeHandler), typeof(applyAnimation));
         p.tag = "Tower"; p.layer = L("Building");
         var s = Asset<TurretStats>(name);
         s.turretName = name; s.attackRange = range; s.attackCooldown = cooldown; s.rotationSpeed = 5; s.reloadTime = 2;
-        s.maxAmmo = ammo; s.damage = damage; s.explosionRadius = 2; s.maxUpgradeLevel = 3; s.goldToNormalUpgrade = 10; s.techPartToSpecialUpgrade = 2;
+        s.maxAmmo = ammo; s.damage = damage; s.explosionRadius = 2.5f; s.arcHeight = 4; s.ProjectileForce = 4; s.maxUpgradeLevel = 3; s.goldToNormalUpgrade = 10; s.techPartToSpecialUpgrade = 2;
+        s.SpecialUpgradesFX = new GameObject[0]; s.NormalUpgradesFX = new GameObject[0];
         s.upgrades = new[] { new TurretStats.UpgradeLevel { damageIncrease = 2, rangeIncrease = 1, cooldownReduction = 0.1f },
             new TurretStats.UpgradeLevel { damageIncrease = 3, rangeIncrease = 1, cooldownReduction = 0.1f },
             new TurretStats.UpgradeLevel { damageIncrease = 4, rangeIncrease = 1, cooldownReduction = 0.1f } };
@@ -197,12 +284,17 @@ public static class Prefabs
         t.muzzle = Child(p, "Muzzle").transform;
         t.muzzle.localPosition = new Vector3(0, 1, 0.5f);
         t.specialUpgradesApplied = new List<int>();
-        Anim(p, ("Idle", 1, null, 0), ("Attack", 0.5f, "onAttack", 0.25f), ("Even", 1, null, 0), ("Odd", 1, null, 0),
-            ("WinEven", 1, "Done", 0.9f), ("WinOdd", 1, "Done", 0.9f), ("LoseEven", 1, "Done", 0.9f), ("LoseOdd", 1, "Done", 0.9f))
+        var ctrl = Anim(p, ("Idle", 1, null, 0), ("Attack", 0.5f, "onAttack", 0.25f), ("Even", 10, "Done", 9.9f), ("Odd", 10, "Done", 9.9f),
+            ("LoseEven", 1, "FinishAnim", 0.9f), ("LoseOdd", 1, "FinishAnim", 0.9f))
             .Bind("IsShooting", "Attack");
+        ctrl.AddClip(AnimationClip.Create("WinEven", 1, false, AnimationClip.Event("GiveGold", 0.5f), AnimationClip.Event("FinishAnim", 0.9f)));
+        ctrl.AddClip(AnimationClip.Create("WinOdd", 1, false, AnimationClip.Event("GiveTechParts", 0.5f), AnimationClip.Event("FinishAnim", 0.9f)));
+        s.attackType = typeof(T) == typeof(CanonTower) ? AttackType.Deployable : AttackType.SingleTarget;
         foreach (var f in new[] { "projectilePrefab", "ProjectilePrefab" })
-            try { Set(t, f, Projectile("Bullet")); } catch (MissingFieldException) { }
-        if (typeof(T) == typeof(JunkTower)) Set(t, "ammoUIPrefab", AmmoUI);
+            try { Set(t, f, typeof(T) == typeof(CanonTower) ? Projectile("Bomb", typeof(BombProjectile)) : Projectile("Bullet")); } catch (MissingFieldException) { }
+        if (typeof(T) == typeof(JunkTower)) { Set(t, "ammoUIPrefab", AmmoUI); Set(t, "brokenPS", Child(p, "BrokenPS", typeof(ParticleSystem)).GetComponent<ParticleSystem>()); }
+        Set(t, "particlePrefab", Once("upgradeps", () => Prefab("UpgradeParticles", typeof(ParticleSystem)).GetComponent<ParticleSystem>()));
+        p.GetComponent<Outline>().enabled = false; // lit by the hover manager
         Fill(p);
         return t;
     }
@@ -220,14 +312,15 @@ public static class Prefabs
     {
         return Once("enemy_" + name, () =>
         {
-            var p = Prefab(name, typeof(CapsuleCollider), typeof(Rigidbody), typeof(AIPath), typeof(AIDestinationSetter), typeof(Seeker),
+            var p = Prefab(name, typeof(BoxCollider), typeof(Rigidbody), typeof(AIPath), typeof(AIDestinationSetter), typeof(Seeker),
                 typeof(Outline), typeof(T));
             p.tag = "Enemy"; p.layer = L("Enemy");
             p.GetComponent<Rigidbody>().isKinematic = true;
             p.GetComponent<Outline>().enabled = false;
-            Anim(p, ("Walk", 1, null, 0), ("Attack", 1, null, 0), ("Die", 1, null, 0));
+            Anim(p, ("Walk", 1, null, 0), ("Attack", 1, null, 0), ("Die", 1, null, 0), ("AngryActvited", 1, "ConvertGoblinToCrazy", 0.9f));
             Child(p, "Body", typeof(MeshRenderer));
             var e = p.GetComponent<T>();
+            if (e is AngryEnemy angry) angry.crazySpeedFactor = 1.5f;
             e.maxHealth = health; e.speed = speed; e.goldToReward = gold; e.armor = armor; e.enemyName = typeof(T).Name;
             Fill(p);
             return (EnemyBase)e;
@@ -236,7 +329,7 @@ public static class Prefabs
 
     public static WaveData[] Waves => Once("waves", () =>
     {
-        EnemyBase goblin = Enemy<Goblin>("Goblin", 50, 2, 5), fast = Enemy<FastEnemy>("FastEnemy", 30, 3.5f, 5), angry = Enemy<AngryEnemy>("AngryEnemy", 80, 1.8f, 8, 10);
+        EnemyBase goblin = Enemy<Goblin>("Goblin", 30, 2, 5), fast = Enemy<FastEnemy>("FastEnemy", 30, 3.5f, 5), angry = Enemy<AngryEnemy>("AngryEnemy", 80, 1.8f, 8, 10);
         var w = new List<WaveData>();
         var waves = new[]
         {
@@ -249,6 +342,34 @@ public static class Prefabs
         };
         for (int i = 0; i < waves.Length; i++) { var d = Asset<WaveData>("Wave" + (i + 1)); d.enemies = waves[i]; w.Add(d); }
         return w.ToArray();
+    });
+
+    // The icons and names of the enemy kinds, in EnemyTypeIndexMap's order.
+    public static void EnemyDatabases(WaveManager wave)
+    {
+        wave.iconsDatabase = Asset<EnemyIconsDatabase>("EnemyIcons"); wave.iconsDatabase.icons = new List<Sprite>();
+        wave.enemyNamesLoc = Asset<EnemyLocsDatabase>("EnemyLocs"); wave.enemyNamesLoc.locs = new List<string>();
+        foreach (var kv in System.Linq.Enumerable.OrderBy(EnemyTypeIndexMap.Map, kv => kv.Value)) { wave.iconsDatabase.icons.Add(Sprite(kv.Key)); wave.enemyNamesLoc.locs.Add(kv.Key); }
+    }
+
+    // A portal's incoming-wave icon: 0 the panel shown while preparing (0 the entry list, 1 details, 2 arrow), 1 highlight.
+    public static WaveIconFollower WaveIcon => Once("waveicon", () =>
+    {
+        var p = UIPrefab("WaveIcon", typeof(Image), typeof(WaveIconFollower));
+        var f = p.GetComponent<WaveIconFollower>();
+        f.iconRect = (RectTransform)p.transform;
+        var incoming = At(p, "0", "Incoming");
+        Set(f, "enemyEntryContainor", (RectTransform)At(p, "0/0", "Entries").transform);
+        f.detailsPanel = At(p, "0/1", "Details"); f.detailsPanel.SetActive(false);
+        f.arrow = At(p, "0/2", "Arrow", typeof(Image)); f.arrow.SetActive(false);
+        Set(f, "highlighter", Img(p, "1", "Highlight"));
+        var entry = UIPrefab("EnemyInfoEntry", typeof(EnemyInfoEntry));
+        Set(entry.GetComponent<EnemyInfoEntry>(), "enemyIcon", Img(entry, "0", "Icon"));
+        Set(entry.GetComponent<EnemyInfoEntry>(), "enemyName", Text(entry, "1", "Name"));
+        Set(f, "enemyInfoEntry", entry.GetComponent<EnemyInfoEntry>());
+        incoming.SetActive(false);
+        Fill(p);
+        return f;
     });
 
     // ---- mining: the block (children: 0 mesh, 1, 2..5 the Gold, Tech, Gem, Coal meshes, last the tree highlight) ----
@@ -327,7 +448,24 @@ public static class Prefabs
 
         Set(ui, "pauseAndGameOverPrefab", Settings);
 
-        var over = UIPrefab("GameOver", typeof(GameOverManager));
+        // The end screen: a win and a lose panel with a title, their buttons, and the unlocked-tower cards (0 icon, 1 name).
+        var over = UIPrefab("GameOver", typeof(GameOverManager), typeof(uiUnlockTower));
+        var go = over.GetComponent<GameOverManager>();
+        foreach (var (f, n, t) in new[] { ("winPanel", "WinPanel", "GamePlay/victory"), ("losePanel", "LosePanel", "GamePlay/defeat") })
+        {
+            var end = Child(over, n);
+            Text(end, "0", "Title", t);
+            Set(go, f, end);
+        }
+        Set(go, "nextLevelButton", Common.Button(Get(go, "winPanel") as GameObject, "NextLevel", "GamePlay/nextLevel"));
+        Set(go, "retryButton", Common.Button(Get(go, "losePanel") as GameObject, "Retry", "GamePlay/retry"));
+        Set(go, "mainMenuButton", Common.Button(over, "BackToMenu", "GamePlay/mainMenu"));
+        var unlockCard = UIPrefab("UnlockCard");
+        Img(unlockCard, "0", "Icon"); Text(unlockCard, "1", "Name");
+        Set(over.GetComponent<uiUnlockTower>(), "towerUi", unlockCard);
+        Set(over.GetComponent<uiUnlockTower>(), "unlockedPerint", Child(over, "UnlockedTowers").transform);
+        Set(over.GetComponent<uiUnlockTower>(), "NextLevelUnlockedPerint", Child(over, "NextLevelTowers").transform);
+        Set(go, "unlockTowerUI", over.GetComponent<uiUnlockTower>());
         Fill(over, true);
         Set(ui, "gameOverPrefab", over.GetComponent<GameOverManager>());
 

@@ -3,7 +3,7 @@ using UnityEngine;
 
 public static class Scenes
 {
-    public static readonly string[] Names = { "MainMenu", "Tutorial", "Level_Test_01", "PowerTree" };
+    public static readonly string[] Names = { "MainMenu", "Tutorial", "Level_Test_01", "PowerTree", "Level_Test_02", "Story" };
 
     // The layers the code names (LayerMask.NameToLayer/GetMask), in the order the host registers them from 8 on
     // (0 is Default).
@@ -22,6 +22,8 @@ public static class Scenes
             case 1: LevelScene.Build(true); break;
             case 2: LevelScene.Build(false); break;
             case 3: TreeScene.Build(); break;
+            case 4: LevelScene.Build(false, 5); break;
+            case 5: StoryScene.Build(); break;
         }
     }
 }

@@ -1,4 +1,4 @@
-// Scene 3, the power tree: a canvas holding the TreesManager (two trees of three powers, each bought with gems), the
+// Scene 3, the power tree: a canvas holding the TreesManager (two trees of three powers, each bought with gems: Prefabs.Power), the
 // worker-upgrade list, the gem text, and a button back to the menu.
 using System.Collections.Generic;
 using TMPro;
@@ -23,7 +23,7 @@ public static class TreeScene
         var pi = item.GetComponent<PowerItem>();
         pi.Baground = item.GetComponent<Image>();
         item.GetComponent<Button>().targetGraphic = pi.Baground;
-        item.GetComponent<Button>().onClick.AddListener(pi.getPower);
+        item.GetComponent<Button>().onClick.AddPersistentListener(pi, "getPower");
         pi.iconItem = Child(item, "Icon", typeof(Image)).GetComponent<Image>();
         pi.lockLayer = Child(item, "Lock", typeof(Image)).GetComponent<Image>();
         pi.line = Child(item, "Line", typeof(Image)).GetComponent<Image>();
@@ -31,18 +31,10 @@ public static class TreeScene
         pi.descriptonText = Child(item, "Description", typeof(Text)).GetComponent<Text>();
         Fill(item);
         tm.PowerObject = item;
-        foreach (var (treeName, color, names) in new[] {
-            ("Player", Color.cyan, new[] { "PlayerSpeed", "PlayerDamage", "PlayerHealth" }),
-            ("Workers", Color.yellow, new[] { "WorkerSpeed", "DigSpeed", "CarryMore" }) })
+        foreach (var (treeName, color) in new[] { ("Player", Color.cyan), ("Workers", Color.yellow) })
         {
-            var info = new TreeInfo { NameID = treeName, Index = tm.TreesState.Count, colorFull = color, PowersNumber = names.Length };
-            for (int i = 0; i < names.Length; i++)
-            {
-                var p = Asset<powers>(names[i]);
-                p.nameID = names[i]; p.Description = names[i]; p.GumToPay = 2 * (i + 1); p.index = i; p.TreeIndex = info.Index; p.PowerValue = 10;
-                p.Icon = Sprite(names[i]); p.IconWhenUnlock = Sprite(names[i] + "On"); p.LineWhenUnlock = Sprite("LineOn");
-                info.powers.Add(new PowerState { index = i, TreeIndex = info.Index, Power = p });
-            }
+            var info = new TreeInfo { NameID = treeName, Index = tm.TreesState.Count, colorFull = color, PowersNumber = 3 };
+            for (int i = 0; i < 3; i++) info.powers.Add(new PowerState { index = i, TreeIndex = info.Index, Power = Prefabs.Power(info.Index, i) });
             tm.TreesState.Add(info);
         }
         Fill(tm.gameObject);

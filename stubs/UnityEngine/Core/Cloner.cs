@@ -83,6 +83,7 @@ namespace UnityEngine
             FieldInfo[] fields = stub ? Ser.AllFields(t) : Ser.SerializedFields(t);
             foreach (FieldInfo f in fields)
             {
+                if (f.IsNotSerialized) continue; // runtime listeners stay with the original, as in Unity
                 bool fieldStub = stub && Ser.IsStubType(f.DeclaringType);
                 if (!fieldStub && stub && Array.IndexOf(Ser.SerializedFields(t), f) < 0) continue;
                 object v;

@@ -80,11 +80,16 @@ namespace UnityEngine.Events
                 {
                     if (m.Name != name) continue;
                     ParameterInfo[] ps = m.GetParameters();
-                    if (ps.Length == callArgs.Length) { m.Invoke(target, callArgs); return; }
+                    if (ps.Length == callArgs.Length) { m.Invoke(target, c.hasArgument ? new[] { Argument(c, ps[0].ParameterType) } : callArgs); return; }
                     if (ps.Length == 0) { m.Invoke(target, null); return; }
                 }
             PropertyInfo p = target.GetType().GetProperty(name);
             if (p != null && callArgs.Length == 1) p.SetValue(target, callArgs[0]);
+        }
+        // The kept argument of the method's parameter type (int, float, bool, string or object), as the call's mode picks it.
+        static object Argument(PersistentCall c, Type t)
+        {
+            return t == typeof(int) ? (object)c.intArgument : t == typeof(float) ? (object)c.floatArgument : t == typeof(bool) ? (object)c.boolArgument : t == typeof(string) ? c.stringArgument : c.objectArgument;
         }
     }
 

@@ -3,6 +3,7 @@ namespace UnityEngine
 {
     public enum RenderMode { ScreenSpaceOverlay, ScreenSpaceCamera, WorldSpace }
 
+    [RequireComponent(typeof(RectTransform))]
     public class Canvas : Behaviour
     {
         public RenderMode renderMode;
@@ -59,10 +60,10 @@ namespace UnityEngine
             return new Sprite { texture = texture, rect = rect, pivot = pivot, pixelsPerUnit = pixelsPerUnit, name = texture != null ? texture.name : "" };
         }
 
-        /// <summary>Host-facing: a blank placeholder sprite of that name (no texture, a 100x100 rect).</summary>
+        /// <summary>Host-facing: a blank placeholder sprite of that name (a blank 100x100 texture, as every sprite has one).</summary>
         public static Sprite Create(string name)
         {
-            return new Sprite { rect = new Rect(0f, 0f, 100f, 100f), pivot = new Vector2(50f, 50f), pixelsPerUnit = 100f, name = name };
+            return new Sprite { texture = new Texture2D(100, 100) { name = name }, rect = new Rect(0f, 0f, 100f, 100f), pivot = new Vector2(50f, 50f), pixelsPerUnit = 100f, name = name };
         }
     }
 }

@@ -1,0 +1,121 @@
+// Job 7: a level runs (Mining → Preparing → Defending and back), the HUD follows it, the base's lives end it in a loss,
+// clearing the last wave ends it in a win that unlocks and saves towers and offers the next level.
+using System.IO;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+public class JobLevelTests
+{
+    // One wave: the mining countdown runs out, the player starts the combat, the wave walks into the base.
+    static readonly string[] Wave = { "wait 61", "click StartCombat(Clone)", "wait 35" };
+
+    [Fact]
+    public void ALevelRunsItsPhasesToAWinThatUnlocksTowersAndLoadsTheNextLevel()
+    {
+        var dir = HostRun.NewDataDir();
+        var output = HostRun.PlayArgs(dir, "2", Wave.Concat(Wave).Concat(Wave).Concat(new[] { "look Fill", "click NextLevel", "wait 5" }).ToArray());
+
+        // Mining: the wallet and the countdown; Preparing: the incoming wave; Defending: the wave counter; then Mining again.
+        Assert.Contains("[screen] 0/GoldText: 50", output);
+        var preparing = output.After("[screen] 3/PhaseTimerText: 1\n");
+        var defending = preparing.After("[screen] EnemyInfoEntry(Clone)/Name: Enemies/Goblin X3");
+        var mining = defending.After("[screen] PhaseTimer(Clone)/WaveCounter: GamePlay/wave: 1/3");
+        Assert.Contains("[screen] 3/PhaseTimerText: 58", mining);
+        var won = mining.After("GamePlay/wave: 3/3");
+
+        // 16 goblins reached the 20-life base: the last wave is cleared and the level is won.
+        Assert.Contains("[screen] WinPanel/Title: GamePlay/victory", won);
+        Assert.DoesNotContain("LosePanel", output);
+        Assert.Contains("[screen] UnlockCard(Clone)/Name: Towers/sniperTower GamePlay/tower", won);
+        Assert.Contains("[screen] Fill: 0.2", won);
+        Assert.Contains("\"sniperTower\"", File.ReadAllText(Path.Combine(dir, "player_progress.json")));
+        Assert.Contains("\"Index\": 4", File.ReadAllText(Path.Combine(dir, "Leveldata.json")));
+
+        // The next level (build index 4) starts with a fresh HUD and its own countdown.
+        var next = won.After("[screen] NextLevel/Text: GamePlay/nextLevel").After("LoadingText: Loading...");
+        Assert.Contains("[screen] 0/GoldText: 50", next);
+        Assert.Contains("[screen] 3/PhaseTimerText: 58", next);
+        Assert.DoesNotContain("[exception]", next);
+    }
+
+    [Fact]
+    public void TheBaseRunningOutOfLivesLosesTheLevelAndUnlocksNothing()
+    {
+        // Level 2 (build index 4) gives the base 5 lives: the second wave's goblins take them all.
+        var dir = HostRun.NewDataDir();
+        var output = HostRun.PlayArgs(dir, "4", Wave.Concat(new[] { "look Fill" }).Concat(Wave).Concat(new[] { "look Fill" }).ToArray());
+        var lost = output.After("[screen] Fill: 0.4").After("GamePlay/wave: 2/3");
+        Assert.Contains("[music] player music: Defeat_Music", lost);
+        Assert.Contains("[screen] LosePanel/Title: GamePlay/defeat", lost);
+        Assert.Contains("[screen] Retry/Text: GamePlay/retry", lost);
+        Assert.Contains("[screen] Fill: 0", lost);
+        Assert.DoesNotContain("WinPanel", output);
+        Assert.DoesNotContain("gambleTower", File.ReadAllText(Path.Combine(dir, "player_progress.json")));
+        Assert.False(File.Exists(Path.Combine(dir, "Leveldata.json")));
+    }
+
+    [Fact]
+    public void MiningCountsDownToPreparingWhichWaitsForThePlayerToStartDefending()
+    {
+        InProcess.Load(2);
+        var phases = PhaseManager.Instance;
+        Assert.Equal(PhaseManager.Phase.Mining, phases.currentPhase);
+        Host.Wait(30);
+        Assert.InRange(phases.phaseTimer, 28.5f, 29.5f);
+        Host.Wait(30);
+        Assert.Equal(PhaseManager.Phase.Preparing, phases.currentPhase);
+        Host.Wait(30);
+        Assert.Equal(PhaseManager.Phase.Preparing, phases.currentPhase);
+        Host.Command("click StartCombat(Clone)");
+        Assert.Equal(PhaseManager.Phase.Defending, phases.currentPhase);
+        Assert.True(WaveManager.Instance.IsWave);
+    }
+
+    [Fact]
+    public void TheGameEndsOnceOnTheLastLifeAndOnlyAWinWithANextLevelSavesProgress()
+    {
+        InProcess.Load(4);
+        int raised = 0;
+        System.Action count = () => raised++;
+        GameOverManager.OnGameOver += count;
+        try
+        {
+            var b = CollectorBase.Instance;
+            for (int i = 0; i < b.maxLives - 1; i++) b.DamageBase();
+            Host.Wait(1);
+            Assert.Equal(0, raised);
+            b.DamageBase();
+            Host.Wait(1);
+            GameOverManager.Instance.ShowGameOverUI(true); // a later win is ignored
+            Assert.Equal(1, raised);
+            Assert.Equal(0f, Time.timeScale);
+            Assert.True(GameObject.Find("LosePanel").activeSelf);
+            Assert.False(TowerUnlockSystem.instance.IsTowerUnlocked("gambleTower"));
+        }
+        finally { GameOverManager.OnGameOver -= count; }
+
+        // A win in the last level (4) unlocks its towers but offers no next level and saves none.
+        InProcess.Load(4);
+        GameOverManager.Instance.ShowGameOverUI(true);
+        Assert.True(TowerUnlockSystem.instance.IsTowerUnlocked("gambleTower"));
+        Assert.False(GameObject.Find("WinPanel").transform.Find("NextLevel").gameObject.activeSelf);
+        Assert.False(File.Exists(Path.Combine(Application.persistentDataPath, "Leveldata.json")));
+    }
+
+    [Fact]
+    public void UnlockedTowersAreSavedAndReadBackByTheNextLevel()
+    {
+        InProcess.Load(2);
+        Assert.False(TowerUnlockSystem.instance.IsTowerUnlocked("sniperTower"));
+        Assert.Equal(2, ObjectPlacer.Instance.towerPrefabs.Find(t => t.TowerName == "sniperTower").unlockInLevel);
+        Assert.Equal(4, ObjectPlacer.Instance.towerPrefabs.Find(t => t.TowerName == "gambleTower").unlockInLevel);
+        TowerUnlockSystem.instance.UnlockTowersForLevel(2);
+
+        Engine.Reset();
+        Host.Start(4);
+        Assert.True(TowerUnlockSystem.instance.IsTowerUnlocked("sniperTower"));
+        Assert.True(TowerUnlockSystem.instance.IsTowerUnlocked("junkTower"));
+        Assert.False(TowerUnlockSystem.instance.IsTowerUnlocked("gambleTower"));
+    }
+}

@@ -1,0 +1,152 @@
+// The player (issue 11): moving, aiming and shooting the weapons, picking up a dropped weapon, firing a charged trap,
+// a queued guard in combat, and a power-up card's timed effect.
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+public class JobPlayerTests
+{
+    [Fact]
+    public void PlayerPicksACardShootsReloadsAndTheEffectEnds()
+    {
+        var output = HostRun.PlayArgs(HostRun.NewDataDir(), "2", "cheat PowerUps1", "click Card1", "click WorkerButton(Clone) 2", "wait 4",
+            "cheat SwitchPhase", "wait 1", "click StartCombat(Clone)", "wait 7", "mouse -4 0.5 12", "button 0", "wait 0.5", "button 0",
+            "wait 2", "key R", "button 0", "wait 2", "button 0", "mouse -3 0.5 9", "button 0", "wait 20");
+        Assert.Contains("[screen] Card1/nameText: DoubleDamage", output);
+        var combat = output.After("Double damage enabled for 15 seconds");
+        Assert.Contains("[screen] Ammo/AmmoText: 10", combat);
+        var reload = combat.After("Reloading Pistol");
+        Assert.DoesNotContain("AmmoText", reload.Substring(0, reload.IndexOf("Pistol reloadedd")));
+        Assert.Contains("[screen] Ammo/AmmoText: 11", reload);
+        Assert.Contains("[screen] 0/GoldText: 45", combat);
+        Assert.Contains("Double Damage effect expired", combat);
+    }
+
+    static EnemyBase ToCombat()
+    {
+        InProcess.Load(2);
+        Host.Command("cheat SwitchPhase"); Host.Wait(1);
+        Host.Command("click StartCombat(Clone)"); Host.Wait(7);
+        Assert.Equal(PhaseManager.Phase.Defending, PhaseManager.Instance.currentPhase);
+        return Object.FindObjectsOfType<EnemyBase>().OrderBy(e => e.transform.position.z).First();
+    }
+
+    static void Aim(Vector3 p) => Host.Command($"mouse {p.x} {p.y + 0.5f} {p.z}");
+
+    [Fact]
+    public void PlayerMovesAimsAtTheMouseAndReloadRefusesShotsUntilDone()
+    {
+        var enemy = ToCombat();
+        var player = PlayerController.Instance.transform;
+        float x = player.position.x;
+        Host.Command("hold D"); Host.Wait(1); Host.Command("release D");
+        Assert.True(player.position.x > x + 3);
+
+        var pistol = WeaponManager.Instance.GetCurrentWeapon();
+        float health = enemy.GetCurrentHealth();
+        Aim(enemy.transform.position);
+        Assert.True(Vector3.Distance(PlayerController.lookingPoint.position, enemy.transform.position) < 1.5f);
+        Host.Command("button 0"); Host.Wait(1.5f);
+        Assert.Equal(11, pistol.GetAmmo());
+        Assert.True(enemy.GetCurrentHealth() < health);
+
+        Host.Command("key R"); Host.Command("button 0");
+        Assert.Equal(11, pistol.GetAmmo());
+        Host.Wait(1.6f);
+        Assert.Equal(12, pistol.GetAmmo());
+        Host.Command("button 0");
+        Assert.Equal(11, pistol.GetAmmo());
+    }
+
+    [Fact]
+    public void APickedUpWeaponShootsAndWhenEmptyThePistolTakesOver()
+    {
+        var enemy = ToCombat();
+        var manager = WeaponManager.Instance;
+        var drop = WeaponDiscoveryManager.Instance.weaponDropPrefabs.First(d => d.GetComponent<WeaponPickupDrop>().weaponIndexInManager == 1);
+        var picked = Object.Instantiate(drop, PlayerController.Instance.transform.position, Quaternion.identity);
+        Host.Wait(0.2f);
+        Assert.True(picked == null);
+        var ak = manager.GetCurrentWeapon();
+        Assert.Equal("AK47", ak.weaponName);
+        Assert.Equal(30, ak.GetAmmo());
+
+        float health = enemy.GetCurrentHealth();
+        Aim(enemy.transform.position);
+        Input.SetMouseButton(0, true); Host.Wait(4); Input.SetMouseButton(0, false); Host.Wait(0.1f);
+        Assert.Equal(0, ak.GetAmmo());
+        Assert.Equal("Pistol", manager.GetCurrentWeapon().weaponName);
+        Assert.True(enemy == null || enemy.GetCurrentHealth() < health);
+    }
+
+    [Fact]
+    public void AClickFiresATrapOnlyOnceItIsCharged()
+    {
+        var enemy = ToCombat();
+        var trap = Object.FindObjectOfType<TrapBase>();
+        Object.FindObjectsOfType<TrapBase>().ToList().ForEach(t => t.ResetSpike());
+        Host.Command("mouse -3 0.5 9"); Host.Command("button 0");
+        Assert.False(trap.onAction);
+
+        Host.Wait(trap.chargeTime + 0.2f);
+        Assert.True(trap.IsCharged());
+        enemy.transform.position = trap.transform.position;
+        float health = enemy.GetCurrentHealth();
+        Host.Command("mouse -3 0.5 9"); Host.Command("button 0");
+        Assert.True(trap.onAction);
+        Assert.True(enemy.IsDead() || enemy.GetCurrentHealth() < health);
+        Host.Wait(4);
+        Assert.False(trap.IsCharged());
+    }
+
+    [Fact]
+    public void AQueuedGuardShootsAnEnemyAndAClickSelectsItForPatrol()
+    {
+        InProcess.Load(2);
+        Host.Command("click WorkerButton(Clone) 2"); Host.Wait(4);
+        var guard = Object.FindObjectOfType<GuardUnit>();
+        Assert.NotNull(guard);
+        var enemy = ToCombatKeeping();
+        enemy.transform.position = guard.transform.position + new Vector3(-4, 0, 0);
+        float health = enemy.GetCurrentHealth();
+        bool shot = false;
+        for (int i = 0; i < 40 && !shot; i++) { Host.Wait(0.1f); shot = Object.FindObjectOfType<Guard_bullet>() != null; }
+        Assert.True(shot);
+        Host.Wait(2);
+        Assert.True(enemy == null || enemy.GetCurrentHealth() < health);
+
+        Aim(guard.transform.position); Host.Command("button 0");
+        Assert.Equal(4, Object.FindObjectsOfType<Transform>().Count(t => t.name == "PatrolPoint(Clone)"));
+    }
+
+    static EnemyBase ToCombatKeeping()
+    {
+        Host.Command("cheat SwitchPhase"); Host.Wait(1);
+        Host.Command("click StartCombat(Clone)"); Host.Wait(7);
+        return Object.FindObjectsOfType<EnemyBase>().First();
+    }
+
+    [Fact]
+    public void APickedCardUnpausesAndItsEffectLastsItsTime()
+    {
+        InProcess.Load(2);
+        Host.Command("cheat PowerUps1");
+        Assert.True(PauseMenuManager.GameIsPause);
+        Host.Command("click Card1");
+        Assert.False(PauseMenuManager.GameIsPause);
+        Assert.NotNull(Object.FindObjectOfType<PowerUpUIItem>());
+        Assert.False(WeaponManager.Instance.canDoubleDamage);
+
+        var enemy = ToCombatKeeping();
+        Assert.True(WeaponManager.Instance.canDoubleDamage);
+        float health = enemy.GetCurrentHealth();
+        enemy.TakeDamage(5, 0, enemy.transform.position, Vector3.forward, 0);
+        Assert.Equal(health - 10, enemy.GetCurrentHealth());
+        Host.Wait(15);
+        Assert.False(WeaponManager.Instance.canDoubleDamage);
+        Assert.Null(Object.FindObjectOfType<PowerUpUIItem>());
+        health = enemy.GetCurrentHealth();
+        enemy.TakeDamage(5, 0, enemy.transform.position, Vector3.forward, 0);
+        Assert.Equal(health - 5, enemy.GetCurrentHealth());
+    }
+}

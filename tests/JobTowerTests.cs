@@ -1,0 +1,121 @@
+using System.Collections.Generic;
+using TMPro;
+using UnityEngine;
+using Xunit;
+
+public class JobTowerTests
+{
+    // Junk tower 10 gold, canon 20, guard 15; 50 gold at the start; the build grid runs x -8..7, z 3..12.
+    [Fact]
+    public void PlayerBuildsIsRefusedUpgradesAndGambles()
+    {
+        var o = HostRun.PlayArgs(HostRun.NewDataDir(), "2", "cheat SwitchPhase",
+            "key Alpha1", "mouse -4 0 5", "click",          // junk tower: 50 -> 40
+            "key Alpha2", "mouse -2 0 5", "click",          // canon: -> 20
+            "mouse -4 0 5", "click",                        // taken tile: nothing
+            "key Alpha3", "mouse 0 0 5", "click",           // guard: -> 5
+            "key Alpha2", "mouse 2 0 5", "click",           // canon, short of gold: nothing
+            "button 1", "cheat Add1000Gold", "cheat Add1000TechPart",
+            "mouse -4 0 5", "click", "click Damage", "click Special1",
+            "cheat UnLockAllTowers", "click TowerButton(Clone) 4", "mouse -2 0 5", "click", "mouse 0 0 7", "click", "button 1",
+            "wait 12");
+        var gold = o.After("GoldText: 40").After("GoldText: 20").After("GoldText: 5");
+        Assert.StartsWith("\n[screen] 0/GoldText: 1005", gold.Replace("\r", ""));
+        var panel = gold.After("ShowUpgrades/normalUpgradeCostText: 10");
+        Assert.Contains("damageLevelText: 1", panel);
+        var special = panel.After("GoldText: 995").After("Turret upgraded to level: 1");
+        Assert.Contains("TechText: 998", special);
+        Assert.Contains("Ammo: 40", special);                      // the junk tower's second special doubles its rounds
+        var bet = special.After("GoldText: 975").After("set tower to gamble: canonTower(Clone)");
+        Assert.Contains("combact phase done check", bet);
+        Assert.DoesNotContain("exception", o);
+    }
+
+    static void Cmd(params string[] commands) { foreach (var c in commands) Host.Command(c); }
+
+    static EconomyManager Preparing()
+    {
+        InProcess.Load(2);
+        Host.Wait(0.5f);
+        PhaseManager.Instance.SwitchPhase(PhaseManager.Phase.Preparing);
+        return EconomyManager.Instance;
+    }
+
+    [Fact]
+    public void BuildPaysTakenTileAndShortWalletRefuse()
+    {
+        var eco = Preparing();
+        var placed = ObjectPlacer.Instance.placedObjects;
+        Cmd("key Alpha2", "mouse -4 0 5", "wait 0.5");
+        Assert.Equal(6f, GameObject.Find("RadiusVisualRoot").transform.localScale.x, 2);   // the preview's ring: the canon's range
+        Cmd("click");
+        Assert.Equal(30, eco.GetMineralAmount("Gold"));
+        Assert.True(GridSystem.Instance.MainGrid.IsPositionOccupied(new Vector3(-4, 0, 5)));
+        Cmd("click");
+        Assert.Equal(30, eco.GetMineralAmount("Gold"));
+        Assert.Single(placed);
+        Cmd("mouse -2 0 5", "click", "mouse 0 0 5", "click");
+        Assert.Equal(10, eco.GetMineralAmount("Gold"));
+        Assert.Equal(2, placed.Count);
+        Assert.Contains("UI_CantAfford", AudioManager.Instance.sfxSource.playedClips);
+        Assert.Equal(Color.red, ((TextMeshProUGUI)Build.Get(UIManager.Instance, "goldText")).color);
+    }
+
+    [Fact]
+    public void DestroyedTowerFreesItsCell()
+    {
+        var eco = Preparing();
+        Cmd("key Alpha1", "mouse -4 0 5", "click");
+        var tower = ObjectPlacer.Instance.placedObjects[new Vector3(-4, 0, 5)];
+        Object.Destroy(tower);
+        Host.Wait(0.1f);
+        Assert.Empty(ObjectPlacer.Instance.placedObjects);
+        Assert.False(GridSystem.Instance.MainGrid.IsPositionOccupied(new Vector3(-4, 0, 5)));
+        Cmd("click");
+        Assert.Equal(30, eco.GetMineralAmount("Gold"));
+        Assert.Single(ObjectPlacer.Instance.placedObjects);
+    }
+
+    [Fact]
+    public void UpgradesArePaidLevelledAndCapped()
+    {
+        var eco = Preparing();
+        eco.AddMineral("Gold", 50); eco.AddMineral("Tech", 2);
+        Cmd("key Alpha1", "mouse -4 0 5", "click", "button 1", "mouse 4 0 8", "mouse -4 0 5", "click");
+        Assert.True(UpgradeUI.Instance.ShowUpgrades.activeSelf);
+        var junk = (JunkTower)TurretUpgradeHandler.selectedObject.GetComponent<TurretBase>();
+        Cmd("click Damage", "click Damage", "click Damage", "click Damage");
+        Assert.Equal(5 + 2 + 3 + 4, junk.currentDamage);            // three levels from the stats' steps, no fourth
+        Assert.Equal(3, junk.DamageCurrentLevel);
+        Assert.Equal(60, eco.GetMineralAmount("Gold"));            // 100 - 10 build - 3 x 10
+        Cmd("click Special1");
+        Assert.Equal(0, eco.GetMineralAmount("Tech"));
+        Assert.Equal(new List<int> { 1 }, junk.specialUpgradesApplied);
+        Assert.Equal(1, junk.currentUpgradeLevel);
+        Assert.Equal(40, junk.currentAmmo);
+        Assert.False(UpgradeUI.Instance.ShowUpgrades.activeSelf);
+        Cmd("mouse 4 0 8", "mouse -4 0 5", "click");                // reopened: the bought one can't be bought again, nor others without tech
+        Assert.False(UpgradeUI.Instance.specialUpgradeBtns.transform.GetChild(1).GetComponent<UnityEngine.UI.Button>().interactable);
+        Cmd("click Special0");
+        Assert.Single(junk.specialUpgradesApplied);
+    }
+
+    // The special-upgrade tier is each tower's own count of bought specials, not a value on the shared stats asset.
+    [Fact]
+    public void SpecialTierIsCountedPerTower()
+    {
+        Preparing();
+        var prefab = Build.Prefab("Charger", typeof(ChargingBombgTower));
+        var c = prefab.GetComponent<ChargingBombgTower>();
+        c.turretStats = ObjectPlacer.Instance.towerPrefabs[0].turretStats;
+        c.specialUpgradesApplied = new List<int>();
+        var a = Object.Instantiate(c);
+        var b = Object.Instantiate(c);
+        a.Upgrade(0); a.Upgrade(1);
+        b.Upgrade(2);
+        Assert.True(a.absorbsElements);
+        Assert.Equal(7.5f, a.chargingRange);
+        Assert.False(b.absorbsElements);
+        Assert.Equal(7.5f, b.chargingRange);
+    }
+}
