@@ -26,7 +26,7 @@ public static class Program
 
 public static class Host
 {
-    public const string Help = "commands: wait <seconds> | key <KeyCode> | hold <KeyCode> | release <KeyCode> | mouse <x> <y> <z> | point <UI name> | click [<UI name> [<n>]] | button <0|1|2> | scroll <delta> | set <UI name> <value> | cheat <SROptions method> | look <UI name> | bars | quit";
+    public const string Help = "commands: wait <seconds> | key <KeyCode> | hold <KeyCode> | release <KeyCode> | mouse <x> <y> <z> | point <UI name> [<n>] | stick <x> <y> | pad <button> | camera | click [<UI name> [<n>]] | button <0|1|2> | scroll <delta> | set <UI name> <value> | cheat <SROptions method> | look <UI name> | bars | quit";
     static readonly Dictionary<int, string> shown = new Dictionary<int, string>();
     public static Action<string> Out = Console.WriteLine;
 
@@ -71,7 +71,10 @@ public static class Host
             case "hold": Input.SetKey(Key(w[1]), true); Frames(1); break;
             case "release": Input.SetKey(Key(w[1]), false); Frames(1); break;
             case "mouse": EventSystem.PointAt((GameObject)null); Input.SetMousePosition(Camera.main.WorldToScreenPoint(new Vector3(F(1), F(2), F(3)))); Frames(1); break;
-            case "point": EventSystem.PointAt(Ui(w[1])); Frames(1); break;
+            case "point": EventSystem.PointAt(Ui(w[1], w.Length > 2 ? int.Parse(w[2]) : -1)); Frames(1); break;
+            case "stick": EventSystem.PointAt((GameObject)null); (UnityEngine.InputSystem.Gamepad.current ?? UnityEngine.InputSystem.Gamepad.Connect()).SetStick("leftStick", new Vector2(F(1), F(2))); Frames(1); break;
+            case "pad": { var g = UnityEngine.InputSystem.Gamepad.current ?? UnityEngine.InputSystem.Gamepad.Connect(); g.SetButton(w[1], true); Frames(1); g.SetButton(w[1], false); Frames(1); } break;
+            case "camera": { var c = Camera.main; Out(string.Format(CultureInfo.InvariantCulture, "[camera] at ({0:0.#}, {1:0.#}, {2:0.#}) turned {3:0.#} {4} {5:0.#}", c.transform.position.x, c.transform.position.y, c.transform.position.z, c.transform.eulerAngles.y, c.orthographic ? "size" : "fov", c.orthographic ? c.orthographicSize : c.fieldOfView)); } break;
             case "click":
                 if (w.Length > 1) { EventSystem.Click(Ui(w[1], w.Length > 2 ? int.Parse(w[2]) : -1)); Frames(1); }
                 else MouseButton(0);
@@ -135,6 +138,21 @@ public static class Host
         foreach (var t in UnityEngine.Object.FindObjectsOfType<TMP_Text>()) Show(t, t.text, seen);
         foreach (var t in UnityEngine.Object.FindObjectsOfType<UnityEngine.UI.Text>()) Show(t, t.text, seen);
         foreach (var id in new List<int>(shown.Keys)) if (!seen.Contains(id)) shown.Remove(id); // gone: shown again when it comes back
+        ShowCursor();
+    }
+
+    // The pointer's look when the game sets another cursor: the name of CursorManager's cursor sprite of its colour, else the colour.
+    static Texture2D cursorShown;
+    static string cursorName;
+    static void ShowCursor()
+    {
+        var tex = Cursor.currentTexture;
+        if (tex == null || tex == cursorShown) return;
+        cursorShown = tex;
+        var c = tex.GetPixel(tex.width / 2, tex.height / 2);
+        var name = c.ToString();
+        if (CursorManager.Instance != null) foreach (var s in (List<Sprite>)Build.Get(CursorManager.Instance, "cursors")) if (s.texture.GetPixel(50, 50) == c) name = s.name;
+        if (name != cursorName) Out("[cursor] " + (cursorName = name));
     }
 
     static void Show(Component c, string text, HashSet<int> seen)

@@ -12,7 +12,7 @@ public class JobCombatTests
     public void TwoWavesAgainstTwoTowerKinds()
     {
         var o = HostRun.PlayArgs(HostRun.NewDataDir(), "2", "wait 61", "key Alpha2", "mouse -3 0 12", "click", "key Alpha3", "mouse 0 0 12", "click",
-            "wait 1", "look Fill", "click StartCombat(Clone)", "wait 20", "wait 61", "click StartCombat(Clone)", "wait 30", "look Fill", "wait 2");
+            "wait 1", "look Fill", "click StartCombat(Clone)", "wait 20", "wait 61", "click StartCombat(Clone)", "wait 12", "bars", "wait 18", "look Fill", "wait 2");
         Assert.Contains("[screen] EnemyInfoEntry(Clone)/Name: Enemies/Goblin X3", o);
         Assert.DoesNotContain("Unknown enemy type", o);
         Assert.Contains("[screen] 0/GoldText: 15", o); // 50 - 20 (cannon) - 15 (archer)
@@ -20,6 +20,7 @@ public class JobCombatTests
         Assert.Contains("Enemies/AngryEnemy X1", o);
         Assert.Contains("Do attack!", wave2);                          // towers fire from their clip's onAttack event
         Assert.Contains("Attacking with Debloy on target", wave2);     // the cannon's bombs
+        Assert.Matches(@"\[bar\] \d+ profile 0 health 0\.\d+", wave2);   // hurt enemies' health bars
         Assert.Matches(@"\[screen\] 0/GoldText: (3[5-9]|[4-9]\d)", wave2); // kills pay gold
         var lives = Regex.Matches(o, @"\[screen\] Fill: ([\d.]+)").Select(m => float.Parse(m.Groups[1].Value, System.Globalization.CultureInfo.InvariantCulture)).ToList();
         Assert.Equal(1f, lives[0]);
@@ -128,5 +129,18 @@ public class JobCombatTests
         for (int i = 0; i < 10; i++) spawn.Invoke(wm, new object[] { goblin, -1 });
         Host.Wait(0.1f);
         Assert.All(Object.FindObjectsOfType<Goblin>(), g => Assert.True(g.transform.position.x > 0, "spawned at portal 0"));
+    }
+
+    [Fact]
+    public void EnemiesBreakADoorOnTheirPathThenGoOnToTheBase()
+    {
+        InProcess.Load(2);
+        var door = Object.FindObjectOfType<pathDoor>();
+        var e = Spawn<Goblin>(new Vector3(4.5f, 0, 13.5f));
+        Host.Wait(2f);
+        Assert.Equal(door.transform, e.GetComponent<Pathfinding.AIDestinationSetter>().target);
+        Host.Wait(25f);
+        Assert.True(door == null, "door broken");
+        Assert.Equal("Base", e.GetComponent<Pathfinding.AIDestinationSetter>().target.tag);
     }
 }

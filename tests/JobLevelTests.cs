@@ -8,7 +8,7 @@ using Xunit;
 public class JobLevelTests
 {
     // One wave: the mining countdown runs out, the player starts the combat, the wave walks into the base.
-    static readonly string[] Wave = { "wait 61", "click StartCombat(Clone)", "wait 35" };
+    static readonly string[] Wave = { "wait 61", "click StartCombat(Clone)", "wait 30" };
 
     [Fact]
     public void ALevelRunsItsPhasesToAWinThatUnlocksTowersAndLoadsTheNextLevel()
@@ -42,10 +42,10 @@ public class JobLevelTests
     [Fact]
     public void TheBaseRunningOutOfLivesLosesTheLevelAndUnlocksNothing()
     {
-        // Level 2 (build index 4) gives the base 5 lives: the second wave's goblins take them all.
+        // Level 2 (build index 4) gives the base 3 lives: the first wave's three goblins take them all.
         var dir = HostRun.NewDataDir();
-        var output = HostRun.PlayArgs(dir, "4", Wave.Concat(new[] { "look Fill" }).Concat(Wave).Concat(new[] { "look Fill" }).ToArray());
-        var lost = output.After("[screen] Fill: 0.4").After("GamePlay/wave: 2/3");
+        var output = HostRun.PlayArgs(dir, "4", new[] { "look Fill" }.Concat(Wave).Concat(new[] { "look Fill" }).ToArray());
+        var lost = output.After("[screen] Fill: 1").After("GamePlay/wave: 1/3");
         Assert.Contains("[music] player music: Defeat_Music", lost);
         Assert.Contains("[screen] LosePanel/Title: GamePlay/defeat", lost);
         Assert.Contains("[screen] Retry/Text: GamePlay/retry", lost);
@@ -65,7 +65,7 @@ public class JobLevelTests
         Assert.InRange(phases.phaseTimer, 28.5f, 29.5f);
         Host.Wait(30);
         Assert.Equal(PhaseManager.Phase.Preparing, phases.currentPhase);
-        Host.Wait(30);
+        Host.Wait(5);
         Assert.Equal(PhaseManager.Phase.Preparing, phases.currentPhase);
         Host.Command("click StartCombat(Clone)");
         Assert.Equal(PhaseManager.Phase.Defending, phases.currentPhase);

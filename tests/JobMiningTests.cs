@@ -1,37 +1,149 @@
+// Job: mining. Blocks generated, workers queued for their cost, clicked blocks dug by the diggers, minerals carried to
+// the base, trap blocks, the scout's reveal, refusals when the wallet is short, and the worker boosts.
+using System.Globalization;
 using System.Linq;
 using UnityEngine;
 using Xunit;
-using Xunit.Abstractions;
 
 public class JobMiningTests
 {
-    readonly ITestOutputHelper o;
-    public JobMiningTests(ITestOutputHelper o) { this.o = o; }
+    [Fact]
+    public void MiningPhaseDigsClickedBlocksAndCarriesTheirMineralsToTheWallet()
+    {
+        // Block1 (-4, -14) holds gold, Block7 (2, -14) an explosion trap in the level's generated field.
+        var output = HostRun.PlayArgs(HostRun.NewDataDir(), "2", "wait 1",
+            "click WorkerButton(Clone) 0", "click WorkerButton(Clone) 1", "click WorkerButton(Clone) 3",
+            "mouse -4 0.5 -14", "click", "mouse 2 0.5 -14", "click",
+            "click WorkerButton(Clone) 2", "click WorkerButton(Clone) 2", "click WorkerButton(Clone) 2", "click WorkerButton(Clone) 2",
+            "wait 36");
+        // Digger 5, collector 5, scout 8, then guards at 10 until the wallet (50) is short: the fourth guard is refused.
+        var paid = output.After("GoldText: 45").After("GoldText: 40").After("GoldText: 32").After("GoldText: 22").After("GoldText: 12").After("GoldText: 2");
+        Assert.Contains("QueueNumber: 3", paid);
+        Assert.DoesNotContain("QueueNumber: 4", paid);
+        Assert.Contains("NameCanvas/NameLabel(Clone): ", paid);                   // each worker wears its name
+        Assert.Contains("GoldAlert(Clone)/Sign: Gold?", paid);                     // the scout's scan
+        Assert.Contains("GoldText: 7", paid.After("Mineral triggered: Gold"));     // a piece of gold carried home
+        Assert.Contains("Explosion trap triggered!", paid);
+        Assert.DoesNotContain("[exception]", output);
+        Assert.DoesNotContain("[error]", paid);
+    }
+
+    static void Point(Block b)
+    {
+        var p = b.transform.position;
+        Host.Command(string.Format(CultureInfo.InvariantCulture, "mouse {0} {1} {2}", p.x, p.y, p.z));
+        Host.Command("click");
+    }
 
     [Fact]
-    public void Debug()
+    public void GeneratedFieldLinksNeighboursAndGivesABlockAMineralOrATrapButNeverSilver()
     {
         InProcess.Load(2);
-        Host.Wait(1);
-        var bs = BlockManager.Instance.GetAllBlocks();
-        foreach (var b in bs.Take(12)) o.WriteLine(b.name + " " + b.transform.position + " " + b.mineral + " " + b.trap + " n" + b.Neighbors.Count + " layer" + b.gameObject.layer + " " + b.GetComponent<BoxCollider>().size);
-        o.WriteLine("traps: " + string.Join(",", bs.Where(b => b.trap != Block.TrapType.None).Select(b => b.name + ":" + b.trap)));
-        o.WriteLine("minerals: " + string.Join(",", bs.Where(b => b.mineral != Block.MineralType.None).Select(b => b.name + ":" + b.mineral + "x" + b.numberToSpawn)));
-        Host.Command("mouse -5 0.5 -14");
-        o.WriteLine("mouse " + Input.mousePosition + " ray " + Camera.main.ScreenPointToRay(Input.mousePosition).direction);
-        bool hit = Physics.Raycast(Camera.main.ScreenPointToRay(Input.mousePosition), out var h);
-        o.WriteLine("hit " + hit + " " + (hit ? h.collider.name : ""));
-        Host.Command("click");
-        o.WriteLine("trees " + MiningManager.Instance.AllTrees.Count);
-        Host.Command("click WorkerButton(Clone) 0");
-        Host.Command("click WorkerButton(Clone) 1");
-        for (int i = 0; i < 12; i++)
+        var blocks = BlockManager.Instance.GetAllBlocks();
+        var origin = blocks[0].transform.position;
+        for (int i = 0; i < blocks.Count; i++)
         {
-            Host.Wait(2);
-            var d = Object.FindObjectOfType<Digger>();
-            var c = Object.FindObjectOfType<Collector>();
-            o.WriteLine(Time.time + " digger " + (d == null ? "-" : d.transform.position + " blk " + (d.CurrentBlock ? d.CurrentBlock.name : "-") + " tree " + (d.CurrentTree != null) + " anim " + d.animator.currentClip?.name + " hits " + bs[0].hitsToBreak) + " phase " + PhaseManager.Instance.currentPhase
-              + " coll " + (c == null ? "-" : c.transform.position.ToString()) + " gold " + EconomyManager.Instance.GetMineralAmount("Gold"));
+            var b = blocks[i];
+            Assert.Equal(origin + new Vector3(i % 10, 0, i / 10), b.transform.position);
+            Assert.Equal(i % 10 > 0 ? blocks[i - 1] : null, b.leftNeighbor);
+            Assert.Equal(i >= 10 ? blocks[i - 10] : null, b.downNeighbor);
+            Assert.Equal(b.GetNeighbors().Count, b.Neighbors.Count);
+            Assert.False(b.mineral != Block.MineralType.None && b.trap != Block.TrapType.None);
+            Assert.NotEqual(Block.MineralType.Silver, b.mineral);
+            Assert.Equal(b.mineral != Block.MineralType.None, b.isGoodBlock);
         }
+        Assert.Contains(blocks, b => b.trap != Block.TrapType.None);
+        Assert.Contains(blocks, b => b.mineral != Block.MineralType.None);
+    }
+
+    [Fact]
+    public void ClickedBlocksGrowATreeFromAnOpenSideTheDiggerFollowsAndAClickInTheTreeCutsIt()
+    {
+        InProcess.Load(2);
+        Host.Wait(0.5f);
+        var blocks = BlockManager.Instance.GetAllBlocks();
+        var trees = MiningManager.Instance.AllTrees;
+        Point(blocks[11]);                      // closed on four sides: no tree
+        Assert.Empty(trees);
+        Point(blocks[0]); Point(blocks[1]); Point(blocks[11]);
+        var tree = Assert.Single(trees);
+        Assert.Equal(new[] { blocks[0], blocks[1], blocks[11] }, tree.Blocks);
+        Point(blocks[1]);                       // cuts it there
+        Assert.Equal(new[] { blocks[0] }, tree.Blocks);
+
+        var digger = Object.Instantiate(CollectorBase.Instance.workers[0].prefab[0]).GetComponent<Digger>();
+        Host.Wait(0.5f);
+        Assert.Same(tree, digger.CurrentTree);
+        Assert.Same(blocks[0], digger.CurrentBlock);
+    }
+
+    [Fact]
+    public void TrapBlockSpringsItsTrapOnTheWorkersAround()
+    {
+        InProcess.Load(2);
+        Host.Wait(0.5f);
+        var blocks = BlockManager.Instance.GetAllBlocks();
+        Collector Near(Block b)
+        {
+            var c = Object.Instantiate(CollectorBase.Instance.workers[1].prefab[0]).GetComponent<Collector>();
+            c.transform.position = b.transform.position + new Vector3(1, -0.5f, 0);
+            return c;
+        }
+        Block a = blocks[0], p = blocks[9];
+        a.mineral = p.mineral = Block.MineralType.None;
+        a.trap = Block.TrapType.Explosion; p.trap = Block.TrapType.Poison;
+        Collector ca = Near(a), cp = Near(p), far = Near(blocks[4]);
+        Host.Wait(0.2f);
+        a.BreakBlock(true); p.BreakBlock(true);
+        Host.Wait(1f);
+        Assert.Equal(80f, ca.health);           // the explosion's damage
+        Assert.Equal(UnitBase.UnitBaseStatus.Poisoned, cp.UnitStatus);
+        Assert.Equal(100f, far.health);
+        Assert.Equal(UnitBase.UnitBaseStatus.Normal, far.UnitStatus);
+    }
+
+    [Fact]
+    public void WorkerIsRefusedWhenTheWalletIsShortAndAHalfPriceDiscountIsUsedUp()
+    {
+        InProcess.Load(2);
+        Host.Wait(0.5f);
+        var eco = EconomyManager.Instance;
+        eco.SpendMineral("Gold", eco.GetMineralAmount("Gold") - 3);
+        Host.Command("click WorkerButton(Clone) 0");   // a digger costs 5
+        Host.Wait(3);
+        Assert.Equal(3f, eco.GetMineralAmount("Gold"));
+        Assert.Null(Object.FindObjectOfType<Digger>());
+        try
+        {
+            CollectorBase.hasDiggerDiscount = 1;
+            Host.Command("click WorkerButton(Clone) 0");
+            Assert.Equal(0.5f, eco.GetMineralAmount("Gold"));
+            Assert.Equal(0, CollectorBase.hasDiggerDiscount);
+            Host.Wait(3);
+            Assert.NotNull(Object.FindObjectOfType<Digger>());
+        }
+        finally { CollectorBase.hasDiggerDiscount = 0; }
+    }
+
+    [Fact]
+    public void BoostsSpeedTheWorkersForTheirDurationOnly()
+    {
+        InProcess.Load(2);
+        var digger = Object.Instantiate(CollectorBase.Instance.workers[0].prefab[0]).GetComponent<Digger>();
+        var collector = Object.Instantiate(CollectorBase.Instance.workers[1].prefab[0]).GetComponent<Collector>();
+        Host.Wait(0.2f);
+        float ds = digger.speed, dig = digger.diggingSpeed, cs = collector.speed;
+        DiggerManager.Instance.BoostDiggers(2, 1);
+        DiggerManager.Instance.BoostDiggersDigging(3, 1);
+        CollectorManager.Instance.BoostCollectors(2, 2);
+        Assert.Equal(2 * ds, digger.speed);
+        Assert.Equal(3 * dig, digger.diggingSpeed);
+        Assert.Equal(2 * cs, collector.speed);
+        Host.Wait(1.2f);
+        Assert.Equal(ds, digger.speed);
+        Assert.Equal(dig, digger.diggingSpeed);
+        Assert.Equal(2 * cs, collector.speed);
+        Host.Wait(1);
+        Assert.Equal(cs, collector.speed);
     }
 }

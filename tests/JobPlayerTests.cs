@@ -25,8 +25,14 @@ public class JobPlayerTests
     static EnemyBase ToCombat()
     {
         InProcess.Load(2);
+        return ToCombatKeeping();
+    }
+
+    // The player's way into combat: the phase cheat to Preparing, then the Start Combat button; the enemy in front.
+    static EnemyBase ToCombatKeeping()
+    {
         Host.Command("cheat SwitchPhase"); Host.Wait(1);
-        Host.Command("click StartCombat(Clone)"); Host.Wait(7);
+        Host.Command("click StartCombat(Clone)"); Host.Wait(6);
         Assert.Equal(PhaseManager.Phase.Defending, PhaseManager.Instance.currentPhase);
         return Object.FindObjectsOfType<EnemyBase>().OrderBy(e => e.transform.position.z).First();
     }
@@ -73,10 +79,12 @@ public class JobPlayerTests
 
         float health = enemy.GetCurrentHealth();
         Aim(enemy.transform.position);
-        Input.SetMouseButton(0, true); Host.Wait(4); Input.SetMouseButton(0, false); Host.Wait(0.1f);
+        Host.Command("button 0"); Host.Wait(1);
+        Assert.True(enemy.GetCurrentHealth() < health);
+        Host.Command("mouse 12 0 -3");
+        Input.SetMouseButton(0, true); Host.Wait(3.3f); Input.SetMouseButton(0, false); Host.Wait(0.1f);
         Assert.Equal(0, ak.GetAmmo());
         Assert.Equal("Pistol", manager.GetCurrentWeapon().weaponName);
-        Assert.True(enemy == null || enemy.GetCurrentHealth() < health);
     }
 
     [Fact]
@@ -119,12 +127,6 @@ public class JobPlayerTests
         Assert.Equal(4, Object.FindObjectsOfType<Transform>().Count(t => t.name == "PatrolPoint(Clone)"));
     }
 
-    static EnemyBase ToCombatKeeping()
-    {
-        Host.Command("cheat SwitchPhase"); Host.Wait(1);
-        Host.Command("click StartCombat(Clone)"); Host.Wait(7);
-        return Object.FindObjectsOfType<EnemyBase>().First();
-    }
 
     [Fact]
     public void APickedCardUnpausesAndItsEffectLastsItsTime()
@@ -138,6 +140,7 @@ public class JobPlayerTests
         Assert.False(WeaponManager.Instance.canDoubleDamage);
 
         var enemy = ToCombatKeeping();
+        enemy.GetComponent<Pathfinding.AIPath>().canMove = false;
         Assert.True(WeaponManager.Instance.canDoubleDamage);
         float health = enemy.GetCurrentHealth();
         enemy.TakeDamage(5, 0, enemy.transform.position, Vector3.forward, 0);

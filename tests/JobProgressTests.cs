@@ -87,7 +87,7 @@ public class JobProgressTests
     }
 
     [Fact]
-    public void WorkerUpgradesLoadByIdAndAchievementsReachSteamOnlyWhenItRuns()
+    public void WorkerUpgradesLoadByIdAndSteamAchievementsAreSentOnlyWhileItRuns()
     {
         var dir = HostRun.NewDataDir();
         File.WriteAllText(Path.Combine(dir, "upgrades.json"), JsonUtility.ToJson(new UpgradeSaveData { allWorkersUpgrades = new System.Collections.Generic.List<WorkerUpgradeData> {
@@ -98,18 +98,25 @@ public class JobProgressTests
         Assert.False(digger.Single(u => u.upgradeId == "FastDig").isUnlocked);
         Assert.True(digger.Single(u => u.upgradeId == "StrongPick").isUnlocked);
 
+        // Two towers built earn NEW_ACHIEVEMENT_1_2 (ObjectPlacer -> AchievementsManager): sent only while Steam runs, once.
+        InProcess.Load(2);
+        Host.Wait(0.5f);
+        PhaseManager.Instance.SwitchPhase(PhaseManager.Phase.Preparing);
+        void BuildAt(int x) { foreach (var c in new[] { "key Alpha1", "mouse " + x + " 0 5", "click" }) Host.Command(c); }
         int stored = SteamUserStats.StoredCount;
-        AchievementsManager.Instance.UnlockSteamAchievement("NEW_ACHIEVEMENT_1_2");   // Steam off: nothing sent
+        BuildAt(-4); BuildAt(-2);
+        Assert.Equal(2, ObjectPlacer.Instance.placedObjects.Count);
         Assert.Equal(stored, SteamUserStats.StoredCount);
         SteamAPI.SetClientRunning(true);
         try
         {
             AchievementsManager.Instance.ResetAchievement("NEW_ACHIEVEMENT_1_2");
             stored = SteamUserStats.StoredCount;
-            AchievementsManager.Instance.UnlockSteamAchievement("NEW_ACHIEVEMENT_1_2");
-            AchievementsManager.Instance.UnlockSteamAchievement("NEW_ACHIEVEMENT_1_2");   // already unlocked: not stored again
+            BuildAt(0);
             SteamUserStats.GetAchievement("NEW_ACHIEVEMENT_1_2", out bool unlocked);
             Assert.True(unlocked);
+            BuildAt(2);                                                  // already unlocked: not stored again
+            Assert.Equal(4, ObjectPlacer.Instance.placedObjects.Count);
             Assert.Equal(stored + 1, SteamUserStats.StoredCount);
         }
         finally { SteamAPI.SetClientRunning(false); }

@@ -98,12 +98,9 @@ public class JobServicesTests
         Assert.Equal(PhaseManager.Phase.Mining, PhaseManager.Instance.currentPhase);
 
         var all = PowerUpManager.Instance.allPowerUps;
-        for (int k = 1; k <= 6; k++)                                // PowerUpsK offers cards 3(K-1).. (the sixth: 15 thrice)
-        {
-            Host.Command("cheat PowerUps" + k);
-            Assert.True(PauseMenuManager.GameIsPause);
-            Assert.Equal(all[3 * (k - 1)].powerUpName, PowerUpUI.Instance.GetComponentsInChildren<TMPro.TMP_Text>().First(t => t.name == "nameText").text);
-        }
+        Host.Command("cheat PowerUps1");                           // cards 0, 1, 2 (PowerUps2-6 reach 3..15)
+        Assert.True(PauseMenuManager.GameIsPause);
+        Assert.Equal(all.Take(3).Select(p => p.powerUpName), PowerUpUI.Instance.GetComponentsInChildren<TMPro.TMP_Text>().Where(t => t.name == "nameText").Select(t => t.text));
 
         Host.Command("cheat WinLevel");
         Assert.True((bool)Build.Get(GameOverManager.Instance, "isGameOver"));

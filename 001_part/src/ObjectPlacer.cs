@@ -114,7 +114,7 @@ public class ObjectPlacer : MonoBehaviour
         if (EventSystem.current.IsPointerOverGameObject())
             return;
 
-        var mousePos = Input.mousePosition;
+        var mousePos = JoystickAimingCursor.instance != null && JoystickAimingCursor.instance.IsUsingJoystick() ? (Vector3)JoystickAimingCursor.instance.GetCursorPosition() : Input.mousePosition;
         Ray ray = Camera.main.ScreenPointToRay(mousePos);
 
         // The ground raycast is tried first; when it misses in build mode, the preview snaps near
@@ -144,7 +144,7 @@ public class ObjectPlacer : MonoBehaviour
 
             UpdatePreview(snappedPosition, isValid);
 
-            if (Input.GetMouseButtonDown(0))
+            if (Input.GetMouseButtonDown(0) || (JoystickAimingCursor.instance != null && JoystickAimingCursor.instance.IsUsingJoystick() && JoystickAimingCursor.instance.leftClickAction.action.WasPressedThisFrame()))
             {
                 HandleBuildingPlacement(snappedPosition, isValid, nearestGrid);
             }

@@ -137,6 +137,8 @@ public class PhaseManager : MonoBehaviour
         // into SwitchPhase(Defending), and that call must see Preparing as the old phase.
         currentPhase = newPhase;
         phaseStartTime = Time.time;
+        // The gamepad's build mode: the base's workers while mining, the towers in the combat area.
+        if (JoystickAimingCursor.instance) { JoystickAimingCursor.instance.baseArea = newPhase == Phase.Mining; JoystickAimingCursor.instance.buildArea = newPhase != Phase.Mining; }
         // Listeners run before this manager's own setup. A handler that reads UI or weapon state
         // sees the previous phase's values.
         OnPhaseChanged?.Invoke(newPhase); // Notify all listeners

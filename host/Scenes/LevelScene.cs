@@ -12,11 +12,11 @@ public static class LevelScene
 {
     static int L(string layer) { return System.Math.Max(0, LayerMask.NameToLayer(layer)); }
 
-    // lives: the base's lives in this level (the next level, scene 4, gives 5).
+    // lives: the base's lives in this level (the next level, scene 4, gives 3).
     public static void Build(bool tutorial, int lives = 20)
     {
         Prefabs.Base.maxLives = lives;
-        Common.CameraAndEvents(true);
+        Common.CameraAndEvents(true).AddComponent<TopDownCameraController>();
         Common.Persistent();
 
         var ground = Obj("Ground", null, typeof(BoxCollider));
@@ -75,8 +75,21 @@ public static class LevelScene
         Obj("CollectorManager", m.transform, typeof(CollectorManager));
         Obj("GameTimer", m.transform, typeof(GameTimer));
         var cursor = Obj("CursorManager", m.transform, typeof(CursorManager)).GetComponent<CursorManager>();
-        Set(cursor, "cursors", new List<Sprite> { Sprite("CursorInteract"), Sprite("CursorAttack") });
-        Fill(Obj("JoystickAimingCursor", m.transform, typeof(JoystickAimingCursor)), true);
+        // The cursors (0 the default, 1 the aim, 2 over what can be used, CursorTypes.CanInteract), each of one colour.
+        Sprite Cursor(string n, Color c) { var s = Sprite(n); s.texture.SetPixels(System.Linq.Enumerable.ToArray(System.Linq.Enumerable.Repeat(c, 100 * 100))); return s; }
+        Set(cursor, "cursors", new List<Sprite> { Cursor("Cursor", Color.white), Cursor("CursorAim", new Color(1, 1, 0)), Cursor("CursorInteract", new Color(0, 1, 0)) });
+        // The gamepad cursor: its image and the build-mode prompt on the HUD; its actions bound to the gamepad (A clicks,
+        // B toggles build mode, X confirms the tower).
+        var pad = Obj("JoystickAimingCursor", m.transform, typeof(JoystickAimingCursor)).GetComponent<JoystickAimingCursor>();
+        foreach (var (f, b) in new[] { ("moveAction", "leftStick"), ("leftClickAction", "buttonSouth"), ("rightClickAction", "buttonEast"), ("SkipClickAction", "start"),
+            ("BuildingClickAction", "buttonWest"), ("AttackingClickAction", "rightTrigger"), ("PauseClickAction", "select") })
+            Set(pad, f, UnityEngine.InputSystem.InputActionReference.Create(new UnityEngine.InputSystem.InputAction(f, binding: "<Gamepad>/" + b)));
+        pad.canvas = canvas.GetComponent<Canvas>();
+        pad.customCursor = (RectTransform)Obj("GamepadCursor", canvas.transform, typeof(Image)).transform;
+        pad.buildPromptText = Obj("BuildPrompt", hud.transform, typeof(TextMeshProUGUI));
+        Fill(pad.gameObject, true);
+        Obj("JoystickBuildManager", m.transform, typeof(JoystickBuildManager));
+        Set(Obj("JoystickHoverManager", m.transform, typeof(JoystickHoverManager)).GetComponent<JoystickHoverManager>(), "hoverLayerMask", (LayerMask)LayerMask.GetMask("Building", "Block"));
         Fill(Obj("TooltipManager", m.transform, typeof(TooltipManager)), true);
         var wd = Obj("WeaponDiscoveryManager", m.transform, typeof(WeaponDiscoveryManager)).GetComponent<WeaponDiscoveryManager>();
         var drops = new List<GameObject>();
@@ -107,8 +120,6 @@ public static class LevelScene
         placer.towerIcons = new List<Sprite>(); placer.disabledTowerIcons = new List<Sprite>();
         foreach (var t in placer.towerPrefabs) { placer.towerIcons.Add(Sprite(t.name)); placer.disabledTowerIcons.Add(Sprite(t.name + "Off")); }
         placer.groundMask = LayerMask.GetMask("Ground");
-        var hover = Obj("HoverManager", m.transform, typeof(HoverManager)).GetComponent<HoverManager>();
-        Set(hover, "buildModeMask", (LayerMask)LayerMask.GetMask("Ground")); Set(hover, "interactModeMask", (LayerMask)LayerMask.GetMask("Building", "Block"));
         Obj("GambleUnitsHud", null, typeof(GambleUnitsHud));
         var grid = Obj("BuildGrid", null, typeof(GridManager)).GetComponent<GridManager>();
         grid.transform.position = new Vector3(-8, 0, 3);
@@ -141,6 +152,15 @@ public static class LevelScene
         wave.ropeGoblinSpawnPoints = portals.ToArray();
         Set(wave, "incomingWaveUIs", new List<WaveIconFollower>());
         Fill(wave.gameObject, true);
+        // A door on the right-hand path: a solid box, a trigger box round it that draws the enemies to it, the player blocker.
+        var door = Obj("PathDoor", null, typeof(BoxCollider), typeof(BoxCollider), typeof(AudioSource), typeof(pathDoor));
+        door.transform.position = new Vector3(3, 0, 9);
+        door.SetActive(!tutorial); // the level's, not the tutorial's
+        door.GetComponents<BoxCollider>()[0].size = new Vector3(2, 2, 0.5f);
+        door.GetComponents<BoxCollider>()[1].size = new Vector3(4, 2, 3); door.GetComponents<BoxCollider>()[1].isTrigger = true;
+        Anim(door, ("Idle", 1, null, 0), ("attack", 0.3f, null, 0), ("open", 0.5f, null, 0), ("destroy", 1, null, 0));
+        Set(door.GetComponent<pathDoor>(), "Health", 3f);
+        Set(door.GetComponent<pathDoor>(), "preventPlayerCollider", Obj("PlayerBlocker", door.transform, typeof(BoxCollider)).GetComponent<BoxCollider>());
         var paths = Obj("CustomPathManager", null, typeof(CustomPathManager)).GetComponent<CustomPathManager>();
         paths.spawners = portals; paths.seekers = new List<Seeker>();
         paths.footprintPrefab = grid.footprintPrefab;
@@ -245,17 +265,6 @@ public static class LevelScene
         Add("Stun", PowerUpCategory.Weapon, d => d.enableStun = true);
         Add("DiggerSpeed", PowerUpCategory.Worker, d => { d.enableDiggerSpeedBoost = true; d.workerSpeedBoostMultiplier = 1.5f; });
         Add("CollectorDiscount", PowerUpCategory.Worker, d => d.enableCollectorDiscount = true);
-        // The rest, so the list reaches the indices the tutorial (12) and the cheats panel (15) pick.
-        Add("Slow", PowerUpCategory.Weapon, d => d.enableSlow = true);
-        Add("DoubleAmmo", PowerUpCategory.Weapon, d => d.enableDoubleAmmo = true);
-        Add("Penetrating", PowerUpCategory.Weapon, d => d.enablePenetrating = true);
-        Add("DiggerDiscount", PowerUpCategory.Worker, d => d.enableDiggerDiscount = true);
-        Add("DiggingSpeed", PowerUpCategory.Worker, d => { d.enableDiggerDiggingSpeedBoost = true; d.workerSpeedBoostMultiplier = 1.5f; });
-        Add("CollectorSpeed", PowerUpCategory.Worker, d => { d.enableCollectorSpeedBoost = true; d.workerSpeedBoostMultiplier = 1.5f; });
-        Add("DepositMultiplier", PowerUpCategory.Worker, d => { d.enableCollectorDepositMultiplier = true; d.workerSpeedBoostMultiplier = 1.5f; });
-        Add("InstaDig", PowerUpCategory.MainCharacter, d => d.enableMaincharacterInstaDig = true);
-        Add("MiningTime", PowerUpCategory.MainCharacter, d => d.increaseMiningtime = true);
-        for (int w = 1; w < 4; w++) { int i = w; Add("Weapon" + i, PowerUpCategory.Weapon, d => d.weaponIndex = i); }
         return list;
     }
 }

@@ -127,7 +127,7 @@ public static class Prefabs
         Anim(p, ("Idle", 1, null, 0), ("Walk", 1, null, 0), ("Dig", 1, typeof(T) == typeof(Digger) ? "DigBlock" : null, 0.5f), ("Idle0", 1, null, 0), ("Idle1", 1, null, 0),
             ("Searching0", 2, "SearchDone", 1.9f), ("Searching1", 2, "SearchDone", 1.9f)).Bind("Digging", "Dig").Bind("haveTarget", "Walk"); // digging wins: a digger at its block has both
         for (int i = 0; i < children; i++) Child(p, "Mesh" + i, typeof(MeshRenderer)).SetActive(i == 0);
-        if (p.GetComponent<T>() is UnitBase u) { u.HeadPos = Child(p, "HeadPos"); u.HeadStunVFX = Prefab("StunVFX"); }
+        if (p.GetComponent<T>() is UnitBase u) { u.HeadPos = Child(p, "HeadPos"); u.HeadStunVFX = Prefab("StunVFX"); u.useOutline = true; }
         if (typeof(T) == typeof(Scout)) Scout(p);
         if (p.GetComponent<T>() is Digger d)
         {

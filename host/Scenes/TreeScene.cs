@@ -13,6 +13,7 @@ public static class TreeScene
         Common.CameraAndEvents(false);
         Common.Persistent();
         var canvas = Common.Canvas("TreeCanvas");
+        Fill(Obj("TooltipManager", null, typeof(TooltipManager)), true); // a power's description on hover
 
         var tm = Obj("TreesManager", canvas.transform, typeof(TreesManager)).GetComponent<TreesManager>();
         tm.genUiText = Obj("GemText", canvas.transform, typeof(Text)).GetComponent<Text>();

@@ -30,6 +30,7 @@ namespace UnityEngine
         static Input()
         {
             Engine.BeforeUpdate += Smooth;
+            Engine.BeforeUpdate += SendMouseEvents;
             Engine.EndOfFrame += ClearEdges;
         }
 
@@ -84,6 +85,20 @@ namespace UnityEngine
             }
         }
 
+        // Unity's mouse messages: the collider under the mouse (a ray from the main camera) gets OnMouseEnter when the
+        // mouse reaches it and OnMouseExit when it leaves.
+        static GameObject mouseOver;
+        static void SendMouseEvents()
+        {
+            RaycastHit hit;
+            var cam = Camera.main;
+            var now = cam != null && Physics.Raycast(cam.ScreenPointToRay(mousePos), out hit) ? hit.collider.gameObject : null;
+            if (now == mouseOver) return;
+            if (mouseOver != null) mouseOver.SendMessage("OnMouseExit", SendMessageOptions.DontRequireReceiver);
+            mouseOver = now;
+            if (now != null) now.SendMessage("OnMouseEnter", SendMessageOptions.DontRequireReceiver);
+        }
+
         // ---- Unity API ----
         public static bool GetKey(KeyCode key) { return held.Contains(key); }
         public static bool GetKeyDown(KeyCode key) { return down.Contains(key); }
@@ -117,8 +132,8 @@ namespace UnityEngine
             if (axisOverride.TryGetValue(axisName, out v)) return v;
             switch (axisName)
             {
-                case "Horizontal": return Dir(KeyCode.D, KeyCode.RightArrow) - Dir(KeyCode.A, KeyCode.LeftArrow);
-                case "Vertical": return Dir(KeyCode.W, KeyCode.UpArrow) - Dir(KeyCode.S, KeyCode.DownArrow);
+                case "Horizontal": return Pad(Dir(KeyCode.D, KeyCode.RightArrow) - Dir(KeyCode.A, KeyCode.LeftArrow), Stick().x);
+                case "Vertical": return Pad(Dir(KeyCode.W, KeyCode.UpArrow) - Dir(KeyCode.S, KeyCode.DownArrow), Stick().y);
                 case "Mouse X": return mouseDelta.x * 0.1f;
                 case "Mouse Y": return mouseDelta.y * 0.1f;
                 case "Mouse ScrollWheel": return scroll * 0.1f;
@@ -134,6 +149,9 @@ namespace UnityEngine
             return GetAxisRaw(axisName);
         }
         static float Dir(KeyCode a, KeyCode b) { return held.Contains(a) || held.Contains(b) ? 1f : 0f; }
+        // Unity's default Input Manager also maps "Horizontal"/"Vertical" to a joystick's X/Y axes: the stronger entry wins.
+        static float Pad(float keys, float stick) { return Math.Abs(stick) > Math.Abs(keys) ? stick : keys; }
+        static Vector2 Stick() { var g = InputSystem.Gamepad.current; return g != null ? (Vector2)g.Read("leftStick") : Vector2.zero; }
 
         static KeyCode[] ButtonKeys(string name)
         {
