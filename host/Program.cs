@@ -79,7 +79,7 @@ public static class Host
                 if (w.Length > 1) { EventSystem.Click(Ui(w[1], w.Length > 2 ? int.Parse(w[2]) : -1)); Frames(1); }
                 else MouseButton(0);
                 break;
-            case "button": MouseButton(int.Parse(w[1])); break;
+            case "button": if (EventSystem.PointedObject != null) EventSystem.Click(EventSystem.PointedObject, (PointerEventData.InputButton)int.Parse(w[1])); MouseButton(int.Parse(w[1])); break;
             case "cheat": foreach (var o in SRF.Service.SRServiceManager.GetService<SRDebugger.Internal.InternalOptionsRegistry>().Containers) o.GetType().GetMethod(w[1])?.Invoke(o, null); Frames(1); break;
             case "bars": ShowBars(); break;
             case "scroll": Input.SetScroll(F(1)); Frames(1); Input.SetScroll(0); break;

@@ -18,12 +18,12 @@ public class JobCameraTests
         HostRun.Play(dir, "click Start", "wait 6");
         var o = HostRun.Play(dir, "click Start", "wait 6", "camera", "hold W", "wait 1", "release W", "hold E", "wait 0.5", "release E",
             "scroll 20", "camera", "point TowerButton(Clone) 0", "wait 1",
-            "click WorkerButton(Clone) 0", "wait 3", "mouse -0.1 0.5 -1.9", "wait 0.5", "wait 60",
+            "click WorkerButton(Clone) 0", "wait 3", "mouse -0.1 0.5 -1.9", "wait 0.5", "cheat SwitchPhase",
             "stick 0 0.3", "stick 0 0", "pad buttonEast", "stick 1 0", "stick 0 0", "pad buttonWest", "pad buttonSouth", "wait 1").Replace("\r", "");
         var level = o.After("Level_Test_01");
-        Assert.Contains("[camera] at (0, 20, -15) turned 0 fov 60\n[camera] at (-17.6, 20, -13.3) turned 26 fov 50", level);
+        Assert.Contains("[camera] at (-17.6, 20, -13.3) turned 26 fov 50", level.After("[camera] at (0, 20, -15) turned 0 fov 60"));
         Assert.Contains("tooltipPrefab(Clone)/bodyText: Towers/junkTower GamePlay/tower", level);
-        Assert.Contains("[cursor] CursorInteract\n[cursor] Cursor", level.After("GoldText: 45"));
+        Assert.Contains("[cursor] Cursor\n", level.After("GoldText: 45").After("[cursor] CursorInteract"));
         var built = level.After("BuildPrompt: To Exit Build Mode Click On B").After("Next Tower: 1");
         Assert.Contains("Event Recorded: Towers", built);
         Assert.Contains("GoldText: 25", built);
@@ -67,9 +67,9 @@ public class JobCameraTests
         Host.Wait(0.1f);
         var aim = new Color(1, 1, 0);
         Assert.Equal(aim, CursorColour());
-        var prefab = WaveManager.Instance.Waves[0].enemies[0].enemyPrefab;
-        var a = Object.Instantiate(prefab, new Vector3(0, 0, 15), Quaternion.identity);
-        var b = Object.Instantiate(prefab, new Vector3(2, 0, 15), Quaternion.identity);
+        EnemyBase[] e;
+        for (int i = 0; (e = Object.FindObjectsOfType<EnemyBase>()).Length < 3 && i < 40; i++) Host.Wait(0.5f);   // the wave's goblins
+        EnemyBase a = e[0], b = e[1];
         Host.Wait(0.1f);
         a.TakeDamage(1e6f, 0, a.transform.position, Vector3.forward, 0, ObjectPlacer.Instance.towerPrefabs[0]);
         Host.Wait(0.04f);
@@ -78,6 +78,7 @@ public class JobCameraTests
         Host.Wait(0.04f);
         Assert.Equal(Color.red, CursorColour());
         Host.Wait(0.5f);
+        Assert.Equal(PhaseManager.Phase.Defending, PhaseManager.Instance.currentPhase);
         Assert.Equal(aim, CursorColour());
         PhaseManager.Instance.SwitchPhase(PhaseManager.Phase.Mining);
         Assert.Equal(Color.white, CursorColour());

@@ -113,20 +113,20 @@ public class JobPlayerTests
         InProcess.Load(2);
         Host.Command("click WorkerButton(Clone) 2"); Host.Wait(4);
         var guard = Object.FindObjectOfType<GuardUnit>();
-        Assert.NotNull(guard);
+        guard.transform.position = new Vector3(5, 0, -6);
+        Aim(guard.transform.position); Host.Command("button 0");
+        Assert.Equal(4, Object.FindObjectsOfType<Transform>().Count(t => t.name == "PatrolPoint(Clone)"));
+
         var enemy = ToCombatKeeping();
         enemy.transform.position = guard.transform.position + new Vector3(-4, 0, 0);
+        enemy.GetComponent<Pathfinding.AIPath>().canMove = false;
         float health = enemy.GetCurrentHealth();
         bool shot = false;
         for (int i = 0; i < 40 && !shot; i++) { Host.Wait(0.1f); shot = Object.FindObjectOfType<Guard_bullet>() != null; }
         Assert.True(shot);
         Host.Wait(2);
         Assert.True(enemy == null || enemy.GetCurrentHealth() < health);
-
-        Aim(guard.transform.position); Host.Command("button 0");
-        Assert.Equal(4, Object.FindObjectsOfType<Transform>().Count(t => t.name == "PatrolPoint(Clone)"));
     }
-
 
     [Fact]
     public void APickedCardUnpausesAndItsEffectLastsItsTime()
@@ -138,6 +138,7 @@ public class JobPlayerTests
         Assert.False(PauseMenuManager.GameIsPause);
         Assert.NotNull(Object.FindObjectOfType<PowerUpUIItem>());
         Assert.False(WeaponManager.Instance.canDoubleDamage);
+        Host.Wait(5);
 
         var enemy = ToCombatKeeping();
         enemy.GetComponent<Pathfinding.AIPath>().canMove = false;
@@ -145,7 +146,10 @@ public class JobPlayerTests
         float health = enemy.GetCurrentHealth();
         enemy.TakeDamage(5, 0, enemy.transform.position, Vector3.forward, 0);
         Assert.Equal(health - 10, enemy.GetCurrentHealth());
-        Host.Wait(15);
+        Host.Wait(5);
+        Assert.True(WeaponManager.Instance.canDoubleDamage);
+        Assert.NotNull(Object.FindObjectOfType<PowerUpUIItem>());
+        Host.Wait(10);
         Assert.False(WeaponManager.Instance.canDoubleDamage);
         Assert.Null(Object.FindObjectOfType<PowerUpUIItem>());
         health = enemy.GetCurrentHealth();

@@ -257,6 +257,7 @@ public static class LevelScene
         {
             var d = Asset<PowerUpData>(name);
             d.powerUpName = name; d.description = name; d.category = cat; d.mainIcon = Sprite(name); d.equippedIcon = Sprite(name);
+            d.startWithCombat = cat == PowerUpCategory.Weapon; // a weapon card's effect and its timer start with combat
             set(d);
             list.Add(d);
         }

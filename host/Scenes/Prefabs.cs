@@ -162,7 +162,9 @@ public static class Prefabs
         Anim(p, ("Idle", 1, null, 0), ("Walk", 1, null, 0), ("Shoot", 0.5f, "SpawnProjectile", 0.25f), ("Reload", 1, null, 0))
             .Bind("IsMoving", "Walk").Bind("IsShooting", "Shoot").Bind("IsReloading", "Reload");
         Set(p.GetComponent<GuardUnit>(), "firePoint", Child(p, "FirePoint").transform);
-        Set(p.GetComponent<GuardUnit>(), "bulletPrefab", Projectile("GuardBullet", typeof(Guard_bullet)));
+        var bullet = Projectile("GuardBullet", typeof(Guard_bullet));
+        Set(Set(bullet.GetComponent<Guard_bullet>(), "speed", 10f), "damage", 10f);
+        Set(p.GetComponent<GuardUnit>(), "bulletPrefab", bullet);
     }
 
     // A trap on the enemies' way: a trigger the spikes hit in, its charge bar and ready sign (TrapCarUIFollower: 0/0 the
