@@ -143,4 +143,17 @@ public class JobCameraTests
         Host.Wait(0.3f);
         Assert.False(tip.gameObject.activeSelf);
     }
+
+    // A right click on a worker card (RightClickButton) takes a queued worker back and refunds it; a left click on it queues one.
+    [Fact]
+    public void RightClickOnWorkerCardDequeuesLeftClickQueues()
+    {
+        InProcess.Load(2);
+        Host.Wait(0.5f);
+        var eco = EconomyManager.Instance;
+        Cmd("point WorkerButton(Clone) 0", "button 0", "button 0");
+        Assert.Equal(40, eco.GetMineralAmount("Gold"));
+        Cmd("button 1");
+        Assert.Equal(45, eco.GetMineralAmount("Gold"));
+    }
 }
