@@ -1,4 +1,5 @@
-// Loads a scene of the start inside the test process, on a fresh engine and a fresh data folder, for tests that look at the objects.
+// Loads a scene of the start inside the test process, on a fresh engine, input, random sequence and data folder, as a
+// new run of the start would, for tests that look at the objects.
 using System;
 using UnityEngine;
 
@@ -8,6 +9,9 @@ public static class InProcess
     {
         Environment.SetEnvironmentVariable("GAME_DATA_DIR", HostRun.NewDataDir());
         Engine.Reset();
+        UnityEngine.Random.InitState(0x5eed);
+        Input.ReleaseAll();
+        DG.Tweening.DOTween.KillAll();
         Host.Out = _ => { };
         Host.Start(scene);
     }
