@@ -98,9 +98,13 @@ public class JobServicesTests
         Assert.Equal(PhaseManager.Phase.Mining, PhaseManager.Instance.currentPhase);
 
         var all = PowerUpManager.Instance.allPowerUps;
-        Host.Command("cheat PowerUps1");                           // cards 0, 1, 2 (PowerUps2-6 reach 3..15)
-        Assert.True(PauseMenuManager.GameIsPause);
-        Assert.Equal(all.Take(3).Select(p => p.powerUpName), PowerUpUI.Instance.GetComponentsInChildren<TMPro.TMP_Text>().Where(t => t.name == "nameText").Select(t => t.text));
+        var offered = new[] { new[] { 0, 1, 2 }, new[] { 3, 4, 5 }, new[] { 6, 7, 8 }, new[] { 9, 10, 11 }, new[] { 12, 13, 14 }, new[] { 15, 15, 15 } };
+        for (int i = 0; i < offered.Length; i++)
+        {
+            Host.Command("cheat PowerUps" + (i + 1));
+            Assert.True(PauseMenuManager.GameIsPause);
+            Assert.Equal(offered[i].Select(c => all[c].powerUpName), PowerUpUI.Instance.GetComponentsInChildren<TMPro.TMP_Text>().Where(t => t.name == "nameText").Select(t => t.text));
+        }
 
         Host.Command("cheat WinLevel");
         Assert.True((bool)Build.Get(GameOverManager.Instance, "isGameOver"));

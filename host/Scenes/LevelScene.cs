@@ -266,6 +266,18 @@ public static class LevelScene
         Add("Stun", PowerUpCategory.Weapon, d => d.enableStun = true);
         Add("DiggerSpeed", PowerUpCategory.Worker, d => { d.enableDiggerSpeedBoost = true; d.workerSpeedBoostMultiplier = 1.5f; });
         Add("CollectorDiscount", PowerUpCategory.Worker, d => d.enableCollectorDiscount = true);
+        // The cheats panel offers cards 0 to 15.
+        Add("Slow", PowerUpCategory.Weapon, d => d.enableSlow = true);
+        Add("DoubleAmmo", PowerUpCategory.Weapon, d => d.enableDoubleAmmo = true);
+        Add("Penetrating", PowerUpCategory.Weapon, d => d.enablePenetrating = true);
+        Add("DiggerDiscount", PowerUpCategory.Worker, d => d.enableDiggerDiscount = true);
+        Add("DiggerDiggingSpeed", PowerUpCategory.Worker, d => { d.enableDiggerDiggingSpeedBoost = true; d.workerSpeedBoostMultiplier = 1.5f; });
+        Add("CollectorSpeed", PowerUpCategory.Worker, d => { d.enableCollectorSpeedBoost = true; d.workerSpeedBoostMultiplier = 1.5f; });
+        Add("CollectorDeposit", PowerUpCategory.Worker, d => d.enableCollectorDepositMultiplier = true);
+        Add("InstaDig", PowerUpCategory.MainCharacter, d => d.enableMaincharacterInstaDig = true);
+        Add("MiningTime", PowerUpCategory.MainCharacter, d => d.increaseMiningtime = true);
+        Add("AK47", PowerUpCategory.Weapon, d => d.weaponIndex = 1);
+        Add("RPG", PowerUpCategory.Weapon, d => d.weaponIndex = 3);
         return list;
     }
 }
