@@ -22,6 +22,18 @@ public class JobPlayerTests
         Assert.Contains("Double Damage effect expired", combat);
     }
 
+    [Fact]
+    public void AWeaponCardSwitchesToTheAK47WhichShootsAndKills()
+    {
+        var output = HostRun.PlayArgs(HostRun.NewDataDir(), "2", "cheat SwitchPhase", "wait 1", "click StartCombat(Clone)", "wait 7",
+            "mouse -4 0.5 12", "button 0", "wait 0.5", "cheat PowerUps5", "click Card2", "wait 0.5", "mouse -4 0.5 12",
+            "button 0", "wait 0.5", "button 0", "wait 0.5", "button 0", "wait 0.5", "button 0", "wait 2");
+        Assert.Contains("[screen] Ammo/AmmoText: 11", output);
+        var ak = output.After("[screen] Card2/nameText: AK47").After("[screen] Ammo/AmmoText: 30");
+        Assert.Contains("[screen] Ammo/AmmoText: 29", ak);
+        Assert.Contains("[screen] 0/GoldText: 55", ak);
+    }
+
     static EnemyBase ToCombat()
     {
         InProcess.Load(2);
