@@ -37,6 +37,11 @@ public class JobLevelTests
         Assert.Contains("[screen] 0/GoldText: 50", next);
         Assert.Contains("[screen] 3/PhaseTimerText: 58", next);
         Assert.DoesNotContain("[exception]", next);
+
+        // After a restart the menu offers Continue, which opens the level reached.
+        var again = HostRun.Play(dir, "wait 2", "click Continue", "wait 6");
+        Assert.Contains("[screen] Continue/Text: Continue", again);
+        Assert.Contains("action=Match Level_Test_02 Start", again.After("LoadingText: Loading..."));
     }
 
     [Fact]
