@@ -25,15 +25,17 @@ public class JobServicesTests
         var dir = HostRun.NewDataDir();
         HostRun.Play(dir, "click Start", "wait 6");             // the tutorial first
         var output = HostRun.Play(dir, "click Discord", "click Start", "wait 6", "key Space", "wait 2",
-            "click WorkerButton(Clone) 0", "mouse -5 1 -11", "button 0", "cheat Add1000Gold", "cheat SwitchPhase", "wait 1", "cheat WinLevel", "wait 1");
+            "click WorkerButton(Clone) 0", "mouse -5 1 -11", "button 0", "wait 10", "cheat Add1000Gold", "cheat SwitchPhase", "wait 1",
+            "key Alpha1", "mouse -4 0 5", "click", "cheat WinLevel", "wait 1");
         var signedIn = output.After("[App Steps] UGS connecting...").After("[UGS] Signed in anonymously").After("[Analytics] data collection started");
         Assert.Contains("[RemoteConfig] fetch answered", signedIn);
         var tagged = "[Analytics] event '{0}' sessionId=2 playerId=nonSteamUser";
         Assert.Contains("action=DiscordButton context=MainMenu", signedIn.After(string.Format(tagged, "Buttons")));
         var level = signedIn.After("action=Match Level_Test_01 Start");
         Assert.Contains("action=Queue Digger context=InGameHUD", level);
-        Assert.Contains("action=WorkerActivity type=BlockQueued", level);
-        Assert.Contains("GoldText: 1045", level);
+        Assert.Contains("action=BlocksMined", level.After("action=WorkerActivity type=BlockQueued"));
+        Assert.Contains("action=built type=junkTower upgradeLevel=0", level.After("action=PhaseCompleted phase=Mining"));
+        Assert.Contains("GoldText: 1035", level);
         Assert.Contains("action=LevelWin", level.After("action=PhaseCompleted phase=Mining"));
         Assert.DoesNotContain("dropped", output);
     }
