@@ -101,8 +101,8 @@ public static class Host
             buffer.GetData(bars);
             Out("[bars] " + d.material.name + ": " + d.instanceCount);
             for (int i = 0; i < bars.Length; i++)
-                Out(string.Format(CultureInfo.InvariantCulture, "[bar] {0} profile {1} health {2:0.##} transition {3:0.##} of {4} colour {5} at {6}",
-                    i, bars[i].profileID, bars[i].healthPercentage, bars[i].transitionPercentage, bars[i].maxHealth, (Color)bars[i].foregroundColor, d.matrices[i].GetColumn(3)));
+                Out(string.Format(CultureInfo.InvariantCulture, "[bar] {0} profile {1} health {2:0.##} transition {3:0.##} of {4} colour {5} at {6} scale {7}",
+                    i, bars[i].profileID, bars[i].healthPercentage, bars[i].transitionPercentage, bars[i].maxHealth, (Color)bars[i].foregroundColor, d.matrices[i].GetColumn(3), d.matrices[i].lossyScale));
         }
     }
 

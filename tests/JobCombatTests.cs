@@ -27,7 +27,7 @@ public class JobCombatTests
         Assert.True(lives[1] < 1f, "an enemy reached the base");
         Assert.Contains("[music] player music: Music_MiningPhase", wave2); // the cleared wave starts Mining again
         Assert.Contains("[screen] 3/PhaseTimerText: 58", wave2);
-        Assert.DoesNotContain("[exception]", wave2.Replace("[exception] ArgumentOutOfRangeException: Instances", ""));
+        Assert.DoesNotContain("[exception]", wave2);
     }
 
     static T Spawn<T>(Vector3 at) where T : EnemyBase
@@ -59,6 +59,22 @@ public class JobCombatTests
         Assert.Equal(gold + 8, EconomyManager.Instance.GetMineralAmount("Gold"));
         Assert.Equal(bars, Bars("MainCamera"));
         Assert.Equal(armourBars, Bars("HealthbarArmorController"));
+    }
+
+    [Fact]
+    public void ABlacksmithRepairsTheArmourOfOthersInItsRadiusOnly()
+    {
+        InProcess.Load(4);
+        var smith = Spawn<BlacksmithGoblin>(new Vector3(0, 0, 15)); // repairs 10 within 5 every 5 seconds
+        var near = Spawn<AngryEnemy>(new Vector3(2, 0, 15));
+        var far = Spawn<AngryEnemy>(new Vector3(-6, 0, 18));
+        foreach (var e in new EnemyBase[] { smith, near, far }) e.GetMyAIPath().canMove = false;
+        Host.Wait(4.5f);
+        Assert.Equal(10, near.currentArmor);
+        Host.Wait(0.5f);
+        Assert.Equal(20, near.currentArmor);
+        Assert.Equal(10, far.currentArmor);
+        Assert.Equal(10, smith.currentArmor);
     }
 
     [Fact]

@@ -16,6 +16,22 @@ public class JobHealthbarTests
         Assert.DoesNotContain("health 0.22 transition 0.22", later);
     }
 
+    // The next level: a cannon and an archer hurt the first wave (a transition), the blacksmith's repair overrides the
+    // AngryEnemies' armour-bar scale, and the dead enemies' bars are removed.
+    [Fact]
+    public void ALevelsEnemyBarsAreAddedHurtOverriddenAndRemoved()
+    {
+        var o = HostRun.PlayArgs(HostRun.NewDataDir(), "4", "wait 61", "key Alpha2", "mouse -3 0 12", "click", "key Alpha3", "mouse 0 0 12", "click",
+            "wait 1", "click StartCombat(Clone)", "wait 9", "bars", "wait 2", "bars", "wait 12", "bars");
+        var hurt = o.After("[bars] Health: 4");
+        Assert.Matches(@"\[bar\] \d profile 0 health 0\.\d+ transition 0\.\d+ of 40", hurt.Substring(0, hurt.IndexOf("[bars] Armor")));
+        var repaired = hurt.After("[bars] Health: 4").After("[bars] Armor: 3");
+        Assert.Matches(@"of 10 colour .* scale \(0\.04, 0\.00, 0\.04\)", repaired);
+        var cleared = repaired.After("[bars] Health: 1");
+        Assert.Contains("[bars] Armor: 0", cleared);
+        Assert.DoesNotContain("[exception]", o);
+    }
+
     static HealthbarController controller;
 
     static Transform[] Scene(int bars)

@@ -47,7 +47,7 @@ public class JobLevelTests
     [Fact]
     public void TheBaseRunningOutOfLivesLosesTheLevelAndUnlocksNothing()
     {
-        // Level 2 (build index 4) gives the base 3 lives: the first wave's three goblins take them all.
+        // Level 2 (build index 4) gives the base 3 lives: the first wave's three enemies take them all.
         var dir = HostRun.NewDataDir();
         var output = HostRun.PlayArgs(dir, "4", new[] { "look Fill" }.Concat(Wave).Concat(new[] { "look Fill" }).ToArray());
         var lost = output.After("[screen] Fill: 1").After("GamePlay/wave: 1/3");

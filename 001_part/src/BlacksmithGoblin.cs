@@ -53,6 +53,7 @@ public class BlacksmithGoblin : EnemyBase
                 {
                     continue;
                 }
+                enemy.BuffArmor(repairAmount);
             }
         }
         // Invoked by method name, so renaming Reset breaks the resume without any compile error.

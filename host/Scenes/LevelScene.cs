@@ -12,8 +12,8 @@ public static class LevelScene
 {
     static int L(string layer) { return System.Math.Max(0, LayerMask.NameToLayer(layer)); }
 
-    // lives: the base's lives in this level (the next level, scene 4, gives 3).
-    public static void Build(bool tutorial, int lives = 20)
+    // lives: the base's lives in this level (the next level, scene 4, gives 3); waves: its own waves, if not the first level's.
+    public static void Build(bool tutorial, int lives = 20, WaveData[] waves = null)
     {
         Prefabs.Base.maxLives = lives;
         Common.CameraAndEvents(true).AddComponent<TopDownCameraController>();
@@ -131,7 +131,7 @@ public static class LevelScene
 
         // Portals (tagged Spawner) at the far side; the enemies walk to the base at the origin.
         var wave = Obj("WaveManager", null, typeof(WaveManager)).GetComponent<WaveManager>();
-        wave.Waves = Prefabs.Waves;
+        wave.Waves = waves ?? Prefabs.Waves;
         wave.autoStartNextWave = false; // each wave starts with its Defending phase
         Prefabs.EnemyDatabases(wave);
         var groups = new List<WaveManager.SpawnPointGroup>();

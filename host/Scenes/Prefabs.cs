@@ -346,6 +346,17 @@ public static class Prefabs
         return w.ToArray();
     });
 
+    // The next level's waves open with a BlacksmithGoblin and two armoured AngryEnemies close behind, whose armour it repairs.
+    public static WaveData[] Level2Waves => Once("level2waves", () =>
+    {
+        var blacksmith = Enemy<BlacksmithGoblin>("BlacksmithGoblin", 40, 2, 10, 10);
+        ((BlacksmithGoblin)blacksmith).goblinLayer = LayerMask.GetMask("Enemy");
+        var first = Asset<WaveData>("Level2Wave1");
+        first.enemies = new[] { new EnemySpawnData { enemyPrefab = blacksmith, count = 1, spawnDelay = 1, spawnInterval = 0, fixedPortalIndex = 0 },
+                                new EnemySpawnData { enemyPrefab = Enemy<AngryEnemy>("AngryEnemy", 80, 1.8f, 8, 10), count = 2, spawnDelay = 0.5f, spawnInterval = 1, fixedPortalIndex = 0 } };
+        return new[] { first, Waves[1], Waves[2] };
+    });
+
     // The icons and names of the enemy kinds, in EnemyTypeIndexMap's order.
     public static void EnemyDatabases(WaveManager wave)
     {

@@ -22,7 +22,7 @@ public static class Scenes
             case 1: LevelScene.Build(true); break;
             case 2: LevelScene.Build(false); break;
             case 3: TreeScene.Build(); break;
-            case 4: LevelScene.Build(false, 3); break;
+            case 4: LevelScene.Build(false, 3, Prefabs.Level2Waves); break;
             case 5: StoryScene.Build(); break;
         }
     }
