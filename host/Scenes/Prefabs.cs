@@ -8,7 +8,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using static Build;
 
-public static class Prefabs
+public static partial class Prefabs
 {
     static readonly Dictionary<string, object> made = new Dictionary<string, object>();
     static T Once<T>(string key, Func<T> make) where T : class
