@@ -82,6 +82,17 @@ public class JobPlayerTests
         var enemy = ToCombat();
         var manager = WeaponManager.Instance;
         var drop = WeaponDiscoveryManager.Instance.weaponDropPrefabs.First(d => d.GetComponent<WeaponPickupDrop>().weaponIndexInManager == 1);
+        // A worker walking over a drop leaves it lying: only the player (MainCharacter) picks it up.
+        var errors = 0;
+        Application.LogCallback count = (m, s, t) => { if (t == LogType.Exception) errors++; };
+        Application.logMessageReceived += count;
+        var worker = Object.Instantiate(CollectorBase.Instance.workers[0].prefab[0], new Vector3(8, 0, -8), Quaternion.identity);
+        var left = Object.Instantiate(drop, worker.transform.position, Quaternion.identity);
+        Host.Wait(0.2f);
+        Application.logMessageReceived -= count;
+        Assert.Equal(0, errors);
+        Assert.True(left != null);
+        Assert.Equal("Pistol", manager.GetCurrentWeapon().weaponName);
         var picked = Object.Instantiate(drop, PlayerController.Instance.transform.position, Quaternion.identity);
         Host.Wait(0.2f);
         Assert.True(picked == null);
