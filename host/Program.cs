@@ -83,7 +83,7 @@ public static class Host
             case "cheat": foreach (var o in SRF.Service.SRServiceManager.GetService<SRDebugger.Internal.InternalOptionsRegistry>().Containers) o.GetType().GetMethod(w[1])?.Invoke(o, null); Frames(1); break;
             case "bars": ShowBars(); break;
             case "scroll": Input.SetScroll(F(1)); Frames(1); Input.SetScroll(0); break;
-            case "look": { var g = Ui(w[1]); var s = g?.GetComponent<UnityEngine.UI.Slider>(); var d = g?.GetComponent<TMP_Dropdown>(); Out("[screen] " + w[1] + ": " + (s != null ? s.value.ToString(CultureInfo.InvariantCulture) : d != null && d.options.Count > 0 ? d.options[d.value].text : g?.GetComponent<UnityEngine.UI.Image>() is UnityEngine.UI.Image im ? im.fillAmount.ToString(CultureInfo.InvariantCulture) : "")); Frames(1); } break;
+            case "look": Look(string.Join(" ", w, 1, w.Length - 1)); Frames(1); break;
             case "set": { var g = Ui(w[1]); var s = g?.GetComponent<UnityEngine.UI.Slider>(); if (s != null) s.value = F(2); else if (g?.GetComponent<TMP_Dropdown>() is TMP_Dropdown d) d.value = (int)F(2); Frames(1); } break;
             default: Out(Help); break;
         }
@@ -106,6 +106,30 @@ public static class Host
         }
     }
 
+    // Reads a slider's value, a dropdown's chosen option or a filled image's fill, and a scale other than 1, off a UI
+    // element; else a scene object's state (by name or parent/name, hidden ones too): shown or hidden, where it stands,
+    // its scale and the sound it plays.
+    static void Look(string name)
+    {
+        string V(Vector3 v) => string.Format(CultureInfo.InvariantCulture, "({0:0.##}, {1:0.##}, {2:0.##})", v.x, v.y, v.z);
+        var g = Ui(name, -1, true);
+        if (g != null)
+        {
+            var s = g.GetComponent<UnityEngine.UI.Slider>(); var d = g.GetComponent<TMP_Dropdown>();
+            Out("[screen] " + name + ": " + (s != null ? s.value.ToString(CultureInfo.InvariantCulture) : d != null && d.options.Count > 0 ? d.options[d.value].text : g.GetComponent<UnityEngine.UI.Image>() is UnityEngine.UI.Image im ? im.fillAmount.ToString(CultureInfo.InvariantCulture) : "")
+                + (g.transform.localScale != Vector3.one ? " scale " + g.transform.localScale.x.ToString("0.##", CultureInfo.InvariantCulture) : ""));
+            return;
+        }
+        foreach (var t in UnityEngine.Object.FindObjectsOfType<Transform>(true))
+            if (t.name == name || t.parent != null && t.parent.name + "/" + t.name == name)
+            {
+                var a = t.GetComponent<AudioSource>();
+                Out("[look] " + name + ": " + (t.gameObject.activeInHierarchy ? "shown" : "hidden") + " at " + V(t.position) + " scale " + V(t.localScale) + (a != null && a.isPlaying ? " sound " + a.clip.name : ""));
+                return;
+            }
+        Out("no object named " + name);
+    }
+
     static KeyCode Key(string name) => (KeyCode)Enum.Parse(typeof(KeyCode), name, true);
 
     static void Press(KeyCode k)
@@ -121,13 +145,13 @@ public static class Host
     }
 
     // An active UI element by name; the last one made wins, as the one drawn on top (or the nth made, from 0, of those so named).
-    static GameObject Ui(string name, int nth = -1)
+    static GameObject Ui(string name, int nth = -1, bool quiet = false)
     {
         GameObject found = null;
         int seen = 0;
         foreach (var t in UnityEngine.Object.FindObjectsOfType<RectTransform>())
             if (t.name == name && (nth < 0 || seen++ <= nth)) found = t.gameObject;
-        if (found == null) Out("no UI element named " + name);
+        if (found == null && !quiet) Out("no UI element named " + name);
         return found;
     }
 

@@ -64,7 +64,7 @@ public static class Common
         return b;
     }
 
-    // The scene loader (fade image, loading group with progress bar and text), analytics and achievements.
+    // The scene loader (fade image, loading group with progress bar, text, and the tips), analytics and achievements.
     public static void Persistent()
     {
         if (SceneLoader.Instance == null)
@@ -76,6 +76,7 @@ public static class Common
             loader.loadingScreenGroup = group.GetComponent<CanvasGroup>();
             loader.progressBar = Obj("ProgressBar", group.transform, typeof(Slider)).GetComponent<Slider>();
             loader.loadingText = Obj("LoadingText", group.transform, typeof(TextMeshProUGUI)).GetComponent<TextMeshProUGUI>();
+            Prefabs.LoadingTips(group);
         }
         if (UnityAnalyticsManager.Instance == null) Fill(Obj("Analytics", null, typeof(UnityAnalyticsManager)), true);
         if (AchievementManager.Instance == null)

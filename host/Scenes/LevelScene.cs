@@ -124,8 +124,8 @@ public static class LevelScene
         var grid = Obj("BuildGrid", null, typeof(GridManager)).GetComponent<GridManager>();
         grid.transform.position = new Vector3(-8, 0, 3);
         grid.width = 16; grid.height = 10;
-        var tile = Prefab("Tile", typeof(MeshRenderer));
-        grid.gridTilePrefab = tile;
+        grid.gridTilePrefab = Prefabs.GridTile;
+        Obj("LevelIntroManager", m.transform, typeof(LevelIntroManager));
         grid.footprintPrefab = Prefab("Footprint", typeof(MeshRenderer));
         grid.gambleTowerArea = Obj("GambleTowerArea", null);
 
@@ -166,6 +166,7 @@ public static class LevelScene
         paths.footprintPrefab = grid.footprintPrefab;
 
         Mining(tutorial);
+        Prefabs.LevelPieces();
         if (tutorial) TutorialScene.Add(canvas);
         foreach (var root in new GameObject[] { m, level.gameObject }) Fill(root);
     }

@@ -32,6 +32,7 @@ public static class MenuScene
         {
             var b = Common.Button(buttons, name);
             b.onClick.AddListener(() => act());
+            b.gameObject.AddComponent<MainMenuUIButton>(); // hover and click: scale and sound (with its UIHoverAction)
             if (name == "Continue") { Set(mm, "contiuneButton", b.gameObject); Set(mm, "continurButtno", b); b.gameObject.SetActive(false); }
             if (name == "Discord") Set(mm, "discordButton", b.transform);
         }
