@@ -1,5 +1,5 @@
 // Job 7: a level runs (Mining → Preparing → Defending and back), the HUD follows it, the base's lives end it in a loss,
-// clearing the last wave ends it in a win that unlocks and saves towers and offers the next level.
+// clearing the last wave ends it in a win that unlocks and saves towers and offers the next level; the scene pieces act.
 using System.IO;
 using System.Linq;
 using UnityEngine;
@@ -42,6 +42,31 @@ public class JobLevelTests
         var again = HostRun.Play(dir, "wait 2", "click Continue", "wait 6");
         Assert.Contains("[screen] Continue/Text: Continue", again);
         Assert.Contains("action=Match Level_Test_02 Start", again.After("LoadingText: Loading..."));
+    }
+
+    // The scene pieces (issue 24): the menu buttons' hover and click, the loading screen's tips; the grid's tiles drop in
+    // and light up, and again in build mode; an object shown in the Defending phase; a platform raised at wave 3's Preparing.
+    [Fact]
+    public void ScenePiecesActTheirPartsInTheMenuTheLoaderAndTheLevel()
+    {
+        var menu = HostRun.Play(HostRun.NewDataDir(), "wait 2", "point Options", "wait 0.5", "look Options", "look 3D_SFX_UI_Hover",
+            "click Options", "look 3D_SFX_UI_Click", "wait 0.5", "look Options", "click CloseOptions", "click Start", "wait 6");
+        var clicked = menu.After("[screen] Options: 1 scale 1.2").After("3D_SFX_UI_Hover: shown").After("3D_SFX_UI_Click: shown");
+        Assert.StartsWith(" at (0, 0, 0) scale (1, 1, 1) sound UI_Click\n[screen] Options: 1\n", clicked.Replace("\r", ""));
+        Assert.Contains("[screen] LoadingScreen/Tip: Tip 2", clicked.After("LoadingText: Loading..."));
+        Assert.DoesNotContain("[exception]", menu);
+
+        const string tile = "[look] Tile: 7, 12", here = tile + "/BuildHere: ";
+        var o = HostRun.PlayArgs(HostRun.NewDataDir(), "2", "look Tile: 7, 12", "look Tile: 7, 12/BuildHere", "wait 1", "look Tile: 7, 12",
+            "look Tile: 7, 12/BuildHere", "wait 1.5", "look Tile: 7, 12/BuildHere", "look Barricade",
+            "cheat SwitchPhase", "key Alpha1", "wait 0.5", "look Tile: 7, 12/BuildHere", "button 1", "wait 1", "look Tile: 7, 12/BuildHere",
+            "look Barricade", "click StartCombat(Clone)", "look Barricade", "wait 40", "look Barricade", "cheat SwitchPhase", "look Platform",
+            "click StartCombat(Clone)", "wait 40", "cheat SwitchPhase", "wait 1.5", "look Platform");
+        var intro = o.After(tile + ": shown at (7, 4.").After(here + "hidden").After(tile + ": shown at (7, 0, 12) scale (1, 1, 1)");
+        var build = intro.After(here + "shown").After(here + "hidden").After(here + "shown").After(here + "hidden");
+        var phases = build.After("Barricade: hidden").After("Barricade: shown").After("Barricade: hidden");
+        Assert.Contains("[look] Platform: shown at (16, 10, 0)", phases.After("[look] Platform: shown at (16, 0, 0)"));
+        Assert.DoesNotContain("[exception]", o);
     }
 
     [Fact]
