@@ -26,7 +26,7 @@ public static class Program
 
 public static class Host
 {
-    public const string Help = "commands: wait <seconds> | key <KeyCode> | hold <KeyCode> | release <KeyCode> | mouse <x> <y> <z> | point <UI name> [<n>] | stick <x> <y> | pad <button> | camera | click [<UI name> [<n>]] | button <0|1|2> | scroll <delta> | set <UI name> <value> | cheat <SROptions method> | look <UI name> | bars | quit";
+    public const string Help = "commands: wait <seconds> | key <KeyCode> | hold <KeyCode> | release <KeyCode> | mouse <x> <y> <z> | point <UI name> [<n>] | stick <x> <y> | pad <button> | camera | click [<UI name> [<n>]] | button <0|1|2> | scroll <delta> | set <UI name> <value> | cheat <SROptions method> | look <name> | bars | quit";
     static readonly Dictionary<int, string> shown = new Dictionary<int, string>();
     public static Action<string> Out = Console.WriteLine;
 
