@@ -257,20 +257,20 @@ public static partial class Prefabs
         });
     }
 
-    // ---- towers: the unlocked starters (TowerUnlockSystem), then the gamble and sniper towers ----
-    public static List<TurretBase> Towers => Once("towers", () => new List<TurretBase>
+    // ---- towers: the unlocked starters (TowerUnlockSystem), then the gamble and sniper towers, then the other kinds ----
+    public static List<TurretBase> Towers => Once("towers", () => MoreTowers(new List<TurretBase>
     {
         Tower<JunkTower>("junkTower", 10, 0, 5, 1f, 5, 20),
-        Tower<CanonTower>("canonTower", 20, 0, 6, 1.5f, 10, 10),
+        Tower<CanonTower>("canonTower", 20, 0, 6, 1.5f, 10, 10, CanonParts),
         Tower<ArcherTower>("guardDwarfTower", 15, 0, 7, 0.8f, 6, 20),
-        Tower<sniperTower>("sniperTower", 30, 2, 12, 2.5f, 25, 5),
+        Tower<sniperTower>("sniperTower", 30, 2, 12, 2.5f, 25, 5, SniperParts),
         Tower<GambleTower>("gambleTower", 20, 0, 4, 1f, 0, 1),
-    });
+    }));
 
     // A tower: stats asset, collider on the Building layer tagged Tower, muzzle, and an Animator whose Attack clip calls
     // onAttack (applyAnimation → TurretBase.DoAttack); the gamble tower's Even/Odd bet runs 10 s to Done, whose Win clips pay
-    // out (GiveGold, GiveTechParts) and, as the Lose clips, end it (FinishAnim).
-    static TurretBase Tower<T>(string name, int gold, int tech, float range, float cooldown, int damage, int ammo) where T : TurretBase
+    // out (GiveGold, GiveTechParts) and, as the Lose clips, end it (FinishAnim). parts adds what a kind's own code reads.
+    static TurretBase Tower<T>(string name, int gold, int tech, float range, float cooldown, int damage, int ammo, Action<GameObject, T> parts = null) where T : TurretBase
     {
         var p = Prefab(name, typeof(BoxCollider), typeof(T), typeof(TurretUpgradeHandler), typeof(applyAnimation));
         p.tag = "Tower"; p.layer = L("Building");
@@ -296,6 +296,7 @@ public static partial class Prefabs
             try { Set(t, f, typeof(T) == typeof(CanonTower) ? Projectile("Bomb", typeof(BombProjectile)) : Projectile("Bullet")); } catch (MissingFieldException) { }
         if (typeof(T) == typeof(JunkTower)) { Set(t, "ammoUIPrefab", AmmoUI); Set(t, "brokenPS", Child(p, "BrokenPS", typeof(ParticleSystem)).GetComponent<ParticleSystem>()); }
         Set(t, "particlePrefab", Once("upgradeps", () => Prefab("UpgradeParticles", typeof(ParticleSystem)).GetComponent<ParticleSystem>()));
+        parts?.Invoke(p, t);
         p.GetComponent<Outline>().enabled = false; // lit by the hover manager
         Fill(p);
         return t;
