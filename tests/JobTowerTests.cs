@@ -1,4 +1,6 @@
 using System.Collections.Generic;
+using System.Text.RegularExpressions;
+using System.Threading.Tasks;
 using TMPro;
 using UnityEngine;
 using Xunit;
@@ -29,6 +31,38 @@ public class JobTowerTests
         var bet = special.After("GoldText: 975").After("set tower to gamble: canonTower(Clone)");
         Assert.Contains("combact phase done check", bet);
         Assert.DoesNotContain("exception", o);
+    }
+
+    // Each of the eighteen kinds in a level of its own, next to the first wave's path: built from its button (the gamble
+    // tower as a bet on a junk tower), its three specials bought, then in the wave it hurts an enemy (a bar falls or a
+    // kill pays gold) or hinders it (the decoy's lure; the charging bomb, charged by a canon's bomb, blasts).
+    [Fact]
+    public void EveryKindIsBuiltUpgradedAndFights()
+    {
+        var outputs = new string[18];
+        Parallel.For(0, 18, new ParallelOptions { MaxDegreeOfParallelism = 3 }, k =>
+        {
+            var c = new List<string> { "cheat SwitchPhase", "cheat Add1000Gold", "cheat Add1000TechPart", "cheat UnLockAllTowers" };
+            if (k == 4) c.AddRange(new[] { "key Alpha1", "mouse -4 0 8", "click", "button 1", "click TowerButton(Clone) 4", "mouse 6 0 12", "mouse -4 0 8", "click", "mouse -3 0 7", "click", "button 1" });
+            else
+            {
+                if (k == 8) c.AddRange(new[] { "key Alpha2", "mouse -4 0 5", "click", "button 1" });
+                c.AddRange(new[] { $"click TowerButton(Clone) {k}", "mouse -3 0 7", "click", "button 1" });
+                for (int i = 0; i < 3; i++) c.AddRange(new[] { "mouse 6 0 12", "mouse -3 0 7", "click", "click Special" + i });
+            }
+            c.AddRange(new[] { "click StartCombat(Clone)", "wait 15", "bars" });
+            outputs[k] = HostRun.PlayArgs(HostRun.NewDataDir(), "2", c.ToArray());
+        });
+        for (int k = 0; k < 18; k++)
+        {
+            var o = outputs[k];
+            Assert.DoesNotContain("[exception]", o);
+            if (k != 4) Assert.Contains("Turret upgraded to level: 3", o);
+            var combat = o.After("Seeker switched to graph: Combat");
+            var effect = k == 4 ? "set tower to gamble: junkTower" : k == 8 ? "Bomb Exploded!" : k == 9 ? "Target Change!"
+                : @"health 0\.\d+ transition [\d.]+ of 30|transition 0\.\d+ of 30|GoldText";
+            Assert.True(Regex.IsMatch(k == 4 ? o : combat, effect), "tower " + k);
+        }
     }
 
     static void Cmd(params string[] commands) { foreach (var c in commands) Host.Command(c); }

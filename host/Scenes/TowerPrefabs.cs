@@ -73,11 +73,11 @@ public static partial class Prefabs
         Volley(p, "ShootBarrel");
     }
 
-    // Charged on the Bombg layer by the explosions around it, at a charge its bombs reach in a few blasts.
+    // Charged on the Bombg layer by the explosions around it, full after one blast nearby.
     static void ChargingParts(GameObject p, ChargingBombgTower t)
     {
         p.layer = L("Bombg");
-        t.maxCharge = 10;
+        t.maxCharge = 5;
     }
 
     // Activate plays the particles; Done smokes, drops a diamond lure, lets the lured enemies go and resets to Nothing.
