@@ -138,6 +138,7 @@ public static partial class Prefabs
         t.projectilePrefab = bomb;
     }
 
+    // A blade that flies from one of the nearest enemies to the next.
     static void SawParts(GameObject p, SawbladeTower t) { t.projectilePrefab = Projectile("Sawblade", typeof(SawProjectile)); }
 
     // Chains lightning (AoE), a blank trail flying to each enemy hit.
@@ -147,6 +148,7 @@ public static partial class Prefabs
         t.electricTrailPrefab = Prefab("ElectricTrail", typeof(ParticleSystem));
     }
 
+    // Shoots a plain arrow (the field's name as written).
     static void BowParts(GameObject p, bowTower t) { t.projectoleObject = Projectile("Arrow"); }
 
     // A turning wheel with its own Animator; a main shot that fans pellets.
@@ -159,7 +161,7 @@ public static partial class Prefabs
         t.projectoleObject = shot;
     }
 
-    // Lobs mines; its first special's reload.
+    // Lobs mines (the field's name as written); its first special's reload.
     static void MineParts(GameObject p, MineTower t)
     {
         t.ProjecitleObject = Projectile("Mine", typeof(MineProjectie));
