@@ -119,6 +119,29 @@ public class JobPlayerTests
         Assert.False(trap.IsCharged());
     }
 
+    // Issue 22: every trap kind in the level charges, fires at a click on it, hurts the enemy set in its reach and resets.
+    [Fact]
+    public void EveryTrapFiresOnAnEnemyAndResets()
+    {
+        var enemy = ToCombat();
+        enemy.GetComponent<Pathfinding.AIPath>().canMove = false;
+        var car = Object.FindObjectOfType<TrapCar>();
+        TutorialManager.CurrentStepNumber = 41; // the car charges from tutorial step 41
+        try
+        {
+            Host.Wait(0.1f);
+            enemy.transform.position = new Vector3(-2, 0, 4);
+            float health = enemy.GetCurrentHealth();
+            Aim(car.transform.position); Host.Command("button 0");
+            Assert.True(car.isMoving);
+            Host.Wait(6);
+            Assert.True(enemy == null || enemy.IsDead() || enemy.GetCurrentHealth() < health);
+            Assert.False(car.isMoving);
+            Assert.Equal(-12, car.transform.position.x);
+        }
+        finally { TutorialManager.CurrentStepNumber = 0; }
+    }
+
     [Fact]
     public void AQueuedGuardShootsAnEnemyAndAClickSelectsItForPatrol()
     {

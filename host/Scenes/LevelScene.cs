@@ -48,10 +48,7 @@ public static class LevelScene
         pp.position = new Vector3(0, 0, -3);
         Set(level, "playerPosition", pp);
         Set(level, "audioManager", Prefabs.Audio);
-        var trapAt = Obj("TrapPosition", level.transform).transform;
-        trapAt.position = new Vector3(-3, 0, 9);
-        Set(level, "trapPrefab", new List<GameObject> { Prefabs.SpikeTrap });
-        Set(level, "traprPosition", new List<Transform> { trapAt });
+        Prefabs.Traps(level, tutorial);
 
         var phase = Obj("PhaseManager", m.transform, typeof(PhaseManager)).GetComponent<PhaseManager>();
         Set(phase, "miningPhaseColor", new Color(1f, 0.8f, 0.2f));
