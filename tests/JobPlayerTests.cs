@@ -119,27 +119,51 @@ public class JobPlayerTests
         Assert.False(trap.IsCharged());
     }
 
-    // Issue 22: every trap kind in the level charges, fires at a click on it, hurts the enemy set in its reach and resets.
+    // Issue 22: each trap kind in the level, charged, fires at a click on it, hurts the enemy standing in its reach and
+    // resets; the trap car charges from tutorial step 41, as TutorialManager counts it.
     [Fact]
     public void EveryTrapFiresOnAnEnemyAndResets()
     {
-        var enemy = ToCombat();
-        enemy.GetComponent<Pathfinding.AIPath>().canMove = false;
-        var car = Object.FindObjectOfType<TrapCar>();
-        TutorialManager.CurrentStepNumber = 41; // the car charges from tutorial step 41
+        ToCombat();
+        for (int i = 0; i < 20 && Object.FindObjectsOfType<EnemyBase>().Length < 3; i++) Host.Wait(0.5f);
+        foreach (var e in Object.FindObjectsOfType<EnemyBase>()) { e.GetComponent<Pathfinding.AIPath>().canMove = false; e.transform.position = new Vector3(0, 0, 14); }
+        var exceptions = new System.Collections.Generic.List<string>();
+        System.Action<LogType, string> log = (t, m) => { if (t == LogType.Exception) exceptions.Add(m); };
+        Engine.LogMessage += log;
+        TutorialManager.CurrentStepNumber = 41;
         try
         {
-            Host.Wait(0.1f);
-            enemy.transform.position = new Vector3(-2, 0, 4);
-            float health = enemy.GetCurrentHealth();
-            Aim(car.transform.position); Host.Command("button 0");
-            Assert.True(car.isMoving);
-            Host.Wait(6);
-            Assert.True(enemy == null || enemy.IsDead() || enemy.GetCurrentHealth() < health);
-            Assert.False(car.isMoving);
-            Assert.Equal(-12, car.transform.position.x);
+            foreach (var (kind, x, z) in new (System.Type, float, float)[] { (typeof(ExplosiveTrap), -4, 13), (typeof(Octopus), 5, 15),
+                (typeof(shipTrap), -4, 12), (typeof(SwingTrap), 2, 6), (typeof(spikeTrap), -3, 9), (typeof(TrapCar), -2, 4) })
+            {
+                var trap = (MonoBehaviour)Object.FindObjectOfType(kind);
+                var enemy = Object.FindObjectsOfType<EnemyBase>().First(e => !e.IsDead());
+                enemy.transform.position = new Vector3(x, 0, z);
+                float health = enemy.GetCurrentHealth();
+                var car = trap as TrapCar;
+                Assert.True(car != null || ((TrapBase)trap).IsCharged(), kind.Name);
+                Aim(trap.transform.position); Host.Command("button 0");
+                Assert.True(car != null ? car.isMoving : ((TrapBase)trap).onAction, kind.Name);
+                Host.Wait(car != null ? 6 : 3.5f);
+                Assert.True(enemy == null || enemy.IsDead() || enemy.GetCurrentHealth() < health, kind.Name);
+                Assert.True(car != null ? !car.isMoving && car.transform.position.x == -12 : !((TrapBase)trap).IsCharged(), kind.Name);
+            }
+            Assert.Empty(exceptions);
         }
-        finally { TutorialManager.CurrentStepNumber = 0; }
+        finally { TutorialManager.CurrentStepNumber = 0; Engine.LogMessage -= log; }
+    }
+
+    // The swing trap's blade finds its trap above it, not at the scene root (the level spawns its traps under LevelManager).
+    [Fact]
+    public void TheSwingBladeHitsUnderTheLevelManager()
+    {
+        var enemy = ToCombat();
+        enemy.GetComponent<Pathfinding.AIPath>().canMove = false;
+        var blade = Object.FindObjectOfType<swingingAction>();
+        Assert.NotNull(blade.GetComponentInParent<LevelManager>());
+        enemy.transform.position = blade.transform.position;
+        Host.Wait(0.1f);
+        Assert.True(enemy == null || enemy.IsDead());
     }
 
     [Fact]

@@ -3,9 +3,9 @@ using UnityEngine;
 public class swingingAction : MonoBehaviour
 {
     /// <summary>
-    /// Looked up on the root object on every access, not cached.
+    /// Looked up on the trap above the blade on every access, not cached.
     /// </summary>
-    SwingTrap swing => gameObject.transform.root.gameObject.GetComponent<SwingTrap>();
+    SwingTrap swing => GetComponentInParent<SwingTrap>();
     private void OnTriggerEnter(Collider other)
     {
         if (other.gameObject.CompareTag("Enemy"))

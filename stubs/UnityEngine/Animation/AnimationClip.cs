@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine's AnimationClip, AnimationEvent and RuntimeAnimatorController (Unity engine, not available here): placeholder clips with a length, a loop flag and events.
+// Stand-in for UnityEngine's AnimationClip, AnimationEvent and RuntimeAnimatorController (Unity engine, not available here): placeholder clips with a length, a loop flag, events and rotation curves.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -26,6 +26,24 @@ namespace UnityEngine
             set { m_Events.Clear(); if (value != null) m_Events.AddRange(value); m_Events.Sort((a, b) => a.time.CompareTo(b.time)); }
         }
         public void AddEvent(AnimationEvent evt) { m_Events.Add(evt); m_Events.Sort((a, b) => a.time.CompareTo(b.time)); }
+
+        // Curves on the local Euler angles ("localEulerAngles.x", .y, .z) of the object at relativePath ("" the animated one).
+        readonly List<(string path, int axis, AnimationCurve curve)> m_Curves = new List<(string, int, AnimationCurve)>();
+        public void SetCurve(string relativePath, System.Type type, string propertyName, AnimationCurve curve)
+        {
+            m_Curves.Add((relativePath, "xyz".IndexOf(propertyName[propertyName.Length - 1]), curve));
+        }
+        public void SampleAnimation(GameObject go, float time)
+        {
+            foreach (var c in m_Curves)
+            {
+                Transform t = c.path == "" ? go.transform : go.transform.Find(c.path);
+                if (t == null) continue;
+                Vector3 e = t.localEulerAngles;
+                e[c.axis] = c.curve.Evaluate(isLooping && length > 0f ? time % length : time);
+                t.localEulerAngles = e;
+            }
+        }
 
         /// <summary>Host-facing: a blank clip of that name and length, looping or not, with events.</summary>
         public static AnimationClip Create(string name, float length, bool loop = false, params AnimationEvent[] events)

@@ -7,6 +7,7 @@
 //  - While the default clip plays (or nothing), a bound bool that is true starts its clip.
 //  - The clip advances by Time.deltaTime * speed in Update; events whose time passes are called by name on the
 //    Animator's GameObject (every MonoBehaviour with that method, taking none or the event's string/int/float/Object/AnimationEvent).
+//  - The clip's curves are sampled at its time after each advance.
 //  - A looping clip repeats; another one ends at its length and the default clip follows (it holds its end if it is the default).
 using System;
 using System.Collections.Generic;
@@ -102,7 +103,7 @@ namespace UnityEngine
             }
         }
 
-        void Update() { Advance(Time.deltaTime * speed); }
+        void Update() { Advance(Time.deltaTime * speed); if (m_Clip != null) m_Clip.SampleAnimation(gameObject, m_Time); }
 
         void Advance(float dt)
         {
