@@ -26,7 +26,7 @@ public static class Program
 
 public static class Host
 {
-    public const string Help = "commands: wait <seconds> | key <KeyCode> | hold <KeyCode> | release <KeyCode> | mouse <x> <y> <z> | point <UI name> [<n>] | stick <x> <y> | pad <button> | camera | click [<UI name> [<n>]] | button <0|1|2> | scroll <delta> | set <UI name> <value> | cheat <SROptions method> | look <UI name> | bars | quit";
+    public const string Help = "commands: wait <seconds> | key <KeyCode> | hold <KeyCode> | release <KeyCode> | mouse <x> <y> <z> | point <UI name> [<n>] | stick <x> <y> | pad <button> | camera | click [<UI name> [<n>]] | button <0|1|2> | scroll <delta> | set <UI name> <value> | cheat <SROptions method> | look <UI name> [<n>] | bars | quit";
     static readonly Dictionary<int, string> shown = new Dictionary<int, string>();
     public static Action<string> Out = Console.WriteLine;
 
@@ -83,7 +83,7 @@ public static class Host
             case "cheat": foreach (var o in SRF.Service.SRServiceManager.GetService<SRDebugger.Internal.InternalOptionsRegistry>().Containers) o.GetType().GetMethod(w[1])?.Invoke(o, null); Frames(1); break;
             case "bars": ShowBars(); break;
             case "scroll": Input.SetScroll(F(1)); Frames(1); Input.SetScroll(0); break;
-            case "look": { var g = Ui(w[1]); var s = g?.GetComponent<UnityEngine.UI.Slider>(); var d = g?.GetComponent<TMP_Dropdown>(); Out("[screen] " + w[1] + ": " + (s != null ? s.value.ToString(CultureInfo.InvariantCulture) : d != null && d.options.Count > 0 ? d.options[d.value].text : g?.GetComponent<UnityEngine.UI.Image>() is UnityEngine.UI.Image im ? im.fillAmount.ToString(CultureInfo.InvariantCulture) : "")); Frames(1); } break;
+            case "look": { var g = Ui(w[1], w.Length > 2 ? int.Parse(w[2]) : -1); var s = g?.GetComponent<UnityEngine.UI.Slider>(); var d = g?.GetComponent<TMP_Dropdown>(); Out("[screen] " + w[1] + ": " + (s != null ? s.value.ToString(CultureInfo.InvariantCulture) : d != null && d.options.Count > 0 ? d.options[d.value].text : g?.GetComponent<UnityEngine.UI.Image>() is UnityEngine.UI.Image im ? im.fillAmount.ToString(CultureInfo.InvariantCulture) : "")); Frames(1); } break;
             case "set": { var g = Ui(w[1]); var s = g?.GetComponent<UnityEngine.UI.Slider>(); if (s != null) s.value = F(2); else if (g?.GetComponent<TMP_Dropdown>() is TMP_Dropdown d) d.value = (int)F(2); Frames(1); } break;
             default: Out(Help); break;
         }

@@ -133,7 +133,7 @@ public class JobPlayerTests
         TutorialManager.CurrentStepNumber = 41;
         try
         {
-            foreach (var (kind, x, z) in new (System.Type, float, float)[] { (typeof(ExplosiveTrap), -4, 13), (typeof(Octopus), 5, 15),
+            foreach (var (kind, x, z) in new (System.Type, float, float)[] { (typeof(ExplosiveTrap), 4, 14), (typeof(Octopus), 5, 15),
                 (typeof(shipTrap), -4, 12), (typeof(SwingTrap), 2, 6), (typeof(spikeTrap), -3, 9), (typeof(TrapCar), -2, 4) })
             {
                 var trap = (MonoBehaviour)Object.FindObjectOfType(kind);

@@ -99,14 +99,14 @@ public static partial class Prefabs
         return p;
     });
 
-    // The level's traps, paired by index with their places (LevelManager spawns each at its place): the spike, explosive
-    // and ship traps on and by the left path, the octopus and the swing trap by the right one (their hand and blade over it);
-    // the trap car (not in the tutorial, whose scene places its own) beside the paths, facing across them to a
-    // trigger wall tagged Obstacle on the other side.
+    // The level's traps, paired by index with their places (LevelManager spawns each at its place): the spike and
+    // ship traps on and by the left path, the explosive trap on the right one, the octopus and the swing trap by it (their
+    // hand and blade over it); the trap car (not in the tutorial, whose scene places its own) beside the paths, facing
+    // across them to a trigger wall tagged Obstacle on the other side. Clear of the points the other tests click.
     public static void Traps(LevelManager level, bool tutorial)
     {
         var traps = new List<GameObject> { SpikeTrap, ExplosiveTrapPrefab, OctopusPrefab, SwingTrapPrefab, ShipTrapPrefab };
-        var at = new List<(float x, float z, float turn)> { (-3, 9, 0), (-5, 15, 0), (7.5f, 15, 0), (4.5f, 6, 0), (-7.5f, 12, 0) };
+        var at = new List<(float x, float z, float turn)> { (-3, 9, 0), (4, 12, 0), (7.5f, 15, 0), (4.5f, 6, 0), (-7.5f, 12, 0) };
         if (!tutorial) { traps.Add(TrapCarPrefab); at.Add((-12, 4, 90)); }
         var places = new List<Transform>();
         foreach (var (x, z, turn) in at)
