@@ -131,6 +131,7 @@ public class JobPlayerTests
         System.Action<LogType, string> log = (t, m) => { if (t == LogType.Exception) exceptions.Add(m); };
         Engine.LogMessage += log;
         TutorialManager.CurrentStepNumber = 41;
+        WeaponManager.Instance.canShoot = false; // the clicks fire the traps alone, not the pistol too
         try
         {
             foreach (var (kind, x, z) in new (System.Type, float, float)[] { (typeof(ExplosiveTrap), 4, 14), (typeof(Octopus), 5, 15),
