@@ -26,7 +26,7 @@ public static class Program
 
 public static class Host
 {
-    public const string Help = "commands: wait <seconds> | key <KeyCode> | hold <KeyCode> | release <KeyCode> | mouse <x> <y> <z> | point <UI name> [<n>] | stick <x> <y> | pad <button> | camera | click [<UI name> [<n>]] | button <0|1|2> | scroll <delta> | set <UI name> <value> | cheat <SROptions method> | look <name> | bars | quit";
+    public const string Help = "commands: wait <seconds> | key <KeyCode> | hold <KeyCode> | release <KeyCode> | mouse <x> <y> <z> | point <UI name> [<n>] | stick <x> <y> | pad <button> | camera | click [<UI name> [<n>]] | button <0|1|2> | scroll <delta> | set <UI name> <value> | cheat <SROptions method> | look <name> [<n>] | bars | quit";
     static readonly Dictionary<int, string> shown = new Dictionary<int, string>();
     public static Action<string> Out = Console.WriteLine;
 
@@ -83,7 +83,7 @@ public static class Host
             case "cheat": foreach (var o in SRF.Service.SRServiceManager.GetService<SRDebugger.Internal.InternalOptionsRegistry>().Containers) o.GetType().GetMethod(w[1])?.Invoke(o, null); Frames(1); break;
             case "bars": ShowBars(); break;
             case "scroll": Input.SetScroll(F(1)); Frames(1); Input.SetScroll(0); break;
-            case "look": Look(string.Join(" ", w, 1, w.Length - 1)); Frames(1); break;
+            case "look": if (w.Length == 3 && int.TryParse(w[2], out var nth)) Look(w[1], nth); else Look(string.Join(" ", w, 1, w.Length - 1)); Frames(1); break;
             case "set": { var g = Ui(w[1]); var s = g?.GetComponent<UnityEngine.UI.Slider>(); if (s != null) s.value = F(2); else if (g?.GetComponent<TMP_Dropdown>() is TMP_Dropdown d) d.value = (int)F(2); Frames(1); } break;
             default: Out(Help); break;
         }
@@ -107,12 +107,12 @@ public static class Host
     }
 
     // Reads a slider's value, a dropdown's chosen option or a filled image's fill, and a scale other than 1, off a UI
-    // element; else a scene object's state (by name or parent/name, hidden ones too): shown or hidden, where it stands,
+    // element (the nth so named, from 0, when given); else a scene object's state (by name or parent/name, hidden ones too): shown or hidden, where it stands,
     // its scale and the sound it plays.
-    static void Look(string name)
+    static void Look(string name, int nth = -1)
     {
         string V(Vector3 v) => string.Format(CultureInfo.InvariantCulture, "({0:0.##}, {1:0.##}, {2:0.##})", v.x, v.y, v.z);
-        var g = Ui(name, -1, true);
+        var g = Ui(name, nth, true);
         if (g != null)
         {
             var s = g.GetComponent<UnityEngine.UI.Slider>(); var d = g.GetComponent<TMP_Dropdown>();
