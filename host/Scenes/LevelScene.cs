@@ -104,6 +104,7 @@ public static class LevelScene
         Set(Obj("GuardPatrolSetter", m.transform, typeof(GuardPatrolSetter)).GetComponent<GuardPatrolSetter>(), "patrolPointPreviewPrefab", Prefab("PatrolPoint", typeof(MeshRenderer)));
         var pu = Obj("PowerUpManager", m.transform, typeof(PowerUpManager)).GetComponent<PowerUpManager>();
         pu.allPowerUps = PowerUps();
+        Set(pu, "powerUpUIPrefab", Prefabs.PowerUpItem);
         foreach (PowerUpCategory c in System.Enum.GetValues(typeof(PowerUpCategory)))
             pu.powerUpsTypes.Add(new PowerUpManager.PowerUpsType { powerUpCategory = c, powerUpTypeIcon = Sprite(c.ToString()), powerUpTypeColor = Color.white });
         Fill(pu.gameObject, true);
