@@ -122,7 +122,6 @@ public static partial class Prefabs
     static GameObject Worker<T>(string name, int children = 0) where T : Component
     {
         var p = Prefab(name, typeof(CapsuleCollider), typeof(Rigidbody), typeof(T));
-        p.tag = "MainCharacter";
         p.GetComponent<Rigidbody>().isKinematic = true;
         Anim(p, ("Idle", 1, null, 0), ("Walk", 1, null, 0), ("Dig", 1, typeof(T) == typeof(Digger) ? "DigBlock" : null, 0.5f), ("Idle0", 1, null, 0), ("Idle1", 1, null, 0),
             ("Searching0", 2, "SearchDone", 1.9f), ("Searching1", 2, "SearchDone", 1.9f)).Bind("Digging", "Dig").Bind("haveTarget", "Walk"); // digging wins: a digger at its block has both

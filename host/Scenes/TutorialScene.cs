@@ -21,18 +21,25 @@ public static class TutorialScene
         var first = Steps(out var last);
         tm.startingStep = first;
         Set(tm, "lastStep", last);
-        // The rocks the tutorial digs: its digger's first block (step 19) and the one the player clicks (step 20).
+        // The tutorial's rocks are laid in the scene (no generator deals them out): each breaks into debris. Two are the
+        // tutorial's own: its digger's first block (step 19) and the one the player clicks (step 20), holding tech parts.
+        foreach (var b in GameObject.Find("MiningGrid").GetComponentsInChildren<Block>())
+        {
+            b.fracturatedBlocks = new[] { Prefabs.Debris };
+            b.blockHighlightDigColor = Color.yellow; b.blockHoverColor = Color.white;
+        }
         var blocks = new List<Block> { GameObject.Find("Block35").GetComponent<Block>(), GameObject.Find("Block34").GetComponent<Block>() };
         Set(tm, "blocksInTutorial", blocks);
         Target(blocks[0].gameObject, "TutorialBlock");
         Target(blocks[1].gameObject, "Rock");
+        blocks[1].mineral = Block.MineralType.Tech; blocks[1].numberToSpawn = 2; // what step 30's special upgrade costs
         // The angry goblin step 24 shows: a scene goblin, hidden until then, that walks to the base.
         var angry = Object.Instantiate(Prefabs.Enemy<AngryEnemy>("AngryEnemy", 80, 1.8f, 8, 10).gameObject, new Vector3(-6, 0, 12), Quaternion.identity);
         angry.SetActive(false);
         Set(tm, "angryEnemy", angry.GetComponent<EnemyBase>());
         Fill(tm.gameObject);
         Area("MiningArea", new Vector3(0, 0, -10), PhaseManager.Phase.Mining);
-        Area("CombatArea", new Vector3(6, 0, 4), PhaseManager.Phase.Defending);
+        Area("CombatArea", new Vector3(6, 1, 4), PhaseManager.Phase.Defending);
         Target(Obj("BaseTarget"), "Base");
         Target(GameObject.Find("Portal0"), "Portal");
         // The HUD's health-bar highlight (steps 24 to 26), in the status slot beside the base's lives.
