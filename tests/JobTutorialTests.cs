@@ -1,5 +1,6 @@
-// The tutorial (scene 1) through each kind of step trigger back to the menu, and the story sequence (scene 5) with
+// The tutorial (scene 1) through its whole numbered chain back to the menu, and the story sequence (scene 5) with
 // next, back and skip into the tutorial; then the rules they rest on.
+using System.Linq;
 using Steamworks;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -8,26 +9,44 @@ using Xunit;
 
 public class JobTutorialTests
 {
-    static readonly string[] Texts = { "Welcome, miner!", "Turn the camera with Q.", "Move with W A S D.", "Walk to the mining area.",
-        "Walk to the combat area.", "Look around.", "Well done!" };
-
+    // Issue 23: the first Start opens the tutorial, which a player takes through its numbered chain, each number's act
+    // showing, back to the menu, where Start now opens the level.
     [Fact]
-    public void TutorialGoesThroughEveryTriggerBackToTheMenu()
+    public void TutorialRunsItsWholeNumberedSequenceBackToTheMenu()
     {
-        var dir = HostRun.NewDataDir();
-        var output = HostRun.Play(dir, "click Start", "wait 5", "click Proceed", "wait 1", "key Q", "wait 1",
-            "hold S", "wait 0.5", "release S", "wait 1", "click Proceed", "wait 1",       // moving shows the button
-            "hold S", "wait 2", "release S", "wait 1",                                     // the arrow's mining area
-            "hold D", "wait 1.2", "release D", "hold W", "wait 3", "release W",            // into the combat area
-            "wait 3", "click Proceed", "wait 5");
-        var rest = output.After("LoadingText: Loading...");
-        foreach (var t in Texts) rest = rest.After("[screen] Box/DialogText: Tutorial/" + t);
-        Assert.Contains("Tutorial step is: 7", output);
+        string[] Proceed(int n) => Enumerable.Repeat(new[] { "click Proceed", "wait 0.5" }, n).SelectMany(c => c).ToArray();
+        var o = HostRun.Play(HostRun.NewDataDir(), new[] { "click Start", "wait 5" }
+            .Concat(Proceed(2)).Concat(new[] { "hold S", "wait 0.5", "release S" }).Concat(Proceed(1))   // 3: moving shows the button
+            .Concat(new[] { "hold S", "wait 0.3", "release S", "wait 0.5" })                            // 4: to the mining area's arrow
+            .Concat(new[] { "hold D", "wait 1.18", "release D", "hold W", "wait 2.22", "release W", "wait 0.5" }) // 5: onto the combat area's mark
+            .Concat(Proceed(10)).Concat(new[] { "click Card0", "wait 0.5" }).Concat(Proceed(1))          // 16: the cards
+            .Concat(new[] { "click WorkerButton(Clone) 0", "wait 15", "mouse -1 0.5 -11", "click", "wait 0.5" }) // 18-20: digger, its rock, a rock
+            .Concat(new[] { "click WorkerButton(Clone) 1", "wait 3", "hold S", "wait 1", "release S" }).Concat(Proceed(1)) // 21-22: collector
+            .Concat(new[] { "wait 11", "hold W", "wait 1", "release W", "wait 4", "look Fill" }).Concat(Proceed(2)) // 23-25: mining, the goblin
+            .Concat(new[] { "click TowerButton(Clone)", "mouse -4 0 5", "click", "wait 0.5" }).Concat(Proceed(2)) // 27: the junk tower
+            .Concat(new[] { "mouse -4 0 5", "click", "click Special0", "wait 0.5", "click StartCombat(Clone)", "wait 1", "mouse 0 0 10", "button 0" })
+            .Concat(new[] { "wait 11", "click Proceed", "wait 7.5", "click Proceed", "wait 8", "click Proceed", "wait 0.5" }) // 33-42: the goblins
+            .Concat(new[] { "mouse -12 0.5 4", "button 0", "wait 10", "click Proceed", "wait 5", "click Start", "wait 5" }).ToArray());
+        var rest = o.After("LoadingText: Loading...");
+        for (int i = 1; i <= 45; i++) rest = rest.After("Tutorial step is: " + i + "\n");
         Assert.Contains("[screen] Start/Text: Start", rest);
-        // PlayedTutorial is kept: Start now opens the level, not the tutorial.
-        var again = HostRun.Play(dir, "click Start", "wait 5");
-        Assert.DoesNotContain("Tutorial step is", again);
-        Assert.Contains("Match Level_Test_01 Start", again);
+        Assert.Contains("Match Level_Test_01 Start", rest.After("Start/Text: Start"));
+        string Step(int n) => o.After("Tutorial step is: " + n + "\n");
+        Assert.Contains("DialogText: Tutorial/Welcome, miner!", Step(1));
+        Assert.Contains("Card0/nameText: Stun", Step(16));
+        Assert.Contains("Mineral triggered: Tech", Step(21));
+        Assert.Contains("PhaseTimerText: 10", Step(23));
+        Assert.Contains("action=PhaseCompleted phase=Mining", Step(23));
+        var goblin = Step(24);
+        Assert.Contains("Stop time", goblin.Substring(0, goblin.IndexOf("Tutorial step is: 25")));
+        Assert.Contains("[screen] Fill: 0.95", goblin);                                // the angry goblin took a life
+        Assert.Contains("GoldText: 43", Step(27));                                    // 3 gold to the 40 left
+        Assert.Contains("TechText: 0", Step(30));                                     // the first special upgrade bought
+        Assert.Contains("action=PhaseCompleted phase=Preparing", Step(31));
+        Assert.Contains("Stop time", Step(41));
+        Assert.Contains("Car hit a wall! Boom!", Step(43));
+        Assert.Contains("action=WaveEnd", Step(44));
+        Assert.DoesNotContain("[exception]", o);
     }
 
     [Fact]
@@ -53,38 +72,28 @@ public class JobTutorialTests
         while (TutorialManager.CurrentStepNumber < step) { Host.Command("key Space"); Host.Wait(0.3f); }
     }
 
-    static bool Shown(string name) => GameObject.Find(name) != null;
-
+    // A chest dropped by a dug rock is the player's: a digger walking over it leaves it lying (workers are not
+    // MainCharacter, whose pickup looks for the player's WeaponManager).
     [Fact]
-    public void KeyTimerAndButtonStepsWaitForTheirOwnTrigger()
+    public void ADiggerOverAChestLeavesItToThePlayer()
     {
-        var tm = Tutorial();
-        Host.Command("key Q");                           // a key a later step wants does nothing at the button step
-        Host.Wait(1);
-        Assert.Equal(1, TutorialManager.CurrentStepNumber);
-        Host.Command("click Proceed"); Host.Wait(0.5f);
-        Host.Command("key E"); Host.Wait(0.5f);           // another key than the step's
-        Assert.Equal(2, TutorialManager.CurrentStepNumber);
-        Assert.False(Shown("Proceed"));
-        Host.Command("key Q"); Host.Wait(0.5f);
-        Assert.Equal(3, TutorialManager.CurrentStepNumber);
-        Assert.False(Shown("Proceed"));                   // the button waits for the player to move
-        Host.Command("hold S"); Host.Wait(0.3f); Host.Command("release S");
-        Assert.True(Shown("Proceed"));
-        Assert.Equal(3, TutorialManager.CurrentStepNumber);
-        Host.Command("click Proceed"); Host.Wait(0.5f);
-        Assert.Equal(4, TutorialManager.CurrentStepNumber);
-        To(6);
-        Host.Wait(1.5f);                                  // the timer step holds for its 2 s
-        Assert.Equal(6, TutorialManager.CurrentStepNumber);
-        Host.Wait(1);
-        Assert.Equal(7, TutorialManager.CurrentStepNumber);
-        Host.Wait(3);                                     // the last step waits for its button
-        Assert.Equal(7, TutorialManager.CurrentStepNumber);
+        Tutorial();
+        var exceptions = new System.Collections.Generic.List<string>();
+        System.Action<LogType, string> log = (t, m) => { if (t == LogType.Exception) exceptions.Add(m); };
+        Engine.LogMessage += log;
+        try
+        {
+            var digger = Object.Instantiate(CollectorBase.Instance.workers[0].prefab[0], new Vector3(4, 0, -6), Quaternion.identity);
+            var chest = Object.Instantiate(WeaponDiscoveryManager.Instance.weaponDropPrefabs[0], new Vector3(4, 0, -6), Quaternion.identity);
+            Host.Wait(0.5f);
+            Assert.Empty(exceptions);
+            Assert.True(chest != null);
+        }
+        finally { Engine.LogMessage -= log; }
     }
 
     [Fact]
-    public void TargetsAreHighlightedAndOnlyTheirAreaMovesTheAreaStep()
+    public void TargetsAreHighlightedAndOnlyTheArrowsOwnEventMovesTheAreaSteps()
     {
         var tm = Tutorial();
         To(4);
@@ -100,10 +109,10 @@ public class JobTutorialTests
         Assert.False(mining.enabled);
         Assert.True(combat.enabled && arrow.enabled);
         Assert.Equal(new Vector2(1, 0), tm.promptPanel.anchorMin);  // BottomRight
-        tm.OnEventTriggered("CombatArea"); tm.OnAreaEntered("MiningArea"); Host.Wait(0.5f);
+        tm.OnEventTriggered("MiningArea"); tm.OnAreaEntered("CombatArea"); Host.Wait(0.5f);
         Assert.Equal(5, TutorialManager.CurrentStepNumber);
-        PlayerController.Instance.transform.position = GameObject.Find("CombatArea").transform.position;
-        Host.Wait(0.5f);                                  // the area's trigger
+        PlayerController.Instance.transform.position = GameObject.Find("CombatArea").transform.position + new Vector3(1.5f, 0, 0);
+        Host.Wait(0.5f);                                  // within the arrow's 2 of it
         Assert.Equal(6, TutorialManager.CurrentStepNumber);
         Assert.False(combat.enabled);
     }
@@ -129,7 +138,8 @@ public class JobTutorialTests
         try
         {
             var tm = Tutorial();
-            To(7);
+            Host.Wait(1);                                     // the loader's fade-in over
+            tm.StartTutorial((TutorialStepSO)Build.Get(tm, "lastStep"));
             Assert.Equal("Yea", PlayerPrefs.GetString("PlayedTutorial"));
             tm.OnEventTriggered("Shoot");
             Host.Wait(5);

@@ -1,7 +1,8 @@
 // Scene 1's addition to the level: the TutorialManager with its prompt panel and proceed button, and its chain of steps
 // (TutorialStepSO) in the order the code numbers them, each with the trigger and target the code at that number implies;
 // what those steps reach: the areas, the base and a portal as targets, the tutorial's blocks, the angry goblin shown
-// at step 24, the HUD's HealthbarUIController with its highlight, and the tutorial's wave with its special goblins.
+// at step 24, the HUD's HealthbarUIController with its highlight, the tutorial's wave with its special goblins and the
+// trap car.
 using System.Collections.Generic;
 using TMPro;
 using UnityEngine;
@@ -33,8 +34,9 @@ public static class TutorialScene
         Target(blocks[0].gameObject, "TutorialBlock");
         Target(blocks[1].gameObject, "Rock");
         blocks[1].mineral = Block.MineralType.Tech; blocks[1].numberToSpawn = 2; // what step 30's special upgrade costs
-        // The angry goblin step 24 shows: a scene goblin, hidden until then, that walks to the base.
-        var angry = Object.Instantiate(Prefabs.Enemy<AngryEnemy>("AngryEnemy", 80, 1.8f, 8, 10).gameObject, new Vector3(-6, 0, 12), Quaternion.identity);
+        // The angry goblin step 24 shows: a scene goblin, hidden until then, close enough to the base to take a life before
+        // the step's pause.
+        var angry = Object.Instantiate(Prefabs.Enemy<AngryEnemy>("AngryEnemy", 80, 1.8f, 8, 10).gameObject, new Vector3(-3, 0, 5), Quaternion.identity);
         angry.SetActive(false);
         Set(tm, "angryEnemy", angry.GetComponent<EnemyBase>());
         Fill(tm.gameObject);
@@ -48,6 +50,8 @@ public static class TutorialScene
         glow.enabled = false;
         Set(bar.GetComponent<HealthbarUIController>(), "highlights", new List<Image> { glow });
         GameObject.Find("WaveManager").GetComponent<WaveManager>().Waves = Waves();
+        // The trap car beside the paths, facing across them to the level's wall (CarStop); it charges from step 41.
+        Target(Object.Instantiate(Prefabs.TrapCarPrefab, new Vector3(-12, 0, 4), Quaternion.Euler(0, 90, 0)), "TrapCar");
     }
 
     static void Target(GameObject go, string id) { go.AddComponent<TutorialTarget>().targetID = id; }
@@ -72,8 +76,8 @@ public static class TutorialScene
     {
         var w = Asset<WaveData>("TutorialWave");
         EnemySpawnData One(EnemyBase e, int count, float after) => new EnemySpawnData { enemyPrefab = e, count = count, spawnDelay = 1, spawnInterval = after, fixedPortalIndex = 0 };
-        w.enemies = new[] { One(Prefabs.Enemy<Goblin>("Goblin", 30, 2, 5), 2, 1), One(Prefabs.Enemy<MagnetEnemy>("MagnetEnemy", 30, 2, 5), 1, 6),
-            One(Prefabs.Enemy<PoliceEnemy>("PoliceEnemy", 30, 2, 5), 1, 6), One(Prefabs.Enemy<MagEnemy>("MagEnemy", 30, 2, 5), 1, 1) };
+        w.enemies = new[] { One(Prefabs.Enemy<Goblin>("Goblin", 30, 2, 5), 2, 1), One(Prefabs.EnemyKind<MagnetEnemy>(), 1, 6),
+            One(Prefabs.EnemyKind<PoliceEnemy>(), 1, 6), One(Prefabs.EnemyKind<MagEnemy>(), 1, 1) };
         return new[] { w };
     }
 
