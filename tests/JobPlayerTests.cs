@@ -131,9 +131,10 @@ public class JobPlayerTests
         System.Action<LogType, string> log = (t, m) => { if (t == LogType.Exception) exceptions.Add(m); };
         Engine.LogMessage += log;
         TutorialManager.CurrentStepNumber = 41;
+        WeaponManager.Instance.canShoot = false; // the clicks fire the traps alone, not the pistol too
         try
         {
-            foreach (var (kind, x, z) in new (System.Type, float, float)[] { (typeof(ExplosiveTrap), -4, 13), (typeof(Octopus), 5, 15),
+            foreach (var (kind, x, z) in new (System.Type, float, float)[] { (typeof(ExplosiveTrap), 4, 14), (typeof(Octopus), 5, 15),
                 (typeof(shipTrap), -4, 12), (typeof(SwingTrap), 2, 6), (typeof(spikeTrap), -3, 9), (typeof(TrapCar), -2, 4) })
             {
                 var trap = (MonoBehaviour)Object.FindObjectOfType(kind);
