@@ -324,8 +324,9 @@ public static partial class Prefabs
             var e = p.GetComponent<T>();
             if (e is AngryEnemy angry) angry.crazySpeedFactor = 1.5f;
             e.maxHealth = health; e.speed = speed; e.goldToReward = gold; e.armor = armor; e.enemyName = typeof(T).Name;
-            // A kind whose Die neither destroys it nor is overridden is removed by its RagdollActivator (on its own body).
-            if (!(e is Goblin || e is FlagEnemy) && typeof(T).GetMethod("Die").DeclaringType == typeof(EnemyBase))
+            // A kind whose Die is not its own and destroys it not is removed by its RagdollActivator (on its own body); the
+            // stack destroys itself as its last goblin falls.
+            if (!(e is Goblin || e is FlagEnemy || e is StackedEnemy) && typeof(T).GetMethod("Die").DeclaringType == typeof(EnemyBase))
                 Set(Set(p.AddComponent<RagdollActivator>(), "mainCollider", p.GetComponent<BoxCollider>()), "mainRigidbody", p.GetComponent<Rigidbody>());
             Fill(p);
             return (EnemyBase)e;
@@ -357,7 +358,7 @@ public static partial class Prefabs
         var first = Asset<WaveData>("Level2Wave1");
         first.enemies = new[] { new EnemySpawnData { enemyPrefab = blacksmith, count = 1, spawnDelay = 1, spawnInterval = 0, fixedPortalIndex = 0 },
                                 new EnemySpawnData { enemyPrefab = Enemy<AngryEnemy>("AngryEnemy", 80, 1.8f, 8, 10), count = 2, spawnDelay = 0.5f, spawnInterval = 1, fixedPortalIndex = 0 } };
-        return new[] { first, KindWaves[0], Waves[2] };
+        return new[] { first, KindWaves[0], KindWaves[1] };
     });
 
     // The icons and names of the enemy kinds, in EnemyTypeIndexMap's order.
