@@ -41,8 +41,8 @@ public static class TutorialScene
         Set(tm, "angryEnemy", angry.GetComponent<EnemyBase>());
         Fill(tm.gameObject);
         Area("MiningArea", new Vector3(0, 0, -10), PhaseManager.Phase.Mining);
-        Area("CombatArea", new Vector3(6, 1, 4), PhaseManager.Phase.Defending);
-        Target(Obj("BaseTarget"), "Base");
+        Area("CombatArea", new Vector3(6, 1, 4), PhaseManager.Phase.Defending); // at the player's height: step 23's arrow hides within 0.2
+        Target(Obj("BaseTarget"), "Base");                                      // where LevelManager puts the base
         Target(GameObject.Find("Portal0"), "Portal");
         // The HUD's health-bar highlight (steps 24 to 26), in the status slot beside the base's lives.
         var bar = Obj("HealthbarUI", canvas.transform.GetChild(0).GetChild(2).GetChild(0), typeof(HealthbarUIController));
