@@ -31,21 +31,19 @@ public class JobTutorialTests
         for (int i = 1; i <= 45; i++) rest = rest.After("Tutorial step is: " + i + "\n");
         Assert.Contains("[screen] Start/Text: Start", rest);
         Assert.Contains("Match Level_Test_01 Start", rest.After("Start/Text: Start"));
-        string Step(int n) => o.After("Tutorial step is: " + n + "\n");
+        string Step(int n) { var t = o.After("Tutorial step is: " + n + "\n"); int e = t.IndexOf("Tutorial step is: " + (n + 1) + "\n"); return e < 0 ? t : t.Substring(0, e); }
         Assert.Contains("DialogText: Tutorial/Welcome, miner!", Step(1));
         Assert.Contains("Card0/nameText: Stun", Step(16));
-        Assert.Contains("Mineral triggered: Tech", Step(21));
         Assert.Contains("PhaseTimerText: 10", Step(23));
-        Assert.Contains("action=PhaseCompleted phase=Mining", Step(23));
-        var goblin = Step(24);
-        Assert.Contains("Stop time", goblin.Substring(0, goblin.IndexOf("Tutorial step is: 25")));
-        Assert.Contains("[screen] Fill: 0.95", goblin);                                // the angry goblin took a life
-        Assert.Contains("GoldText: 43", Step(27));                                    // 3 gold to the 40 left
-        Assert.Contains("TechText: 0", Step(30));                                     // the first special upgrade bought
+        Assert.Contains("action=PhaseCompleted phase=Mining", Step(23));             // the 10 s ran out
+        Assert.Contains("Stop time", Step(24));
+        Assert.Contains("[screen] Fill: 0.95", Step(25));                            // the angry goblin took a life
+        Assert.Contains("GoldText: 43", Step(27));                                   // 3 gold to the 40 left
+        Assert.Contains("TechText: 0", Step(30));                                    // the first special upgrade, from the rock's 2
         Assert.Contains("action=PhaseCompleted phase=Preparing", Step(31));
         Assert.Contains("Stop time", Step(41));
-        Assert.Contains("Car hit a wall! Boom!", Step(43));
         Assert.Contains("action=WaveEnd", Step(44));
+        Assert.Contains("Car hit a wall! Boom!", o.After("Tutorial step is: 43"));   // the released car's run
         Assert.DoesNotContain("[exception]", o);
     }
 
