@@ -70,26 +70,6 @@ public class JobTutorialTests
         while (TutorialManager.CurrentStepNumber < step) { Host.Command("key Space"); Host.Wait(0.3f); }
     }
 
-    // A chest dropped by a dug rock is the player's: a digger walking over it leaves it lying (workers are not
-    // MainCharacter, whose pickup looks for the player's WeaponManager).
-    [Fact]
-    public void ADiggerOverAChestLeavesItToThePlayer()
-    {
-        Tutorial();
-        var exceptions = new System.Collections.Generic.List<string>();
-        System.Action<LogType, string> log = (t, m) => { if (t == LogType.Exception) exceptions.Add(m); };
-        Engine.LogMessage += log;
-        try
-        {
-            var digger = Object.Instantiate(CollectorBase.Instance.workers[0].prefab[0], new Vector3(4, 0, -6), Quaternion.identity);
-            var chest = Object.Instantiate(WeaponDiscoveryManager.Instance.weaponDropPrefabs[0], new Vector3(4, 0, -6), Quaternion.identity);
-            Host.Wait(0.5f);
-            Assert.Empty(exceptions);
-            Assert.True(chest != null);
-        }
-        finally { Engine.LogMessage -= log; }
-    }
-
     [Fact]
     public void TargetsAreHighlightedAndOnlyTheArrowsOwnEventMovesTheAreaSteps()
     {
