@@ -30,6 +30,69 @@ public class JobCombatTests
         Assert.DoesNotContain("[exception]", wave2);
     }
 
+    // Level 2's waves, played through typed commands against a dozen towers: every enemy kind (but HagEnemy, which has no
+    // class, and the mining looter) spawns, does its own act, dies or reaches the base, leaves the scene, and each wave ends.
+    [Fact]
+    public void EveryEnemyKindWalksInLevel2sWavesActsAndLeaves()
+    {
+        InProcess.Load(4);
+        var log = new System.Text.StringBuilder();
+        Host.Out = s => log.AppendLine(s);
+        Host.Command("cheat Add1000Gold");
+        Host.Command("cheat SwitchPhase"); // to Preparing, where towers are built
+        foreach (var t in new[] { "3 -5 12", "3 -1 12", "3 2 12", "3 5 12", "2 -3 9", "3 -5 7", "3 0 8", "2 2 8", "3 4 5", "3 -3 4", "2 1 4", "3 -1 6" })
+            foreach (var c in new[] { "key Alpha" + t[0], "mouse " + t.Substring(2).Replace(" ", " 0 "), "click" }) Host.Command(c);
+        GameObject Made(string name) => Object.FindObjectsOfType<GameObject>().FirstOrDefault(g => g.name == name + "(Clone)");
+        var targets = new System.Collections.Generic.Dictionary<Projectile, Transform>();
+        var acts = new System.Collections.Generic.Dictionary<System.Type, System.Func<EnemyBase, bool>>
+        {
+            [typeof(BarrelEnemy)] = e => e.GetMyAIPath().maxSpeed == ((BarrelEnemy)e).speedAfterCrashBarrel,   // opened, then UnstunEnemy
+            [typeof(ChefEnemy)] = e => Object.FindObjectsOfType<cheken>().Any(c => c.chef == e),
+            [typeof(DrumEnemy)] = e => Made("DrumBuff") != null,
+            [typeof(FlagEnemy)] = e => Made("FlagBuff") != null,
+            [typeof(KingEnemy)] = e => Made("KingBuff") != null,
+            [typeof(MagEnemy)] = e => e.GetComponent<Animator>().GetBool("ShieldWalk"),                           // GrabShieldDone
+            [typeof(MagnetEnemy)] = e => targets.Any(p => p.Key != null && p.Value != e.transform && (Transform)Build.Get(p.Key, "target") == e.transform),
+            [typeof(PogoEnemy)] = e => (int)Build.Get(e, "jumpCounter") > 0,
+            [typeof(PoliceEnemy)] = e => ((System.Collections.IList)Build.Get(e, "frozenEnemies")).Count > 0,
+            [typeof(RopeEnemy)] = e => ((GameObject)Build.Get(e, "DropEffect")).transform.parent == e.transform,
+            [typeof(StackedEnemy)] = e => ((StackedEnemy)e).goblinStack.Count < 3,
+            [typeof(bossBarrelEnemy)] = e => Object.FindObjectsOfType<TurretBase>().Any(t => (bool)Build.Get(t, "stun")),
+        };
+        var seen = new System.Collections.Generic.HashSet<EnemyBase>();
+        var acted = new System.Collections.Generic.HashSet<string>();
+        void Play(float seconds)
+        {
+            for (float t = 0; t < seconds; t += 0.1f)
+            {
+                foreach (var e in Object.FindObjectsOfType<EnemyBase>())
+                {
+                    seen.Add(e);
+                    if (!e.IsDead() && acts.TryGetValue(e.GetType(), out var act) && act(e)) acted.Add(e.GetType().Name);
+                }
+                foreach (var p in Object.FindObjectsOfType<Projectile>()) targets[p] = (Transform)Build.Get(p, "target");
+                Host.Wait(0.1f);
+            }
+        }
+        for (int wave = 1; wave <= 3; wave++)
+        {
+            if (wave > 1) Host.Command("cheat SwitchPhase");
+            Host.Command("click StartCombat(Clone)");
+            Play(1);
+            Assert.Contains("GamePlay/wave: " + wave + "/3", log.ToString());
+            for (int i = 0; i < 90 && PhaseManager.Instance.currentPhase != PhaseManager.Phase.Mining; i++) Play(1);
+            Play(1);
+        }
+        Assert.Contains("[screen] WinPanel/Title: GamePlay/victory", log.ToString());
+        Host.Command("cheat NormalSpeed"); // the win stops the game's time: let the last bodies go
+        Play(11);
+        var kinds = seen.Select(e => e.GetType().Name).Distinct().OrderBy(n => n);
+        Assert.Equal(EnemyTypeIndexMap.Map.Keys.Except(new[] { "HagEnemy", "looterEnemy" }).OrderBy(n => n), kinds);
+        Assert.Equal(acts.Keys.Select(t => t.Name).OrderBy(n => n), acted.OrderBy(n => n));
+        Assert.All(seen, e => Assert.True(e == null, e?.name + " left in the scene"));
+        Assert.DoesNotContain("[exception]", log.ToString());
+    }
+
     static T Spawn<T>(Vector3 at) where T : EnemyBase
     {
         var prefab = WaveManager.Instance.Waves.SelectMany(w => w.enemies).First(e => e.enemyPrefab is T).enemyPrefab;

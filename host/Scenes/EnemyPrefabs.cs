@@ -21,14 +21,14 @@ public static partial class Prefabs
     static (string, float)[] Ev(params (string, float)[] e) => e;
 
     // Level 2's second and third waves: every kind no other wave brings, each once, beside those its act works on (the
-    // police and the chef before goblins, the drum, flag and king among other kinds).
+    // police before goblins, the magnet close behind the mag, the drum, chef, flag and king among other kinds), and a FastEnemy.
     static WaveData[] KindWaves => Once("kindwaves", () =>
     {
-        EnemySpawnData S(EnemyBase e, int portal, int count = 1) => new EnemySpawnData { enemyPrefab = e, count = count, spawnDelay = 1, spawnInterval = 1, fixedPortalIndex = portal };
+        EnemySpawnData S(EnemyBase e, int portal, int count = 1, float interval = 1) => new EnemySpawnData { enemyPrefab = e, count = count, spawnDelay = 1, spawnInterval = interval, fixedPortalIndex = portal };
         EnemyBase goblin = Waves[0].enemies[0].enemyPrefab;
         var second = Asset<WaveData>("Level2Wave2");
-        second.enemies = new[] { S(EnemyKind<PoliceEnemy>(), 0), S(goblin, 0, 2), S(EnemyKind<MagnetEnemy>(), 1), S(EnemyKind<MagEnemy>(), 1),
-            S(EnemyKind<BarrelEnemy>(), 0), S(EnemyKind<DrumEnemy>(), 1), S(EnemyKind<ChefEnemy>(), 1), S(EnemyKind<BalloonEnemy>(), 1), S(goblin, 1) };
+        second.enemies = new[] { S(EnemyKind<PoliceEnemy>(), 0), S(goblin, 0, 2), S(EnemyKind<MagEnemy>(), 1, 1, 0), S(EnemyKind<MagnetEnemy>(), 1),
+            S(EnemyKind<BarrelEnemy>(), 0), S(EnemyKind<DrumEnemy>(), 1), S(EnemyKind<ChefEnemy>(), 1), S(EnemyKind<BalloonEnemy>(), 1), S(Waves[1].enemies[1].enemyPrefab, 1) };
         var third = Asset<WaveData>("Level2Wave3");
         third.enemies = new[] { S(EnemyKind<KingEnemy>(), 0), S(EnemyKind<StackedEnemy>(), 0), S(EnemyKind<FlagEnemy>(), 0), S(EnemyKind<SmokeEnemy>(), 0),
             S(EnemyKind<PogoEnemy>(), 1), S(EnemyKind<RopeEnemy>(), 1), S(EnemyKind<bossBarrelEnemy>(), 1) };
@@ -46,11 +46,11 @@ public static partial class Prefabs
             var m = Child(e.gameObject, "Magnet", typeof(SphereCollider), typeof(Magnet));
             m.tag = "Magnet"; m.layer = 0;
             var c = m.GetComponent<SphereCollider>();
-            c.isTrigger = true; c.radius = 3;
+            c.isTrigger = true; c.radius = 4;
             Set(e, "myMagnet", c);
             return e;
         },
-        // PoliceEnemy: its IsStartStop clip calls Stop, which stuns the others of its enemyLayer in its box for a while.
+        // PoliceEnemy: every 3 s its IsStartStop clip calls Stop, which stuns the others of its enemyLayer in its box a while.
         [typeof(PoliceEnemy)] = () =>
         {
             var e = (PoliceEnemy)Enemy<PoliceEnemy>("PoliceEnemy", 150, 1.8f, 10);
@@ -85,7 +85,7 @@ public static partial class Prefabs
             Clips(e, ("Open", 1, false, Ev(("UnstunEnemy", 0.9f)))).Bind("open", "Open");
             return e;
         },
-        // ChefEnemy: every 5 s its bool "shoot" plays the throw, whose ShootCheken throws a cheken (an inactive prefab:
+        // ChefEnemy: every 3 s its bool "shoot" plays the throw, whose ShootCheken throws a cheken (an inactive prefab:
         // Rigidbody, trigger sphere, its buff particles) from ShootPoint at the next enemy it meets.
         [typeof(ChefEnemy)] = () =>
         {
@@ -101,12 +101,13 @@ public static partial class Prefabs
             Clips(e, ("Shoot", 1, false, Ev(("ShootCheken", 0.5f)))).Bind("shoot", "Shoot");
             return e;
         },
-        // DrumEnemy: after 10 s it stops (StartDrum), then beats (Beating: each beat calls Buff, speeding the enemies
-        // round it), then Finish.
+        // DrumEnemy: 3 s on it stops (StartDrum), 1 s later it beats (Beating: each beat's Buff speeds the enemies round
+        // it and leaves its buff particles), 3 s later Finish.
         [typeof(DrumEnemy)] = () =>
         {
             var e = (DrumEnemy)Enemy<DrumEnemy>("DrumEnemy", 150, 1.5f, 12);
             Set(Set(e, "waitUntilStart", 3f), "waitUntilStartBeating", 1f); e.buffDurationDrum = 3;
+            e.buffParticle = Prefab("DrumBuff", typeof(ParticleSystem)).GetComponent<ParticleSystem>();
             Clips(e, ("StartDrum", 3, false, null), ("Beating", 1, true, Ev(("Buff", 0.5f))), ("Finish", 0.5f, false, null))
                 .Bind("StartDrum", "StartDrum").Bind("Beating", "Beating").Bind("Finish", "Finish");
             return e;
@@ -115,26 +116,30 @@ public static partial class Prefabs
         [typeof(FlagEnemy)] = () =>
         {
             var e = (FlagEnemy)Enemy<FlagEnemy>("FlagEnemy", 60, 1.8f, 10);
-            e.FlagBuffFORMOVE = Prefab("FlagBuffParticles", typeof(ParticleSystem)).GetComponent<ParticleSystem>();
+            e.FlagBuffFORMOVE = Prefab("FlagBuff", typeof(ParticleSystem)).GetComponent<ParticleSystem>();
             Clips(e, ("FlagFalled", 1, false, null), ("StartWaving", 1, true, null)).Bind("IsFlagFalled", "FlagFalled").Bind("IsStartWaving", "StartWaving");
             return e;
         },
-        // KingEnemy: every 5 s the trigger "Buff" plays the clip whose GiveArmor buffs the enemies round it; its steps
-        // (Step1, Step2) stop and start it; Death0/1.
+        // KingEnemy: every 3 s the trigger "Buff" plays the clip whose GiveArmor buffs the enemies round it (and leaves
+        // its particles); its steps (Step1, Step2) stop and start it; Death0/1.
         [typeof(KingEnemy)] = () =>
         {
             var e = (KingEnemy)Enemy<KingEnemy>("KingEnemy", 150, 1.2f, 15);
             e.interval = 3;
+            Set(e, "partialEffect", Prefab("KingBuff", typeof(ParticleSystem)));
             var ctrl = Clips(e, ("Buff", 1, false, Ev(("GiveArmor", 0.5f))), ("Death0", 1, false, null), ("Death1", 1, false, null)).Bind("Buff", "Buff");
             ctrl.animationClips[0].AddEvent(AnimationClip.Event("Step1", 0.4f)); ctrl.animationClips[0].AddEvent(AnimationClip.Event("Step2", 0.5f));
             return e;
         },
-        // PogoEnemy: on the ground it hops (Jump), every fourth a long one (JumpLong), each clip starting and ending its hop.
+        // PogoEnemy: hops on, each hop starting and ending in its events (JumpAnimationStart/End), every fourth a long one
+        // (trigger JumpLong). Its Move sets the trigger Jump on every grounded frame: the hop is its first, looping clip and
+        // Jump is bound to none, as a trigger the stand-in Animator would otherwise restart every frame, never ending a hop.
         [typeof(PogoEnemy)] = () =>
         {
             var e = Enemy<PogoEnemy>("PogoEnemy", 60, 2, 10);
-            Clips(e, ("Jump", 0.6f, false, Ev(("JumpAnimationStart", 0), ("JumpAnimationEnd", 0.6f))), ("LongJump", 1, false, Ev(("LongJumpAnimationStart", 0), ("LongJumpAnimationEnd", 1))))
-                .Bind("Jump", "Jump").Bind("JumpLong", "LongJump");
+            var ctrl = Clips(e, ("Hop", 0.6f, true, Ev(("JumpAnimationStart", 0), ("JumpAnimationEnd", 0.6f))), ("LongJump", 1, false, Ev(("LongJumpAnimationStart", 0), ("LongJumpAnimationEnd", 1))))
+                .Bind("JumpLong", "LongJump");
+            ctrl.defaultClip = "Hop";
             return e;
         },
         // RopeEnemy: WaveManager drops it at a rope point; its first clip slides it down (DropOnGround plays its DropEffect)
@@ -171,7 +176,7 @@ public static partial class Prefabs
             Fill(e.gameObject);
             return e;
         },
-        // bossBarrelEnemy: its hand and feet, an AudioSource; its walk steps (OnstepLeft/Right); every 6 s the bool "jump"
+        // bossBarrelEnemy: its hand and feet, an AudioSource; its walk steps (OnstepLeft/Right); every 3 s the bool "jump"
         // plays the jump, whose EnemyExplosiveForce stuns the towers round its hand.
         [typeof(bossBarrelEnemy)] = () =>
         {
