@@ -30,7 +30,7 @@ public class JobCombatTests
         Assert.DoesNotContain("[exception]", wave2);
     }
 
-    // Level 2's waves, played through typed commands against a dozen towers: every enemy kind (but HagEnemy, which has no
+    // Level 2's waves, played through typed commands against fifteen towers: every enemy kind (but HagEnemy, which has no
     // class, and the mining looter) spawns, does its own act, dies or reaches the base, leaves the scene, and each wave ends.
     [Fact]
     public void EveryEnemyKindWalksInLevel2sWavesActsAndLeaves()
@@ -40,7 +40,8 @@ public class JobCombatTests
         Host.Out = s => log.AppendLine(s);
         Host.Command("cheat Add1000Gold");
         Host.Command("cheat SwitchPhase"); // to Preparing, where towers are built
-        foreach (var t in new[] { "3 -5 12", "3 -1 12", "3 2 12", "3 5 12", "2 -3 9", "3 -5 7", "3 0 8", "2 2 8", "3 4 5", "3 -3 4", "2 1 4", "3 -1 6" })
+        foreach (var t in new[] { "3 -5 12", "3 -1 12", "3 2 12", "3 5 12", "2 -3 9", "3 -5 7", "3 0 8", "2 2 8", "3 4 5", "3 -3 4", "2 1 4", "3 -1 6",
+            "2 4 10", "2 3 6", "3 6 8" })
             foreach (var c in new[] { "key Alpha" + t[0], "mouse " + t.Substring(2).Replace(" ", " 0 "), "click" }) Host.Command(c);
         GameObject Made(string name) => Object.FindObjectsOfType<GameObject>().FirstOrDefault(g => g.name == name + "(Clone)");
         var targets = new System.Collections.Generic.Dictionary<Projectile, Transform>();
