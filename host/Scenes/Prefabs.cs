@@ -324,8 +324,8 @@ public static partial class Prefabs
             var e = p.GetComponent<T>();
             if (e is AngryEnemy angry) angry.crazySpeedFactor = 1.5f;
             e.maxHealth = health; e.speed = speed; e.goldToReward = gold; e.armor = armor; e.enemyName = typeof(T).Name;
-            // A kind whose Die is not its own and destroys it not is removed by its RagdollActivator (on its own body); the
-            // stack destroys itself as its last goblin falls.
+            // A kind whose body neither its own Die nor EnemyBase.Die (Goblin, FlagEnemy) destroys is removed by its
+            // RagdollActivator (on its own body); the stack destroys itself as its last goblin falls.
             if (!(e is Goblin || e is FlagEnemy || e is StackedEnemy) && typeof(T).GetMethod("Die").DeclaringType == typeof(EnemyBase))
                 Set(Set(p.AddComponent<RagdollActivator>(), "mainCollider", p.GetComponent<BoxCollider>()), "mainRigidbody", p.GetComponent<Rigidbody>());
             Fill(p);
@@ -350,7 +350,8 @@ public static partial class Prefabs
         return w.ToArray();
     });
 
-    // The next level's waves open with a BlacksmithGoblin and two armoured AngryEnemies close behind, whose armour it repairs.
+    // The next level's waves open with a BlacksmithGoblin and two armoured AngryEnemies close behind, whose armour it repairs;
+    // the other two bring the other kinds (EnemyPrefabs).
     public static WaveData[] Level2Waves => Once("level2waves", () =>
     {
         var blacksmith = Enemy<BlacksmithGoblin>("BlacksmithGoblin", 40, 2, 10, 10);
