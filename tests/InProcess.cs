@@ -1,14 +1,26 @@
-// Loads a scene of the start inside the test process, on a fresh engine, input, random sequence and data folder, as a
-// new run of the start would, for tests that look at the objects.
+// Loads a scene of the start inside the test process, on a fresh engine, input, random sequence, data folder and game
+// statics, as a new run of the start would, for tests that look at the objects.
 using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
 using UnityEngine;
 
 public static class InProcess
 {
+    // The game's static fields as a new process has them: read at the first load, put back at each one after it.
+    static Dictionary<FieldInfo, object> statics;
+
     public static void Load(int scene)
     {
         Environment.SetEnvironmentVariable("GAME_DATA_DIR", HostRun.NewDataDir());
         Engine.Reset();
+        var fields = typeof(TutorialManager).Assembly.GetTypes().Where(t => !t.ContainsGenericParameters)
+            .SelectMany(t => t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+            .Where(f => !f.IsInitOnly && !f.IsLiteral);
+        if (statics == null) statics = fields.ToDictionary(f => f, f => f.GetValue(null));
+        else foreach (var s in statics) { s.Key.SetValue(null, s.Value); if (s.Value is IList l && !l.IsFixedSize) l.Clear(); }
         UnityEngine.Random.InitState(0x5eed);
         Input.ReleaseAll();
         DG.Tweening.DOTween.KillAll();
