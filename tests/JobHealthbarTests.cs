@@ -114,4 +114,27 @@ public class JobHealthbarTests
         Assert.Equal(0.9f, Drawn()[0].bar.healthPercentage, 3);
         Assert.Equal(new Vector3(20, 1, 0), Drawn()[0].at);
     }
+
+    // Updates before the next transfer: a bar hit twice shows its newest health; the two last bars removed in one frame
+    // commit only the span the transfer mapped.
+    [Fact]
+    public void UpdatesBeforeATransferKeepTheNewestDataAndCommitTheMappedSpan()
+    {
+        var units = Scene(3);
+        var a = Add(units[0], 100);
+        var b = Add(units[1], 100);
+        var c = Add(units[2], 100);
+        Drawn();
+        a.currentHealth = 60;
+        controller.UpdateHealthbar(a);
+        a.currentHealth = 20;
+        controller.UpdateHealthbar(a);
+        Assert.Equal(0.2f, Drawn()[0].bar.healthPercentage, 3);
+        controller.RemoveHealthbar(c);
+        controller.RemoveHealthbar(b);
+        Assert.Single(Drawn());
+        a.currentHealth = 50;
+        controller.UpdateHealthbar(a);
+        Assert.Equal(0.5f, Drawn()[0].bar.healthPercentage, 3);
+    }
 }

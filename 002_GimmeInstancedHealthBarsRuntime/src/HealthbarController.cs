@@ -469,19 +469,19 @@ namespace GimmeInstancedHealthBars.Runtime
             var ourIdentifier = newData.GetIdentifier();
             var hUpdate = new HealthbarUpdate() { index = ourIdentifier.id, op = UpdateOperation.UPDATE };
             
-            // prevents from adding another update if we already updated this healthbar once in this frame
-            // no point in doing it twice
+            var internalData = CreateInternalData(newData);
+            HandleProfileOverrides(ref internalData, newData);
+            // The index is not checked here, so an identifier from a removed or foreign bar
+            // would write out of range.
+            healthbarData[ourIdentifier.id] = internalData;
+
+            // the bar data always takes the newest values, but one update entry per bar is enough
+            // for the transfer, so a bar updated again in this frame is not added twice
             if (!updatedBars.Contains(hUpdate))
             {
-                var internalData = CreateInternalData(newData);
-                HandleProfileOverrides(ref internalData, newData);
-                
                 updatedBars.Add(hUpdate);
                 updateRange.x = Mathf.Min(updateRange.x, ourIdentifier.id);
                 updateRange.y = Mathf.Max(updateRange.y, ourIdentifier.id);
-                // The index is not checked here, so an identifier from a removed or foreign bar
-                // would write out of range.
-                healthbarData[ourIdentifier.id] = internalData;
             }
         }
 
@@ -859,10 +859,9 @@ namespace GimmeInstancedHealthBars.Runtime
                 // the render step can use the updated data
                 if (gpuTransferInProgress)
                 {
-                    // EndWrite takes the count of elements written, which must match the span
-                    // opened by BeginWrite in UpdateHealthbars; both are derived from updateRange,
-                    // so the range must not change while a transfer is in flight.
-                    gpuData.healthbarDataBuffer.EndWrite<HealthbarGPUData>(updateRange.y - updateRange.x + 1);
+                    // EndWrite takes the count of elements written: the clamped span that
+                    // BeginWrite mapped in UpdateHealthbars.
+                    gpuData.healthbarDataBuffer.EndWrite<HealthbarGPUData>(gpuWriteCount);
                     gpuTransferInProgress = false;
                     updatedBars.Clear();
                     updateRange = new Vector2Int(int.MaxValue, int.MinValue);

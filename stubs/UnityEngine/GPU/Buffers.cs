@@ -59,16 +59,22 @@ namespace UnityEngine
 
         /// <summary>
         /// Maps [start, start+count) of the buffer for writing (SubUpdates mode). The array is the buffer's own memory,
-        /// so slots the caller leaves alone keep their values; EndWrite ends the mapping.
+        /// so slots the caller leaves alone keep their values; EndWrite ends the mapping, committing no more than it mapped.
         /// </summary>
         public NativeArray<T> BeginWrite<T>(int computeBufferStartIndex, int count) where T : struct
         {
             if (computeBufferStartIndex < 0 || count < 0 || computeBufferStartIndex + count > this.count)
                 throw new ArgumentOutOfRangeException(nameof(count), $"BeginWrite [{computeBufferStartIndex}, +{count}) is outside the buffer of {this.count}");
+            mapped = count;
             return new NativeArray<T>(store.Typed<T>(), computeBufferStartIndex, count);
         }
 
-        public void EndWrite<T>(int countWritten) where T : struct { }
+        int mapped;
+        public void EndWrite<T>(int countWritten) where T : struct
+        {
+            if (countWritten < 0 || countWritten > mapped)
+                throw new ArgumentOutOfRangeException(nameof(countWritten), $"EndWrite of {countWritten} elements, but BeginWrite mapped {mapped}");
+        }
 
         public void Release() { store.released = true; store.data = null; }
         public void Dispose() => Release();
