@@ -57,16 +57,38 @@ public class JobLevelTests
         Assert.DoesNotContain("[exception]", menu);
 
         const string tile = "[look] Tile: 7, 12", here = tile + "/BuildHere: ";
-        var o = HostRun.PlayArgs(HostRun.NewDataDir(), "2", "look Tile: 7, 12", "look Tile: 7, 12/BuildHere", "wait 1", "look Tile: 7, 12",
-            "look Tile: 7, 12/BuildHere", "wait 1.5", "look Tile: 7, 12/BuildHere", "look Barricade",
-            "cheat SwitchPhase", "key Alpha1", "wait 0.5", "look Tile: 7, 12/BuildHere", "button 1", "wait 1", "look Tile: 7, 12/BuildHere",
+        var o = HostRun.PlayArgs(HostRun.NewDataDir(), "2", "look Tile: 7, 12", "look Tile: 7, 12/BuildHere", "wait 0.1", "look Tile: 0, 3",
+            "look Tile: 7, 12", "wait 0.9", "look Tile: 7, 12", "look Tile: 7, 12/BuildHere", "wait 1.5", "look Tile: 7, 12/BuildHere", "look Barricade",
+            "cheat SwitchPhase", "cheat UnLockAllTowers", "key Alpha1", "wait 0.5", "look Tile: 7, 12/BuildHere", "button 1", "wait 1", "look Tile: 7, 12/BuildHere",
             "look Barricade", "click StartCombat(Clone)", "look Barricade", "wait 40", "look Barricade", "cheat SwitchPhase", "look Platform",
             "click StartCombat(Clone)", "wait 40", "cheat SwitchPhase", "wait 1.5", "look Platform");
-        var intro = o.After(tile + ": shown at (7, 4.").After(here + "hidden").After(tile + ": shown at (7, 0, 12) scale (1, 1, 1)");
+        // The tiles drop in a wave from the origin: the near one falls while the far one still waits.
+        var intro = o.After(tile + ": shown at (7, 5, 12)").After(here + "hidden").After("[look] Tile: 0, 3: shown at (0, 3.")
+            .After(tile + ": shown at (7, 4.8").After(tile + ": shown at (7, 0, 12) scale (1, 1, 1)");
         var build = intro.After(here + "shown").After(here + "hidden").After(here + "shown").After(here + "hidden");
         var phases = build.After("Barricade: hidden").After("Barricade: shown").After("Barricade: hidden");
         Assert.Contains("[look] Platform: shown at (16, 10, 0)", phases.After("[look] Platform: shown at (16, 0, 0)"));
         Assert.DoesNotContain("[exception]", o);
+        Assert.DoesNotContain("target failed", o); // the tower buttons the cheat replaced are no longer deselected
+
+        // A toggle that hides its own object shows it again at Defending; a text set later gets its language's font.
+        InProcess.Load(2);
+        var sign = new GameObject("Sign", typeof(PhaseObjectToggle));
+        Build.Set(sign.GetComponent<PhaseObjectToggle>(), "affectChildren", false);
+        var label = new GameObject("Label", typeof(TMPro.TextMeshProUGUI), typeof(WatchLocalizedText)).GetComponent<TMPro.TextMeshProUGUI>();
+        Host.Wait(0.1f);
+        Host.Command("cheat SwitchPhase");
+        Assert.False(sign.activeSelf);
+        Host.Command("click StartCombat(Clone)");
+        Assert.True(sign.activeSelf);
+        try
+        {
+            I2.Loc.LocalizationManager.CurrentLanguage = "Japanese";
+            label.text = "GamePlay/wave";
+            Host.Wait(0.1f);
+            Assert.Equal("japaneseFont", label.font.name);
+        }
+        finally { I2.Loc.LocalizationManager.CurrentLanguage = "English"; }
     }
 
     [Fact]

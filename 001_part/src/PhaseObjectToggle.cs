@@ -18,14 +18,14 @@ public class PhaseObjectToggle : MonoBehaviour
     /// </summary>
     [SerializeField] private bool includePreviousPhases;
     
-    private void OnEnable()
+    private void Awake()
     {
-        // It subscribes in OnEnable. With affectChildren false this object turns itself off, so it
-        // stops listening and will never turn itself back on.
+        // It subscribes in Awake, not OnEnable: with affectChildren false this object turns itself
+        // off, and it must keep listening to turn itself back on.
         PhaseManager.OnPhaseChanged  += HandlePhaseChanged;
     }
 
-    private void OnDisable()
+    private void OnDestroy()
     {
         PhaseManager.OnPhaseChanged  -= HandlePhaseChanged;
     }

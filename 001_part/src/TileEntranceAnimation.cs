@@ -38,7 +38,7 @@ public class TileEntranceAnimation : MonoBehaviour
         seq.AppendInterval(delay);
         // From() makes the tile drop from 5 units above and grow from scale 0 into its placed
         // pose.
-        seq.Join(transform.DOMoveY(transform.position.y + startHeightOffset, animationDuration)
+        seq.Append(transform.DOMoveY(transform.position.y + startHeightOffset, animationDuration)
                             .From()
                             .SetEase(easeType));
         seq.Join(transform.DOScale(startScale, animationDuration)

@@ -262,8 +262,8 @@ public class UIManager : MonoBehaviour
 
     /// <summary>
     /// unloadEverything shows every tower as unlocked whatever its unlock state. Old children are
-    /// destroyed, but towerButtons is not cleared, so calling this a second time appends
-    /// duplicates.
+    /// destroyed and towerButtons is cleared, so calling this a second time lists only the new
+    /// buttons.
     /// </summary>
     public void PopulateTowerList(bool unloadEverything = false)
     {
@@ -273,6 +273,7 @@ public class UIManager : MonoBehaviour
             // container until then.
             Destroy(child.gameObject);
         }
+        towerButtons.Clear();
 
         for (var i = 0; i < objectPlacer.towerPrefabs.Count; i++)
         {

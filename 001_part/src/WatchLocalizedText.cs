@@ -20,14 +20,14 @@ public class WatchLocalizedText : MonoBehaviour
     }
 
     /// <summary>
-    /// Only records the new text; OnTextChanged is not called from here, so the font is set once,
-    /// in Start.
+    /// Records a new text and fits the font to the language again.
     /// </summary>
     void Update()
     {
         if (tmp != null && tmp.text != lastText)
         {
             lastText = tmp.text;
+            OnTextChanged();
         }
     }
 
