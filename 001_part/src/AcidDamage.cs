@@ -57,8 +57,6 @@ public class AcidDamage : MonoBehaviour
         EnemyBase enemyBase = other.GetComponent<EnemyBase>();
         if (enemyBase != null)
         {
-            // Writes back the stored speed while inside, undoing the slow set on entry.
-            enemyBase.GetMyAIPath().maxSpeed = enemyBase._speed;
             if (_timer >= timeToDamage )
             {
                 enemyBase.TakeDamage(Damage,0, enemyBase.transform.position, enemyBase.transform.forward, 0, null);
@@ -66,10 +64,8 @@ public class AcidDamage : MonoBehaviour
                 {
                     Instantiate(damageEffect, enemyBase.transform.position, Quaternion.identity);
                 }
+                _timer = 0;
             }
-            // Reset runs for every enemy staying inside, so with several enemies the timer
-            // restarts each frame.
-            _timer = 0;
         }
     }
     void Update()

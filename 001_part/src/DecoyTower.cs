@@ -145,9 +145,9 @@ public class DecoyTower : TurretBase
         switch (upgradeIndex)
         {
             case 0:
-                // Doubles the remaining time, which is also the value ResetMe restores later
-                // through timeToStayTemp.
+                // Doubles the remaining time, and timeToStayTemp, the value ResetMe restores later.
                 timeToStay *= 2;
+                timeToStayTemp *= 2;
                 break;
             case 1:
                 break;

@@ -74,8 +74,7 @@ public class HiveTower : TurretBase
 
     private void HandleHiveMotherSpawn()
     {
-        // hiveTowerCount is never raised in this class, so the Hive Mother only appears if
-        // something outside sets it above 4.
+        hiveTowerCount = FindObjectsOfType<HiveTower>().Length;
         if (hiveTowerCount > 4) // Only spawn if more than 4 Hive Towers exist
         {
             float spawnInterval = GetHiveMotherSpawnInterval();
@@ -115,6 +114,7 @@ public class HiveTower : TurretBase
         // Mother never steers toward it.
         targetPosition = new Vector3(transform.position.x, transform.position.y, transform.position.z);
         hasExploded = false;
+        explosionDelay = 1f;
     }
 
 
@@ -147,9 +147,6 @@ public class HiveTower : TurretBase
             }
             else // After explosion, wait before returning
             {
-                // explosionDelay is not reset when a new Hive Mother starts, so after the first
-                // run it stays at or below zero and later ones are destroyed on the frame after
-                // exploding.
                 explosionDelay -= Time.deltaTime;
                 if (explosionDelay <= 0f)
                 {

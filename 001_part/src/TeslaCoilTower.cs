@@ -167,9 +167,9 @@ public class TeslaCoilTower : TurretBase
 
     public override void ApplySpecialUpgrade(int upgradeIndex)
     {
-        // Switches on the number of upgrades already applied, not on upgradeIndex, so the outcome
-        // depends on purchase order.
-        switch (specialUpgradesApplied.Count)
+        // Switches on the number of specials bought including this one (Upgrade records it after
+        // this call), not on upgradeIndex, so the outcome depends on purchase order.
+        switch (specialUpgradesApplied.Count + 1)
         {
 
             case 1:

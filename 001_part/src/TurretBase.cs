@@ -200,6 +200,12 @@ public class TurretBase : Building
                         continue;
                     }
                 }
+                // A tower that can't hit flyers passes over them to the nearest enemy it can hit.
+                var enemy = enemyTransform.GetComponent<EnemyBase>();
+                if (enemy != null && enemy.canFly() && !CanFlyAttack)
+                {
+                    continue;
+                }
                 // Distance is measured from the turret base, while the sight check starts at the
                 // muzzle.
                 float distance = Vector3.Distance(transform.position, enemyTransform.position);
@@ -210,14 +216,6 @@ public class TurretBase : Building
                 }
             }
             if (closestEnemy == null)
-            {
-                target = null;
-                return;
-            }
-            var enemy = closestEnemy.GetComponent<EnemyBase>();
-            // The flying check runs only on the nearest enemy, so a flyer that is closest blanks
-            // the target even when a ground enemy stands behind it.
-            if (enemy != null && enemy.canFly() && !CanFlyAttack)
             {
                 target = null;
                 return;

@@ -32,25 +32,7 @@ public class dotTower : TurretBase
         base.Update();
         GardAnimator.SetBool("IsShooting", anim.GetBool("IsShooting"));
         // Mirrors the main animator's state onto the wheel's animator each frame.
-        GardAnimator.SetBool("IsReloadingIsReloading", anim.GetBool("IsReloading"));
-
-
-        // Re-applies the upgrade for the current level every frame, overwriting values set
-        // elsewhere for that level.
-        switch (currentUpgradeLevel)
-        {
-            case 0:
-                FirstSpecialUpgarde();
-                break;
-            case 1:
-                SecondSpecialUpgarde();
-                break;
-            case 2:
-                ThirdSpecialUpgarde();
-                break;
-            default:
-                break;
-        }
+        GardAnimator.SetBool("IsReloading", anim.GetBool("IsReloading"));
     }
 
     public override void AttackSingleTarget()
