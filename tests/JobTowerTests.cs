@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using System.Text.RegularExpressions;
 using System.Threading.Tasks;
 using TMPro;
@@ -151,5 +152,49 @@ public class JobTowerTests
         Assert.Equal(7.5f, a.chargingRange);
         Assert.False(b.absorbsElements);
         Assert.Equal(7.5f, b.chargingRange);
+    }
+
+    // The kinds' own acts in level 2 (scene 4): the acid zone hurts and slows an enemy standing in it, the decoy's time
+    // special outlasts a wave's start, five hive towers send a Hive Mother, the Tesla's first special adds a chain, a new dot
+    // tower has no special until bought, and a ground-only tower shoots a goblin behind a nearer balloon.
+    [Fact]
+    public void KindsActAsTheirOwnCodeMeans()
+    {
+        InProcess.Load(4);
+        Host.Wait(0.5f);
+        T Make<T>(Vector3 at) where T : Object
+        {
+            Object prefab = typeof(EnemyBase).IsAssignableFrom(typeof(T)) ? WaveManager.Instance.Waves.SelectMany(w => w.enemies).First(e => e.enemyPrefab is T).enemyPrefab
+                : ObjectPlacer.Instance.towerPrefabs.First(t => t is T);
+            return (T)Object.Instantiate(prefab, at, Quaternion.identity);
+        }
+        var grand = Make<GrandTower>(new Vector3(30, 0, 30));
+        var goblin = Make<Goblin>(new Vector3(-20, 0, 20));
+        goblin.GetMyAIPath().canMove = false;
+        var acid = Object.Instantiate(grand.projectilePrefab.GetComponent<grandTowerBullet>().AcidObject, goblin.transform.position, Quaternion.identity);
+        acid.GetComponent<AcidDamage>().setValues(2, 1, 10, 9, 40);
+        var tesla = Make<TeslaCoilTower>(new Vector3(30, 0, 40));
+        tesla.Upgrade(0);
+        var dot = Make<dotTower>(new Vector3(30, 0, 50));
+        Make<ArcherTower>(new Vector3(0, 0, 12));
+        var behind = Make<Goblin>(new Vector3(0, 0, 16));
+        behind.GetMyAIPath().canMove = false;
+        var balloon = Make<BalloonEnemy>(new Vector3(2, 1, 13));
+        balloon.flySpeed = 0; balloon.GetMyAIPath().canMove = false;
+        Host.Wait(2.5f);
+        Assert.Equal(10, goblin.GetCurrentHealth());                       // 10 a second from 30
+        Assert.Equal(1.2f, goblin.GetMyAIPath().maxSpeed, 3);               // 40 percent off speed 2 while inside
+        Host.Wait(2.5f);
+        Assert.Equal(4, tesla.maxChains);
+        Assert.Equal(6, (int)Build.Get(dot, "Numberbullets"));
+        Assert.True(behind.GetCurrentHealth() < 30, "the goblin behind the balloon is shot");
+        for (int i = 0; i < 5; i++) Build.Set(Make<HiveTower>(new Vector3(40, 0, 10 * i)), "timeUntilNextMotherSpawn", 59.5f);   // a minute on
+        Host.Wait(1f);
+        Assert.NotNull(Object.FindObjectOfType<HiveMother>());
+        PhaseManager.Instance.SwitchPhase(PhaseManager.Phase.Preparing);
+        Cmd("cheat Add1000Gold", "cheat Add1000TechPart", "cheat UnLockAllTowers", "click TowerButton(Clone) 9", "mouse -3 0 7", "click", "button 1",
+            "mouse 6 0 12", "mouse -3 0 7", "click", "click Special0");
+        PhaseManager.Instance.SwitchPhase(PhaseManager.Phase.Defending);
+        Assert.Equal(6f, (float)Build.Get(ObjectPlacer.Instance.decoyTowers.Single(), "timeToStay"));   // its 3 seconds doubled
     }
 }
