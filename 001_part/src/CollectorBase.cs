@@ -453,19 +453,16 @@ public class CollectorBase : MonoBehaviour
 
     public void BuildWorker(WorkerType type, int cost, TextMeshProUGUI workerQueueText, Image buildProgressImage)
     {
-        // The discount is used up before the affordability check, so a build the player cannot
-        // afford still loses one discount.
+        // A discount is used up only once the build is affordable.
         float buildCost = cost;
 
         if (type == WorkerType.Digger && hasDiggerDiscount > 0)
         {
             buildCost = buildCost * 0.5f;
-            hasDiggerDiscount--;
         }
         else if (type == WorkerType.Collector && hasCollectorDiscount > 0)
         {
             buildCost = buildCost * 0.5f;
-            hasCollectorDiscount--;
         }
 
         // Only gold is taken, while the check here is made with a second argument of 0.
@@ -473,6 +470,15 @@ public class CollectorBase : MonoBehaviour
         {
             // Not enough resources
             return;
+        }
+
+        if (type == WorkerType.Digger && hasDiggerDiscount > 0)
+        {
+            hasDiggerDiscount--;
+        }
+        else if (type == WorkerType.Collector && hasCollectorDiscount > 0)
+        {
+            hasCollectorDiscount--;
         }
 
         // Hide highlights when worker is queued, prevents double-clicking
@@ -667,21 +673,26 @@ public class CollectorBase : MonoBehaviour
         // Cancelling is turned off during the tutorial.
         if (TutorialManager.Instance != null) return;
 
+        bool found = false;
         for (int i = 0; i < buildQueue.Count; i++)
         {
             if (buildQueue.ElementAt(i).workerType == type)
             {
                 // Rebuilds the queue without the first waiting task of this type. A task already
-                // building is not in the queue, so it is not removed here.
+                // building is not in the queue; it is dropped below only when none of its type waits.
                 buildQueue = new Queue<BuildTask>(buildQueue.Where((task, index) => index != i));
+                found = true;
                 break;
             }
         }
 
+        // Nothing of this type is waiting or building: nothing to take back or refund.
+        if (!found && (currentTask == null || currentTask.workerType != type)) return;
+
         //queue
         if (workersInQueue.ContainsKey(type))
         {
-            // This lowers the count even if no queued task was removed, so it can go negative.
+            // Lowered only for the one worker taken back.
             var workerFounded = workersInQueue[type] - 1;
             workersInQueue[type] = workerFounded;
         }
@@ -706,9 +717,8 @@ public class CollectorBase : MonoBehaviour
         EconomyManager.Instance.AddMineral("Gold", cost);
         
 
-        // When nothing is left waiting, the task being built is dropped too, though its worker
-        // count has already been lowered.
-        if (buildQueue.Count <= 0 && currentTask != null)
+        // With none of this type waiting, the one taken back is the task being built.
+        if (!found)
         {
             var image = currentTask.buildProgressImage;
             image.enabled = false;

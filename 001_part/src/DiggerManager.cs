@@ -91,8 +91,9 @@ public class DiggerManager : MonoBehaviour
 
         foreach (Digger digger in allDiggers)
         {
-            // Only the field changes here; the animator value set in Digger.Start is not updated.
+            // The animator's Dig state plays at diggingSpeed, so the new value is handed to it too.
             digger.diggingSpeed *= boostDiggingMultiplier; // مضاعفة سرعة الحفر
+            digger.animator.SetFloat("diggingSpeed", digger.diggingSpeed);
         }
 
         Debug.Log($"Diggers digging boosted by x{multiplier} for {duration} seconds");
@@ -104,6 +105,7 @@ public class DiggerManager : MonoBehaviour
         foreach (Digger digger in allDiggers)
         {
             digger.diggingSpeed /= boostDiggingMultiplier; // العودة لسرعة الحفر الأصلية
+            digger.animator.SetFloat("diggingSpeed", digger.diggingSpeed);
         }
 
         isDigBoosting = false;

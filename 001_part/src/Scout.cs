@@ -31,12 +31,11 @@ public class Scout : UnitBase
     }
     public void IncreaseTimeResounch(int indexInList)
     {
-        // This scales the countdown in progress, not timeBetweenBlockSearch.
-        blockSearchTimer += PowersSclles.Percentage(blockSearchTimer, PowersSclles.PlayerPower[indexInList].power.PowerValue);
+        timeBetweenBlockSearch += PowersSclles.Percentage(timeBetweenBlockSearch, PowersSclles.PlayerPower[indexInList].power.PowerValue);
     }
     public void IncreaseRevealDistance(int indexInList)
     {
-        revealDistance += PowersSclles.Percentage(revealDistance, PowersSclles.PlayerPower[indexInList].power.PowerValue);
+        myRecealArea.maxRevealRadius += PowersSclles.Percentage(myRecealArea.maxRevealRadius, PowersSclles.PlayerPower[indexInList].power.PowerValue);
     }
 
     private void Update()

@@ -82,8 +82,11 @@ public class UnitsSelectHandler : MonoBehaviour
         myUnitBase.myOutline.OutlineColor = hoverColor;
         myUnitBase.myOutline.enabled = false;
 
-        // Any deselect clears the global scout, even if this unit was not the scout.
-        MiningManager.selectedScout = null;
+        // Only the selected scout's own deselect clears the global scout.
+        if (MiningManager.selectedScout == this.myUnitBase as Scout)
+        {
+            MiningManager.selectedScout = null;
+        }
     }
     #endregion
 }

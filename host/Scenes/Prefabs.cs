@@ -133,6 +133,7 @@ public static partial class Prefabs
             Set(d, "pickaxeHead", Child(p, "PickaxeHead").transform);
             Set(d, "diggingPS", Prefab("DigDust", typeof(ParticleSystem)).GetComponent<ParticleSystem>());
             d.blockLayer = LayerMask.GetMask("Block");
+            p.GetComponent<Animator>().runtimeAnimatorController.SpeedParameter("Dig", "diggingSpeed"); // Digger.Start sets it
         }
         if (typeof(T) == typeof(GuardUnit)) Guard(p);
         if (typeof(T) == typeof(Digger)) { p.AddComponent<PlayerPowerSclles>(); Powers(p.GetComponent<T>(), 1, "PowerMovmentSpeed", "PowerDiggingSpeed", "UpgrateHealth"); }

@@ -92,6 +92,10 @@ namespace UnityEngine
         /// <summary>Host-facing: a bool or trigger parameter that starts the named clip (Unity's transition, plainly).</summary>
         public RuntimeAnimatorController Bind(string parameter, string clipName) { bindings[parameter] = clipName; return this; }
 
+        /// <summary>Host-facing: the named clip plays at the float parameter's value times the Animator's speed (a state's speed multiplier parameter).</summary>
+        public RuntimeAnimatorController SpeedParameter(string clipName, string parameter) { speedParameters[clipName] = parameter; return this; }
+        internal readonly Dictionary<string, string> speedParameters = new Dictionary<string, string>();
+
         internal AnimationClip Find(string stateName)
         {
             if (stateName == null) return null;

@@ -5,7 +5,8 @@
 //  - SetTrigger(p) or SetBool(p, true) starts the clip bound to p (RuntimeAnimatorController.Bind), else the clip named p;
 //    a trigger is used up when it starts a clip. SetBool(p, false) while p's clip plays goes back to the default clip.
 //  - While the default clip plays (or nothing), a bound bool that is true starts its clip.
-//  - The clip advances by Time.deltaTime * speed in Update; events whose time passes are called by name on the
+//  - The clip advances by Time.deltaTime * speed (times the float parameter that is its multiplier, if any:
+//    RuntimeAnimatorController.SpeedParameter) in Update; events whose time passes are called by name on the
 //    Animator's GameObject (every MonoBehaviour with that method, taking none or the event's string/int/float/Object/AnimationEvent).
 //  - The clip's curves are sampled at its time after each advance.
 //  - A looping clip repeats; another one ends at its length and the default clip follows (it holds its end if it is the default).
@@ -89,6 +90,7 @@ namespace UnityEngine
             return m_Controller.Find(m_Controller.bindings.TryGetValue(parameter, out clip) ? clip : parameter);
         }
 
+        float Multiplier() { string p; return m_Clip != null && m_Controller.speedParameters.TryGetValue(m_Clip.name, out p) ? GetFloat(p) : 1f; }
         void Begin(AnimationClip clip, string startedBy) { m_Started = true; m_Clip = clip; m_StartedBy = startedBy; m_Time = 0f; }
         void EnsureStarted() { if (!m_Started && m_Controller != null) { Begin(DefaultClip(), null); PickBound(); } }
 
@@ -103,7 +105,7 @@ namespace UnityEngine
             }
         }
 
-        void Update() { Advance(Time.deltaTime * speed); if (m_Clip != null) m_Clip.SampleAnimation(gameObject, m_Time); }
+        void Update() { Advance(Time.deltaTime * speed * Multiplier()); if (m_Clip != null) m_Clip.SampleAnimation(gameObject, m_Time); }
 
         void Advance(float dt)
         {
