@@ -144,8 +144,11 @@ public class JoystickBuildManager : MonoBehaviour
         // throw.
         currentSelectedWorker = (currentSelectedWorker + 1) % CollectorBase.Instance.workers.Count;
         Debug.Log("Next Worker is: " + CollectorBase.Instance.workers[currentSelectedWorker].type);
+        HighlightSelectedWorker();
+    }
 
-
+    void HighlightSelectedWorker()
+    {
         for (var i = 0; i < UIManager.workerButtons.Count; i++)
         {
             var button = UIManager.workerButtons[i];
@@ -155,14 +158,12 @@ public class JoystickBuildManager : MonoBehaviour
             // workers.
             colors.normalColor = i == currentSelectedWorker ? Color.yellow : Color.white;
             btn.colors = colors;
-
-            // Clearing first makes the EventSystem send a fresh select, even if the object was
-            // already selected.
-            UnityEngine.EventSystems.EventSystem.current.SetSelectedGameObject(null);
-            UnityEngine.EventSystems.EventSystem.current.SetSelectedGameObject(UIManager.workerButtons[i].gameObject);
-
-            
         }
+
+        // Clearing first makes the EventSystem send a fresh select, even if the object was
+        // already selected.
+        UnityEngine.EventSystems.EventSystem.current.SetSelectedGameObject(null);
+        UnityEngine.EventSystems.EventSystem.current.SetSelectedGameObject(UIManager.workerButtons[currentSelectedWorker].gameObject);
     }
 
     void SelectPreviousWorker()
@@ -172,6 +173,7 @@ public class JoystickBuildManager : MonoBehaviour
         currentSelectedWorker = (currentSelectedWorker - 1 + CollectorBase.Instance.workers.Count) %
                                 CollectorBase.Instance.workers.Count;
         Debug.Log("Previous Worker: " + CollectorBase.Instance.workers[currentSelectedWorker].type);
+        HighlightSelectedWorker();
     }
 
     void SelectNextTower()

@@ -102,7 +102,7 @@ public class PlayerController : MonoBehaviour
     {
         string animatorVName = "miningSpeed";
         float animationAmount = GetComponent<Animator>().GetFloat(animatorVName);
-        float v = PowersSclles.Percentage(animationAmount, PowersSclles.PlayerPower[indexInList].power.PowerValue);
+        float v = animationAmount + PowersSclles.Percentage(animationAmount, PowersSclles.PlayerPower[indexInList].power.PowerValue);
         GetComponent<Animator>().SetFloat(animatorVName, v);
     }
 

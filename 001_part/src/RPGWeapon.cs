@@ -16,7 +16,7 @@ public class RPGWeapon : WeaponBase
     public float falloffRad = 5;
     public async override void Shoot(Transform shootPoint)
     {
-        if (Time.time < nextFireTime || isReloading || currentAmmo <= 0)
+        if (Time.time < nextFireTime || isReloading || currentAmmo <= 0 || PauseMenuManager.GameIsPause)
             return;
 
         base.Shoot(shootPoint);

@@ -150,6 +150,10 @@ public class SettingsManager : MonoBehaviour
             AudioManager.Instance.SetUIReferences(masterSlider, musicSlider, sfxSlider);
         }
 
+        // This clears and refills the fullscreen and graphics dropdowns before their saved values
+        // are set below; the listener is added afterwards so setting them does not save anything.
+        SetupDropdowns();
+
         // --- FULLSCREEN ---
         int savedScreenMode = PlayerPrefs.GetInt("FullScreenMode", Screen.fullScreen ? 1 : 0);
         // Index 0 is windowed and 1 is fullscreen, matching the order SetupDropdowns adds its
@@ -176,11 +180,6 @@ public class SettingsManager : MonoBehaviour
         {
             SetupShadows();
         }
-
-        // This clears and refills the fullscreen and graphics dropdowns after their values were
-        // set above; the listener is added afterwards so filling the options does not save
-        // anything.
-        SetupDropdowns();
 
         // --- AJOUT LISTENER ---
         // On ajoute la fonction automatiquement au changement de valeur

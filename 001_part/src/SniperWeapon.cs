@@ -8,7 +8,7 @@ public class SniperWeapon : WeaponBase
 
     public async override void Shoot(Transform shootPoint)
     {
-        if (Time.time < nextFireTime || isReloading || currentAmmo <= 0)
+        if (Time.time < nextFireTime || isReloading || currentAmmo <= 0 || PauseMenuManager.GameIsPause)
             return;
 
         base.Shoot(shootPoint);
