@@ -69,7 +69,6 @@ public class TrapCar : MonoBehaviour
 
         // Saved once at start; every reset returns here.
         respawnPosition = transform.position;
-        chargingBar.gameObject.SetActive(false);
     }
 
     // Update is called once per frame
@@ -87,9 +86,9 @@ public class TrapCar : MonoBehaviour
 
             if (progress >= 1f)
             {
-                // Charging stalls at full until tutorial step 41, keeping the car unusable before
-                // then.
-                if (TutorialManager.CurrentStepNumber >= 41)
+                // In the tutorial, charging stalls at full until step 41, keeping the car unusable
+                // before then.
+                if (TutorialManager.Instance == null || TutorialManager.CurrentStepNumber >= 41)
                 {
                     // Only the local copy is reset; currentCharge keeps growing until
                     // RePositionTheCar clears it.
@@ -185,7 +184,8 @@ public class TrapCar : MonoBehaviour
         currentCharge = 0f;
         if (chargingBar != null)
         {
-            // Shows the charging UI again, whose fill restarts because currentCharge is zero.
+            // Shows the charging UI and its fill again, which restarts because currentCharge is zero.
+            chargingBar.gameObject.SetActive(true);
             chargingBar.transform.parent.gameObject.SetActive(true);
         }
         myAnim.SetTrigger("Reset");

@@ -253,8 +253,7 @@ public class UnitBase : MonoBehaviour
         poisonDamageDuration = duration;
         poisonDamageElapsed = 0f;
         UnitStatus = UnitBaseStatus.Poisoned;
-        // Poison always lowers speed by a fixed 0.2 on every call, whatever slowSpeed is.
-        speed -= 0.2f;
+        speed -= slowSpeed;
     }
 
     private void HandlePoisonEffect()
