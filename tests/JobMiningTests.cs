@@ -146,4 +146,60 @@ public class JobMiningTests
         Host.Wait(1);
         Assert.Equal(cs, collector.speed);
     }
+
+    // Issue 30: a right-click takes back one waiting worker of its type (none: no refund); an unaffordable click keeps its
+    // discount; a digger digs at its diggingSpeed, upgraded or boosted; the scout's powers raise its reveal radius and
+    // search interval; selecting a scout while another unit is selected keeps it selected.
+    [Fact]
+    public void WorkersAreTakenBackDiscountedDigAtTheirSpeedAndTheScoutKeepsItsPowersAndSelection()
+    {
+        InProcess.Load(2);
+        Host.Wait(0.5f);
+        var eco = EconomyManager.Instance;
+        var workers = CollectorBase.Instance.workers;
+        float gold = eco.GetMineralAmount("Gold");
+        Host.Command("point WorkerButton(Clone) 1"); Host.Command("button 1");
+        Assert.Equal(gold, eco.GetMineralAmount("Gold"));                     // no collector queued: nothing back
+        Host.Command("click WorkerButton(Clone) 0"); Host.Wait(0.1f);          // a digger building
+        Host.Command("click WorkerButton(Clone) 1");                           // a collector waiting
+        Host.Command("point WorkerButton(Clone) 1"); Host.Command("button 1");
+        Assert.Equal(gold - 5, eco.GetMineralAmount("Gold"));
+        Host.Wait(2.5f);
+        Assert.Single(Object.FindObjectsOfType<Digger>());                     // the digger still built
+        Assert.Empty(Object.FindObjectsOfType<Collector>());
+
+        eco.SpendMineral("Gold", eco.GetMineralAmount("Gold") - 2);
+        CollectorBase.hasCollectorDiscount = 1;
+        Host.Command("click WorkerButton(Clone) 1");                           // 2.5 at half price: refused
+        Assert.Equal(1, CollectorBase.hasCollectorDiscount);
+
+        var blocks = BlockManager.Instance.GetAllBlocks();
+        Digger Worker() => Object.Instantiate(workers[0].prefab[0]).GetComponent<Digger>();
+        void DigAt(Digger d, Block b) { d.CurrentBlock = b; d.transform.position = b.transform.position + new Vector3(0, 0, -1); }
+        Digger upgraded = Worker(), boosted = Worker();
+        upgraded.diggingSpeed = 2;                                             // what PowerDiggingSpeed does before Start
+        Host.Wait(0);
+        DiggerManager.Instance.BoostDiggersDigging(2, 10);
+        var plain = Worker();
+        DigAt(plain, blocks[0]); DigAt(boosted, blocks[4]); DigAt(upgraded, blocks[8]);
+        Host.Wait(1.1f);
+        Assert.Equal(2, blocks[0].hitsToBreak);                                // one hit a second
+        Assert.True(blocks[4].hitsToBreak < 2);
+        Assert.True(blocks[8].hitsToBreak < 2);
+
+        var scout = Object.Instantiate(workers[3].prefab[0]).GetComponent<Scout>();
+        var digger = Worker();
+        Host.Wait(0);
+        scout.gameObject.AddComponent<PlayerPowerSclles>().PlayerPower.Add(new Scalls { power = Prefabs.Power(1, 0) });   // 20 %
+        scout.IncreaseRevealDistance(0); scout.IncreaseTimeResounch(0);
+        Assert.Equal(6f, scout.myRecealArea.maxRevealRadius, 3);
+        Assert.Equal(2.4f, (float)Build.Get(scout, "timeBetweenBlockSearch"), 3);
+        foreach (var (u, x) in new (UnitBase, float)[] { (digger, 3), (scout, 6) })
+        {
+            u.GetComponent<Pathfinding.AIPath>().canMove = false;
+            u.transform.position = new Vector3(x, 0, -8);
+            Host.Command($"mouse {x} 0.5 -8"); Host.Command("button 0");
+        }
+        Assert.Same(scout, MiningManager.selectedScout);
+    }
 }
