@@ -165,6 +165,50 @@ public class JobPlayerTests
         finally { TutorialManager.CurrentStepNumber = 0; Engine.LogMessage -= log; }
     }
 
+    // Issue 30: the options show the saved window mode and quality at the next start; the stick highlights and selects one
+    // worker both ways (Submit hires that one); sniper and RPG fire nothing while paused; the mining-speed power adds its
+    // percentage.
+    [Fact]
+    public void OptionsKeepTheirChoiceTheStickSelectsOneWorkerPausedWeaponsHoldAndMiningSpeedGrows()
+    {
+        InProcess.Load(0);
+        Host.Command("click Options"); Host.Command("set fullScreenDropdown 1"); Host.Command("set graphicsDropdown 1");
+        Engine.Reset(); Host.Start(0);
+        Assert.Equal(1, SettingsManager.instance.fullScreenDropdown.value);
+        Assert.Equal(1, SettingsManager.instance.graphicsDropdown.value);
+
+        InProcess.Load(2);
+        Host.Wait(0.5f);
+        var eco = EconomyManager.Instance;
+        try
+        {
+            foreach (var c in new[] { "stick 0 0.3", "stick 0 0", "pad buttonEast", "stick 1 0", "stick 0 0" }) Host.Command(c);
+            float gold = eco.GetMineralAmount("Gold");
+            UnityEngine.EventSystems.EventSystem.Submit();                       // the collector, painted yellow
+            Assert.Equal(gold - 5, eco.GetMineralAmount("Gold"));
+            foreach (var c in new[] { "wait 0.3", "stick -1 0", "stick 0 0" }) Host.Command(c);
+            Assert.Equal(Color.yellow, UIManager.workerButtons[0].MainButton().colors.normalColor);
+            Assert.Same(UIManager.workerButtons[0].gameObject, UnityEngine.EventSystems.EventSystem.current.currentSelectedGameObject);
+        }
+        finally { UnityEngine.InputSystem.Gamepad.Disconnect(); }
+
+        var enemy = ToCombatKeeping();
+        Host.Command("key Escape");
+        Assert.True(PauseMenuManager.GameIsPause);
+        foreach (int w in new[] { 2, 3 })                                        // sniper, RPG
+        {
+            WeaponManager.Instance.EquipWeapon(w);
+            Aim(enemy.transform.position); Host.Command("hold Mouse0"); Host.Wait(0.3f); Host.Command("release Mouse0");
+            System.Threading.Thread.Sleep(400); Host.Wait(0.1f);                 // the sniper's shot comes 350 ms late
+            Assert.Null(Object.FindObjectOfType<ProjectileBase>());
+        }
+
+        var anim = PlayerController.Instance.GetComponent<Animator>();
+        anim.SetFloat("miningSpeed", 1);
+        PlayerController.Instance.DiggingSpeedPower(1);                          // a 20 % power
+        Assert.Equal(1.2f, anim.GetFloat("miningSpeed"), 3);
+    }
+
     // The swing trap's blade finds its trap above it, not at the scene root (the level spawns its traps under LevelManager).
     [Fact]
     public void TheSwingBladeHitsUnderTheLevelManager()
