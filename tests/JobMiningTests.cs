@@ -94,10 +94,13 @@ public class JobMiningTests
         a.trap = Block.TrapType.Explosion; p.trap = Block.TrapType.Poison;
         Collector ca = Near(a), cp = Near(p), far = Near(blocks[4]);
         Host.Wait(0.2f);
+        p.PoisonTrapObject.GetComponent<Trap>().minusSpeed = 0.5f;
+        float speed = cp.speed;
         a.BreakBlock(true); p.BreakBlock(true);
         Host.Wait(1f);
         Assert.Equal(80f, ca.health);           // the explosion's damage
         Assert.Equal(UnitBase.UnitBaseStatus.Poisoned, cp.UnitStatus);
+        Assert.Equal(speed - 0.5f, cp.speed, 3); // slowed by the trap's own amount
         Assert.Equal(100f, far.health);
         Assert.Equal(UnitBase.UnitBaseStatus.Normal, far.UnitStatus);
     }

@@ -131,17 +131,20 @@ public class JobPlayerTests
     }
 
     // Issue 22: each trap kind in the level, charged, fires at a click on it, hurts the enemy standing in its reach and
-    // resets; the trap car charges from tutorial step 41, as TutorialManager counts it.
+    // resets; the trap car charges in a level (issue 30: its step gate holds only in the tutorial), its fill shown while
+    // it charges.
     [Fact]
     public void EveryTrapFiresOnAnEnemyAndResets()
     {
-        ToCombat();
+        InProcess.Load(2);
+        Host.Wait(1);
+        Assert.True(Object.FindObjectOfType<TrapCar>().chargingBar.gameObject.activeInHierarchy);
+        ToCombatKeeping();
         for (int i = 0; i < 20 && Object.FindObjectsOfType<EnemyBase>().Length < 3; i++) Host.Wait(0.5f);
         foreach (var e in Object.FindObjectsOfType<EnemyBase>()) { e.GetComponent<Pathfinding.AIPath>().canMove = false; e.transform.position = new Vector3(0, 0, 14); }
         var exceptions = new System.Collections.Generic.List<string>();
         System.Action<LogType, string> log = (t, m) => { if (t == LogType.Exception) exceptions.Add(m); };
         Engine.LogMessage += log;
-        TutorialManager.CurrentStepNumber = 41;
         WeaponManager.Instance.canShoot = false; // the clicks fire the traps alone, not the pistol too
         try
         {
@@ -159,10 +162,11 @@ public class JobPlayerTests
                 Host.Wait(car != null ? 6 : 3.5f);
                 Assert.True(enemy == null || enemy.IsDead() || enemy.GetCurrentHealth() < health, kind.Name);
                 Assert.True(car != null ? !car.isMoving && car.transform.position.x == -12 : !((TrapBase)trap).IsCharged(), kind.Name);
+                Assert.True(car == null || car.chargingBar.gameObject.activeInHierarchy);
             }
             Assert.Empty(exceptions);
         }
-        finally { TutorialManager.CurrentStepNumber = 0; Engine.LogMessage -= log; }
+        finally { Engine.LogMessage -= log; }
     }
 
     // Issue 30: the options show the saved window mode and quality at the next start; the stick highlights and selects one
