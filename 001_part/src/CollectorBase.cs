@@ -472,13 +472,10 @@ public class CollectorBase : MonoBehaviour
             return;
         }
 
-        if (type == WorkerType.Digger && hasDiggerDiscount > 0)
+        if (buildCost < cost)
         {
-            hasDiggerDiscount--;
-        }
-        else if (type == WorkerType.Collector && hasCollectorDiscount > 0)
-        {
-            hasCollectorDiscount--;
+            if (type == WorkerType.Digger) hasDiggerDiscount--;
+            else hasCollectorDiscount--;
         }
 
         // Hide highlights when worker is queued, prevents double-clicking

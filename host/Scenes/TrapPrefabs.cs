@@ -81,7 +81,7 @@ public static partial class Prefabs
         return Fill(p);
     });
 
-    // The trap car: charged (from tutorial step 41) it lights its highlighter; a click releases it along its forward,
+    // The trap car: charged (in the tutorial, from step 41) it lights its highlighter; a click releases it along its forward,
     // hitting enemies, until it meets a collider tagged Obstacle. A trigger box with a kinematic body, Move/Reset triggers.
     public static GameObject TrapCarPrefab => Once("trapcar", () =>
     {
