@@ -88,6 +88,7 @@ public class BalloonEnemy : EnemyBase
     {
         Stun();
         isFlying = false; 
+        fly(false);
         fa.SetBool("IsFalling", true);
         // Invoke looks up methods by name, so renaming Getup or Walking stops this sequence
         // without an error.

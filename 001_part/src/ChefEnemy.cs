@@ -64,9 +64,9 @@ public class ChefEnemy : EnemyBase
         dir.Add((transform.forward - transform.right).normalized);
         dir.Add((-transform.forward + transform.right).normalized);
         dir.Add((-transform.forward -transform.right).normalized);
-        // Random.Range with ints excludes the upper bound, so only the first five directions, 0 to
-        // 4, are ever chosen.
-        Quaternion rotation = Quaternion.LookRotation(dir[Random.Range(0, 5)]);
+        // Random.Range with ints excludes the upper bound, so any of the eight directions can be
+        // chosen.
+        Quaternion rotation = Quaternion.LookRotation(dir[Random.Range(0, dir.Count)]);
         int cheken = Random.Range(0, Chiken.Length);
         var chek = Instantiate(Chiken[cheken], ShootPoint.position, rotation);
         var ch = chek.GetComponent<cheken>();
@@ -138,13 +138,13 @@ public class cheken : MonoBehaviour
             var enemy = other.GetComponent<EnemyBase>();
             switch (Type)
             {
-                // The stat not being buffed is passed its current value, so only the chosen stat
+                // The stat not being buffed is passed speed x1 or heal 0, so only the chosen stat
                 // changes.
                 case ChefEnemy.ChekenType.HealthBuff:
-                    enemy.ApplyBuff(enemy.speed, HealthBuff)
+                    enemy.ApplyBuff(1, HealthBuff)
                     ;break;
                 case ChefEnemy.ChekenType.SpeedBuff:
-                    enemy.ApplyBuff(speedBuff, enemy.maxHealth)
+                    enemy.ApplyBuff(speedBuff, 0)
                     ; break;
                 case ChefEnemy.ChekenType.both:
                     enemy.ApplyBuff(speedBuff, HealthBuff)

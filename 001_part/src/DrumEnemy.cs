@@ -54,11 +54,13 @@ public class DrumEnemy : EnemyBase
             fa.SetTrigger("Beating");
         }
 
-        // After Finish, isBuffing and isBeating stay true, so this runs again every
-        // buffDurationDrum seconds and no new drum cycle starts.
+        // Finish clears isBuffing and isBeating, so the next drum cycle starts waitUntilStart
+        // seconds later.
         if (timer >= buffDurationDrum && isBuffing == true && isBeating == true)
         {
             timer = 0;
+            isBuffing = false;
+            isBeating = false;
             fa.SetTrigger("Finish");
             UnStun();
         }

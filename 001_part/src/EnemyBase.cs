@@ -181,15 +181,15 @@ public class EnemyBase : MonoBehaviour
         {
             return;
         }
-        // Pausing disables AIPath and the Animator; both are turned back on once unpaused. Without
-        // an Animator neither branch runs.
+        // Pausing disables AIPath and the Animator; both are turned back on once unpaused, so an
+        // AIPath turned off by a stun stays off. Without an Animator neither branch runs.
         if (PauseMenuManager.GameIsPause && myAIPath.enabled && fa != null)
         {
             myAIPath.enabled = false;
             fa.enabled = false;
         }
 
-        else if (PauseMenuManager.GameIsPause == false && myAIPath.enabled == false && fa != null)
+        else if (PauseMenuManager.GameIsPause == false && myAIPath.enabled == false && fa != null && fa.enabled == false)
         {
             myAIPath.enabled = true;
             fa.enabled = true;
@@ -240,7 +240,7 @@ public class EnemyBase : MonoBehaviour
                 
 
                 // A door target is dropped once it is destroyed or the player is inside, sending
-                // the enemy back to the Base.
+                // the enemy back to the Base; any other target (a lure) is kept until it lets go.
                 if (!myTargetSetter.target.CompareTag("Base"))
                 {
                     // 取出目標的 pathDoor 組件
@@ -251,11 +251,6 @@ public class EnemyBase : MonoBehaviour
                         {
                             ResetTarget();
                         }
-                    }
-                    else
-                    {
-                        // 若取不到組件，視為異常狀況，重置目標至玩家
-                        ResetTarget();
                     }
                 }
                 //近距離處理
@@ -299,9 +294,10 @@ public class EnemyBase : MonoBehaviour
 
         Move();
 
-        if (isStuned)
+        if (isStuned && stunTimer > 0f)
         {
-            // A stun counts down only after Move, and not while IsStopMoving is set by shock.
+            // A timed stun counts down only after Move, and not while IsStopMoving is set by shock;
+            // a Stun() without time holds until UnStun.
             stunTimer -= Time.deltaTime;
             if (stunTimer <= 0f)
             {
@@ -413,6 +409,14 @@ public class EnemyBase : MonoBehaviour
         if(damageDealt >= currentHealth)
         {
             currentArmor = 0;
+        }
+
+        // The armour bar falls with the armour, as BuffArmor raises it.
+        if (!noArmor)
+        {
+            healthbarArmorData.CreateSimpleTransition(healthbarArmorData.currentHealth, currentArmor);
+            healthbarArmorController.UpdateHealthbar(healthbarArmorData);
+            healthbarArmorData.currentHealth = currentArmor;
         }
 
         // When armour exactly equals damage, damageDealt is 0 here; a negative value only arises
@@ -599,6 +603,7 @@ public class EnemyBase : MonoBehaviour
         enemyStatus = EnemyStatus.Electrocuted;
         // Movement stays stopped until HandleElectricEffect ends the shock.
         IsStopMoving = true; // 停止移動
+        myAIPath.isStopped = true;
 
     }
 
@@ -620,6 +625,7 @@ public class EnemyBase : MonoBehaviour
             {
                 enemyStatus = EnemyStatus.Normal; // 持續時間結束，恢復正常狀態
                 IsStopMoving = false; // 恢復移動
+                myAIPath.isStopped = false;
             }
             else
             {
@@ -796,10 +802,14 @@ public class EnemyBase : MonoBehaviour
     {
         currentArmor += amount;
 
-        healthbarArmorData.CreateSimpleTransition(healthbarArmorData.currentHealth, currentArmor);
-        healthbarArmorData.OverrideScale(new Vector3(0.04f, 0.004f, 0.04f));
-        healthbarArmorController.UpdateHealthbar(healthbarArmorData);
-        healthbarArmorData.currentHealth = currentArmor;
+        // An enemy that started with no armour has no armour bar to update.
+        if (!noArmor)
+        {
+            healthbarArmorData.CreateSimpleTransition(healthbarArmorData.currentHealth, currentArmor);
+            healthbarArmorData.OverrideScale(new Vector3(0.04f, 0.004f, 0.04f));
+            healthbarArmorController.UpdateHealthbar(healthbarArmorData);
+            healthbarArmorData.currentHealth = currentArmor;
+        }
 
         if (buffEffect != null)
         {

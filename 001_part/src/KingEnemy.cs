@@ -53,7 +53,7 @@ public class KingEnemy : EnemyBase
 
             if (targetEnemy != null && targetEnemy != this)
             {
-                targetEnemy.ApplyBuff(0, buffAmount);
+                targetEnemy.BuffArmor(buffAmount);
             }
         }
 

@@ -34,8 +34,8 @@ public class PoliceEnemy : EnemyBase
 
         if (IsDead()) return;
 
-        // StopTime is set only in Stop and never cleared here, so the timer stops after the first
-        // Stop.
+        // StopTime is set in Stop and cleared when the zone is deactivated, so the timer waits
+        // while the police stops.
         if(!StopTime)
         {
             spawnTimer += Time.deltaTime;
@@ -125,6 +125,7 @@ public class PoliceEnemy : EnemyBase
 
         isTriggerActive = false;
         activated = false;
+        StopTime = false;
     }
 
 
