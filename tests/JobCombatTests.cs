@@ -141,6 +141,77 @@ public class JobCombatTests
         Assert.Equal(10, smith.currentArmor);
     }
 
+    // Level 2's kinds do what their code says: the king's armour, the drum's and police's stops again, each chicken's
+    // own stat, the fallen balloon on the ground, the armour bar, a shock, an untimed stun, the decoy's lure.
+    [Fact]
+    public void EnemyActsDoWhatTheirCodeSays()
+    {
+        InProcess.Load(4);
+        var king = Spawn<KingEnemy>(new Vector3(-6, 0, 15)); // gives 10 armour within 3 every 3 seconds
+        var ally = Spawn<AngryEnemy>(new Vector3(-5, 0, 15));
+        var bare = Spawn<FastEnemy>(new Vector3(-6, 0, 16)); // no armour, no armour bar
+        var drum = Spawn<DrumEnemy>(new Vector3(6, 0, 15)); // stops at 3 s for 4 s, then every 7 s
+        var police = Spawn<PoliceEnemy>(new Vector3(6, 0, 25)); // stops 0.9 s after every 3 s for 3 s
+        foreach (var e in new EnemyBase[] { king, ally, bare, drum, police }) e.GetMyAIPath().canMove = false;
+        var thrown = new System.Collections.Generic.List<string>();
+        System.Action<LogType, string> log = (t, m) => { if (t == LogType.Exception) thrown.Add(m); };
+        Engine.LogMessage += log;
+        Host.Wait(4f);
+        Engine.LogMessage -= log;
+        Assert.Empty(thrown);
+        Assert.Equal(20, ally.currentArmor);
+        Assert.Equal(1.8f, ally.GetMyAIPath().maxSpeed, 3);
+        Assert.Equal(10, bare.currentArmor);
+        Host.Wait(6.8f);
+        Assert.Equal(0, drum.GetMyAIPath().maxSpeed);
+        Assert.Equal(0, police.GetMyAIPath().maxSpeed);
+        foreach (var e in new EnemyBase[] { king, ally, bare, drum, police }) Object.Destroy(e.gameObject);
+
+        var chicken = WaveManager.Instance.Waves.SelectMany(w => w.enemies).Select(s => s.enemyPrefab).OfType<ChefEnemy>().First().Chiken[0];
+        foreach (var type in new[] { ChefEnemy.ChekenType.SpeedBuff, ChefEnemy.ChekenType.HealthBuff })
+        {
+            var e = Spawn<FastEnemy>(new Vector3(0, 0, 15)); // speed 3.5, 30 health
+            e.TakeDamage(10, 0, e.transform.position, Vector3.forward, 0, null);
+            var c = Object.Instantiate(chicken, new Vector3(0, 5, 15), Quaternion.identity).GetComponent<cheken>();
+            c.Type = type; c.speedBuff = 1.2f; c.HealthBuff = 0.2f;
+            typeof(cheken).GetMethod("OnTriggerEnter", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(c, new object[] { e.GetComponent<Collider>() });
+            Assert.Equal(type == ChefEnemy.ChekenType.SpeedBuff ? 4.2f : 3.5f, e.GetMyAIPath().maxSpeed, 3);
+            Assert.Equal(type == ChefEnemy.ChekenType.SpeedBuff ? 20 : 26, e.GetCurrentHealth(), 3);
+            Object.Destroy(e.gameObject);
+        }
+
+        var balloon = Spawn<BalloonEnemy>(new Vector3(0, 0, 15));
+        balloon.TakeDamage(25, 0, balloon.transform.position, Vector3.forward, 0, null);
+        Host.Wait(0.1f);
+        Assert.False(balloon.canFly());
+        Object.Destroy(balloon.gameObject);
+
+        var armoured = Spawn<AngryEnemy>(new Vector3(0, 0, 15)); // 10 armour
+        armoured.TakeDamage(6, 0, armoured.transform.position, Vector3.forward, 0, null);
+        Assert.Equal(4, ((HealthbarData)Build.Get(armoured, "healthbarArmorData")).currentHealth);
+        Object.Destroy(armoured.gameObject);
+
+        var shocked = Spawn<Goblin>(new Vector3(-3, 0, 15));
+        var stunned = Spawn<Goblin>(new Vector3(3, 0, 15));
+        shocked.ApplyElectricEffect(2);
+        stunned.Stun();
+        Vector3 at1 = shocked.transform.position, at2 = stunned.transform.position;
+        Host.Wait(1.5f);
+        Assert.Equal(at1, shocked.transform.position);
+        Assert.Equal(at2, stunned.transform.position);
+        stunned.UnStun();
+        Host.Wait(1.5f);
+        Assert.NotEqual(at1, shocked.transform.position);
+        Assert.NotEqual(at2, stunned.transform.position);
+        Object.Destroy(shocked.gameObject); Object.Destroy(stunned.gameObject);
+
+        var decoy = Object.Instantiate(ObjectPlacer.Instance.towerPrefabs.First(t => t is DecoyTower), new Vector3(3, 0, 12), Quaternion.identity);
+        var lured = Spawn<Goblin>(new Vector3(0, 0, 15));
+        float nearest = float.MaxValue;
+        for (int i = 0; i < 30; i++) { Host.Wait(0.1f); nearest = Mathf.Min(nearest, Vector3.Distance(lured.transform.position, decoy.transform.position)); }
+        Assert.True(nearest < 0.5f, "nearest to the decoy: " + nearest);
+    }
+
     [Fact]
     public void SlowStunAndPoison()
     {
