@@ -15,6 +15,8 @@ public static class InProcess
     public static void Load(int scene)
     {
         Environment.SetEnvironmentVariable("GAME_DATA_DIR", HostRun.NewDataDir());
+        // A new run has no awaits pending: the last test's (an enemy's death check half a second on) end in its own scene.
+        for (var until = DateTime.UtcNow.AddSeconds(5); Engine.PendingAsyncOperations > 0 && DateTime.UtcNow < until;) Engine.Step();
         Engine.Reset();
         var fields = typeof(TutorialManager).Assembly.GetTypes().Where(t => !t.ContainsGenericParameters)
             .SelectMany(t => t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
