@@ -193,8 +193,7 @@ public class JobMiningTests
         var scout = Object.Instantiate(workers[3].prefab[0]).GetComponent<Scout>();
         var digger = Worker();
         Host.Wait(0);
-        scout.gameObject.AddComponent<PlayerPowerSclles>().PlayerPower.Add(new Scalls { power = Prefabs.Power(1, 0) });   // 20 %
-        scout.IncreaseRevealDistance(0); scout.IncreaseTimeResounch(0);
+        scout.IncreaseRevealDistance(2); scout.IncreaseTimeResounch(1);        // its tree's 20 % powers
         Assert.Equal(6f, scout.myRecealArea.maxRevealRadius, 3);
         Assert.Equal(2.4f, (float)Build.Get(scout, "timeBetweenBlockSearch"), 3);
         foreach (var (u, x) in new (UnitBase, float)[] { (digger, 3), (scout, 6) })

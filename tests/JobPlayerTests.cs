@@ -208,7 +208,6 @@ public class JobPlayerTests
         }
 
         var anim = PlayerController.Instance.GetComponent<Animator>();
-        anim.SetFloat("miningSpeed", 1);
         PlayerController.Instance.DiggingSpeedPower(1);                          // a 20 % power
         Assert.Equal(1.2f, anim.GetFloat("miningSpeed"), 3);
     }

@@ -68,12 +68,17 @@ public class JobProgressTests
     {
         var dir = HostRun.NewDataDir();
         Load(2, dir, () => new LocalDataManeger().SaveData(new AllTrees { trees = {
-            new Tree { Index = 0, Powers = { new PowerItems { nameID = "Speed", TreeIndex = 0, Index = 0, UnlockPower = true } } },
+            new Tree { Index = 0, Powers = { new PowerItems { nameID = "Speed", TreeIndex = 0, Index = 0, UnlockPower = true },
+                new PowerItems { nameID = "MiningSpeed", TreeIndex = 0, Index = 1, UnlockPower = true } } },
             new Tree { Index = 1, Powers = {
                 new PowerItems { nameID = "WorkerSpeed", TreeIndex = 1, Index = 0, UnlockPower = true },
-                new PowerItems { nameID = "DigSpeed", TreeIndex = 1, Index = 1, UnlockPower = false } } } } }));
+                new PowerItems { nameID = "DigSpeed", TreeIndex = 1, Index = 1, UnlockPower = false } } },
+            new Tree { Index = 2, Powers = { new PowerItems { nameID = "CollectorCapacity", TreeIndex = 2, Index = 1, UnlockPower = true } } },
+            new Tree { Index = 3, Powers = { new PowerItems { nameID = "ScoutSpeed", TreeIndex = 3, Index = 0, UnlockPower = true } } } } }));
         var player = PlayerController.Instance;
         Assert.Equal(Prefabs.Player.moveSpeed * 1.2f, player.moveSpeed, 3);
+        var anim = player.GetComponent<Animator>();
+        Assert.Equal(("Mine", 1.2f), (anim.currentClip.name, anim.GetFloat("miningSpeed")));   // the Mining pose, at the bought speed
         Assert.Equal(Prefabs.Player.GetComponent<WeaponManager>().availableWeapons[0].maxAmmo,
             player.GetComponent<WeaponManager>().availableWeapons[0].maxAmmo);   // Ammo not bought
 
@@ -84,6 +89,12 @@ public class JobProgressTests
         var prefab = CollectorBase.Instance.workers[0].prefab[0].GetComponent<Digger>();
         Assert.Equal(prefab.speed * 1.2f, digger.speed, 3);       // WorkerSpeed, the tree's first power
         Assert.Equal(prefab.diggingSpeed, digger.diggingSpeed);    // DigSpeed not bought
+
+        Host.Command("click WorkerButton(Clone) 1"); Host.Command("click WorkerButton(Clone) 3");
+        Host.Wait(6);
+        var scout = CollectorBase.Instance.workers[3].prefab[0].GetComponent<Scout>();
+        Assert.Equal(1.2f, UnityEngine.Object.FindObjectOfType<Collector>().goldDepositMultiplier, 3);   // CollectorCapacity
+        Assert.Equal(scout.speed * 1.2f, UnityEngine.Object.FindObjectOfType<Scout>().speed, 3);           // ScoutSpeed
     }
 
     [Fact]

@@ -137,6 +137,8 @@ public static partial class Prefabs
         }
         if (typeof(T) == typeof(GuardUnit)) Guard(p);
         if (typeof(T) == typeof(Digger)) { p.AddComponent<PlayerPowerSclles>(); Powers(p.GetComponent<T>(), 1, "PowerMovmentSpeed", "PowerDiggingSpeed", "UpgrateHealth"); }
+        if (typeof(T) == typeof(Collector)) { p.AddComponent<PlayerPowerSclles>(); Powers(p.GetComponent<T>(), 2, "PowerMovmentSpeed", "UpgrateCollectorCapacity", "UpgrateHealth"); }
+        if (typeof(T) == typeof(Scout)) { p.AddComponent<PlayerPowerSclles>(); Powers(p.GetComponent<T>(), 3, "DoubleSpeed", "IncreaseTimeResounch", "IncreaseRevealDistance"); }
         Fill(p);
         return p;
     }
@@ -189,7 +191,8 @@ public static partial class Prefabs
             typeof(WeaponManager), typeof(coinEffects), typeof(PlayerPowerSclles));
         p.GetComponent<coinEffects>().coin = Prefab("Coin", typeof(coin));
         p.tag = "MainCharacter";
-        Anim(p, ("Idle", 1, null, 0), ("Run", 1, null, 0), ("Mine", 1, null, 0));
+        Anim(p, ("Idle", 1, null, 0), ("Run", 1, null, 0), ("Mine", 1, null, 0))
+            .Bind("Phase", (int)PhaseManager.Phase.Mining, "Mine").SpeedParameter("Mine", "miningSpeed").Float("miningSpeed", 1); // PlayerAnimationController.SetPhase; DiggingSpeedPower
         p.GetComponent<PlayerAnimationController>().animator = p.GetComponent<Animator>();
         var pc = p.GetComponent<PlayerController>();
         pc.groundLayer = LayerMask.GetMask("Ground");
@@ -208,9 +211,10 @@ public static partial class Prefabs
         return pc;
     });
 
-    // ---- the power tree's powers (tree 0 the player's, tree 1 the workers'), bought with gems in scene 3; a holder's
+    // ---- the power tree's powers (tree 0 the player's, 1 the diggers', 2 the collectors', 3 the scouts'), bought with gems in scene 3; a holder's
     // PlayerPowerSclles lists its tree's powers in order, each calling its method on the holder when unlocked ----
-    public static readonly string[][] PowerNames = { new[] { "Speed", "MiningSpeed", "Ammo" }, new[] { "WorkerSpeed", "DigSpeed", "WorkerHealth" } };
+    public static readonly string[][] PowerNames = { new[] { "Speed", "MiningSpeed", "Ammo" }, new[] { "WorkerSpeed", "DigSpeed", "WorkerHealth" },
+        new[] { "CollectorSpeed", "CollectorCapacity", "CollectorHealth" }, new[] { "ScoutSpeed", "ScoutSearchTime", "ScoutRevealDistance" } };
     public static powers Power(int tree, int i) => Once("power" + tree + i, () =>
     {
         var p = Asset<powers>(PowerNames[tree][i]);

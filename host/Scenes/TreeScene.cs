@@ -1,4 +1,4 @@
-// Scene 3, the power tree: a canvas holding the TreesManager (two trees of three powers, each bought with gems: Prefabs.Power), the
+// Scene 3, the power tree: a canvas holding the TreesManager (four trees of three powers, each bought with gems: Prefabs.Power), the
 // worker-upgrade list, the gem text, and a button back to the menu.
 using System.Collections.Generic;
 using TMPro;
@@ -32,7 +32,7 @@ public static class TreeScene
         pi.descriptonText = Child(item, "Description", typeof(Text)).GetComponent<Text>();
         Fill(item);
         tm.PowerObject = item;
-        foreach (var (treeName, color) in new[] { ("Player", Color.cyan), ("Workers", Color.yellow) })
+        foreach (var (treeName, color) in new[] { ("Player", Color.cyan), ("Workers", Color.yellow), ("Collectors", Color.green), ("Scouts", Color.magenta) })
         {
             var info = new TreeInfo { NameID = treeName, Index = tm.TreesState.Count, colorFull = color, PowersNumber = 3 };
             for (int i = 0; i < 3; i++) info.powers.Add(new PowerState { index = i, TreeIndex = info.Index, Power = Prefabs.Power(info.Index, i) });

@@ -96,6 +96,14 @@ namespace UnityEngine
         public RuntimeAnimatorController SpeedParameter(string clipName, string parameter) { speedParameters[clipName] = parameter; return this; }
         internal readonly Dictionary<string, string> speedParameters = new Dictionary<string, string>();
 
+        /// <summary>Host-facing: the named clip plays while the int parameter holds this value (a transition on an int condition).</summary>
+        public RuntimeAnimatorController Bind(string parameter, int value, string clipName) { intBindings[parameter] = new KeyValuePair<int, string>(value, clipName); return this; }
+        internal readonly Dictionary<string, KeyValuePair<int, string>> intBindings = new Dictionary<string, KeyValuePair<int, string>>();
+
+        /// <summary>Host-facing: a float parameter's starting value (the default an authored controller gives it).</summary>
+        public RuntimeAnimatorController Float(string parameter, float value) { floats[parameter] = value; return this; }
+        internal readonly Dictionary<string, float> floats = new Dictionary<string, float>();
+
         internal AnimationClip Find(string stateName)
         {
             if (stateName == null) return null;

@@ -4,7 +4,10 @@
 //  - Play(name) / CrossFade(name) starts the controller's clip of that name ("Layer.Name" also matches "Name").
 //  - SetTrigger(p) or SetBool(p, true) starts the clip bound to p (RuntimeAnimatorController.Bind), else the clip named p;
 //    a trigger is used up when it starts a clip. SetBool(p, false) while p's clip plays goes back to the default clip.
-//  - While the default clip plays (or nothing), a bound bool that is true starts its clip.
+//  - SetInteger(p, v) starts the clip bound to p's value v (RuntimeAnimatorController.Bind(p, v, clip)); another value while it
+//    plays goes back to the default clip.
+//  - While the default clip plays (or nothing), a bound bool that is true, or a bound int at its value, starts its clip.
+//  - GetFloat of a parameter never set gives the controller's starting value (RuntimeAnimatorController.Float), else 0.
 //  - The clip advances by Time.deltaTime * speed (times the float parameter that is its multiplier, if any:
 //    RuntimeAnimatorController.SpeedParameter) in Update; events whose time passes are called by name on the
 //    Animator's GameObject (every MonoBehaviour with that method, taking none or the event's string/int/float/Object/AnimationEvent).
@@ -45,8 +48,15 @@ namespace UnityEngine
 
         public void SetFloat(string name, float value) { m_Floats[name] = value; }
         public void SetFloat(string name, float value, float dampTime, float deltaTime) { m_Floats[name] = value; }
-        public float GetFloat(string name) { float v; return m_Floats.TryGetValue(name, out v) ? v : 0f; }
-        public void SetInteger(string name, int value) { m_Ints[name] = value; }
+        public float GetFloat(string name) { float v; return m_Floats.TryGetValue(name, out v) || (m_Controller != null && m_Controller.floats.TryGetValue(name, out v)) ? v : 0f; }
+        public void SetInteger(string name, int value)
+        {
+            m_Ints[name] = value;
+            KeyValuePair<int, string> b;
+            if (m_Controller == null || !m_Controller.intBindings.TryGetValue(name, out b)) return;
+            if (value == b.Key) { if (m_StartedBy != name) Begin(m_Controller.Find(b.Value), name); }
+            else if (m_StartedBy == name) Begin(DefaultClip(), null);
+        }
         public int GetInteger(string name) { int v; return m_Ints.TryGetValue(name, out v) ? v : 0; }
         public bool GetBool(string name) { bool v; return m_Bools.TryGetValue(name, out v) && v; }
         public void SetBool(string name, bool value)
@@ -103,6 +113,8 @@ namespace UnityEngine
                 if (GetBool(kv.Key)) { Begin(m_Controller.Find(kv.Value), kv.Key); return; }
                 if (m_Triggers.Remove(kv.Key)) { Begin(m_Controller.Find(kv.Value), kv.Key); return; }
             }
+            foreach (var kv in m_Controller.intBindings)
+                if (GetInteger(kv.Key) == kv.Value.Key) { Begin(m_Controller.Find(kv.Value.Value), kv.Key); return; }
         }
 
         void Update() { Advance(Time.deltaTime * speed * Multiplier()); if (m_Clip != null) m_Clip.SampleAnimation(gameObject, m_Time); }
