@@ -136,9 +136,9 @@ public static partial class Prefabs
             p.GetComponent<Animator>().runtimeAnimatorController.SpeedParameter("Dig", "diggingSpeed"); // Digger.Start sets it
         }
         if (typeof(T) == typeof(GuardUnit)) Guard(p);
-        if (typeof(T) == typeof(Digger)) { p.AddComponent<PlayerPowerSclles>(); Powers(p.GetComponent<T>(), 1, "PowerMovmentSpeed", "PowerDiggingSpeed", "UpgrateHealth"); }
-        if (typeof(T) == typeof(Collector)) { p.AddComponent<PlayerPowerSclles>(); Powers(p.GetComponent<T>(), 2, "PowerMovmentSpeed", "UpgrateCollectorCapacity", "UpgrateHealth"); }
-        if (typeof(T) == typeof(Scout)) { p.AddComponent<PlayerPowerSclles>(); Powers(p.GetComponent<T>(), 3, "DoubleSpeed", "IncreaseTimeResounch", "IncreaseRevealDistance"); }
+        if (typeof(T) == typeof(Digger)) Powers(p.GetComponent<T>(), 1, "PowerMovmentSpeed", "PowerDiggingSpeed", "UpgrateHealth");
+        if (typeof(T) == typeof(Collector)) Powers(p.GetComponent<T>(), 2, "PowerMovmentSpeed", "UpgrateCollectorCapacity", "UpgrateHealth");
+        if (typeof(T) == typeof(Scout)) Powers(p.GetComponent<T>(), 3, "DoubleSpeed", "IncreaseTimeResounch", "IncreaseRevealDistance");
         Fill(p);
         return p;
     }
@@ -225,7 +225,7 @@ public static partial class Prefabs
 
     static void Powers(Component holder, int tree, params string[] methods)
     {
-        var ps = holder.GetComponent<PlayerPowerSclles>();
+        var ps = holder.GetComponent<PlayerPowerSclles>() ?? holder.gameObject.AddComponent<PlayerPowerSclles>();
         for (int i = 0; i < methods.Length; i++)
         {
             var s = new Scalls { power = Power(tree, i), NameId = PowerNames[tree][i], TreeIndex = tree, Index = i, OnAction = new UnityEngine.Events.UnityEvent() };
