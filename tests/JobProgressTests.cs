@@ -9,16 +9,6 @@ using Xunit;
 
 public class JobProgressTests
 {
-    // In-process load on a data folder the test prepared (PlayerPrefs and files written before the scene starts).
-    static void Load(int scene, string dir, Action before = null)
-    {
-        Environment.SetEnvironmentVariable("GAME_DATA_DIR", dir);
-        Engine.Reset();
-        before?.Invoke();
-        Host.Out = _ => { };
-        Host.Start(scene);
-    }
-
     static int Gems() => (int)UnityEngine.Object.FindObjectOfType<TreesManager>().gemToken;
 
     [Fact]
@@ -48,7 +38,7 @@ public class JobProgressTests
     public void PowersCostGemsAreBoughtInOrderAndNeedMoreThanThePrice()
     {
         var dir = HostRun.NewDataDir();
-        Load(3, dir, () => PlayerPrefs.SetFloat("gemToken", 5));
+        InProcess.Load(3, dir, () => PlayerPrefs.SetFloat("gemToken", 5));
         Host.Command("click PowerItem(Clone) 1");                  // second power before the first: refused
         Assert.Equal(5, Gems());
         Assert.False(File.Exists(Path.Combine(dir, "data.json")));
@@ -58,7 +48,7 @@ public class JobProgressTests
         Host.Command("click PowerItem(Clone) 1");                  // 4 of 3: refused
         Assert.Equal(3, Gems());
 
-        Load(3, HostRun.NewDataDir(), () => PlayerPrefs.SetFloat("gemToken", 2));
+        InProcess.Load(3, HostRun.NewDataDir(), () => PlayerPrefs.SetFloat("gemToken", 2));
         Host.Command("click PowerItem(Clone) 0");                  // 2 of 2: a balance equal to the price can't buy
         Assert.Equal(2, Gems());
     }
@@ -67,7 +57,7 @@ public class JobProgressTests
     public void SavedPowersAreAppliedToThePlayerAndWorkersMatchingEachPowerOfItsTree()
     {
         var dir = HostRun.NewDataDir();
-        Load(2, dir, () => new LocalDataManeger().SaveData(new AllTrees { trees = {
+        InProcess.Load(2, dir, () => new LocalDataManeger().SaveData(new AllTrees { trees = {
             new Tree { Index = 0, Powers = { new PowerItems { nameID = "Speed", TreeIndex = 0, Index = 0, UnlockPower = true },
                 new PowerItems { nameID = "MiningSpeed", TreeIndex = 0, Index = 1, UnlockPower = true } } },
             new Tree { Index = 1, Powers = {
@@ -104,7 +94,7 @@ public class JobProgressTests
         File.WriteAllText(Path.Combine(dir, "upgrades.json"), JsonUtility.ToJson(new UpgradeSaveData { allWorkersUpgrades = new System.Collections.Generic.List<WorkerUpgradeData> {
             new WorkerUpgradeData { workerType = CollectorBase.WorkerType.Digger, upgrades = new System.Collections.Generic.List<Upgrade> {
                 new Upgrade { upgradeId = "Gone", isUnlocked = true }, new Upgrade { upgradeId = "StrongPick", isUnlocked = true } } } } }));
-        Load(3, dir);
+        InProcess.Load(3, dir);
         var digger = UpgradeManager.Instance.GetUpgradesForWorker(CollectorBase.WorkerType.Digger);
         Assert.False(digger.Single(u => u.upgradeId == "FastDig").isUnlocked);
         Assert.True(digger.Single(u => u.upgradeId == "StrongPick").isUnlocked);

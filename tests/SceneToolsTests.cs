@@ -8,7 +8,7 @@ public class SceneToolsTests
     [Fact]
     public void APoolingTestPrewarmsTenInactiveEnemiesUnderItsParentOncePerPrefab()
     {
-        Environment.SetEnvironmentVariable("GAME_DATA_DIR", HostRun.NewDataDir());
+        InProcess.Load(0);                                                       // the start: its layers are set before a prefab
         Engine.Reset();
         var goblin = Prefabs.Enemy<Goblin>("Goblin", 30, 2, 5);
         Transform parent = null;
