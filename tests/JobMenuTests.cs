@@ -35,11 +35,7 @@ public class JobMenuTests
 
 public class JobMenuRuleTests
 {
-    static void Restart()
-    {
-        Engine.Reset();
-        Host.Start(0);
-    }
+    static void Restart() => InProcess.Load(0, Application.persistentDataPath);
 
     static float Mixer(string p) { AudioManager.Instance.audioMixer.GetFloat(p, out var v); return v; }
 

@@ -177,7 +177,7 @@ public class JobPlayerTests
     {
         InProcess.Load(0);
         Host.Command("click Options"); Host.Command("set fullScreenDropdown 1"); Host.Command("set graphicsDropdown 1");
-        Engine.Reset(); Host.Start(0);
+        InProcess.Load(0, Application.persistentDataPath);                        // the next start, on the same saved data
         Assert.Equal(1, SettingsManager.instance.fullScreenDropdown.value);
         Assert.Equal(1, SettingsManager.instance.graphicsDropdown.value);
 

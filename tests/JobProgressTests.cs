@@ -1,6 +1,5 @@
 // Job 12: progress between levels — power tree bought with gems (data.json, gems kept), worker upgrades (upgrades.json),
 // achievements (achievements.json, Steam when it runs).
-using System;
 using System.IO;
 using System.Linq;
 using Steamworks;
