@@ -96,6 +96,10 @@ public class JobHealthbarTests
         data.ClearForegroundColor();
         controller.UpdateHealthbar(data);
         Assert.Equal((Vector4)Color.green, Drawn()[0].bar.foregroundColor);
+        // once the transition has ended an update shows the destination, not the old start again
+        Engine.RunFor(1.5f);
+        controller.UpdateHealthbar(data);
+        Assert.Equal(0.4f, Drawn()[0].bar.healthPercentage, 3);
     }
 
     [Fact]
@@ -133,8 +137,21 @@ public class JobHealthbarTests
         controller.RemoveHealthbar(c);
         controller.RemoveHealthbar(b);
         Assert.Single(Drawn());
+        // a bar removed after the controller's Update, in the same frame, is not drawn from the old count
+        Add(units[1], 100);
+        Drawn();
+        units[0].gameObject.AddComponent<RemoveInUpdate>().bar = Add(units[2], 100);
+        Engine.Step();
+        Assert.Equal(2, Graphics.drawCalls.Single(d => d.material == controller.healthbarMaterial && d.frame == Time.frameCount).instanceCount);
         a.currentHealth = 50;
         controller.UpdateHealthbar(a);
         Assert.Equal(0.5f, Drawn()[0].bar.healthPercentage, 3);
     }
+}
+
+// Removes its bar in its own Update, which runs after the controller's.
+public class RemoveInUpdate : MonoBehaviour
+{
+    public HealthbarData bar;
+    void Update() { if (bar != null) { FindObjectOfType<HealthbarController>().RemoveHealthbar(bar); bar = null; } }
 }

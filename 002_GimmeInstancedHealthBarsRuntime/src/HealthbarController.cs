@@ -300,13 +300,13 @@ namespace GimmeInstancedHealthBars.Runtime
             // but if we have a transition then we may need to change phases
             if (transition.active)
             {
-                // The phase test compares the transition start against the current time plus the
-                // profile duration, or against the custom end time when the transition is custom.
-                var dur = Time.time + profile.transitionTime;
+                // The transition ends the profile duration after its start, or at the custom end time
+                // when the transition is custom.
+                var dur = transition.startTime + profile.transitionTime;
                 if (transition.custom) dur = transition.endTime;
 
                 // before transition ends we replace our from-to values
-                if (transition.startTime <= dur)
+                if (Time.time <= dur)
                 {
                     from = transition.transitionValues.x;
                     to = transition.transitionValues.y;
