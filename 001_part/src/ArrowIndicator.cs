@@ -91,9 +91,9 @@ public class ArrowIndicator : MonoBehaviour
         bool behind = screenPos.z < 0f;
         if (behind)
         {
-            // A point behind the camera projects mirrored, so flipping it makes the arrow point
-            // the right way round.
-            screenPos *= -1f;
+            // A point behind the camera projects mirrored about the screen centre, so mirroring it
+            // back there makes the arrow point the right way round.
+            screenPos = new Vector3(Screen.width - screenPos.x, Screen.height - screenPos.y, -screenPos.z);
         }
 
         bool insideScreen = screenPos.x >= 0f && screenPos.x <= Screen.width && screenPos.y >= 0f && screenPos.y <= Screen.height && !behind;

@@ -48,12 +48,13 @@ public class TutorialArrowPointer : MonoBehaviour
         // If the target sits exactly at the centre this is zero, and off screen the arrow would
         // then rest at the centre.
         Vector2 directionFromCenter = ((Vector2)targetScreenPos - screenCenter).normalized;
+        // Behind the camera, WorldToScreenPoint mirrors x/y about the centre, so the direction is
+        // turned back round.
+        if (targetScreenPos.z < 0) directionFromCenter = -directionFromCenter;
 
         // 4. Calculate Target Position based on visibility
         Vector2 rawTargetScreenPos;
 
-        // Behind the camera, WorldToScreenPoint mirrors x/y, so the pinned direction can point the
-        // wrong way.
         if (!isTargetVisible)
         {
             // lock to borders based on direction, limiting the distance from center
