@@ -42,6 +42,7 @@ public class CursorManager : MonoBehaviour
     private float shakeInterval = 0.015f;
     private float shakeIntervalTimer = 0f;
     private Vector2 currentShakeOffset = Vector2.zero;
+    private Texture2D shownTexture;
     private void Awake()
     {
         if (Instance != null && Instance != this)
@@ -87,11 +88,10 @@ public class CursorManager : MonoBehaviour
                 isShaking = false;
                 currentShakeOffset = Vector2.zero;
 
-                // When the shake ends the raw sprite texture is applied unresized, dropping the
-                // shake offset.
+                // When the shake ends the cursor is rebuilt at its size, dropping the shake offset.
                 if (!isAnimatingKill && cursors.Count > currentCursorIndex)
                 {
-                    ApplyCursorInternal(cursors[currentCursorIndex].texture, 1f);
+                    ApplyCursorInternal(ProcessCursorTexture(cursors[currentCursorIndex], cursorSize, false), 1f);
                 }
             }
             else
@@ -237,6 +237,10 @@ public class CursorManager : MonoBehaviour
 
         hotspot += currentShakeOffset;
         Cursor.SetCursor(texture, hotspot, cursorMode);
+        // The texture built for the cursor shown before is freed once another replaces it; the kill
+        // frames are kept for the next flash.
+        if (shownTexture != null && shownTexture != texture && !animatedCursorFrames.Contains(shownTexture)) Destroy(shownTexture);
+        shownTexture = texture;
     }
 
     private Texture2D ProcessCursorTexture(Sprite srcSprite, int size, bool applyTint)
@@ -252,7 +256,7 @@ public class CursorManager : MonoBehaviour
 
         Texture2D resized = ResizeTexture(temp, size, size);
         // The copy is destroyed to avoid leaking a texture per call; the returned texture is owned
-        // by the caller and is never freed here.
+        // by the caller, and freed once another cursor replaces it.
         Destroy(temp);
 
         if (applyTint)
