@@ -140,8 +140,11 @@ public class cursorController : MonoBehaviour
 		else
 		{
                 
-			// Nothing is under the cursor: the last target gets an exit and the hover is cleared,
-			// so the next hit sends a fresh enter.
+			// Nothing is under the cursor: a press held from the UI still drags and is released
+			// here; the last target gets an exit and the hover is cleared, so the next hit sends a
+			// fresh enter.
+			if (isPressed && cusorMode != InputCusorMode.Joystick) MouseSelection(new RaycastResult());
+			if (isPressed && cusorMode != InputCusorMode.mouse) JoystickSelection(new RaycastResult());
 			ExecuteEvents.Execute(obj, pointerData, ExecuteEvents.pointerExitHandler);
 			currentHovered = null;
 			pointerData.selectedObject = null;
@@ -272,10 +275,9 @@ public class cursorController : MonoBehaviour
 				ExecuteEvents.Execute(pointerData.pointerDrag, pointerData, ExecuteEvents.endDragHandler);
 			}
 
-			// Up and click go to whatever is under the cursor at release, which may not be the
-			// pressed object.
-			ExecuteEvents.Execute(obj, pointerData, ExecuteEvents.pointerUpHandler);
-			ExecuteEvents.Execute(obj, pointerData, ExecuteEvents.pointerClickHandler);
+			// Up goes to the pressed object; the click only when the release is over it too.
+			ExecuteEvents.Execute(pointerData.pointerPress, pointerData, ExecuteEvents.pointerUpHandler);
+			if (obj == pointerData.pointerPress) ExecuteEvents.Execute(obj, pointerData, ExecuteEvents.pointerClickHandler);
             
 			pointerData.pointerPress = null;
 			pointerData.pointerDrag = null;
