@@ -54,19 +54,23 @@ public class JobCameraTests
         Assert.Equal(before.z, cam.transform.position.z, 2);
     }
 
-    // The default cursor while mining, the aim in combat; a kill by the player flashes it red and it comes back; a
-    // tower's kill doesn't.
+    // The default cursor while mining, the aim in combat (the cursor it replaces freed), back at its size after a shot's
+    // shake; a kill by the player flashes it red and it comes back; a tower's kill doesn't.
     [Fact]
     public void CursorAimsInCombatAndFlashesOnlyOnThePlayersKill()
     {
         InProcess.Load(2);
         Host.Wait(0.5f);
         Assert.Equal(Color.white, CursorColour());
+        var mining = Cursor.currentTexture;
         PhaseManager.Instance.SwitchPhase(PhaseManager.Phase.Preparing);
         PhaseManager.Instance.SwitchPhase(PhaseManager.Phase.Defending);
         Host.Wait(0.1f);
         var aim = new Color(1, 1, 0);
         Assert.Equal(aim, CursorColour());
+        Assert.True(mining == null);
+        Cmd("mouse 0 0 5", "click", "wait 0.3");                         // a shot shakes the aim
+        Assert.Equal(CursorManager.Instance.cursorSize, Cursor.currentTexture.width);
         EnemyBase[] e;
         for (int i = 0; (e = Object.FindObjectsOfType<EnemyBase>()).Length < 3 && i < 40; i++) Host.Wait(0.5f);   // the wave's goblins
         EnemyBase a = e[0], b = e[1];
@@ -82,6 +86,31 @@ public class JobCameraTests
         Assert.Equal(aim, CursorColour());
         PhaseManager.Instance.SwitchPhase(PhaseManager.Phase.Mining);
         Assert.Equal(Color.white, CursorColour());
+    }
+
+    // A target behind the camera, off to its right: the level's edge arrow sits right of the screen's centre and points
+    // right, and a tutorial arrow pointer pins its arrow on that side too.
+    [Fact]
+    public void EdgeArrowsPointToTheSideOfATargetBehindTheCamera()
+    {
+        InProcess.Load(2);
+        Host.Wait(0.5f);
+        var cam = Camera.main.transform;
+        var target = new GameObject("Target").transform;
+        target.position = cam.position - cam.forward * 5 + cam.right * 3;
+        var edge = UIManager.gameArrowIndicator;
+        var canvas = (RectTransform)edge.canvas.transform;
+        RectTransformUtility.ScreenPointToLocalPointInRectangle(canvas, new Vector2(Screen.width / 2f, Screen.height / 2f), null, out var centre);
+        edge.EnableTheIndicator(target);
+        var pointer = new GameObject("TutorialArrow").AddComponent<TutorialArrowPointer>();
+        pointer.arrowUI = (RectTransform)new GameObject("Arrow", typeof(RectTransform)).transform;
+        pointer.arrowUI.SetParent(canvas, false);
+        pointer.canvasRect = canvas; pointer.target = target;
+        Host.Wait(2);
+        Assert.True(edge.arrowRT.localPosition.x > centre.x + 100, edge.arrowRT.localPosition.ToString());
+        Assert.Equal(centre.y, edge.arrowRT.localPosition.y, 1);
+        Assert.Equal(270, edge.arrowRT.eulerAngles.z, 1);
+        Assert.True(pointer.arrowUI.anchoredPosition.x > centre.x + 100, pointer.arrowUI.anchoredPosition.ToString());
     }
 
     // The stick switches to the gamepad cursor and the mouse back; B in the base area (mining) only freezes the player,
