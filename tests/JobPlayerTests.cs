@@ -76,6 +76,25 @@ public class JobPlayerTests
         Assert.Equal(11, pistol.GetAmmo());
     }
 
+    // A worker stunned twice shows one stun effect; fire or poison replacing a stun ends it; a unit that dies stunned
+    // takes its effect along.
+    [Fact]
+    public void AStunRepeatedOrReplacedEndsCleanlyAndLeavesNoEffectBehind()
+    {
+        InProcess.Load(2);
+        Host.Command("click WorkerButton(Clone) 0"); Host.Wait(4);
+        var digger = Object.FindObjectOfType<Digger>();
+        int Effects() => Object.FindObjectsOfType<Transform>().Count(t => t.name == "StunVFX(Clone)");
+        digger.ApplyElectricEffect(5); digger.ApplyElectricEffect(5); Host.Wait(0.2f);
+        Assert.Equal(1, Effects());
+        digger.ApplyFireEffect(2); Host.Wait(0.2f);
+        Assert.Equal((false, 0), (digger.IsStopMoving, Effects()));
+        digger.ApplyElectricEffect(5); digger.ApplyPoisonEffect(2, 0); Host.Wait(0.2f);
+        Assert.Equal((false, 0), (digger.IsStopMoving, Effects()));
+        digger.ApplyElectricEffect(5); digger.TakeDamage(1000); Host.Wait(2.5f);
+        Assert.Equal(0, Effects());
+    }
+
     [Fact]
     public void APickedUpWeaponShootsAndWhenEmptyThePistolTakesOver()
     {

@@ -223,6 +223,9 @@ public class UnitBase : MonoBehaviour
         fireDamageDuration = duration;
         fireDamageElapsed = 0f;
         UnitStatus = UnitBaseStatus.Fired;
+        // Replacing a stun ends it, as its handler no longer runs.
+        IsStopMoving = false;
+        if (VFX) Destroy(VFX);
     }
 
     private void HandleFiringEffect()
@@ -254,6 +257,9 @@ public class UnitBase : MonoBehaviour
         poisonDamageElapsed = 0f;
         UnitStatus = UnitBaseStatus.Poisoned;
         speed -= slowSpeed;
+        // Replacing a stun ends it, as its handler no longer runs.
+        IsStopMoving = false;
+        if (VFX) Destroy(VFX);
     }
 
     private void HandlePoisonEffect()
@@ -284,7 +290,8 @@ public class UnitBase : MonoBehaviour
         electricDamageElapsed = 0f;
         UnitStatus = UnitBaseStatus.Electrocuted;
         IsStopMoving = true;
-        // Each stun spawns a new VFX. Only the latest one is remembered for removal.
+        // A new stun replaces the VFX of one still running.
+        if (VFX) Destroy(VFX);
         VFX = Instantiate(HeadStunVFX, HeadPos.transform.position, Quaternion.identity);
         return;
     }
@@ -369,6 +376,9 @@ public class UnitBase : MonoBehaviour
         // The label lives on a separate canvas, so it has to be destroyed along with the unit.
         if (labelInstance)
             Destroy(labelInstance.gameObject);
+        // So does a stun VFX still running.
+        if (VFX)
+            Destroy(VFX);
     }
 
     
