@@ -95,6 +95,18 @@ public class JobPlayerTests
         Assert.Equal(0, Effects());
     }
 
+    // A double-ammo card doubles the next weapon equipped in combat; its rounds past the magazine survive a press of R.
+    [Fact]
+    public void DoubledAmmoIsKeptThroughAReload()
+    {
+        ToCombat();
+        foreach (var c in new[] { "cheat PowerUps3", "click Card0", "cheat PowerUps5", "click Card2" }) Host.Command(c); // DoubleAmmo, AK47
+        var ak = WeaponManager.Instance.GetCurrentWeapon();
+        Assert.Equal(2 * ak.maxAmmo, ak.GetAmmo());
+        Host.Command("key R"); Host.Wait(ak.reloadTime + 0.5f);
+        Assert.Equal(2 * ak.maxAmmo, ak.GetAmmo());
+    }
+
     [Fact]
     public void APickedUpWeaponShootsAndWhenEmptyThePistolTakesOver()
     {

@@ -56,8 +56,8 @@ public class WeaponBase : MonoBehaviour
 
     public virtual void Reload()
     {
-        // Ignored while reloading or when the magazine is full.
-        if (isReloading || currentAmmo == maxAmmo)
+        // Ignored while reloading or when the magazine is full (or doubled past it).
+        if (isReloading || currentAmmo >= maxAmmo)
         {
             return;
         }
