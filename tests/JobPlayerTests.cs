@@ -273,8 +273,8 @@ public class JobPlayerTests
         bool shot = false;
         for (int i = 0; i < 40 && !shot; i++) { Host.Wait(0.1f); shot = Object.FindObjectOfType<Guard_bullet>() != null; }
         Assert.True(shot);
-        Host.Wait(2);
-        Assert.True(enemy == null || enemy.GetCurrentHealth() < health);
+        for (int i = 0; i < 20 && Object.FindObjectOfType<Guard_bullet>() != null; i++) Host.Wait(0.05f);
+        Assert.Equal(health - 5, enemy.GetCurrentHealth());                      // the guard's own damage per bullet
     }
 
     [Fact]

@@ -278,7 +278,7 @@ public class GuardUnit : UnitBase
         {
             GameObject bulletObj = Instantiate(bulletPrefab, firePoint.position, Quaternion.identity);
             Guard_bullet bulletScript = bulletObj.GetComponent<Guard_bullet>();
-            bulletScript.Initialize(currentEnemyTarget.transform, bulletSpeed, 1f, 5f);
+            bulletScript.Initialize(currentEnemyTarget.transform, 5f, 1f, bulletSpeed);
         }
 
         currentAmmo--;

@@ -20,7 +20,9 @@ public class Guard_bullet : MonoBehaviour
     public void Initialize(Transform target, float damage, float lifetime, float speed)
     {
         this.target = target;
+        this.damage = damage;
         this.lifetime = lifetime;
+        this.speed = speed;
         Vector3 dir = (target.position - transform.position);
         // The vertical part is removed so straight shots travel flat.
         dir.y = 0;
