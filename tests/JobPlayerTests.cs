@@ -76,6 +76,18 @@ public class JobPlayerTests
         Assert.Equal(11, pistol.GetAmmo());
     }
 
+    // A double-ammo card doubles the next weapon equipped in combat; its rounds past the magazine survive a press of R.
+    [Fact]
+    public void DoubledAmmoIsKeptThroughAReload()
+    {
+        ToCombat();
+        foreach (var c in new[] { "cheat PowerUps3", "click Card0", "cheat PowerUps5", "click Card2" }) Host.Command(c); // DoubleAmmo, AK47
+        var ak = WeaponManager.Instance.GetCurrentWeapon();
+        Assert.Equal(2 * ak.maxAmmo, ak.GetAmmo());
+        Host.Command("key R"); Host.Wait(ak.reloadTime + 0.5f);
+        Assert.Equal(2 * ak.maxAmmo, ak.GetAmmo());
+    }
+
     // A worker stunned twice shows one stun effect; fire or poison replacing a stun ends it; a unit that dies stunned
     // takes its effect along.
     [Fact]
@@ -93,18 +105,6 @@ public class JobPlayerTests
         Assert.Equal((false, 0), (digger.IsStopMoving, Effects()));
         digger.ApplyElectricEffect(5); digger.TakeDamage(1000); Host.Wait(2.5f);
         Assert.Equal(0, Effects());
-    }
-
-    // A double-ammo card doubles the next weapon equipped in combat; its rounds past the magazine survive a press of R.
-    [Fact]
-    public void DoubledAmmoIsKeptThroughAReload()
-    {
-        ToCombat();
-        foreach (var c in new[] { "cheat PowerUps3", "click Card0", "cheat PowerUps5", "click Card2" }) Host.Command(c); // DoubleAmmo, AK47
-        var ak = WeaponManager.Instance.GetCurrentWeapon();
-        Assert.Equal(2 * ak.maxAmmo, ak.GetAmmo());
-        Host.Command("key R"); Host.Wait(ak.reloadTime + 0.5f);
-        Assert.Equal(2 * ak.maxAmmo, ak.GetAmmo());
     }
 
     [Fact]
@@ -163,11 +163,12 @@ public class JobPlayerTests
 
     // Issue 22: each trap kind in the level, charged, fires at a click on it, hurts the enemy standing in its reach and
     // resets; the trap car charges in a level (issue 30: its step gate holds only in the tutorial), its fill shown while
-    // it charges.
+    // it charges; a car without a highlighter is released all the same.
     [Fact]
     public void EveryTrapFiresOnAnEnemyAndResets()
     {
         InProcess.Load(2);
+        Build.Set(Object.FindObjectOfType<TrapCar>(), "myHighlight", null);
         Host.Wait(1);
         Assert.True(Object.FindObjectOfType<TrapCar>().chargingBar.gameObject.activeInHierarchy);
         ToCombatKeeping();

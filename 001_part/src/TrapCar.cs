@@ -94,7 +94,10 @@ public class TrapCar : MonoBehaviour
                     // RePositionTheCar clears it.
                     progress = 0;
                     isCharged = true;
-                    myHighlight.Highlight();
+                    if (myHighlight)
+                    {
+                        myHighlight.Highlight();
+                    }
                     PlayerAnimationController.Instance.setTrap(this);
 
                     if (chargingBar != null)
