@@ -52,6 +52,28 @@ public class JobProgressTests
         Assert.Equal(2, Gems());
     }
 
+    // A bought power's item runs its unlock once, not every frame; a tree whose list holds an empty slot still loads its
+    // saved unlocks and hides its last item's line.
+    [Fact]
+    public void AnUnlockRunsOnceAndATreeWithAnEmptySlotLoadsItsSavedUnlocks()
+    {
+        var dir = HostRun.NewDataDir();
+        InProcess.Load(3, dir, () => new LocalDataManeger().SaveData(new AllTrees { trees = {
+            new Tree { Index = 1, Powers = { new PowerItems { TreeIndex = 1, Index = 0, UnlockPower = true } } } } }));
+        var tm = UnityEngine.Object.FindObjectOfType<TreesManager>();
+        int unlocks = 0;
+        tm.treesInScene[0].Items[0].OnUnlock.AddListener(() => unlocks++);
+        Host.Command("click PowerItem(Clone) 0"); Host.Wait(0.5f);
+        Assert.Equal(1, unlocks);
+
+        var info = tm.TreesState[1];                                  // its saved first power, shown again with an empty slot
+        info.powers[0].unLock = false; info.powers.Add(new PowerState { index = 3, TreeIndex = 1 }); info.PowersNumber = 4;
+        var tree = UnityEngine.Object.Instantiate(tm.treeObject, tm.transform).GetComponent<PowerTree>();
+        tree.treeInfo = info; tree.ItemPrefab = tm.PowerObject; tree.manager = tm; tree.enabled = true;
+        Assert.True(info.powers[0].unLock);
+        Assert.False(tree.Items[2].line.gameObject.activeSelf);
+    }
+
     [Fact]
     public void SavedPowersAreAppliedToThePlayerAndWorkersMatchingEachPowerOfItsTree()
     {

@@ -106,7 +106,8 @@ public class PowerItem : MonoBehaviour
     private void Update()
     {
         // Polls the manager's shared state so unlocks loaded or bought elsewhere show up without a
-        // callback.
+        // callback; once unlocked (which nothing reverts) the unlock has run and polling stops.
+        if (unLock) return;
         unLock = manager.TreesState[Information.TreeIndex].powers[Information.index].unLock;
         UnlockPower();
     }

@@ -55,7 +55,7 @@ public class PowerTree : MonoBehaviour
                 if (powerState.Power==null)
                 {
                     // Stops creating items at the first empty slot; later powers are never shown.
-                    return;
+                    break;
                 }
                 PowerItem currentItem = Instantiate(ItemPrefab, gameObject.transform).GetComponent<PowerItem>();
                 //Set item information
