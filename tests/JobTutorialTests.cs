@@ -95,6 +95,16 @@ public class JobTutorialTests
         Assert.False(combat.enabled);
     }
 
+    // A double click on Proceed within the prompt's fade-out moves one step, not two.
+    [Fact]
+    public void ADoubleClickOnProceedMovesOneStep()
+    {
+        Tutorial();
+        int step = TutorialManager.CurrentStepNumber;
+        Host.Command("click Proceed"); Host.Command("click Proceed"); Host.Wait(0.5f);
+        Assert.Equal(step + 1, TutorialManager.CurrentStepNumber);
+    }
+
     [Fact]
     public void StepFortyOnePausesTheGameWithoutTheMenu()
     {

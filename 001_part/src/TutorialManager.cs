@@ -334,8 +334,9 @@ public class TutorialManager : MonoBehaviour
 
     void GoToStep(TutorialStepSO next)
     {
-        // The step switch happens in the scale-out callback, 0.15 s later; triggers arriving
-        // meanwhile can queue a second GoToStep.
+        // The step switch happens in the scale-out callback, 0.15 s later; a trigger arriving
+        // meanwhile replaces the pending switch instead of queueing a second one.
+        promptPanel.transform.GetChild(0).DOKill();
         promptPanel.transform.GetChild(0).DOScale(Vector3.zero, 0.15f)
         .SetEase(Ease.InSine)
         .OnComplete(() =>
