@@ -76,6 +76,37 @@ public class JobPlayerTests
         Assert.Equal(11, pistol.GetAmmo());
     }
 
+    // A double-ammo card doubles the next weapon equipped in combat; its rounds past the magazine survive a press of R.
+    [Fact]
+    public void DoubledAmmoIsKeptThroughAReload()
+    {
+        ToCombat();
+        foreach (var c in new[] { "cheat PowerUps3", "click Card0", "cheat PowerUps5", "click Card2" }) Host.Command(c); // DoubleAmmo, AK47
+        var ak = WeaponManager.Instance.GetCurrentWeapon();
+        Assert.Equal(2 * ak.maxAmmo, ak.GetAmmo());
+        Host.Command("key R"); Host.Wait(ak.reloadTime + 0.5f);
+        Assert.Equal(2 * ak.maxAmmo, ak.GetAmmo());
+    }
+
+    // A worker stunned twice shows one stun effect; fire or poison replacing a stun ends it; a unit that dies stunned
+    // takes its effect along.
+    [Fact]
+    public void AStunRepeatedOrReplacedEndsCleanlyAndLeavesNoEffectBehind()
+    {
+        InProcess.Load(2);
+        Host.Command("click WorkerButton(Clone) 0"); Host.Wait(4);
+        var digger = Object.FindObjectOfType<Digger>();
+        int Effects() => Object.FindObjectsOfType<Transform>().Count(t => t.name == "StunVFX(Clone)");
+        digger.ApplyElectricEffect(5); digger.ApplyElectricEffect(5); Host.Wait(0.2f);
+        Assert.Equal(1, Effects());
+        digger.ApplyFireEffect(2); Host.Wait(0.2f);
+        Assert.Equal((false, 0), (digger.IsStopMoving, Effects()));
+        digger.ApplyElectricEffect(5); digger.ApplyPoisonEffect(2, 0); Host.Wait(0.2f);
+        Assert.Equal((false, 0), (digger.IsStopMoving, Effects()));
+        digger.ApplyElectricEffect(5); digger.TakeDamage(1000); Host.Wait(2.5f);
+        Assert.Equal(0, Effects());
+    }
+
     [Fact]
     public void APickedUpWeaponShootsAndWhenEmptyThePistolTakesOver()
     {
@@ -132,11 +163,12 @@ public class JobPlayerTests
 
     // Issue 22: each trap kind in the level, charged, fires at a click on it, hurts the enemy standing in its reach and
     // resets; the trap car charges in a level (issue 30: its step gate holds only in the tutorial), its fill shown while
-    // it charges.
+    // it charges; a car without a highlighter is released all the same.
     [Fact]
     public void EveryTrapFiresOnAnEnemyAndResets()
     {
         InProcess.Load(2);
+        Build.Set(Object.FindObjectOfType<TrapCar>(), "myHighlight", null);
         Host.Wait(1);
         Assert.True(Object.FindObjectOfType<TrapCar>().chargingBar.gameObject.activeInHierarchy);
         ToCombatKeeping();
@@ -242,8 +274,8 @@ public class JobPlayerTests
         bool shot = false;
         for (int i = 0; i < 40 && !shot; i++) { Host.Wait(0.1f); shot = Object.FindObjectOfType<Guard_bullet>() != null; }
         Assert.True(shot);
-        Host.Wait(2);
-        Assert.True(enemy == null || enemy.GetCurrentHealth() < health);
+        for (int i = 0; i < 20 && Object.FindObjectOfType<Guard_bullet>() != null; i++) Host.Wait(0.05f);
+        Assert.Equal(health - 5, enemy.GetCurrentHealth());                      // the guard's own damage per bullet
     }
 
     [Fact]
