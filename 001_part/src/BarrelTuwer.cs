@@ -244,6 +244,10 @@ public class BarrelTuwer : TurretBase
                 // Prevent duplicate processing
                 if (!detectedEnemies.Add(potentialTarget)) continue;
 
+                // A tower that can't hit flyers passes over them to the nearest enemy it can hit.
+                EnemyBase enemyEtity = potentialTarget.GetComponent<EnemyBase>();
+                if (enemyEtity != null && enemyEtity.canFly() && CanFlyAttack == false) continue;
+
                 // Check for obstructions
                 Vector3 directionToEnemy = (potentialTarget.position - muzzle.position).normalized;
                 float distanceToEnemy = Vector3.Distance(muzzle.position, potentialTarget.position);
@@ -280,18 +284,7 @@ public class BarrelTuwer : TurretBase
         // Set the closest valid enemy to target
         if (closestEnemy != null)
         {
-            EnemyBase enemyEtity = closestEnemy.GetComponent<EnemyBase>();
-            // A flying closest enemy clears the target rather than falling back to the
-            // next-closest ground enemy.
-            if (enemyEtity != null && enemyEtity.canFly() && CanFlyAttack == false )
-            {
-                this.target = null;
-            }
-            else
-            {
-                this.target = closestEnemy;
-            }
-           
+            this.target = closestEnemy;
         }
         else
         {

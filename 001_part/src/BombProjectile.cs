@@ -38,7 +38,7 @@ public class BombProjectile : ProjectileBase
         if (other.CompareTag("Enemy") || other.CompareTag("Obstacle") || other.transform.CompareTag("Ground"))
         {
             int totalKilled = 0;
-            Collider[] hitColliders = Physics.OverlapSphere(transform.position, explosionRadius, LayerMask.GetMask("Enemy"));
+            Collider[] hitColliders = Physics.OverlapSphere(transform.position, explosionRadius, LayerMask.GetMask("Enemy", "Stealth"));
             foreach (Collider col in hitColliders)
             {
                 EnemyBase enemy = col.GetComponent<EnemyBase>();

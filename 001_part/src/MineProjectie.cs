@@ -106,9 +106,8 @@ public class MineProjectie :Projectile
         foreach (var Collider in Physics.OverlapSphere(transform.position, zoneRate))
         {
             EnemyBase enemyBase = Collider.GetComponent<EnemyBase>();
-            // Damage is dealt only when the force flag is set; otherwise the explosion hits no
-            // one.
-            if (enemyBase != null && ExplosionForce == true)
+            // Damage is dealt to every enemy in the zone; the push only when the force flag is set.
+            if (enemyBase != null)
             {
                 Vector3 direction = (enemyBase.transform.position - transform.position).normalized;
 
@@ -118,7 +117,7 @@ public class MineProjectie :Projectile
                 forcePoint.y = 0;
 
                 // Damage and push the enemy away from the mine
-                enemyBase.TakeDamage(damage, 0, (enemyBase.transform.position), direction, ExplosiveForce, null);
+                enemyBase.TakeDamage(damage, 0, (enemyBase.transform.position), direction, ExplosionForce ? ExplosiveForce : 0, null);
             }
         }
     }

@@ -183,10 +183,10 @@ public class SawProjectile : ProjectileBase
     public override void ChangeTarget(EnemyBase newTarget)
     {
         base.ChangeTarget(newTarget);
-        // Replaces the list with one target while currentTargetIndex keeps its value, so an index
-        // above 0 makes Update destroy the blade.
+        // Replaces the list with one target, which the index then points at.
         targets = new List<EnemyBase>();
         targets.Add(newTarget);
+        currentTargetIndex = 0;
 
         Vector3 directionToTarget = newTarget.transform.position - transform.position;
         directionToTarget.y = 0f;

@@ -19,7 +19,7 @@ public class ToCheckTowerIsBuildInRange : MonoBehaviour
                 if (myTower as GrandTower)
                 {                    
                     // Enter and exit must pair; a tower leaving without an exit event keeps this
-                    // subscription.
+                    // subscription until this range goes.
                     TowerBase.FeedGrandTower += (myTower as GrandTower).FeedMe;
                 }
                 else if (myTower as RecycleTower)
@@ -52,6 +52,17 @@ public class ToCheckTowerIsBuildInRange : MonoBehaviour
                 }
 
             }
+        }
+    }
+    // Going with its tower, the range takes that tower's handlers off the towers that stay.
+    private void OnDestroy()
+    {
+        foreach (TurretBase TowerBase in FindObjectsOfType<TurretBase>())
+        {
+            if (myTower as GrandTower)
+                TowerBase.FeedGrandTower -= (myTower as GrandTower).FeedMe;
+            else if (myTower as RecycleTower)
+                TowerBase.AddBonusToRecycleTower -= (myTower as RecycleTower).RefundNearbyExplodingTowers;
         }
     }
 }
