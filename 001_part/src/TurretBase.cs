@@ -408,8 +408,8 @@ public class TurretBase : Building
 
 
 
-        // The upgrade is applied and recorded before the particle check, so with no particlePrefab
-        // the effect still happens but currentUpgradeLevel and analytics are skipped.
+        // The upgrade is applied and recorded before the particle check; with no particlePrefab
+        // it still counts as a level.
         ApplySpecialUpgrade(upgradeIndex);
         specialUpgradesApplied.Add(upgradeIndex);
         UpgradeUI.Instance.UpdateSpecialUpgradeUI(upgradeIndex,this);
@@ -435,7 +435,6 @@ public class TurretBase : Building
         else
         {
             Debug.LogWarning("Particle prefab not assigned!");
-            return;
         }
 
         currentUpgradeLevel++;
@@ -615,8 +614,8 @@ public class TurretBase : Building
         // UI are not touched.
         currentDamage += damageAmount;
         attackRange += rangeAmount;
-        // This changes only the parameter, so the fire-rate buff has no effect on attackCooldown.
-        fireRateAmount += fireRateAmount;
+        // A fire-rate buff shortens the time between shots.
+        attackCooldown -= fireRateAmount;
 
         // buffIndex must be within buffEffects, or this throws before any effect spawns.
         if (buffEffects[buffIndex] != null)
