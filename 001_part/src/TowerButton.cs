@@ -93,6 +93,7 @@ public class TowerButton : MonoBehaviour
         if (ObjectPlacer.Instance.towerPrefabs[counter].goldCost > 0 && ObjectPlacer.Instance.towerPrefabs[counter].techCost > 0)
         {
             towerGoldPriceText.text = ObjectPlacer.Instance.towerPrefabs[counter].goldCost.ToString();
+            towerGoldPriceText.gameObject.SetActive(true);
 
             if (towerTechPriceText != null)
             {

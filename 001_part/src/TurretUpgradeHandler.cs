@@ -67,7 +67,8 @@ public class TurretUpgradeHandler : MonoBehaviour
                 {
                     this.Select();
                     // Stop the player while the tower is selected
-                    PlayerController.Instance.moveSpeed = 0f;
+                    if (isSelected)
+                        PlayerController.Instance.moveSpeed = 0f;
                 }
             }
         }
@@ -140,6 +141,7 @@ public class TurretUpgradeHandler : MonoBehaviour
             int upgradeIndex = 0;
 
             // show the specific three upgrades,
+            UpgradeUI.Instance.specialUpgradeBtns.transform.GetChild(0).gameObject.SetActive(true);
             UpgradeUI.Instance.specialUpgradeBtns.transform.GetChild(1).gameObject.SetActive(true);
             UpgradeUI.Instance.specialUpgradeBtns.transform.GetChild(2).gameObject.SetActive(true);
 
