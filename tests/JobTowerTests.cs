@@ -135,7 +135,8 @@ public class JobTowerTests
         Assert.Single(junk.specialUpgradesApplied);
     }
 
-    // The special-upgrade tier is each tower's own count of bought specials, not a value on the shared stats asset.
+    // The special-upgrade tier is each tower's own count of bought specials, not a value on the shared stats asset; a tower
+    // without upgrade particles still levels up to its cap, and a fire-rate buff shortens its cooldown.
     [Fact]
     public void SpecialTierIsCountedPerTower()
     {
@@ -152,7 +153,24 @@ public class JobTowerTests
         Assert.Equal(7.5f, a.chargingRange);
         Assert.False(b.absorbsElements);
         Assert.Equal(7.5f, b.chargingRange);
+        Assert.Equal(2, a.currentUpgradeLevel);
+        a.Upgrade(2); a.Upgrade(0);
+        Assert.Equal(3, a.currentUpgradeLevel);
+        Assert.Equal(3, a.specialUpgradesApplied.Count);
+        Build.Set(b, "buffEffects", new List<GameObject> { null });
+        b.TowerBuff(0, 0, 0.5f, 0);
+        Assert.Equal(c.turretStats.attackCooldown - 0.5f, b.attackCooldown, 3);
     }
+
+    // A tower kind or a level-2 enemy kind (scene 4) from the level's own prefabs.
+    static T Make<T>(Vector3 at) where T : Object
+    {
+        Object prefab = typeof(EnemyBase).IsAssignableFrom(typeof(T)) ? WaveManager.Instance.Waves.SelectMany(w => w.enemies).First(e => e.enemyPrefab is T).enemyPrefab
+            : ObjectPlacer.Instance.towerPrefabs.First(t => t is T);
+        return (T)Object.Instantiate(prefab, at, Quaternion.identity);
+    }
+
+    static Goblin Still(Vector3 at) { var g = Make<Goblin>(at); g.GetMyAIPath().canMove = false; return g; }
 
     // The kinds' own acts in level 2 (scene 4): the acid zone hurts and slows an enemy standing in it, the decoy's time
     // special outlasts a wave's start, five hive towers send a Hive Mother, the Tesla's first special adds a chain, a new dot
@@ -162,12 +180,6 @@ public class JobTowerTests
     {
         InProcess.Load(4);
         Host.Wait(0.5f);
-        T Make<T>(Vector3 at) where T : Object
-        {
-            Object prefab = typeof(EnemyBase).IsAssignableFrom(typeof(T)) ? WaveManager.Instance.Waves.SelectMany(w => w.enemies).First(e => e.enemyPrefab is T).enemyPrefab
-                : ObjectPlacer.Instance.towerPrefabs.First(t => t is T);
-            return (T)Object.Instantiate(prefab, at, Quaternion.identity);
-        }
         var grand = Make<GrandTower>(new Vector3(30, 0, 30));
         var goblin = Make<Goblin>(new Vector3(-20, 0, 20));
         goblin.GetMyAIPath().canMove = false;
@@ -196,5 +208,74 @@ public class JobTowerTests
             "mouse 6 0 12", "mouse -3 0 7", "click", "click Special0");
         PhaseManager.Instance.SwitchPhase(PhaseManager.Phase.Defending);
         Assert.Equal(6f, (float)Build.Get(ObjectPlacer.Instance.decoyTowers.Single(), "timeToStay"));   // its 3 seconds doubled
+    }
+
+    // The shots in level 2 (scene 4) reach what they are sent at: a canon's bomb hurts a goblin hidden in smoke, a mine's
+    // blast (without its force special) hurts the goblin beside its target, a ground-only barrel tower shoots a goblin
+    // behind a nearer balloon, a saw blade a magnet turns after its first hit cuts the magnet goblin, and a grand tower
+    // that goes leaves no handler on the tower beside it.
+    [Fact]
+    public void ShotsReachWhatTheyAreSentAt()
+    {
+        InProcess.Load(4);
+        Host.Wait(0.5f);
+        Make<CanonTower>(new Vector3(30, 0, 30));
+        var hidden = Still(new Vector3(30, 0, 34));
+        hidden.ApplySmokeEffect(true);
+        Build.Set(Make<MineTower>(new Vector3(30, 0, 50)), "offsetTarget", 0f);
+        Still(new Vector3(30, 0, 54));
+        var beside = Still(new Vector3(31.5f, 0, 54));
+        Make<BarrelTuwer>(new Vector3(50, 0, 10)).CanFlyAttack = false;
+        var balloon = Make<BalloonEnemy>(new Vector3(50.9f, 1, 12));
+        balloon.flySpeed = 0; balloon.GetMyAIPath().canMove = false;
+        var ground = Still(new Vector3(50, 0, 16));
+        var grand = Make<GrandTower>(new Vector3(70, 0, 70));
+        var next = Make<ArcherTower>(new Vector3(71, 0, 70));
+        Host.Wait(5);
+        Assert.True(hidden.GetCurrentHealth() < 30, "the hidden goblin is bombed");
+        Assert.True(beside.GetCurrentHealth() < 30, "the mine's blast reaches past its target");
+        Assert.True(ground.GetCurrentHealth() < 30, "the goblin behind the balloon is shot");
+        Assert.NotNull(next.FeedGrandTower);
+        Object.Destroy(grand.gameObject);
+        Host.Wait(0.1f);
+        Assert.Null(next.FeedGrandTower);
+        var saw = Make<SawbladeTower>(new Vector3(90, 0, 60));
+        var blade = Object.Instantiate(saw.projectilePrefab, new Vector3(90, 0.2f, 80), Quaternion.identity).GetComponent<SawProjectile>();
+        blade.Initialize(new List<Transform> { Still(new Vector3(90, 0, 82)).transform, Still(new Vector3(90, 0, 90)).transform }, 10, 10, 10, saw, TurretBase.ElementType.None);
+        for (int i = 0; i < 40 && blade.hitCount == 0; i++) Host.Wait(0.05f);
+        var magnet = Make<MagnetEnemy>(blade.transform.position + new Vector3(3, -0.2f, 0));
+        magnet.GetMyAIPath().canMove = false;
+        Host.Wait(1);
+        Assert.True(magnet.GetCurrentHealth() < 60, "the turned blade cuts the magnet goblin");
+    }
+
+    // The upgrade panel in level 1 (scene 2) and the tutorial (scene 1): a one-style tower shows all three specials after a
+    // three-style tower hid the one it bought, a tower costing gold and tech shows both prices, and a tower clicked before
+    // the tutorial's upgrade step leaves the player walking.
+    [Fact]
+    public void PanelShowsEachTowersChoicesAndPrices()
+    {
+        var eco = Preparing();
+        eco.AddMineral("Tech", 4);
+        Cmd("key Alpha1", "mouse -4 0 5", "click", "key Alpha2", "mouse -2 0 5", "click", "button 1");
+        ObjectPlacer.Instance.placedObjects[new Vector3(-4, 0, 5)].GetComponent<TurretBase>().upgradeStyleShowOne = false;
+        Cmd("mouse 4 0 8", "mouse -4 0 5", "click", "click Special0", "mouse 4 0 8", "mouse -2 0 5", "click");
+        Assert.True(UpgradeUI.Instance.specialUpgradeBtns.transform.GetChild(0).gameObject.activeSelf);
+        var button = Object.FindObjectOfType<TowerButton>();
+        var gold = (TextMeshProUGUI)Build.Get(button, "towerGoldPriceText");
+        gold.gameObject.SetActive(false);
+        button.Setup(ObjectPlacer.Instance.towerPrefabs.FindIndex(t => t is GrandTower));
+        Assert.True(gold.gameObject.activeSelf);
+        Assert.Equal("30", gold.text);
+
+        InProcess.Load(1);
+        Host.Wait(1);
+        TutorialManager.CurrentStepNumber = 28;
+        PhaseManager.Instance.SwitchPhase(PhaseManager.Phase.Preparing);
+        Object.Instantiate(ObjectPlacer.Instance.towerPrefabs[0], new Vector3(-4, 0, 8), Quaternion.identity);
+        var speed = PlayerController.Instance.moveSpeed;
+        Cmd("mouse 4 0 8", "mouse -4 0 8", "click");
+        Assert.Null(TurretUpgradeHandler.selectedObject);
+        Assert.Equal(speed, PlayerController.Instance.moveSpeed);
     }
 }
