@@ -259,8 +259,11 @@ public class JobTowerTests
         eco.AddMineral("Tech", 4);
         Cmd("key Alpha1", "mouse -4 0 5", "click", "key Alpha2", "mouse -2 0 5", "click", "button 1");
         ObjectPlacer.Instance.placedObjects[new Vector3(-4, 0, 5)].GetComponent<TurretBase>().upgradeStyleShowOne = false;
-        Cmd("mouse 4 0 8", "mouse -4 0 5", "click", "click Special0", "mouse 4 0 8", "mouse -2 0 5", "click");
-        Assert.True(UpgradeUI.Instance.specialUpgradeBtns.transform.GetChild(0).gameObject.activeSelf);
+        var first = UpgradeUI.Instance.specialUpgradeBtns.transform.GetChild(0).gameObject;
+        Cmd("mouse 4 0 8", "mouse -4 0 5", "click", "click Special0", "mouse 4 0 8", "mouse -4 0 5", "click");
+        Assert.False(first.activeSelf);                             // bought, so hidden on the three-button tower
+        Cmd("mouse 4 0 8", "mouse -2 0 5", "click");
+        Assert.True(first.activeSelf);
         var button = Object.FindObjectOfType<TowerButton>();
         var gold = (TextMeshProUGUI)Build.Get(button, "towerGoldPriceText");
         gold.gameObject.SetActive(false);
