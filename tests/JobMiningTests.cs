@@ -54,6 +54,12 @@ public class JobMiningTests
         }
         Assert.Contains(blocks, b => b.trap != Block.TrapType.None);
         Assert.Contains(blocks, b => b.mineral != Block.MineralType.None);
+        // A rail block is a new empty block, not one of the field's.
+        var rail = Object.FindObjectOfType<BlockGenerator>().GenerateBlock(new Vector3(0, 0, 30), 1, false, 0, 0, isRail: true);
+        Assert.True(rail.isEmpty);
+        Assert.Equal(new Vector3(0, 0, 30), rail.transform.position);
+        Assert.DoesNotContain(rail, BlockManager.Instance.GetAllBlocks());
+        Assert.Equal(origin, blocks[0].transform.position);
     }
 
     [Fact]
@@ -148,9 +154,22 @@ public class JobMiningTests
         Assert.Equal(2 * cs, collector.speed);
         Host.Wait(1);
         Assert.Equal(cs, collector.speed);
+
+        // A second boost while one runs, and workers hired during it: each ends at its own speed and deposit.
+        float dep = collector.goldDepositMultiplier;
+        foreach (var m in new[] { 2f, 3f })
+        {
+            DiggerManager.Instance.BoostDiggers(m, 1); DiggerManager.Instance.BoostDiggersDigging(m, 1);
+            CollectorManager.Instance.BoostCollectors(m, 1); CollectorManager.Instance.BoostCollectorDeposit(m, 1);
+        }
+        var lateDigger = Object.Instantiate(CollectorBase.Instance.workers[0].prefab[0]).GetComponent<Digger>();
+        var lateCollector = Object.Instantiate(CollectorBase.Instance.workers[1].prefab[0]).GetComponent<Collector>();
+        Host.Wait(1.2f);
+        foreach (var d in new[] { digger, lateDigger }) { Assert.Equal(ds, d.speed, 3); Assert.Equal(dig, d.diggingSpeed, 3); }
+        foreach (var c in new[] { collector, lateCollector }) { Assert.Equal(cs, c.speed, 3); Assert.Equal(dep, c.goldDepositMultiplier, 3); }
     }
 
-    // Issue 30: a right-click takes back one waiting worker of its type (none: no refund); an unaffordable click keeps its
+    // Issue 30: a right-click takes back one waiting worker of its type (none: no refund) for what was paid; an unaffordable click keeps its
     // discount; a digger digs at its diggingSpeed, upgraded or boosted; the scout's powers raise its reveal radius and
     // search interval; selecting a scout while another unit is selected keeps it selected.
     [Fact]
@@ -170,6 +189,13 @@ public class JobMiningTests
         Host.Wait(2.5f);
         Assert.Single(Object.FindObjectsOfType<Digger>());                     // the digger still built
         Assert.Empty(Object.FindObjectsOfType<Collector>());
+        CollectorBase.hasDiggerDiscount = 2;                                   // two diggers at half price, taken back
+        Host.Command("click WorkerButton(Clone) 0"); Host.Wait(0.1f);
+        Host.Command("click WorkerButton(Clone) 0");
+        Host.Command("point WorkerButton(Clone) 0"); Host.Command("button 1");
+        Assert.Equal(gold - 7.5f, eco.GetMineralAmount("Gold"));
+        Host.Command("button 1");
+        Assert.Equal(gold - 5, eco.GetMineralAmount("Gold"));
 
         eco.SpendMineral("Gold", eco.GetMineralAmount("Gold") - 2);
         CollectorBase.hasCollectorDiscount = 1;
@@ -183,12 +209,15 @@ public class JobMiningTests
         upgraded.diggingSpeed = 2;                                             // what PowerDiggingSpeed does before Start
         Host.Wait(0);
         DiggerManager.Instance.BoostDiggersDigging(2, 10);
-        var plain = Worker();
-        DigAt(plain, blocks[0]); DigAt(boosted, blocks[4]); DigAt(upgraded, blocks[8]);
+        Digger plain = Worker(), powered = Worker();
+        Host.Wait(0);
+        for (int i = 0; i < 4; i++) powered.PowerDiggingSpeed(1);              // its 20 % power, bought after it started
+        DigAt(plain, blocks[0]); DigAt(boosted, blocks[4]); DigAt(upgraded, blocks[8]); DigAt(powered, blocks[6]);
         Host.Wait(1.1f);
         Assert.Equal(2, blocks[0].hitsToBreak);                                // one hit a second
         Assert.True(blocks[4].hitsToBreak < 2);
         Assert.True(blocks[8].hitsToBreak < 2);
+        Assert.True(blocks[6].hitsToBreak < 2);
 
         var scout = Object.Instantiate(workers[3].prefab[0]).GetComponent<Scout>();
         var digger = Worker();

@@ -24,8 +24,9 @@ public class BlockGenerator : MonoBehaviour
    
     /// <summary>
     /// Reconfigures the existing block at allGrids[gridIndex].gridAllBlocks[index] rather than
-    /// creating one, so both indices must be in range. Start builds its callbacks and picks the
-    /// mineral mesh from these fields, so they need to be set before the block's Start runs.
+    /// creating one, so both indices must be in range; a rail block is made from blockPrefab.
+    /// Start builds its callbacks and picks the mineral mesh from these fields, so they need to be
+    /// set before the block's Start runs.
     /// </summary>
     public Block GenerateBlock(UnityEngine.Vector3 position, int hitsToBreak, bool isGoodBlock, int gridIndex, int index, Block.MineralType mineral = Block.MineralType.None, int numberToSpawn = 1, Block.TrapType trap = Block.TrapType.None,bool isRail =false)
     {
@@ -34,6 +35,10 @@ public class BlockGenerator : MonoBehaviour
         if (!isRail)
         {
              block = BlockManager.Instance.allGrids[gridIndex].gridAllBlocks[index];
+        }
+        else
+        {
+            block = Instantiate(blockPrefab[Random.Range(0, blockPrefab.Length)]).GetComponent<Block>();
         }
         
        

@@ -105,6 +105,7 @@ public class CollectorBase : MonoBehaviour
         public float buildTime;
         public TextMeshProUGUI queueText;
         public Image buildProgressImage; // Reference to the progress image
+        public float paid; // Gold paid for it, refunded if it is taken back
 
         public BuildTask(WorkerType workerType, float buildTime, TextMeshProUGUI queueText, Image buildProgressImage)
         {
@@ -503,6 +504,7 @@ public class CollectorBase : MonoBehaviour
 
         // Create a new build task
         BuildTask newTask = new BuildTask(type, buildTime, workerQueueText, buildProgressImage);
+        newTask.paid = buildCost;
 
         // Add to the queue
         buildQueue.Enqueue(newTask);
@@ -671,10 +673,12 @@ public class CollectorBase : MonoBehaviour
         if (TutorialManager.Instance != null) return;
 
         bool found = false;
+        float paid = 0;
         for (int i = 0; i < buildQueue.Count; i++)
         {
             if (buildQueue.ElementAt(i).workerType == type)
             {
+                paid = buildQueue.ElementAt(i).paid;
                 // Rebuilds the queue without the first waiting task of this type. A task already
                 // building is not in the queue; it is dropped below only when none of its type waits.
                 buildQueue = new Queue<BuildTask>(buildQueue.Where((task, index) => index != i));
@@ -710,8 +714,8 @@ public class CollectorBase : MonoBehaviour
         }
             text.text = result.ToString();
      
-        // The full cost passed in is refunded, whether or not the build used a discount.
-        EconomyManager.Instance.AddMineral("Gold", cost);
+        // What was paid for the worker taken back is refunded: half the cost if it used a discount.
+        EconomyManager.Instance.AddMineral("Gold", found ? paid : currentTask.paid);
         
 
         // With none of this type waiting, the one taken back is the task being built.

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 
 /// <summary>
@@ -17,6 +18,9 @@ public class CollectorManager : MonoBehaviour
 
     private bool isDoubleDepositActive;
     private float doubleDepositTimer;
+
+    // The collectors each boost multiplied: only they are divided when it ends.
+    List<Collector> speedBoosted = new List<Collector>(), depositBoosted = new List<Collector>();
 
 
     private void Awake()
@@ -47,16 +51,17 @@ public class CollectorManager : MonoBehaviour
 
     public void BoostCollectors(float multiplier, float duration)
     {
-        // A second boost while one is active overwrites the stored factor, so the first factor is
-        // never divided back out.
+        // A second boost while one is active ends the first, so each factor is divided back out.
+        if (isBoosting) ResetCollectorsSpeed();
         boostMultiplier = multiplier;
         boostTimer = duration;
         isBoosting = true;
+        speedBoosted = new List<Collector>(allCollectors);
 
-        foreach (Collector collector in allCollectors)
+        foreach (Collector collector in speedBoosted)
         {
-            // Collectors that register after this call never get the boost, but they are still
-            // divided when it resets, so their speed drops below normal.
+            // Collectors that register after this call never get the boost, and are not divided
+            // when it resets.
             collector.speed *= boostMultiplier;
         }
 
@@ -65,7 +70,7 @@ public class CollectorManager : MonoBehaviour
 
     private void ResetCollectorsSpeed()
     {
-        foreach (Collector collector in allCollectors)
+        foreach (Collector collector in speedBoosted.Intersect(allCollectors))
         {
             collector.speed /= boostMultiplier; // Restore speed
         }
@@ -78,11 +83,13 @@ public class CollectorManager : MonoBehaviour
 
     public void BoostCollectorDeposit(float multiplier, float duration)
     {
+        if (isDoubleDepositActive) ResetCollectorDeposit();
         depositMultiplier = multiplier;
         doubleDepositTimer = duration;
         isDoubleDepositActive = true;
+        depositBoosted = new List<Collector>(allCollectors);
 
-        foreach (Collector collector in allCollectors)
+        foreach (Collector collector in depositBoosted)
         {
             // The factor is divided back out when the boost ends, so permanent upgrades made in
             // the meantime survive. Rounding in the float math can still leave a small drift.
@@ -94,7 +101,7 @@ public class CollectorManager : MonoBehaviour
 
     private void ResetCollectorDeposit()
     {
-        foreach (Collector collector in allCollectors)
+        foreach (Collector collector in depositBoosted.Intersect(allCollectors))
         {
             collector.goldDepositMultiplier /= depositMultiplier;
         }

@@ -50,6 +50,7 @@ public class Digger : UnitBase
         // Adds a percentage of the current digging speed, so repeated power-ups compound rather
         // than add a fixed amount.
         diggingSpeed += PowersSclles.Percentage(diggingSpeed, PowersSclles.PlayerPower[indexInList].power.PowerValue);
+        animator.SetFloat("diggingSpeed", diggingSpeed);
     }
     // Update is called once per frame
     public override void Update()

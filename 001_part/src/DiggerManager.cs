@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 
 /// <summary>
@@ -22,6 +23,9 @@ public class DiggerManager : MonoBehaviour
     private bool isDigBoosting = false;
     private float boostDiggingTimer = 0f;
     private float boostDiggingMultiplier = 1f;
+
+    // The diggers each boost multiplied: only they are divided when it ends.
+    List<Digger> speedBoosted = new List<Digger>(), diggingBoosted = new List<Digger>();
 
     void Awake()
     {
@@ -50,16 +54,16 @@ public class DiggerManager : MonoBehaviour
     // دالة لتطبيق البوست على السرعة
     public void BoostDiggers(float multiplier, float duration)
     {
-        // A second boost while one runs overwrites the multiplier, so the reset divides only by
-        // the latest multiplier and the first stays applied.
+        // A second boost while one runs ends the first, so each multiplier is divided back out.
+        if (isBoosting) ResetDiggersSpeed();
         boostMultiplier = multiplier;
         boostTimer = duration;
         isBoosting = true;
+        speedBoosted = new List<Digger>(allDiggers);
 
-        foreach (Digger digger in allDiggers)
+        foreach (Digger digger in speedBoosted)
         {
-            // Diggers enabled after this call never receive the boost but are still divided on
-            // reset, e.g. speed 4 with multiplier 2 ends at 2.
+            // Diggers enabled after this call never receive the boost and are not divided on reset.
             digger.speed *= boostMultiplier;
         }
 
@@ -69,7 +73,7 @@ public class DiggerManager : MonoBehaviour
     // دالة لإعادة السرعة إلى الأصل
     void ResetDiggersSpeed()
     {
-        foreach (Digger digger in allDiggers)
+        foreach (Digger digger in speedBoosted.Intersect(allDiggers))
         {
             // A multiplier of zero would give division by zero here, so the boost expects a
             // non-zero multiplier.
@@ -85,11 +89,13 @@ public class DiggerManager : MonoBehaviour
     // دالة لتطبيق البوست على سرعة الحفر
     public void BoostDiggersDigging(float multiplier, float duration)
     {
+        if (isDigBoosting) ResetDiggersDiggingSpeed();
         boostDiggingMultiplier = multiplier;
         boostDiggingTimer = duration;
         isDigBoosting = true;
+        diggingBoosted = new List<Digger>(allDiggers);
 
-        foreach (Digger digger in allDiggers)
+        foreach (Digger digger in diggingBoosted)
         {
             // The animator's Dig state plays at diggingSpeed, so the new value is handed to it too.
             digger.diggingSpeed *= boostDiggingMultiplier; // مضاعفة سرعة الحفر
@@ -102,7 +108,7 @@ public class DiggerManager : MonoBehaviour
     // دالة لإعادة سرعة الحفر إلى الأصل
     void ResetDiggersDiggingSpeed()
     {
-        foreach (Digger digger in allDiggers)
+        foreach (Digger digger in diggingBoosted.Intersect(allDiggers))
         {
             digger.diggingSpeed /= boostDiggingMultiplier; // العودة لسرعة الحفر الأصلية
             digger.animator.SetFloat("diggingSpeed", digger.diggingSpeed);
