@@ -94,10 +94,10 @@ public class JobCombatTests
         Assert.DoesNotContain("[exception]", log.ToString());
     }
 
-    static T Spawn<T>(Vector3 at) where T : EnemyBase
+    static T Spawn<T>(Vector3 at, Transform parent = null) where T : EnemyBase
     {
         var prefab = WaveManager.Instance.Waves.SelectMany(w => w.enemies).First(e => e.enemyPrefab is T).enemyPrefab;
-        var e = (T)Object.Instantiate(prefab, at, Quaternion.identity);
+        var e = (T)Object.Instantiate(prefab, at, Quaternion.identity, parent);
         Host.Wait(0.1f);
         return e;
     }
@@ -210,6 +210,68 @@ public class JobCombatTests
         float nearest = float.MaxValue;
         for (int i = 0; i < 30; i++) { Host.Wait(0.1f); nearest = Mathf.Min(nearest, Vector3.Distance(lured.transform.position, decoy.transform.position)); }
         Assert.True(nearest < 0.5f, "nearest to the decoy: " + nearest);
+    }
+
+    // Statuses end as they should and hits find their enemy: poison ends a shock's stop, a speed buff running out keeps a
+    // timed stun, the stun power on an enemy without an Animator, a chicken on a child collider (the magnet's trigger, a
+    // chef's part), a ragdoll's Animator set on a child.
+    [Fact]
+    public void StatusesEndAsMeantAndHitsFindTheirEnemy()
+    {
+        InProcess.Load(4);
+        var g = Spawn<Goblin>(new Vector3(-3, 0, 15));
+        g.ApplyElectricEffect(2);
+        g.ApplyPoisonEffect(1);
+        var at = g.transform.position;
+        Host.Wait(1f);
+        Assert.NotEqual(at, g.transform.position);
+        Object.Destroy(g.gameObject);
+
+        var f = Spawn<FastEnemy>(new Vector3(3, 0, 15)); // speed 3.5, a buff lasts 5 s
+        f.GetMyAIPath().canMove = false;
+        f.ApplyBuff(1.2f, 0);
+        Host.Wait(4f);
+        f.StunForSeconds(2f);
+        Host.Wait(1.5f);
+        Assert.Equal(0, f.GetMyAIPath().maxSpeed);
+        Host.Wait(1f);
+        Assert.Equal(3.5f, f.GetMyAIPath().maxSpeed, 3);
+        Assert.Equal(1, f.GetComponent<Animator>().speed);
+        Object.Destroy(f.gameObject);
+
+        var chef = Spawn<ChefEnemy>(new Vector3(-3, 0, 20)); // 80 health
+        var chicken = Object.Instantiate(chef.Chiken[0], new Vector3(0, 5, 15), Quaternion.identity).GetComponent<cheken>();
+        chicken.Type = ChefEnemy.ChekenType.HealthBuff; chicken.HealthBuff = 0.5f;
+        var hit = typeof(cheken).GetMethod("OnTriggerEnter", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
+        var part = new GameObject("Arm", typeof(BoxCollider));
+        part.transform.SetParent(chef.transform, false);
+        chef.TakeDamage(20, 0, chef.transform.position, Vector3.forward, 0, null);
+        hit.Invoke(chicken, new object[] { part.GetComponent<Collider>() });
+        Assert.Equal(60, chef.GetCurrentHealth());
+        var magnet = Spawn<MagnetEnemy>(new Vector3(3, 0, 20)); // 60 health
+        magnet.TakeDamage(40, 0, magnet.transform.position, Vector3.forward, 0, null);
+        hit.Invoke(chicken, new object[] { magnet.transform.Find("Magnet").GetComponent<Collider>() });
+        Assert.Equal(50, magnet.GetCurrentHealth());
+
+        var holder = new GameObject("Dummy");
+        holder.SetActive(false);
+        var body = new GameObject("Body", typeof(Animator));
+        body.transform.SetParent(holder.transform, false);
+        var ragdoll = holder.AddComponent<RagdollActivator>();
+        Build.Set(ragdoll, "animator", body.GetComponent<Animator>());
+        holder.SetActive(true);
+        ragdoll.ActivateRagdoll(Vector3.zero);
+        Assert.False(body.GetComponent<Animator>().enabled);
+
+        var bareHolder = new GameObject("Holder");
+        bareHolder.SetActive(false);
+        var bare = Spawn<FastEnemy>(new Vector3(0, 0, 20), bareHolder.transform);
+        Object.DestroyImmediate(bare.GetComponent<Animator>());
+        bareHolder.SetActive(true);
+        Host.Wait(0.1f);
+        WeaponManager.Instance.EnableStun();
+        Assert.False(bare.TakeDamage(5, 0, bare.transform.position, Vector3.forward, 0, null));
+        Assert.Equal(0, bare.GetMyAIPath().maxSpeed);
     }
 
     [Fact]

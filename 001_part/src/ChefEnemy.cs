@@ -127,15 +127,15 @@ public class cheken : MonoBehaviour
     {
         // The collider stays a trigger while it overlaps the chef, so it leaves the chef's body,
         // and becomes solid once it touches anything else.
-        if (other.GetComponent<ChefEnemy>() ==null)
+        if (other.GetComponentInParent<ChefEnemy>() ==null)
             gameObject.GetComponent<SphereCollider>().isTrigger = false;
 
     }
     private void OnTriggerEnter(Collider other)
     {
-        if (other.GetComponent<ChefEnemy>() == null && other.GetComponentInParent<EnemyBase>())
+        if (other.GetComponentInParent<ChefEnemy>() == null && other.GetComponentInParent<EnemyBase>())
         {
-            var enemy = other.GetComponent<EnemyBase>();
+            var enemy = other.GetComponentInParent<EnemyBase>();
             switch (Type)
             {
                 // The stat not being buffed is passed speed x1 or heal 0, so only the chosen stat

@@ -562,6 +562,9 @@ public class EnemyBase : MonoBehaviour
     {
         poisonDamageDuration = duration;
         poisonDamageElapsed = 0f;
+        // Poison replaces a running shock, so the shock's stop ends with it.
+        IsStopMoving = false;
+        myAIPath.isStopped = false;
         enemyStatus = EnemyStatus.Poisoned;
 
     }
@@ -601,7 +604,7 @@ public class EnemyBase : MonoBehaviour
         // Poison and shock share one status, so shock replaces running poison and the other way
         // round.
         enemyStatus = EnemyStatus.Electrocuted;
-        // Movement stays stopped until HandleElectricEffect ends the shock.
+        // Movement stays stopped until HandleElectricEffect ends the shock, or poison replaces it.
         IsStopMoving = true; // 停止移動
         myAIPath.isStopped = true;
 
@@ -660,9 +663,8 @@ public class EnemyBase : MonoBehaviour
         // forceStun keeps UnStun from clearing the stun until the timer runs out in Update.
         forceStun = true;
         stunTimer = duration;
-        if (disableAnim)
+        if (disableAnim && fa != null)
         {
-            // fa must exist here when disableAnim is true.
             fa.speed = 0;
         }
 
@@ -735,9 +737,13 @@ public class EnemyBase : MonoBehaviour
         if (!isDie)
         {
             enemyMovementSpeed = speed;
-            myAIPath.maxSpeed = enemyMovementSpeed;
-            stunTimer = 0f;
-            isStuned = false;
+            // A timed stun holds until its timer runs out; UnStun then gives back this speed.
+            if (!forceStun)
+            {
+                myAIPath.maxSpeed = enemyMovementSpeed;
+                stunTimer = 0f;
+                isStuned = false;
+            }
         }
 
     }

@@ -17,8 +17,9 @@ public class RagdollActivator : MonoBehaviour
 
     private void Awake()
     {
-        // Overwrites the inspector value, so an Animator placed on a child is never used.
-        animator = GetComponent<Animator>();
+        // The inspector's Animator, which may sit on a child, else the one on this object.
+        if (animator == null)
+            animator = GetComponent<Animator>();
 
         // Find all Rigidbodies in this object and its children
         ragdollRigidbodies = GetComponentsInChildren<Rigidbody>();
