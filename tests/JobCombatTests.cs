@@ -214,7 +214,7 @@ public class JobCombatTests
 
     // Statuses end as they should and hits find their enemy: poison ends a shock's stop, a speed buff running out keeps a
     // timed stun, the stun power on an enemy without an Animator, a chicken on a child collider (the magnet's trigger, a
-    // chef's part), a ragdoll's Animator set on a child.
+    // chef's part), a slowed chef after its throw, a ragdoll's Animator set on a child.
     [Fact]
     public void StatusesEndAsMeantAndHitsFindTheirEnemy()
     {
@@ -252,6 +252,9 @@ public class JobCombatTests
         magnet.TakeDamage(40, 0, magnet.transform.position, Vector3.forward, 0, null);
         hit.Invoke(chicken, new object[] { magnet.transform.Find("Magnet").GetComponent<Collider>() });
         Assert.Equal(50, magnet.GetCurrentHealth());
+        chef.Slow(0.4f);
+        Host.Wait(4f); // it has thrown
+        Assert.Equal(0.6f, chef.GetMyAIPath().maxSpeed, 3);
 
         var holder = new GameObject("Dummy");
         holder.SetActive(false);

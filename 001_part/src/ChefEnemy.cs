@@ -46,7 +46,7 @@ public class ChefEnemy : EnemyBase
         if (_timer >= TimerToShoot)
         {
             shoot = true;
-            // The chef stands still while throwing; ShootCheken restores the speed.
+            // The chef stands still while throwing; ShootCheken restores its speed, slowed or not.
             myAIPath.maxSpeed = (0);
             _timer = 0;
             state = EnemyState.Shoot;
@@ -72,7 +72,7 @@ public class ChefEnemy : EnemyBase
         var ch = chek.GetComponent<cheken>();
         ch.chef = this;
         ch.force = MaxchekenForce;
-        myAIPath.maxSpeed = (speed);
+        UpdateEnemySpeed();
         // The buff is rolled before the item is activated, since activation launches it.
         addBuff(ch);
         chek.gameObject.SetActive(true);
