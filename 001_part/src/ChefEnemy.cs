@@ -46,7 +46,7 @@ public class ChefEnemy : EnemyBase
         if (_timer >= TimerToShoot)
         {
             shoot = true;
-            // The chef stands still while throwing; ShootCheken restores the speed.
+            // The chef stands still while throwing; ShootCheken restores its speed, slowed or not.
             myAIPath.maxSpeed = (0);
             _timer = 0;
             state = EnemyState.Shoot;
@@ -72,7 +72,7 @@ public class ChefEnemy : EnemyBase
         var ch = chek.GetComponent<cheken>();
         ch.chef = this;
         ch.force = MaxchekenForce;
-        myAIPath.maxSpeed = (speed);
+        UpdateEnemySpeed();
         // The buff is rolled before the item is activated, since activation launches it.
         addBuff(ch);
         chek.gameObject.SetActive(true);
@@ -127,15 +127,15 @@ public class cheken : MonoBehaviour
     {
         // The collider stays a trigger while it overlaps the chef, so it leaves the chef's body,
         // and becomes solid once it touches anything else.
-        if (other.GetComponent<ChefEnemy>() ==null)
+        if (other.GetComponentInParent<ChefEnemy>() ==null)
             gameObject.GetComponent<SphereCollider>().isTrigger = false;
 
     }
     private void OnTriggerEnter(Collider other)
     {
-        if (other.GetComponent<ChefEnemy>() == null && other.GetComponentInParent<EnemyBase>())
+        if (other.GetComponentInParent<ChefEnemy>() == null && other.GetComponentInParent<EnemyBase>())
         {
-            var enemy = other.GetComponent<EnemyBase>();
+            var enemy = other.GetComponentInParent<EnemyBase>();
             switch (Type)
             {
                 // The stat not being buffed is passed speed x1 or heal 0, so only the chosen stat
