@@ -91,6 +91,35 @@ public class JobLevelTests
         finally { I2.Loc.LocalizationManager.CurrentLanguage = "English"; }
     }
 
+    // A second level or HUD manager spawns and builds nothing; the end screen's unlock rows read a list as long as the
+    // levels, and a level past it shows no cards, not the last call's.
+    [Fact]
+    public void ASecondManagerBuildsNothingAndTheUnlockRowsReadOnlyListedLevels()
+    {
+        InProcess.Load(4);
+        var player = PlayerController.Instance;
+        var counter = UIManager.waveCounter;
+        var twin = new GameObject("LevelManager");
+        twin.SetActive(false);
+        var level = twin.AddComponent<LevelManager>();
+        foreach (var f in new[] { "collectorBasePrefab", "playerCharacterPrefab" }) Build.Set(level, f, Build.Get(LevelManager.Instance, f));
+        Build.Fill(twin, true).SetActive(true);
+        Object.Instantiate(UIManager.Instance);
+        Host.Wait(0.1f);
+        Assert.Same(player, PlayerController.Instance);
+        Assert.Same(counter, UIManager.waveCounter);
+
+        var rows = TowerUnlockSystem.instance.globalUnlockConfig.levelsUnlock;
+        var ui = (uiUnlockTower)Build.Get(GameOverManager.Instance, "unlockTowerUI");
+        Transform unlocked = (Transform)Build.Get(ui, "unlockedPerint"), next = (Transform)Build.Get(ui, "NextLevelUnlockedPerint");
+        rows.RemoveAt(5); // level 4 is the list's last entry
+        GameOverManager.Instance.ShowGameOverUI(false);
+        Assert.Equal((1, 0), (unlocked.childCount, next.childCount));
+        rows.RemoveAt(4);
+        ui.towerUnlock(false);
+        Assert.Equal((1, 0), (unlocked.childCount, next.childCount));
+    }
+
     [Fact]
     public void TheBaseRunningOutOfLivesLosesTheLevelAndUnlocksNothing()
     {

@@ -100,7 +100,7 @@ public class GameOverManager : MonoBehaviour
         PauseMenuManager.GameIsPause = true;
         Time.timeScale = 0f;
 
-        // Last, since it indexes the unlock lists by build index and throws on a short list.
+        // Last: it fills the unlock rows from the lists by build index.
         if (unlockTowerUI != null && MultiLevelManager.Instance != null && TowerUnlockSystem.instance != null)
             unlockTowerUI.towerUnlock(won);
     }

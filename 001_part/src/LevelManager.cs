@@ -21,8 +21,7 @@ public class LevelManager : MonoBehaviour
     [SerializeField] private List<Transform> traprPosition;
 
     /// <summary>
-    /// The duplicate is destroyed but still runs the spawning below this frame, spawning a second
-    /// player and base.
+    /// A duplicate is destroyed and spawns nothing; only the first spawns the player and base.
     /// </summary>
     private void Awake()
     {
@@ -35,6 +34,7 @@ public class LevelManager : MonoBehaviour
         {
             Debug.LogWarning("Multiple instances of LevelManager detected. Destroying duplicate.");
             Destroy(gameObject);
+            return;
         }
 
         Instantiate(collectorBasePrefab, collectorBasePosition.position, collectorBasePosition.rotation, transform);

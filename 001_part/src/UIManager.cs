@@ -91,16 +91,16 @@ public class UIManager : MonoBehaviour
     
     void Awake()
     {
-        // The first instance is kept across scene loads. A duplicate is destroyed, but the rest of
-        // Awake still runs on it, so its HUD copies are still instantiated.
+        // Each match scene has its own instance, as the HUD it builds belongs to that scene's
+        // canvas. A duplicate is destroyed and builds no HUD.
         if (Instance == null)
         {
             Instance = this;
-            DontDestroyOnLoad(gameObject);
         }
         else
         {
             Destroy(gameObject);
+            return;
         }
         
         objectPlacer = GameObject.FindWithTag("ObjectPlacer").GetComponent<ObjectPlacer>();

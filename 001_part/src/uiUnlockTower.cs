@@ -36,9 +36,9 @@ public class uiUnlockTower : MonoBehaviour
 
         int levelInedx = MultiLevelManager.Instance.ThisLevelIndex();
 
-        // The check allows index == Count, so levelsUnlock needs one entry past this index or the
-        // lookup throws.
-        if (levelInedx <= TowerUnlockSystem.instance.globalUnlockConfig.levelsUnlock.Count)
+        // A row whose level has no entry in levelsUnlock stays empty.
+        TowersUnlocked = NextTowersUnlock = new towerUnlock();
+        if (levelInedx < TowerUnlockSystem.instance.globalUnlockConfig.levelsUnlock.Count)
         {
             TowersUnlocked = TowerUnlockSystem.instance.globalUnlockConfig.levelsUnlock[levelInedx];
         }
@@ -46,12 +46,12 @@ public class uiUnlockTower : MonoBehaviour
         // Level 5 shows level 7's towers as the next unlock, so index 6 is never shown as "next".
         if (levelInedx == 5)
         {
-            if (levelInedx + 2 <= TowerUnlockSystem.instance.globalUnlockConfig.levelsUnlock.Count)
+            if (levelInedx + 2 < TowerUnlockSystem.instance.globalUnlockConfig.levelsUnlock.Count)
             {
                 NextTowersUnlock = TowerUnlockSystem.instance.globalUnlockConfig.levelsUnlock[levelInedx + 2];
             }
         }
-        else if (levelInedx + 1 <= TowerUnlockSystem.instance.globalUnlockConfig.levelsUnlock.Count)
+        else if (levelInedx + 1 < TowerUnlockSystem.instance.globalUnlockConfig.levelsUnlock.Count)
         {
             NextTowersUnlock = TowerUnlockSystem.instance.globalUnlockConfig.levelsUnlock[levelInedx + 1];
         }
@@ -59,8 +59,6 @@ public class uiUnlockTower : MonoBehaviour
 
         if (IsWin)
         {
-            // If neither bounds check above passed, the matching field keeps its value from an
-            // earlier call.
             foreach (var tower in TowersUnlocked.towers)
             {
                 GameObject go = Instantiate(towerUi, unlockedPerint);
