@@ -89,6 +89,24 @@ public class JobLevelTests
             Assert.Equal("japaneseFont", label.font.name);
         }
         finally { I2.Loc.LocalizationManager.CurrentLanguage = "English"; }
+
+        // Each phase countdown, shown again, switches the animator again when it runs out.
+        foreach (var (timer, after) in new[] { (typeof(CountdownTimer_Mine), "Combat"), (typeof(CountdownTimer_Combat), "Minning") })
+        {
+            var clock = new GameObject(timer.Name, typeof(TMPro.TextMeshProUGUI));
+            clock.SetActive(false);
+            Build.Anim(clock, ("Idle", 60, null, 0), ("Minning", 60, null, 0), ("Combat", 60, null, 0));
+            var c = clock.AddComponent(timer);
+            Build.Set(c, "animator", clock.GetComponent<Animator>());
+            Build.Set(Build.Set(c, "countdownText", clock.GetComponent<TMPro.TextMeshProUGUI>()), "initialCountdownTime", 1f);
+            for (int i = 0; i < 2; i++)
+            {
+                clock.SetActive(false);
+                clock.SetActive(true);
+                Host.Wait(1.5f);
+                Assert.Equal(after, clock.GetComponent<Animator>().currentClip.name);
+            }
+        }
     }
 
     // A second level or HUD manager spawns and builds nothing; the end screen's unlock rows read a list as long as the

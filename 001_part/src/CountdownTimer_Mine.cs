@@ -13,12 +13,13 @@ public class CountdownTimer_Mine : MonoBehaviour
 
 
     /// <summary>
-    /// Restarts from initialCountdownTime each time the object is enabled. The opposite trigger is
-    /// reset so an earlier one cannot fire.
+    /// Restarts from initialCountdownTime each time the object is enabled, and may switch again. The
+    /// opposite trigger is reset so an earlier one cannot fire.
     /// </summary>
     void OnEnable()
     {
         countdownTime = initialCountdownTime;
+        hasTriggered = false;
         animator.SetTrigger(MINNING_Trigger_Name);
         animator.ResetTrigger(COMBAT_Trigger_Name);
     }
@@ -37,8 +38,8 @@ public class CountdownTimer_Mine : MonoBehaviour
         }
         else
         {
-            // hasTriggered is never cleared, so the switch to combat fires only once per
-            // component. After that the count runs down again without firing.
+            // The switch to combat fires once per enable. After that the count runs down again
+            // without firing.
             if (!hasTriggered)
             {
                 animator.SetTrigger(COMBAT_Trigger_Name);
