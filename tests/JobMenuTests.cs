@@ -191,4 +191,31 @@ public class JobMenuPartsTests
         Host.Command("key Escape");
         Assert.True(Engine.QuitRequested);
     }
+
+    // In a scene without the audio manager (the power tree opened by itself) a panel show leaves the music alone; the
+    // two-pass loader darkens once: its loading music plays on and its loading scene opens and stays.
+    [Fact]
+    public void APanelWithoutAudioAndTheTwoPassLoaderActOnce()
+    {
+        InProcess.Load(3);
+        var errors = 0;
+        Application.LogCallback count = (m, s, t) => { if (t == LogType.Exception) errors++; };
+        Application.logMessageReceived += count;
+        try
+        {
+            var panel = new GameObject("Panel", typeof(RectTransform), typeof(ShowUIObjects));
+            Host.Wait(0.5f);
+            panel.SetActive(false);
+            Assert.Equal(0, errors);
+        }
+        finally { Application.logMessageReceived -= count; }
+
+        var loader = Build.Fill(new GameObject("Loader", typeof(AudioSource), typeof(LoadingScene)), true).GetComponent<LoadingScene>();
+        Build.Set(loader, "LoadingSceneName", "Story");
+        loader.LoadSceneByName("MainMenu");
+        Host.Wait(0.8f);
+        Assert.True(loader.GetComponent<AudioSource>().time > 0.4f);
+        Host.Wait(0.6f);
+        Assert.True(SceneManager.GetSceneByName("Story").isLoaded);
+    }
 }

@@ -88,7 +88,8 @@ public class LoadingScene : MonoBehaviour
         {
             if (Mathf.Clamp01(op.progress / 0.9f) >= 1)
             {
-                if (LoadingState == 1)
+                // The fade is armed once per operation, not on every frame it waits to activate.
+                if (LoadingState == 1 && _op != op)
                 {
                     blackScreen.gameObject.SetActive(true);
                     lockcode = false;

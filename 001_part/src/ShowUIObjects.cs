@@ -36,7 +36,7 @@ public class ShowUIObjects : MonoBehaviour
     {      
            Music =true;
             volum = saveVolum;
-            AudioManager.Instance.SetMusicVolume(saveVolum);
+            if (AudioManager.Instance) AudioManager.Instance.SetMusicVolume(saveVolum);
     }
     void ShowSequence()
     {
@@ -68,7 +68,7 @@ public class ShowUIObjects : MonoBehaviour
 
     private void Update()
     {
-        if (!EditSound) return;
+        if (!EditSound || !AudioManager.Instance) return;
         if (Music)
         {
             // The volume changes by one unit per second and is clamped to 0 to 1; from full volume
