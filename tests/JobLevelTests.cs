@@ -89,6 +89,53 @@ public class JobLevelTests
             Assert.Equal("japaneseFont", label.font.name);
         }
         finally { I2.Loc.LocalizationManager.CurrentLanguage = "English"; }
+
+        // Each phase countdown, shown again, switches the animator again when it runs out.
+        foreach (var (timer, after) in new[] { (typeof(CountdownTimer_Mine), "Combat"), (typeof(CountdownTimer_Combat), "Minning") })
+        {
+            var clock = new GameObject(timer.Name, typeof(TMPro.TextMeshProUGUI));
+            clock.SetActive(false);
+            Build.Anim(clock, ("Idle", 60, null, 0), ("Minning", 60, null, 0), ("Combat", 60, null, 0));
+            var c = clock.AddComponent(timer);
+            Build.Set(c, "animator", clock.GetComponent<Animator>());
+            Build.Set(Build.Set(c, "countdownText", clock.GetComponent<TMPro.TextMeshProUGUI>()), "initialCountdownTime", 1f);
+            for (int i = 0; i < 2; i++)
+            {
+                clock.SetActive(false);
+                clock.SetActive(true);
+                Host.Wait(1.5f);
+                Assert.Equal(after, clock.GetComponent<Animator>().currentClip.name);
+            }
+        }
+    }
+
+    // A second level or HUD manager spawns and builds nothing; the end screen's unlock rows read a list as long as the
+    // levels, and a level past it shows no cards, not the last call's.
+    [Fact]
+    public void ASecondManagerBuildsNothingAndTheUnlockRowsReadOnlyListedLevels()
+    {
+        InProcess.Load(4);
+        var player = PlayerController.Instance;
+        var counter = UIManager.waveCounter;
+        var twin = new GameObject("LevelManager");
+        twin.SetActive(false);
+        var level = twin.AddComponent<LevelManager>();
+        foreach (var f in new[] { "collectorBasePrefab", "playerCharacterPrefab" }) Build.Set(level, f, Build.Get(LevelManager.Instance, f));
+        Build.Fill(twin, true).SetActive(true);
+        Object.Instantiate(UIManager.Instance);
+        Host.Wait(0.1f);
+        Assert.Same(player, PlayerController.Instance);
+        Assert.Same(counter, UIManager.waveCounter);
+
+        var rows = TowerUnlockSystem.instance.globalUnlockConfig.levelsUnlock;
+        var ui = (uiUnlockTower)Build.Get(GameOverManager.Instance, "unlockTowerUI");
+        Transform unlocked = (Transform)Build.Get(ui, "unlockedPerint"), next = (Transform)Build.Get(ui, "NextLevelUnlockedPerint");
+        rows.RemoveAt(5); // level 4 is the list's last entry
+        GameOverManager.Instance.ShowGameOverUI(false);
+        Assert.Equal((1, 0), (unlocked.childCount, next.childCount));
+        rows.RemoveAt(4);
+        ui.towerUnlock(false);
+        Assert.Equal((1, 0), (unlocked.childCount, next.childCount));
     }
 
     [Fact]
