@@ -91,11 +91,11 @@ public class UIManager : MonoBehaviour
     
     void Awake()
     {
-        // Each match scene has its own instance, as the HUD it builds belongs to that scene's
-        // canvas. A duplicate is destroyed and builds no HUD.
+        // The first instance is kept across scene loads. A duplicate is destroyed and builds no HUD.
         if (Instance == null)
         {
             Instance = this;
+            DontDestroyOnLoad(gameObject);
         }
         else
         {

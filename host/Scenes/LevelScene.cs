@@ -106,7 +106,8 @@ public static class LevelScene
             pu.powerUpsTypes.Add(new PowerUpManager.PowerUpsType { powerUpCategory = c, powerUpTypeIcon = Sprite(c.ToString()), powerUpTypeColor = Color.white });
         Fill(pu.gameObject, true);
 
-        // UIManager stands among the managers; its HUD prefabs go into the canvas slots.
+        // UIManager stands among the managers (so its DontDestroyOnLoad, for root objects only, keeps it in no later
+        // scene, whose HUD it could not reach); its HUD prefabs go into the canvas slots.
         var ui = Obj("UIManager", m.transform, typeof(UIManager)).GetComponent<UIManager>();
         Prefabs.Hud(ui);
 
