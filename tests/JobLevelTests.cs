@@ -107,6 +107,34 @@ public class JobLevelTests
         Assert.False(File.Exists(Path.Combine(dir, "Leveldata.json")));
     }
 
+    // The second wave spawns past a portal point without a path preview, and its last death leaves the last wave playing.
+    [Fact]
+    public void TheLastWaveStillPlaysAfterTheSecondToLastWavesLastDeath()
+    {
+        InProcess.Load(2);
+        var log = new System.Text.StringBuilder();
+        Host.Out = s => log.AppendLine(s);
+        var wm = WaveManager.Instance;
+        var point = new GameObject("SpawnPoint").transform;
+        point.position = wm.spawnPointGroups[0].spawnPoints[0].position;
+        wm.spawnPointGroups[0].spawnPoints = wm.spawnPointGroups[0].spawnPoints.Append(point).ToArray();
+        wm.currentWaveIndex = 1;
+        Host.Command("cheat SwitchPhase");
+        Host.Command("click StartCombat(Clone)");
+        Host.Wait(17.5f);
+        var enemies = Object.FindObjectsOfType<EnemyBase>().Where(e => !e.IsDead()).ToArray();
+        Assert.NotEmpty(enemies);
+        foreach (var e in enemies) e.TakeDamage(1000, 0, e.transform.position, Vector3.forward, 0, null);
+        Host.Wait(0.1f);
+        Assert.Equal(PhaseManager.Phase.Mining, PhaseManager.Instance.currentPhase);
+        Host.Command("cheat SwitchPhase"); // the last wave starts within the half second of the death check
+        Host.Command("click StartCombat(Clone)");
+        Host.Wait(1f);
+        Assert.Equal(PhaseManager.Phase.Defending, PhaseManager.Instance.currentPhase);
+        Assert.DoesNotContain("WinPanel", log.ToString());
+        Assert.DoesNotContain("[exception]", log.ToString());
+    }
+
     [Fact]
     public void MiningCountsDownToPreparingWhichWaitsForThePlayerToStartDefending()
     {

@@ -132,9 +132,8 @@ public class WaveManager : MonoBehaviour
                     if (pathComponent != null)
                     {
                         pathComponent.StartDrowPath();
+                        spown.Add(pathComponent); // Store the pathView for cleanup later
                     }
-                    // This is added even when it is null, so removePathLine can meet null entries.
-                    spown.Add(pathComponent); // Store the pathView for cleanup later
                 }
             }
         }
@@ -267,10 +266,11 @@ public class WaveManager : MonoBehaviour
             AchievementsManager.Instance.UnlockSteamAchievement("NEW_ACHIEVEMENT_1_1");
         }
 
-        // Checks again half a second after each death, but outside the tutorial only. This runs
-        // off the main loop timing and ignores pause.
+        // Checks again half a second after each death, but outside the tutorial only and only
+        // while the same wave runs. This runs off the main loop timing and ignores pause.
+        int waveIndex = currentWaveIndex;
         await System.Threading.Tasks.Task.Delay(500);
-        if (PhaseManager.Instance.currentPhase != PhaseManager.Phase.Mining)
+        if (waveIndex == currentWaveIndex && PhaseManager.Instance.currentPhase != PhaseManager.Phase.Mining)
         {
             if (TutorialManager.Instance == null)
                 AreAllEnemiesDead();
