@@ -102,14 +102,16 @@ public class looterEnemy : EnemyBase
             return;
         }
 
-        // Once a target has ever been assigned and is now null, the looter heads for the portal.
-        if (getTarget && targetMineral == null) EscapeToBase();
+        // Once a target has ever been assigned and is now null, the looter heads for the portal
+        // (an escaping looter already did above).
+        if (getTarget && targetMineral == null && !isEscaping) EscapeToBase();
     }
 
     #region Private Funcs
     /// <summary>
     /// With no free mineral it waits one second, then retreats to the portal and dies without loot.
-    /// Update calls this every frame while idle, so several delayed calls can overlap.
+    /// Update calls this every frame while idle, so several delayed calls can overlap; each one
+    /// gives up if the looter has since been destroyed or found a mineral.
     /// </summary>
     private async void FindTargetMineral()
     {
@@ -124,6 +126,7 @@ public class looterEnemy : EnemyBase
         else
         {
             await System.Threading.Tasks.Task.Delay(1000);
+            if (this == null || isStealing || isEscaping) return;
 
             // not Get Target but destroy due to wait out
             isScalingDown = true;
