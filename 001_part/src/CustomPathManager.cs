@@ -41,6 +41,10 @@ public class CustomPathManager : MonoBehaviour
     public void ToggleFootprints(bool enable)
     {
         footprintsVisible = enable;
+        // The loops and footprints of an earlier toggle go before its paths are cleared.
+        StopAllCoroutines();
+        foreach (var pool in footprintPools.Values) foreach (GameObject f in pool) Destroy(f);
+        footprintPools.Clear();
         if (enable)
         {
             if (seekers == null || seekers.Count <= 0 || spawners == null || spawners.Count <= 0 || baseTarget == null) 
@@ -101,8 +105,8 @@ public class CustomPathManager : MonoBehaviour
     }
 
     /// <summary>
-    /// Keeps the first point and every point where the direction from the last kept point changes.
-    /// For example, (0,0,0),(1,0,0),(2,0,0),(2,0,1) gives (0,0,0),(1,0,0),(2,0,1).
+    /// Keeps the first point, every corner where the direction from the point before changes, and
+    /// the last point. For example, (0,0,0),(1,0,0),(2,0,0),(2,0,1) gives (0,0,0),(2,0,0),(2,0,1).
     /// </summary>
     List<Vector3> SimplifyGridPath(List<Vector3> rawPath)
     {
@@ -116,14 +120,16 @@ public class CustomPathManager : MonoBehaviour
         for (int i = 1; i < rawPath.Count; ++i)
         {
             Vector3 snappedPoint = SnapToGrid(rawPath[i]);
-            Vector3 direction = (snappedPoint - simplified[simplified.Count - 1]).normalized;
+            Vector3 corner = SnapToGrid(rawPath[i - 1]);
+            Vector3 direction = (snappedPoint - corner).normalized;
 
             if (direction != lastDirection)
             {
-                simplified.Add(snappedPoint);
+                if (i > 1) simplified.Add(corner);
                 lastDirection = direction;
             }
         }
+        if (rawPath.Count > 1) simplified.Add(SnapToGrid(rawPath[rawPath.Count - 1]));
 
         return simplified;
     }
@@ -215,18 +221,18 @@ public class CustomPathManager : MonoBehaviour
                     }
 
                     // Make sure we're not exceeding path size
-                    if (index * 2 + 1 < allPaths[i.ToString()].Count)
+                    if (index < allPaths[i.ToString()].Count)
                     {
                         GameObject currentFootprint = footprintPools[i.ToString()][j];
 
                         // Position footprint at current step
-                        currentFootprint.transform.position = allPaths[i.ToString()][index * 2] + Vector3.up * 0.05f;
+                        currentFootprint.transform.position = allPaths[i.ToString()][index] + Vector3.up * 0.05f;
                         currentFootprint.SetActive(true);
 
                         // Rotate footprint to face direction of next segment if possible
                         if (index + 1 < allPaths[i.ToString()].Count)
                         {
-                            Vector3 direction = allPaths[i.ToString()][index * 2 + 1] - allPaths[i.ToString()][index * 2];
+                            Vector3 direction = allPaths[i.ToString()][index + 1] - allPaths[i.ToString()][index];
                             direction.Normalize();
                             if (direction != Vector3.zero)
                             {
