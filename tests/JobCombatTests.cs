@@ -30,6 +30,71 @@ public class JobCombatTests
         Assert.DoesNotContain("[exception]", wave2);
     }
 
+    // A mining looter: it goes for a mineral that frees up while it waits, and hands its loot over at the portal once.
+    [Fact]
+    public void ALooterTakesAMineralThatFreesUpAndHandsItOverOnce()
+    {
+        InProcess.Load(2);
+        var portal = Object.Instantiate(Object.FindObjectOfType<BlockGenerator>()._portalTrapLotter, new Vector3(0, 0.5f, -8), Quaternion.identity);
+        portal.GetComponent<LotterPortal>().OpenPortal();
+        Host.Wait(2.5f); // out, with its portal, and no mineral free
+        var looter = Object.FindObjectOfType<looterEnemy>();
+        var gold = Object.Instantiate(CollectorBase.Instance.pickupsPrefab[0], portal.transform.position + new Vector3(0.6f, 0, 0), Quaternion.identity);
+        CollectorBase.Instance.AddMineral(gold);
+        float wallet = EconomyManager.Instance.GetMineralAmount("Gold");
+        Host.Wait(1.5f);
+        Assert.True(gold == null, "stolen");
+        Assert.Equal(wallet + 5, EconomyManager.Instance.GetMineralAmount("Gold"));
+        Host.Wait(1.5f);
+        Assert.True(looter == null, "gone through its portal");
+    }
+
+    // A path's footprints: its corners kept, a step on each point to the base, a second toggle and the combat clearing the old ones.
+    [Fact]
+    public void FootprintsStepOnEachCornerOfThePathAndGoWithTheirToggle()
+    {
+        InProcess.Load(2);
+        var log = new System.Text.StringBuilder();
+        Host.Out = s => log.AppendLine(s);
+        var paths = CustomPathManager.Instance;
+        var simplify = typeof(CustomPathManager).GetMethod("SimplifyGridPath", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
+        var run = new System.Collections.Generic.List<Vector3> { new(0, 0, 0), new(1, 0, 0), new(2, 0, 0), new(2, 0, 1) };
+        Assert.Equal(new[] { run[0], run[2], run[3] }, (System.Collections.Generic.List<Vector3>)simplify.Invoke(paths, new object[] { run }));
+        paths.seekers = paths.spawners.Select(t => t.GetComponent<Pathfinding.Seeker>()).ToList();
+        paths.baseTarget = CollectorBase.Instance.transform;
+        GameObject[] Prints() => Object.FindObjectsOfType<GameObject>(true).Where(g => g.name.StartsWith("footprint for path")).ToArray();
+        Host.Command("key I");
+        Host.Wait(0.4f); // the second step stands on the base
+        Assert.Contains(Prints(), f => f.activeSelf && Vector3.Distance(f.transform.position, paths.baseTarget.position + Vector3.up * 0.05f) < 0.01f);
+        Host.Wait(3f);
+        int made = Prints().Length;
+        Host.Command("key I");
+        Host.Wait(3f);
+        Assert.Equal(made, Prints().Length);
+        Host.Command("cheat SwitchPhase");
+        Host.Command("click StartCombat(Clone)");
+        Host.Wait(1f);
+        Assert.Empty(Prints());
+        Assert.DoesNotContain("[exception]", log.ToString());
+    }
+
+    // The player stands in the open door as Defending starts: walking out closes it.
+    [Fact]
+    public void APlayerLeavingTheOpenDoorInDefendingClosesIt()
+    {
+        InProcess.Load(2);
+        var door = Object.FindObjectOfType<pathDoor>();
+        var player = Object.FindObjectOfType<PlayerController>().transform;
+        player.position = door.transform.position + new Vector3(0, 0, 1);
+        Host.Wait(0.5f);
+        Assert.True(door.playerIn);
+        PhaseManager.Instance.SwitchPhase(PhaseManager.Phase.Defending);
+        player.position = door.transform.position + new Vector3(0, 0, 6);
+        Host.Wait(0.5f);
+        Assert.False(door.playerIn);
+        Assert.True(door.GetComponents<BoxCollider>()[0].enabled);
+    }
+
     // Level 2's waves, played through typed commands against fifteen towers: every enemy kind (but HagEnemy, which has no
     // class, and the mining looter) spawns, does its own act, dies or reaches the base, leaves the scene, and each wave ends.
     [Fact]

@@ -82,7 +82,7 @@ public class pathDoor : MonoBehaviour
 
     private void HandlePlayerEnter(Collider other)
     {
-        // During Defending the player can neither open nor close the door.
+        // During Defending the player can't open the door.
         if (PhaseManager.Instance.currentPhase == PhaseManager.Phase.Defending) return;
         if ( other.GetComponent<PlayerController>() == null ) return;
 
@@ -98,7 +98,8 @@ public class pathDoor : MonoBehaviour
 
     private void HandlePlayerExit(Collider other)
     {
-        if (PhaseManager.Instance.currentPhase == PhaseManager.Phase.Defending) return;
+        // A player who was let in before Defending still closes the door on the way out.
+        if (PhaseManager.Instance.currentPhase == PhaseManager.Phase.Defending && !playerIn) return;
         if (other.GetComponent<PlayerController>() == null) return;
         playerIn = false;
         anim.SetBool("open", false);
