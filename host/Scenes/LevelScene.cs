@@ -207,6 +207,8 @@ public static class LevelScene
         gen.ExplosionTrap_VFX = gen.FireTrap_VFX = gen.SpikeTrap_VFX = gen.PoisonTrap_VFX = Prefab("TrapVFX");
         var portal = Prefab("LotterPortal", typeof(LotterPortal)).GetComponent<LotterPortal>();
         portal.Lotter = Prefabs.Enemy<looterEnemy>("Looter", 30, 2, 0).gameObject;
+        // The loot it carries, shown on its children 1 gem, 2 gold and 3 tech (0 is its body).
+        foreach (var n in new[] { "GemBroken", "GoldBroken", "TechBroken" }) Child(portal.Lotter, n).SetActive(false);
         portal.spawnPoint = Child(portal.gameObject, "SpawnPoint").transform;
         gen._portalTrapLotter = portal.gameObject;
         var field = Obj("MiningGrid", null, typeof(GridGenerator), typeof(BlocksGenerator));
