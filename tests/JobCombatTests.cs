@@ -37,15 +37,17 @@ public class JobCombatTests
         InProcess.Load(2);
         var portal = Object.Instantiate(Object.FindObjectOfType<BlockGenerator>()._portalTrapLotter, new Vector3(0, 0.5f, -8), Quaternion.identity);
         portal.GetComponent<LotterPortal>().OpenPortal();
-        Host.Wait(2.5f); // out, with its portal, and no mineral free
-        var looter = Object.FindObjectOfType<looterEnemy>();
-        var gold = Object.Instantiate(CollectorBase.Instance.pickupsPrefab[0], portal.transform.position + new Vector3(0.6f, 0, 0), Quaternion.identity);
+        looterEnemy looter = null;
+        while (looter == null || Build.Get(looter, "portal") == null) { Host.Wait(0.05f); looter = Object.FindObjectOfType<looterEnemy>(); }
+        Host.Wait(0.2f); // out, with its portal, and no mineral free
+        var gold = Object.Instantiate(CollectorBase.Instance.pickupsPrefab[0], portal.transform.position + new Vector3(3, 0, 0), Quaternion.identity);
         CollectorBase.Instance.AddMineral(gold);
         float wallet = EconomyManager.Instance.GetMineralAmount("Gold");
         Host.Wait(1.5f);
+        Assert.False(looter.IsDead(), "finished by its wait for a mineral");
+        Host.Wait(8f);
         Assert.True(gold == null, "stolen");
         Assert.Equal(wallet + 5, EconomyManager.Instance.GetMineralAmount("Gold"));
-        Host.Wait(1.5f);
         Assert.True(looter == null, "gone through its portal");
     }
 

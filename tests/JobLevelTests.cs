@@ -125,7 +125,7 @@ public class JobLevelTests
         var enemies = Object.FindObjectsOfType<EnemyBase>().Where(e => !e.IsDead()).ToArray();
         Assert.NotEmpty(enemies);
         foreach (var e in enemies) e.TakeDamage(1000, 0, e.transform.position, Vector3.forward, 0, null);
-        Host.Wait(0.1f);
+        Host.Wait(0.05f);
         Assert.Equal(PhaseManager.Phase.Mining, PhaseManager.Instance.currentPhase);
         Host.Command("cheat SwitchPhase"); // the last wave starts within the half second of the death check
         Host.Command("click StartCombat(Clone)");
