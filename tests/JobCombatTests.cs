@@ -38,7 +38,7 @@ public class JobCombatTests
         var portal = Object.Instantiate(Object.FindObjectOfType<BlockGenerator>()._portalTrapLotter, new Vector3(0, 0.5f, -8), Quaternion.identity);
         portal.GetComponent<LotterPortal>().OpenPortal();
         looterEnemy looter = null;
-        while (looter == null || Build.Get(looter, "portal") == null) { Host.Wait(0.05f); looter = Object.FindObjectOfType<looterEnemy>(); }
+        for (int i = 0; i < 100 && (looter == null || Build.Get(looter, "portal") == null); i++) { Host.Wait(0.05f); looter = Object.FindObjectOfType<looterEnemy>(); }
         Host.Wait(0.2f); // out, with its portal, and no mineral free
         var gold = Object.Instantiate(CollectorBase.Instance.pickupsPrefab[0], portal.transform.position + new Vector3(3, 0, 0), Quaternion.identity);
         CollectorBase.Instance.AddMineral(gold);
