@@ -55,7 +55,7 @@ namespace GimmeInstancedHealthBars.Runtime
 
         private bool initialized = false;
         private bool gpuTransferInProgress = false;
-        private bool oneJobExecutionFlag = false;
+        private bool firstJobBatchCompleted = false;
         private bool jobInProgress = false;
 
         private CachedData cache;
@@ -274,18 +274,18 @@ namespace GimmeInstancedHealthBars.Runtime
             // and we get our current transition values (from-to)
             float2 transitionHealth = GetCurrentTransitionHealth(healthbar, transition);
 
-            // we fetch our total transition duration, which (if not a non-custom value), depends on the profile
-            var transitionDuration = transition.startTime + profile.transitionTime;
+            // we fetch when our whole transition ends, which (if not a non-custom value), depends on the profile
+            var transitionEndTime = transition.startTime + profile.transitionTime;
 
             // custom transitions get special values
-            if (transition.custom) transitionDuration = transition.backgroundEndTime;
+            if (transition.custom) transitionEndTime = transition.backgroundEndTime;
 
             // if we are not a custom transition and the from-to is going down then we use another duration value
             if (!transition.custom && useTransitionTexture && transitionHealth.y < transitionHealth.x)
-                transitionDuration += profile.transitionBackgroundTime;
+                transitionEndTime += profile.transitionBackgroundTime;
 
             // and we may be in transition if transitions are being used (this is checked in propertyblock level too, anyway)
-            return transition.active && transitionDuration > Time.time;
+            return transition.active && transitionEndTime > Time.time;
         }
 
         private float2 GetCurrentTransitionHealth(HealthbarData healthbar, HealthbarTransition transition)
@@ -302,11 +302,11 @@ namespace GimmeInstancedHealthBars.Runtime
             {
                 // The transition ends the profile duration after its start, or at the custom end time
                 // when the transition is custom.
-                var dur = transition.startTime + profile.transitionTime;
-                if (transition.custom) dur = transition.endTime;
+                var endTime = transition.startTime + profile.transitionTime;
+                if (transition.custom) endTime = transition.endTime;
 
                 // before transition ends we replace our from-to values
-                if (Time.time <= dur)
+                if (Time.time <= endTime)
                 {
                     from = transition.transitionValues.x;
                     to = transition.transitionValues.y;
@@ -514,10 +514,9 @@ namespace GimmeInstancedHealthBars.Runtime
                 combinedGradientTexture = null;
             }
             
-            var pc = profiles.Count;
             // A texture width is limited to 8192, so profiles past that limit fall outside the
             // texture. MakeSanityChecks warns about this.
-            combinedGradientTexture = new Texture2D(Mathf.Min(pc * textureSamples, 8192), 1, TextureFormat.RGBA32, false);
+            combinedGradientTexture = new Texture2D(Mathf.Min(profiles.Count * textureSamples, 8192), 1, TextureFormat.RGBA32, false);
             combinedGradientTexture.filterMode = gradientFilterMode;
 
             for (var i = 0; i < profiles.Count; i++)
@@ -531,8 +530,8 @@ namespace GimmeInstancedHealthBars.Runtime
                     var index = i * textureSamples + j;
                     // Sampling at texel centers: with 32 samples, the first texel reads the
                     // gradient at 0.5/32 = 0.015625.
-                    var singleIndex = (j + 0.5f) / textureSamples;
-                    var color = gradient.Evaluate(singleIndex);
+                    var normalizedIndex = (j + 0.5f) / textureSamples;
+                    var color = gradient.Evaluate(normalizedIndex);
                     combinedGradientTexture.SetPixel(index, 0, color);
                 }
             }
@@ -717,11 +716,11 @@ namespace GimmeInstancedHealthBars.Runtime
                 texture = new Texture2D(textureSamples, 1, TextureFormat.RHalf, false);
                 texture.filterMode = FilterMode.Bilinear;
 
-                var min = curve.keys[0];
-                var max = curve.keys[curve.length - 1];
+                var firstKey = curve.keys[0];
+                var lastKey = curve.keys[curve.length - 1];
                 
-                distances.x = min.time;
-                distances.y = max.time;
+                distances.x = firstKey.time;
+                distances.y = lastKey.time;
                 
                 SampleAnimationCurve(distances.x, distances.y, curve, texture);
             }
@@ -747,8 +746,8 @@ namespace GimmeInstancedHealthBars.Runtime
             if (useTransitionTexture)
             {
                 // The time curve's key range is thrown away; only the sampled texture is used.
-                var extra = Vector2.zero;
-                PrepareAnimationTexture(ref transitionAlphaAtTimeTexture, transitionAlphaAtTime, ref extra);
+                var discardedTimes = Vector2.zero;
+                PrepareAnimationTexture(ref transitionAlphaAtTimeTexture, transitionAlphaAtTime, ref discardedTimes);
                 propertyBlock.SetTexture(ShaderConstants.GIHB_TRANSITION_TIME_ALPHA_TEXTURE_ID, transitionAlphaAtTimeTexture);
             }
         }
@@ -853,7 +852,7 @@ namespace GimmeInstancedHealthBars.Runtime
                 updateHandle.Complete();
                 // Marks that at least one job batch has completed, so nothing is drawn before the
                 // matrices have been filled once.
-                oneJobExecutionFlag = true;
+                firstJobBatchCompleted = true;
 
                 // if any of the updated jobs wrote to GPU then we need to end the write so
                 // the render step can use the updated data
@@ -882,7 +881,7 @@ namespace GimmeInstancedHealthBars.Runtime
 
         private void UpdateHealthbars(JobHandle dependsOn = new JobHandle())
         {
-            var updateHandle = dependsOn;
+            var handle = dependsOn;
 
             if (updatedBars.Count > 0)
             {
@@ -903,7 +902,7 @@ namespace GimmeInstancedHealthBars.Runtime
                     updateOffset = updateRange.x
                 };
 
-                updateHandle = transferJob.Schedule(updateHandle);
+                handle = transferJob.Schedule(handle);
                 gpuTransferInProgress = true;
             }
             
@@ -919,7 +918,7 @@ namespace GimmeInstancedHealthBars.Runtime
 
             // The transform job is chained after the transfer job, because both read
             // healthbarData.
-            this.updateHandle = job.Schedule(healthbarTransforms, updateHandle);
+            this.updateHandle = job.Schedule(healthbarTransforms, handle);
             jobInProgress = true;
         }
 
@@ -975,7 +974,7 @@ namespace GimmeInstancedHealthBars.Runtime
                 FinishAndPrepareJobs();
 
                 // Nothing is drawn until the first job batch has completed.
-                if (oneJobExecutionFlag && healthBarsVisible)
+                if (firstJobBatchCompleted && healthBarsVisible)
                 {
                     // we (manually) draw/render for the cameras from the list, if such a list should be used
                     if (onlyDrawForSelectedCameras)
