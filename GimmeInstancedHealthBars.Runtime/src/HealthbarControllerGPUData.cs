@@ -42,7 +42,7 @@ namespace GimmeInstancedHealthBars.Runtime
 
         // The stride must equal the byte size of HealthbarProfileGPUData so that the shader's
         // struct lines up entry by entry.
-        profileDataBuffer = new GraphicsBuffer(GraphicsBuffer.Target.Structured, maxProfilesCount, sizeof(HealthbarProfileGPUData));
+        profileDataBuffer = new GraphicsBuffer(GraphicsBuffer.Target.Structured, maxProfilesCount, profileEntrySize);
       }
       else
       {
