@@ -56,16 +56,16 @@ namespace GimmeInstancedHealthBars.Samples
 
         private void RemoveRandomHealthbar()
         {
-            var random = Random.Range(0, healthbars.Count);
+            var randomIndex = Random.Range(0, healthbars.Count);
 
-            var data = healthbars[random];
+            var data = healthbars[randomIndex];
 
             // cubes, positions and healthbars are parallel lists. All three must lose the same
             // index, or later entries would pair with the wrong cube.
-            Destroy(cubes[random]);
-            cubes.RemoveAt(random);
-            positions.RemoveAt(random);
-            healthbars.RemoveAt(random);
+            Destroy(cubes[randomIndex]);
+            cubes.RemoveAt(randomIndex);
+            positions.RemoveAt(randomIndex);
+            healthbars.RemoveAt(randomIndex);
             controller.RemoveHealthbar(data);
         }
 
@@ -98,8 +98,8 @@ namespace GimmeInstancedHealthBars.Samples
                 {
                     // Cubes were created with x in the outer loop and y in the inner one, so index
                     // x * cubesY + y finds the cube for the same grid cell.
-                    var cubePosition = x * cubesY + y;
-                    var cube = cubes[cubePosition];
+                    var cubeIndex = x * cubesY + y;
+                    var cube = cubes[cubeIndex];
 
                     var data = new HealthbarData
                     {
