@@ -37,7 +37,7 @@ public class AchievementManager : MonoBehaviour
 
     public void TriggerAchievement(string id)
     {
-       var achievement = findAchivment(id);
+       var achievement = findAchievement(id);
         if(achievement == null)
         {
             print("schievement not found");
@@ -109,7 +109,7 @@ public class AchievementManager : MonoBehaviour
     /// <summary>
     /// Linear search. The first entry with a matching id wins, and null means none matched.
     /// </summary>
-    private AchievementData findAchivment(string id)
+    private AchievementData findAchievement(string id)
     {
         foreach (var ach in achievementList.achievementList)
         {
