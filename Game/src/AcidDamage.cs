@@ -17,12 +17,12 @@ public class AcidDamage : MonoBehaviour
     /// Parameter order differs from the field names: width sets the zone radius, damageTimer sets
     /// the damage interval.
     /// </summary>
-    public void setValues(float _acidWidth, float _damageTimer, int _acidDamagePerSecond, float _acidDuration, float _PrecnetageSpeedAcid)
+    public void setValues(float _acidWidth, float _damageTimer, int _acidDamagePerSecond, float _acidDuration, float _percentageSpeedAcid)
     {
         zoneRate = _acidWidth;
         Damage = _acidDamagePerSecond;
         lifeTime = _acidDuration;
-        percentageSpeed = _PrecnetageSpeedAcid;
+        percentageSpeed = _percentageSpeedAcid;
         timeToDamage = _damageTimer;
     }
 
@@ -40,11 +40,11 @@ public class AcidDamage : MonoBehaviour
             enemyBase._speed = enemyBase.GetMyAIPath().maxSpeed;
 
 
-            float speedTillChange = GetPercent(enemyBase._speed, percentageSpeed);
+            float slowedSpeed = ReduceByPercent(enemyBase._speed, percentageSpeed);
 
-            enemyBase.GetMyAIPath().maxSpeed = speedTillChange;
+            enemyBase.GetMyAIPath().maxSpeed = slowedSpeed;
 
-            enemyBase.speed = speedTillChange;
+            enemyBase.speed = slowedSpeed;
 
             if (fxOnEnemyEnterZone == null) { return; }
             Instantiate(fxOnEnemyEnterZone, enemyBase.transform.position, Quaternion.identity);
@@ -70,8 +70,7 @@ public class AcidDamage : MonoBehaviour
     }
     void Update()
     {
-        // Subtracting a negative deltaTime advances the timer.
-        _timer -= -Time.deltaTime;
+        _timer += Time.deltaTime;
 
         // Reduce the lifetime of this effect
         lifeTime -= Time.deltaTime;
@@ -104,11 +103,11 @@ public class AcidDamage : MonoBehaviour
             enemyBase.GetMyAIPath().maxSpeed = enemyBase._speed;
         }
     }
-    private float GetPercent(float Speed, float percentage)
+    private float ReduceByPercent(float speed, float percentage)
     {
         // Percentage reduction: speed 5 at 40 percent gives 5 - 2 = 3; values over 100 clamp to 0.
-        float percentageOfSpeed = Speed * (percentage / 100f);
-        return Mathf.Max(Speed - percentageOfSpeed, 0f);
+        float percentageOfSpeed = speed * (percentage / 100f);
+        return Mathf.Max(speed - percentageOfSpeed, 0f);
     }
 
     // Optional: Visualize the effect range in the editor
