@@ -16,8 +16,8 @@ public class AK47Weapon : WeaponBase
         base.Shoot(shootPoint);
 
         // Fire a projectile in the forward direction of the weapon
-        GameObject obj = Instantiate(shootEffect, shootPoint.position - shootPoint.forward * 0.2f, Quaternion.identity);
-        obj.GetComponent<Projectile>().Initialize(null, (int)damage, missChance, 10f, projectileSpeed, null, TurretBase.ElementType.None, PlayerController.lookingPoint);
+        GameObject projectile = Instantiate(shootEffect, shootPoint.position - shootPoint.forward * 0.2f, Quaternion.identity);
+        projectile.GetComponent<Projectile>().Initialize(null, (int)damage, missChance, 10f, projectileSpeed, null, TurretBase.ElementType.None, PlayerController.lookingPoint);
 
         if (muzzleFlash != null)
         {

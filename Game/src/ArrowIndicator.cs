@@ -121,9 +121,9 @@ public class ArrowIndicator : MonoBehaviour
 
             Vector3 fromCenter = screenPos - new Vector3(Screen.width / 2f, Screen.height / 2f);
             Vector2 dirOnScreen = fromCenter.normalized;
-            float angle2 = Mathf.Atan2(dirOnScreen.y, dirOnScreen.x) * Mathf.Rad2Deg;
+            float angle = Mathf.Atan2(dirOnScreen.y, dirOnScreen.x) * Mathf.Rad2Deg;
             // The sprite points up by default, so 90 degrees is taken off the screen angle.
-            arrowRT.rotation = Quaternion.Euler(0f, 0f, angle2 - 90f);
+            arrowRT.rotation = Quaternion.Euler(0f, 0f, angle - 90f);
         }
         else
         {
