@@ -14,14 +14,14 @@ public class BarrelEnemy : EnemyBase
     public float openHealthPercentage=0.5f;
     Animator anim { get { return GetComponent<Animator>(); } }
     string OpenBarrel = "open";
-    float Health;
-    bool lookCode;
+    float startHealth;
+    bool barrelOpened;
     protected override void Start()
     {
         base.Start();
         // Starting health is stored here; it is both the threshold base and the value restored
         // when the barrel breaks.
-        Health = currentHealth;        
+        startHealth = currentHealth;        
         BarrelParticleEffect = Instantiate(BarrelParticlePrefab, transform);
         CrashBarrelParticleEffect =Instantiate(CrashBarrelParticlePrefab, transform);
         CrashBarrelParticleEffect.SetActive(false);
@@ -31,15 +31,15 @@ public class BarrelEnemy : EnemyBase
     {
         base.Update();
         BarrelParticleEffect.transform.position = transform.position;
-        // With 100 health and 0.5 the barrel opens once health falls to 50 or below; lookCode
+        // With 100 health and 0.5 the barrel opens once health falls to 50 or below; barrelOpened
         // keeps this from happening twice.
-        if (currentHealth <= Health * openHealthPercentage&& !lookCode)
+        if (currentHealth <= startHealth * openHealthPercentage&& !barrelOpened)
         {
             
             anim.SetTrigger(OpenBarrel);
             Stun();
-            lookCode = true;
-            currentHealth = Health;
+            barrelOpened = true;
+            currentHealth = startHealth;
             CrashBarrelParticleEffect.SetActive(true);
             CrashBarrelParticleEffect.GetComponent<ParticleSystem>().Play();
             BarrelParticleEffect.SetActive(false);
@@ -54,7 +54,7 @@ public class BarrelEnemy : EnemyBase
     public void UnstunEnemy()
     {
         UnStun();
-        myAIPath.maxSpeed = (speedAfterCrashBarrel);
+        myAIPath.maxSpeed = speedAfterCrashBarrel;
     }
    
 
