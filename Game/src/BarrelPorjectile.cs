@@ -8,7 +8,7 @@ public class BarrelPorjectile : Projectile
     public float damage;
     public bool StunEnemy;
     public float TimeStun;
-    List<EnemyBase> enemysStuning = new List<EnemyBase>();
+    List<EnemyBase> stunnedEnemies = new List<EnemyBase>();
 
 
     /// <summary>
@@ -33,7 +33,7 @@ public class BarrelPorjectile : Projectile
 
         if (explosiveEffect == null)
             return;
-        GameObject explosiveGO = Instantiate(explosiveEffect, enemy.transform.position, Quaternion.identity);
+        Instantiate(explosiveEffect, enemy.transform.position, Quaternion.identity);
     }
 
     void ApplyAreaDamage(Vector3 center, float radius)
@@ -52,7 +52,7 @@ public class BarrelPorjectile : Projectile
                 if (StunEnemy)
                 {
                     npc.Stun();
-                    enemysStuning.Add(npc);
+                    stunnedEnemies.Add(npc);
                 }
 
                 if (killed)
@@ -89,7 +89,7 @@ public class BarrelPorjectile : Projectile
 
     void RestunEnemy()
     {
-        foreach (EnemyBase enemy in enemysStuning)
+        foreach (EnemyBase enemy in stunnedEnemies)
         {
             enemy.UnStun();
         }

@@ -25,11 +25,10 @@ public class BarrelProjectile : ProjectileBase
         this.barrelTower = barrelTower;
 
         this.myTower = myTower;
-        Vector3 direction = muzzleDirection;
         if(rb != null)
         {
             // Speed becomes an impulse, so actual travel speed also depends on the rigidbody mass.
-            rb.AddForce(direction.normalized * speed, ForceMode.Impulse);
+            rb.AddForce(muzzleDirection.normalized * speed, ForceMode.Impulse);
         } 
         // Lifetime cleanup runs even if the barrel was already deactivated by a hit.
         Destroy(gameObject, lifetime);
@@ -90,10 +89,10 @@ public class BarrelProjectile : ProjectileBase
         Collider[] hitColliders = Physics.OverlapSphere(transform.position, explosionRadius, LayerMask.GetMask("Bombg"));
         foreach (Collider col in hitColliders)
         {
-            ChargingBombgTower cb = col.GetComponent<ChargingBombgTower>();
-            if (cb != null)
+            ChargingBombgTower bomb = col.GetComponent<ChargingBombgTower>();
+            if (bomb != null)
             {
-                cb.ChargeBomb(5f, TurretBase.ElementType.Poison);
+                bomb.ChargeBomb(5f, TurretBase.ElementType.Poison);
             }
         }
         enemy.ApplyPoisonEffect(5f);
@@ -108,10 +107,10 @@ public class BarrelProjectile : ProjectileBase
         Collider[] bombgColliders = Physics.OverlapSphere(transform.position, explosionRadius, LayerMask.GetMask("Bombg"));
         foreach (Collider col in bombgColliders)
         {
-            ChargingBombgTower cb = col.GetComponent<ChargingBombgTower>();
-            if (cb != null)
+            ChargingBombgTower bomb = col.GetComponent<ChargingBombgTower>();
+            if (bomb != null)
             {
-                cb.ChargeBomb(5f, TurretBase.ElementType.None);
+                bomb.ChargeBomb(5f, TurretBase.ElementType.None);
             }
         }
 
@@ -137,10 +136,10 @@ public class BarrelProjectile : ProjectileBase
         Collider[] hitColliders = Physics.OverlapSphere(transform.position, explosionRadius, LayerMask.GetMask("Bombg"));
         foreach (Collider col in hitColliders)
         {
-            ChargingBombgTower cb = col.GetComponent<ChargingBombgTower>();
-            if (cb != null)
+            ChargingBombgTower bomb = col.GetComponent<ChargingBombgTower>();
+            if (bomb != null)
             {
-                cb.ChargeBomb(5f, TurretBase.ElementType.Electric);
+                bomb.ChargeBomb(5f, TurretBase.ElementType.Electric);
             }
         }
         enemy.ApplyElectricEffect(5f);

@@ -28,9 +28,7 @@ public class BombProjectile : ProjectileBase
         // controls the lob.
         rb.linearVelocity = Vector3.up * arcHeight;
 
-        Vector3 direction2 = direction;
-
-        rb.AddForce(direction2 * BombForce, ForceMode.Impulse);
+        rb.AddForce(direction * BombForce, ForceMode.Impulse);
     }
 
     private void OnTriggerEnter(Collider other)
@@ -70,10 +68,10 @@ public class BombProjectile : ProjectileBase
             Collider[] bombgColliders = Physics.OverlapSphere(transform.position, explosionRadius, LayerMask.GetMask("Bombg"));
             foreach (Collider col in bombgColliders)
             {
-                ChargingBombgTower cb = col.GetComponent<ChargingBombgTower>();
-                if (cb != null)
+                ChargingBombgTower bomb = col.GetComponent<ChargingBombgTower>();
+                if (bomb != null)
                 {
-                    cb.ChargeBomb(5f, TurretBase.ElementType.None);
+                    bomb.ChargeBomb(5f, TurretBase.ElementType.None);
                 }
             }
             if (projectileCollisionEffect != null)
