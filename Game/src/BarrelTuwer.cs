@@ -23,7 +23,7 @@ public class BarrelTuwer : TurretBase
     /// <summary>
     /// Set by the third upgrade so that a repeated call refills currentAmmo only the first time.
     /// </summary>
-    private bool lockcode;
+    private bool upgradeAmmoGiven;
     [SerializeField] private bool StunEnemy;
     public Transform muzzle;
 
@@ -79,14 +79,14 @@ public class BarrelTuwer : TurretBase
 
         if (target != null && currentAmmo > 0)
         {
-            GameObject projoecle = Instantiate(barrelObject, muzzle.position, Quaternion.identity);
-            projoecle.transform.forward = muzzle.forward;
-            var Barrel = projoecle.GetComponent<BarrelPorjectile>();
-            Barrel.damage = currentDamage;
+            GameObject projectile = Instantiate(barrelObject, muzzle.position, Quaternion.identity);
+            projectile.transform.forward = muzzle.forward;
+            var barrel = projectile.GetComponent<BarrelPorjectile>();
+            barrel.damage = currentDamage;
             // Stun settings are copied onto each new projectile, so later upgrades do not affect
             // barrels already in flight.
-            UpgradeBullet(Barrel);
-            Barrel.Initialize(target, currentDamage, missChance, turretStats.lifetime, turretStats.speed, this, storedElement, null);
+            UpgradeBullet(barrel);
+            barrel.Initialize(target, currentDamage, missChance, turretStats.lifetime, turretStats.speed, this, storedElement, null);
             currentAmmo--;
             base.AttackSingleTarget();
         }
@@ -151,13 +151,13 @@ public class BarrelTuwer : TurretBase
         switch (upgradeIndex)
         {
             case 0:
-                FirstSpecialUpgarde();
+                FirstSpecialUpgrade();
                 break;
             case 1:
-                SecondSpecialUpgarde();
+                SecondSpecialUpgrade();
                 break;
             case 2:
-                ThirdSpecialUpgarde();
+                ThirdSpecialUpgrade();
                 break;
 
             default:
@@ -165,27 +165,27 @@ public class BarrelTuwer : TurretBase
         }
     }
 
-    private void FirstSpecialUpgarde()
+    private void FirstSpecialUpgrade()
     {
         reloadingTime = ReloadTimeUpgrade;
     }
 
-    private void SecondSpecialUpgarde()
+    private void SecondSpecialUpgrade()
     {
         StunEnemy = true;
     }
 
-    private void ThirdSpecialUpgarde()
+    private void ThirdSpecialUpgrade()
     {
         // Raises both the reload refill size and the number of shots per animation trigger to the
         // same value.
         ReloadAmmo = BarrelShootNumberUpgrade;
         BarrelShootNumber = BarrelShootNumberUpgrade;
-        if (!lockcode)
+        if (!upgradeAmmoGiven)
         {
             currentAmmo = BarrelShootNumberUpgrade;
         }
-        lockcode = true;
+        upgradeAmmoGiven = true;
     }
 
     /// <summary>
@@ -245,8 +245,8 @@ public class BarrelTuwer : TurretBase
                 if (!detectedEnemies.Add(potentialTarget)) continue;
 
                 // A tower that can't hit flyers passes over them to the nearest enemy it can hit.
-                EnemyBase enemyEtity = potentialTarget.GetComponent<EnemyBase>();
-                if (enemyEtity != null && enemyEtity.canFly() && CanFlyAttack == false) continue;
+                EnemyBase enemyEntity = potentialTarget.GetComponent<EnemyBase>();
+                if (enemyEntity != null && enemyEntity.canFly() && CanFlyAttack == false) continue;
 
                 // Check for obstructions
                 Vector3 directionToEnemy = (potentialTarget.position - muzzle.position).normalized;
