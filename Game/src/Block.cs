@@ -97,7 +97,7 @@ public class Block : MonoBehaviour
                         // The local named mineral hides the field only inside this loop, and the
                         // comparisons above still read the field. The pickupsPrefab slots are 0
                         // Gold, 1 Tech, 2 Gem and 3 Coal.
-                        var mineral = Instantiate(CollectorBase.Instance.pickupsPrefab[2], transform.position + new Vector3((i * 0.25f), 0f, 0f), quaternion.identity);
+                        var mineral = Instantiate(CollectorBase.Instance.pickupsPrefab[2], transform.position + new Vector3(i * 0.25f, 0f, 0f), quaternion.identity);
                         mineral.Type = Mineral.MineralType.Gem;
                         CollectorBase.Instance.AddMineral(mineral);
                     }
@@ -106,7 +106,7 @@ public class Block : MonoBehaviour
                 {
                     for (int i = 0; i < numberToSpawn; i++)
                     {
-                        var mineral = Instantiate(CollectorBase.Instance.pickupsPrefab[0], transform.position + new Vector3((i * 0.25f), 0f, 0f), quaternion.identity);
+                        var mineral = Instantiate(CollectorBase.Instance.pickupsPrefab[0], transform.position + new Vector3(i * 0.25f, 0f, 0f), quaternion.identity);
                         mineral.Type = Mineral.MineralType.Gold;
                         CollectorBase.Instance.AddMineral(mineral);
                     }
@@ -115,7 +115,7 @@ public class Block : MonoBehaviour
                 {
                     for (int i = 0; i < numberToSpawn; i++)
                     {
-                        var mineral = Instantiate(CollectorBase.Instance.pickupsPrefab[1], transform.position + new Vector3((i * 0.25f), 0f, 0f), quaternion.identity);
+                        var mineral = Instantiate(CollectorBase.Instance.pickupsPrefab[1], transform.position + new Vector3(i * 0.25f, 0f, 0f), quaternion.identity);
                         mineral.Type = Mineral.MineralType.Tech;
                         CollectorBase.Instance.AddMineral(mineral);
                     }
@@ -132,11 +132,11 @@ public class Block : MonoBehaviour
                     mineral.Type = Mineral.MineralType.Silver;
                     CollectorBase.Instance.AddMineral(mineral);
                 }
-                else if (mineral == global::Block.MineralType.Coal)
+                else if (mineral == MineralType.Coal)
                 {
                     for (int i = 0; i < numberToSpawn; i++)
                     {
-                        var mineral = Instantiate(CollectorBase.Instance.pickupsPrefab[3], transform.position + new Vector3((i * 0.25f), 0f, 0f), quaternion.identity);
+                        var mineral = Instantiate(CollectorBase.Instance.pickupsPrefab[3], transform.position + new Vector3(i * 0.25f, 0f, 0f), quaternion.identity);
                         mineral.Type = Mineral.MineralType.Coal;
                         CollectorBase.Instance.AddMineral(mineral);
                     }
@@ -175,7 +175,7 @@ public class Block : MonoBehaviour
                     TriggerSpikeTrap();
                     break;
                 case TrapType.looter:
-                    TriggerLotterTrap();
+                    TriggerLooterTrap();
                     break;
             }
 
@@ -226,8 +226,8 @@ public class Block : MonoBehaviour
             }
             // fracturatedBlocks must not be empty. The int Random.Range excludes its upper bound,
             // so any index from 0 to Length-1 can be picked.
-            var hole = Instantiate(fracturatedBlocks[UnityEngine.Random.Range(0, fracturatedBlocks.Length)], this.transform.position, Quaternion.identity);
-            hole.Demolition();
+            var debris = Instantiate(fracturatedBlocks[UnityEngine.Random.Range(0, fracturatedBlocks.Length)], this.transform.position, Quaternion.identity);
+            debris.Demolition();
             Destroy(gameObject);
         };
 
@@ -246,25 +246,25 @@ public class Block : MonoBehaviour
       
         // These run before SetState(Hidden), which turns the mineral mesh just activated here back
         // off until the state becomes Showin.
-        if (mineral == global::Block.MineralType.Gold)
+        if (mineral == MineralType.Gold)
         {
             transform.GetChild(2).gameObject.SetActive(true);
             mineralSubMesh = transform.GetChild(2).gameObject;
         }
         
-        if (mineral == global::Block.MineralType.Tech)
+        if (mineral == MineralType.Tech)
         {
             transform.GetChild(3).gameObject.SetActive(true);
             mineralSubMesh = transform.GetChild(3).gameObject;
         }
         
-        if(mineral == global::Block.MineralType.Gem)
+        if(mineral == MineralType.Gem)
         {
             transform.GetChild(4).gameObject.SetActive(true);
             mineralSubMesh = transform.GetChild(4).gameObject;
         }
        
-        if(mineral == global::Block.MineralType.Coal)
+        if(mineral == MineralType.Coal)
         {
             transform.GetChild(5).gameObject.SetActive(true);
             mineralSubMesh = transform.GetChild(5).gameObject;
@@ -373,19 +373,15 @@ public class Block : MonoBehaviour
             return;
         }
 
-        int active = isHighlighted ? 1 : 0;
-
         // should work for empty tiles as well 
         blockTreeHighlight.GetComponent<MeshRenderer>().material.SetColor("_Change_Color", color);
 
-        if (active != 0)
+        if (isHighlighted)
         {
-            UnityEngine.Color modifiedByte = new UnityEngine.Color((float)color.r, (float)color.g,(float) color.b, 255);
             blockTreeHighlight.GetComponent<MeshRenderer>().material.SetFloat("_Alpha", 0.1f);
         }
         else
         {
-            UnityEngine.Color offColor = new UnityEngine.Color32(color.r, color.g, color.b,255);
             blockTreeHighlight.GetComponent<MeshRenderer>().material.SetFloat("_Alpha", 0f);
         }
     }
@@ -562,10 +558,10 @@ public class Block : MonoBehaviour
     /// <summary>
     /// The portal spawns 0.5 above the block.
     /// </summary>
-    void TriggerLotterTrap()
+    void TriggerLooterTrap()
     {
-        GameObject lotter = Instantiate(portalTrapLotter, transform.position + new Vector3(0f, 0.5f, 0f), Quaternion.identity);
-        lotter.GetComponent<LotterPortal>().OpenPortal();
+        GameObject portal = Instantiate(portalTrapLotter, transform.position + new Vector3(0f, 0.5f, 0f), Quaternion.identity);
+        portal.GetComponent<LotterPortal>().OpenPortal();
     }
     /// <summary>
     /// Selected blocks keep their dig highlight, and hovering neither sets nor clears it.

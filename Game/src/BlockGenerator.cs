@@ -46,8 +46,8 @@ public class BlockGenerator : MonoBehaviour
         // The yaw is one of four right angles, so blocks stay aligned to the grid while looking
         // varied.
         var rotations = new int[] { 0, 90, 180, 270 };
-        int r = rotations[UnityEngine.Random.Range(0, rotations.Length)];
-        Quaternion rotationToApply = Quaternion.Euler(0f, r, 0f);
+        int yaw = rotations[UnityEngine.Random.Range(0, rotations.Length)];
+        Quaternion rotationToApply = Quaternion.Euler(0f, yaw, 0f);
 
         // Set block properties
         block.transform.rotation = rotationToApply;

@@ -9,14 +9,14 @@ public class BlockTree
     /// <summary>
     /// Index of the next block after the last dug one; outside the valid range, Root is null.
     /// </summary>
-    private int rootOfTheTree = 0;
+    private int rootIndex = 0;
 
     private List<Digger> assignedDiggers = new List<Digger>();
 
 
     public bool IsCompleted => Blocks.TrueForAll(b => b.IsDug);
     public int AssignedDiggerCount => assignedDiggers.Count;
-    public Block Root => Blocks?.Count > 0 && rootOfTheTree < Blocks.Count && rootOfTheTree >= 0 ? Blocks[rootOfTheTree] : null;
+    public Block Root => Blocks?.Count > 0 && rootIndex < Blocks.Count && rootIndex >= 0 ? Blocks[rootIndex] : null;
     public Block Last => Blocks.LastOrDefault();
 
     public void AssignDigger(Digger digger)
@@ -69,6 +69,6 @@ public class BlockTree
     {
         int blockIndex = Blocks.IndexOf(block);
         // A block not in the tree gives -1 + 1 = 0, which resets the root to the first block.
-        rootOfTheTree = blockIndex+1;
+        rootIndex = blockIndex+1;
     }
 }
