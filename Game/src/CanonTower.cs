@@ -38,8 +38,8 @@ public class CanonTower : TurretBase
 
         if (hasTripleCannon)
         {
-            GameObject shotRayProjectile = Instantiate(projectilePrefab, muzzle.position, Quaternion.identity);
-            shotRayProjectile.GetComponent<BombProjectile>().Launch(target, direction, turretStats.arcHeight + 0.5f, normalBombDamage, turretStats.ProjectileForce, turretStats.explosionRadius, this); 
+            GameObject extraProjectile = Instantiate(projectilePrefab, muzzle.position, Quaternion.identity);
+            extraProjectile.GetComponent<BombProjectile>().Launch(target, direction, turretStats.arcHeight + 0.5f, normalBombDamage, turretStats.ProjectileForce, turretStats.explosionRadius, this); 
         }
         GameObject shootProjectile = Instantiate(projectilePrefab, muzzle.position, Quaternion.identity);
         shootProjectile.GetComponent<BombProjectile>().Launch(target, direction, turretStats.arcHeight, normalBombDamage, turretStats.ProjectileForce, turretStats.explosionRadius, this);

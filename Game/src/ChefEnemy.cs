@@ -47,7 +47,7 @@ public class ChefEnemy : EnemyBase
         {
             shoot = true;
             // The chef stands still while throwing; ShootCheken restores its speed, slowed or not.
-            myAIPath.maxSpeed = (0);
+            myAIPath.maxSpeed = 0;
             _timer = 0;
             state = EnemyState.Shoot;
         }
@@ -67,33 +67,33 @@ public class ChefEnemy : EnemyBase
         // Random.Range with ints excludes the upper bound, so any of the eight directions can be
         // chosen.
         Quaternion rotation = Quaternion.LookRotation(dir[Random.Range(0, dir.Count)]);
-        int cheken = Random.Range(0, Chiken.Length);
-        var chek = Instantiate(Chiken[cheken], ShootPoint.position, rotation);
-        var ch = chek.GetComponent<cheken>();
-        ch.chef = this;
-        ch.force = MaxchekenForce;
+        int chickenIndex = Random.Range(0, Chiken.Length);
+        var chickenObject = Instantiate(Chiken[chickenIndex], ShootPoint.position, rotation);
+        var chicken = chickenObject.GetComponent<cheken>();
+        chicken.chef = this;
+        chicken.force = MaxchekenForce;
         UpdateEnemySpeed();
         // The buff is rolled before the item is activated, since activation launches it.
-        addBuff(ch);
-        chek.gameObject.SetActive(true);
+        addBuff(chicken);
+        chickenObject.gameObject.SetActive(true);
         shoot = false;
         state = EnemyState.Walk;
     }
-    void addBuff(cheken _cheken)
+    void addBuff(cheken chicken)
     {
-        switch (_cheken.Type) {
+        switch (chicken.Type) {
             case ChekenType.HealthBuff:
                 // Float Random.Range includes both ends, so the buff can equal the minimum or
                 // maximum.
-                _cheken.HealthBuff = Random.Range(MinHealthBuff, MaxHralthBuff);
+                chicken.HealthBuff = Random.Range(MinHealthBuff, MaxHralthBuff);
                 break;
             case ChekenType.SpeedBuff: 
-                _cheken.speedBuff = Random.Range(MinSpeedBuff, MaxSpeedBuff); 
+                chicken.speedBuff = Random.Range(MinSpeedBuff, MaxSpeedBuff); 
                 break;
             case ChekenType.both:
                 {
-                    _cheken.HealthBuff = Random.Range(MinHealthBuff, MaxHralthBuff);
-                    _cheken.speedBuff = Random.Range(MinSpeedBuff, MaxSpeedBuff);
+                    chicken.HealthBuff = Random.Range(MinHealthBuff, MaxHralthBuff);
+                    chicken.speedBuff = Random.Range(MinSpeedBuff, MaxSpeedBuff);
                     break;
                 }
         }
