@@ -63,14 +63,12 @@ public class coin : MonoBehaviour
         // about 0.0167.
         time += Time.deltaTime / Duration;
 
-        var smoothTime = time;
-
         // A lerp of two lerps traces the curve. At t = 0.5 the coin is halfway between the
         // midpoint and the control point, which is Height/2 above the line.
-        var interpolate1 = Vector3.Lerp(startPosition, controlPosition, smoothTime);
-        var interpolate2 = Vector3.Lerp(controlPosition, targetPosition, smoothTime);
+        var interpolate1 = Vector3.Lerp(startPosition, controlPosition, time);
+        var interpolate2 = Vector3.Lerp(controlPosition, targetPosition, time);
 
-        transform.position = Vector3.Lerp(interpolate1, interpolate2, smoothTime);
+        transform.position = Vector3.Lerp(interpolate1, interpolate2, time);
 
 
         transform.Rotate(randomRotationAxis * (randomRotationSpeed * Time.deltaTime));

@@ -9,17 +9,17 @@ public class coinEffects : MonoBehaviour
 
     public void startCoinEffect(Vector3 position)
     {
-	    StartCoroutine(coinRepown(position));
+	    StartCoroutine(coinRespawn(position));
     }
 
-    IEnumerator coinRepown(Vector3 targetPosition)
+    IEnumerator coinRespawn(Vector3 targetPosition)
     {
 	    // Spawns cost coins, one every speedCoinRespown seconds. Only index cost/2 plays the end
 	    // effect: with cost 10 that is the sixth coin. A cost of 0 spawns nothing.
 	    var middleIndex = cost/2;
         for (var i = 0; i < cost; i++)
         {
-            var spawnedcoin = (GameObject)Instantiate(coin, transform.position, Quaternion.identity);
+            var spawnedcoin = Instantiate(coin, transform.position, Quaternion.identity);
             bool playEffect = i == middleIndex;
             spawnedcoin.GetComponent<coin>().getTarget(targetPosition,transform,playEffect);
             yield return new WaitForSeconds(speedCoinRespown);
