@@ -164,18 +164,18 @@ public class CollectorBase : MonoBehaviour
 
     public void CollectorDiscount(int indexInList)
     {
-        setUpgateCost(WorkerType.Collector, indexInList);
+        setUpgradeCost(WorkerType.Collector, indexInList);
 
     }
 
     public void DiggerDiscount(int indexInList)
     {
-        setUpgateCost(WorkerType.Digger, indexInList);
+        setUpgradeCost(WorkerType.Digger, indexInList);
     }
 
     public void ScoutDiscount(int indexInList)
     {
-        setUpgateCost(WorkerType.Scout, indexInList);
+        setUpgradeCost(WorkerType.Scout, indexInList);
 
     }
 
@@ -183,7 +183,7 @@ public class CollectorBase : MonoBehaviour
     /// Replaces the stored cost with a percentage of the current cost, so repeated calls compound.
     /// Example: cost 100 at power 80 gives 80, and a second call gives 64.
     /// </summary>
-    private void setUpgateCost(WorkerType type, int indexInList)
+    private void setUpgradeCost(WorkerType type, int indexInList)
     {
         var oldCost = GetCost(type);
 
@@ -268,7 +268,7 @@ public class CollectorBase : MonoBehaviour
         }
 
         // Check game over condition
-        if ((mainLives <= 0) && mainLives != -100)
+        if (mainLives <= 0 && mainLives != -100)
         {
             // Later damage can lower lives below -100 and slip past this marker.
             mainLives = -100;
@@ -282,10 +282,10 @@ public class CollectorBase : MonoBehaviour
             GameOverManager.Instance.ShowGameOverUI(true);
         }
 
-        collectorAchievemint();
+        collectorAchievement();
     }
 
-    private void collectorAchievemint()
+    private void collectorAchievement()
     {
         // The achievement is fired once. If AchievementManager is missing, the flag stays false
         // and the check runs again next frame.
@@ -512,8 +512,7 @@ public class CollectorBase : MonoBehaviour
         //queue
         if (workersInQueue.ContainsKey(type))
         {
-            var workerFounded = workersInQueue[type] + 1;
-            workersInQueue[type] = workerFounded;
+            workersInQueue[type] += 1;
         }
         else
         {
@@ -643,8 +642,7 @@ public class CollectorBase : MonoBehaviour
         {
             // The queue count goes down when a worker is spawned, not when it is dequeued to start
             // building.
-            var workerFounded = workersInQueue[type] - 1;
-            workersInQueue[type] = workerFounded;
+            workersInQueue[type] -= 1;
         }
         else
         {
@@ -694,8 +692,7 @@ public class CollectorBase : MonoBehaviour
         if (workersInQueue.ContainsKey(type))
         {
             // Lowered only for the one worker taken back.
-            var workerFounded = workersInQueue[type] - 1;
-            workersInQueue[type] = workerFounded;
+            workersInQueue[type] -= 1;
         }
         else
         {
@@ -721,8 +718,7 @@ public class CollectorBase : MonoBehaviour
         // With none of this type waiting, the one taken back is the task being built.
         if (!found)
         {
-            var image = currentTask.buildProgressImage;
-            image.enabled = false;
+            currentTask.buildProgressImage.enabled = false;
             currentTask = null;
             currentTimer = 0;
         }
