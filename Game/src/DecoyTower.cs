@@ -10,7 +10,7 @@ public class DecoyTower : TurretBase
     /// <summary>
     /// Keeps the starting duration so ResetMe can restore it after the countdown.
     /// </summary>
-    private float timeToStayTemp = 0f;
+    private float initialTimeToStay = 0f;
     [SerializeField] private ParticleSystem[] myParticleSystem;
     
     public bool isActivated = false;
@@ -23,7 +23,7 @@ public class DecoyTower : TurretBase
 
     public override void Start()
     {
-        timeToStayTemp = timeToStay;
+        initialTimeToStay = timeToStay;
         base.Start();
     }
 
@@ -58,18 +58,17 @@ public class DecoyTower : TurretBase
 
     public override void DetectTarget()
     {
-        // This local array hides the enemiesInRange field, which is reached through this. below.
-        Collider[] enemiesInRange = Physics.OverlapSphere(transform.position, attackRange, LayerMask.GetMask("Enemy", "Stealth"));
+        Collider[] collidersInRange = Physics.OverlapSphere(transform.position, attackRange, LayerMask.GetMask("Enemy", "Stealth"));
         
         // Remove enemies that are not in the array or are too far
         this.enemiesInRange.RemoveAll(enemy => enemy == null || Vector3.Distance(transform.position, enemy.position) > attackRange);
         
-        if (enemiesInRange.Length > 0)
+        if (collidersInRange.Length > 0)
         {
             float maxDistance = 0f;
             Transform farthestEnemy = null;
             
-            foreach (var enemyCollider in enemiesInRange)
+            foreach (var enemyCollider in collidersInRange)
             {
                 Transform enemy = enemyCollider.transform;
                 
@@ -145,9 +144,9 @@ public class DecoyTower : TurretBase
         switch (upgradeIndex)
         {
             case 0:
-                // Doubles the remaining time, and timeToStayTemp, the value ResetMe restores later.
+                // Doubles the remaining time, and initialTimeToStay, the value ResetMe restores later.
                 timeToStay *= 2;
-                timeToStayTemp *= 2;
+                initialTimeToStay *= 2;
                 break;
             case 1:
                 break;
@@ -175,6 +174,6 @@ public class DecoyTower : TurretBase
         anim.Play("Nothing");
         isDone = false;
         isActivated = false;
-        timeToStay = timeToStayTemp;
+        timeToStay = initialTimeToStay;
     }
 }
