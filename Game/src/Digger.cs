@@ -68,7 +68,7 @@ public class Digger : UnitBase
                 {
                     block.SetState(BlockState.Showin);
                 }
-                else if ((allowHiding))
+                else if (allowHiding)
                 {
                     block.SetState(BlockState.Hidden);
                 }
@@ -188,11 +188,11 @@ public class Digger : UnitBase
 
             animator.SetBool("haveTarget", true);
             animator.SetBool("Digging", true);
-            Vector3 direction = CurrentBlock.transform.position;
+            Vector3 lookTarget = CurrentBlock.transform.position;
             // Flattening the target height keeps the rotation on the horizontal plane so the
             // digger does not tilt toward the block.
-            direction.y = transform.position.y;
-            transform.rotation = Quaternion.LookRotation(direction - transform.position);
+            lookTarget.y = transform.position.y;
+            transform.rotation = Quaternion.LookRotation(lookTarget - transform.position);
         }
 
         // ── البحث العشوائي (عند عادم وجود شجرة) ──
