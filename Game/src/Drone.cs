@@ -180,7 +180,7 @@ public class Drone: MonoBehaviour
         {
             if (col != null && col.gameObject != this.gameObject && col.CompareTag("Drone"))
             {
-                Vector3 awayDirection = (transform.position - col.transform.position);
+                Vector3 awayDirection = transform.position - col.transform.position;
                 // Push is proportional to speed and applied per neighbouring drone, so crowded
                 // drones move apart faster.
                 transform.position += awayDirection.normalized * Time.deltaTime * speed;
