@@ -83,7 +83,7 @@ public class EnemyBase : MonoBehaviour
     [SerializeField]
     private bool IsFly = false;
     
-    private Vector3 foce;
+    private Vector3 forceTarget;
     private bool IsForce = false;
     private float timer;
 
@@ -682,16 +682,16 @@ public class EnemyBase : MonoBehaviour
      
     }
 
-    public void Slow(float precentage)
+    public void Slow(float percentage)
     {
         // The slow comes from base speed and does not stack. Example: speed 5 with 0.4 gives 2.
-        enemyMovementSpeed = speed * precentage;
+        enemyMovementSpeed = speed * percentage;
         UpdateEnemySpeed();
     }
 
     public void AddForce(Vector3 target)
     {
-        foce = target;
+        forceTarget = target;
         IsForce = true;
         timer = 0f;
         if (myAIPath != null)
@@ -706,9 +706,9 @@ public class EnemyBase : MonoBehaviour
         {
             // The push moves 15 units per second and ends at 0.5 seconds, so it covers 7.5 units
             // at most before AIPath comes back.
-            if (Vector3.Distance(transform.position, foce) > 0.1f)
+            if (Vector3.Distance(transform.position, forceTarget) > 0.1f)
             {
-                transform.position = Vector3.MoveTowards(transform.position, foce, 15f * Time.deltaTime);
+                transform.position = Vector3.MoveTowards(transform.position, forceTarget, 15f * Time.deltaTime);
                 timer += Time.deltaTime;
                 if (timer > 0.5f)
                 {
@@ -824,20 +824,20 @@ public class EnemyBase : MonoBehaviour
 
     }
 
-    public void ApplySmokeEffect(bool toTrue)
+    public void ApplySmokeEffect(bool enterSmoke)
     {
-        if (isInSmoke == toTrue)
+        if (isInSmoke == enterSmoke)
         {
             return;
         }
 
-        isInSmoke = toTrue;
+        isInSmoke = enterSmoke;
 
         Renderer[] renderers = GetComponentsInChildren<Renderer>(); // 獲取所有Renderer組件
 
         // The enemy is moved to the Stealth layer while in smoke and back to Enemy after; every
         // child renderer gets the material swapped.
-        if (toTrue)
+        if (enterSmoke)
         {
             gameObject.layer = LayerMask.NameToLayer("Stealth");
             foreach (Renderer renderer in renderers)
