@@ -10,7 +10,7 @@ public class EnemySpown : MonoBehaviour
     public float timeToRespown =5;
     public Vector3 ResponArea;
     float _timer;
-    int enemySpown;
+    int spawnedCount;
     // Start is called before the first frame update
     void Start()
     {
@@ -24,15 +24,15 @@ public class EnemySpown : MonoBehaviour
 
         if (_timer > timeToRespown )
         {
-            if (enemySpown < EnemyToSpownNumber)
+            if (spawnedCount < EnemyToSpownNumber)
             {
                 // A random point in the x/z rectangle centred on this object, always at height 0
                 // whatever this object's height.
-                Vector3 respown = new Vector3(Random.Range(transform.position.x - ResponArea.x * .5f, transform.position.x + ResponArea.x * .5f),
+                Vector3 spawnPosition = new Vector3(Random.Range(transform.position.x - ResponArea.x * .5f, transform.position.x + ResponArea.x * .5f),
                 0, Random.Range(transform.position.z - ResponArea.z * .5f, transform.position.z + ResponArea.z * .5f));
-                Instantiate(Enemy, respown, Quaternion.identity);
+                Instantiate(Enemy, spawnPosition, Quaternion.identity);
                 _timer = 0;
-                enemySpown+=1;
+                spawnedCount+=1;
 
             }
         }
