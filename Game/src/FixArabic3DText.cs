@@ -7,8 +7,8 @@ public class FixArabic3DText : MonoBehaviour {
 	// Use this for initialization
 	void Start () {
 		// Shapes the mesh text once at start; text set later stays unshaped.
-		string txt = ArabicFixer.Fix (((TextMesh)gameObject.GetComponent<TextMesh>()).text,showTashkeel,useHinduNumbers);
-		((TextMesh)gameObject.GetComponent<TextMesh>()).text = txt;
+		string txt = ArabicFixer.Fix (gameObject.GetComponent<TextMesh>().text,showTashkeel,useHinduNumbers);
+		gameObject.GetComponent<TextMesh>().text = txt;
 		Debug.Log(txt);
 	}
 }

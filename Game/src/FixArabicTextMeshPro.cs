@@ -10,8 +10,8 @@ public class FixArabicTextMeshPro : MonoBehaviour
     void Start()
     {
         // Shapes the UI label once at start; text assigned later is not reshaped.
-        string txt = ArabicFixer.Fix(((TextMeshProUGUI)gameObject.GetComponent<TextMeshProUGUI>()).text, showTashkeel, useHinduNumbers);
-        ((TextMeshProUGUI)gameObject.GetComponent<TextMeshProUGUI>()).text = txt;
+        string txt = ArabicFixer.Fix(gameObject.GetComponent<TextMeshProUGUI>().text, showTashkeel, useHinduNumbers);
+        gameObject.GetComponent<TextMeshProUGUI>().text = txt;
         Debug.Log(txt);
     }
 }
