@@ -13,7 +13,7 @@ public class GambleTower : TurretBase
 
     private string[] states = { "Even", "Odd" };
     [SerializeField] private List<ParticleSystem> EndParticals;
-    private string currentStats = "Even";
+    private string betState = "Even";
     private string killState = "";
 
     public override void Start()
@@ -22,12 +22,12 @@ public class GambleTower : TurretBase
         {
             // Picks "Even" or "Odd" with equal chance; Random.Range with int bounds excludes the
             // upper bound, so the index is 0 or 1.
-            string random = states[UnityEngine.Random.Range(0, states.Length)];
-            anim.Play(random);
+            string chosenState = states[UnityEngine.Random.Range(0, states.Length)];
+            anim.Play(chosenState);
             GambleUnitsHud.Instance.gameObject.SetActive(true);
             // The bet is fixed here from the random state, and the watched tower is whatever
             // ObjectPlacer holds at spawn time.
-            SetTowerToGamble(ObjectPlacer.Instance.towerToGamble, random);
+            SetTowerToGamble(ObjectPlacer.Instance.towerToGamble, chosenState);
             TurretUpgradeHandler.selectedObject.Deselect();
         }
     }
@@ -37,11 +37,11 @@ public class GambleTower : TurretBase
     public override void Update() { }
     public override void DetectTarget() { }
 
-    public void SetTowerToGamble(TurretBase targetTower ,string isEven)
+    public void SetTowerToGamble(TurretBase targetTower ,string bet)
     {
-        Debug.LogError("set tower to gamble: " + targetTower +" and its even: "+isEven);
+        Debug.LogError("set tower to gamble: " + targetTower +" and its even: "+bet);
         currentTower = targetTower;
-        currentStats = isEven;
+        betState = bet;
         GambleUnitsHud.Instance.gameObject.SetActive(false);
     }
 
@@ -51,17 +51,17 @@ public class GambleTower : TurretBase
 
         Debug.LogError("combact phase done check" +  " and destory the gamble tower! current tower kills: " + currentTower.killsThisPhase);
         // kill state: the state you get at the end of the phase 
-        // current stats: the state that you bet at the start 
-        Debug.LogError(" the old stat is: " + currentStats);
+        // bet state: the state that you bet at the start 
+        Debug.LogError(" the old stat is: " + betState);
 
         // Zero kills count as Even, so an idle watched tower wins an Even bet.
         killState = (currentTower.killsThisPhase % 2 == 0) ? "Even" : "Odd";
-        //if current stat match to the kill state then you win 
-        if (killState == currentStats)
+        //if the bet state matches the kill state then you win 
+        if (killState == betState)
         {
-            Debug.Log($"Turret {currentTower.name} matches the current state: {currentStats}");
+            Debug.Log($"Turret {currentTower.name} matches the current state: {betState}");
 
-            switch (currentStats)
+            switch (betState)
             {
                 case "Even":
                     if (AudioManager.Instance)
@@ -83,9 +83,9 @@ public class GambleTower : TurretBase
         }
         else
         {
-            Debug.Log($"Turret {currentTower.name} does NOT match the current state. Expected: {currentStats}, Got: {killState}");
+            Debug.Log($"Turret {currentTower.name} does NOT match the current state. Expected: {betState}, Got: {killState}");
 
-            switch (currentStats)
+            switch (betState)
             {
                 case "Odd":
                     if (AudioManager.Instance)
@@ -113,7 +113,7 @@ public class GambleTower : TurretBase
     /// </summary>
     public void FinishAnim()
     {
-        if (killState != currentStats)
+        if (killState != betState)
             Destroy(currentTower.gameObject, 1f);
 
         Destroy(this.gameObject ,1f);
