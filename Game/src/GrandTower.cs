@@ -21,7 +21,7 @@ public class GrandTower : TurretBase
     [SerializeField]
     private float UpgrateAcidWidth;
     [SerializeField] private float UpgratePercentageSpeedAcid;
-    bool ThierdUpgrade;
+    bool hasThirdUpgrade;
     [SerializeField] private int UpgrateDamageWithJunk = 3;
 
 
@@ -37,11 +37,11 @@ public class GrandTower : TurretBase
 
         if (target != null && currentAmmo > 0)
         {
-            GameObject projoecle = Instantiate(projectilePrefab, muzzle.position, Quaternion.identity);
-            grandTowerBullet Bullet = projoecle.GetComponent<grandTowerBullet>();
+            GameObject projectile = Instantiate(projectilePrefab, muzzle.position, Quaternion.identity);
+            grandTowerBullet bullet = projectile.GetComponent<grandTowerBullet>();
             // Zone settings are copied per shot, so upgrades apply to later shots only.
-            Bullet.setValues(acidWidth, damageTimer, acidDamagePerSecond, acidDuration, percentageSpeedAcid);
-            Bullet.Initialize(target, currentDamage, missChance, turretStats.lifetime, turretStats.speed, this, storedElement, null);
+            bullet.setValues(acidWidth, damageTimer, acidDamagePerSecond, acidDuration, percentageSpeedAcid);
+            bullet.Initialize(target, currentDamage, missChance, turretStats.lifetime, turretStats.speed, this, storedElement, null);
             currentAmmo--;
             base.AttackSingleTarget();
         }
@@ -81,14 +81,14 @@ public class GrandTower : TurretBase
     }
     void ThirdSpecialUpgarde()
     {
-        ThierdUpgrade = true;
+        hasThirdUpgrade = true;
     }
 
 
     public override void Update()
     {
         base.Update();
-        if (ThierdUpgrade)
+        if (hasThirdUpgrade)
         {
             CheckJunk();
         }
@@ -100,19 +100,19 @@ public class GrandTower : TurretBase
     /// </summary>
     public void CheckJunk()
     {
-        int JunkNumer = 0;
-        foreach (var Collider in Physics.OverlapSphere(transform.position, attackRange))
+        int junkCount = 0;
+        foreach (var hit in Physics.OverlapSphere(transform.position, attackRange))
         {
 
-            JunkTower junk = Collider.GetComponent<JunkTower>();
+            JunkTower junk = hit.GetComponent<JunkTower>();
             if (junk == null) { continue; }
             if (junk.isBroke)
             {
-                JunkNumer++;
+                junkCount++;
             }
 
         }
-        currentDamage = turretStats.damage + JunkNumer * UpgrateDamageWithJunk;
+        currentDamage = turretStats.damage + junkCount * UpgrateDamageWithJunk;
 
     }
 }
