@@ -135,9 +135,9 @@ public class GridManager : MonoBehaviour
         // the edges.
         if (gridTiles.TryGetValue(position, out GameObject tile))
         {
-            var r = tile.GetComponent<Renderer>();
-            r.enabled = true;
-            r.material.color = isValid ? Color.green : Color.red;
+            var tileRenderer = tile.GetComponent<Renderer>();
+            tileRenderer.enabled = true;
+            tileRenderer.material.color = isValid ? Color.green : Color.red;
         }
     }
 
@@ -177,10 +177,10 @@ public class GridManager : MonoBehaviour
     {
         if (gridTiles.TryGetValue(position, out GameObject tile))
         {
-            var r = tile.GetComponent<Renderer>();
+            var tileRenderer = tile.GetComponent<Renderer>();
             // Tiles stay hidden unless highlighted; the colour is reset to grey before hiding.
-            r.material.color = Color.grey; // Default tile color
-            r.enabled = false;
+            tileRenderer.material.color = Color.grey; // Default tile color
+            tileRenderer.enabled = false;
         }
     }
 
@@ -249,10 +249,10 @@ public class GridManager : MonoBehaviour
     {
         // The node is changed directly and the bounds are also rescanned; a rescan may recompute
         // walkability from the scene and overwrite the flag.
-        var graph = AstarPath.active.GetNearest(position);
-        if (graph.node != null)
+        var nearest = AstarPath.active.GetNearest(position);
+        if (nearest.node != null)
         {
-            graph.node.Walkable = false;
+            nearest.node.Walkable = false;
         }
 
         Bounds bounds = new Bounds(position, Vector3.one * radius);
@@ -263,10 +263,10 @@ public class GridManager : MonoBehaviour
 
     public void SetTileWalkable(Vector3 position)
     {
-        var graph = AstarPath.active.GetNearest(position);
-        if (graph.node != null)
+        var nearest = AstarPath.active.GetNearest(position);
+        if (nearest.node != null)
         {
-            graph.node.Walkable = true;
+            nearest.node.Walkable = true;
             Bounds bounds = new Bounds(position, Vector3.one * 0.5f);
 
             // Update A* graph
