@@ -10,10 +10,10 @@ public class EnemyInfoEntry : MonoBehaviour
     [SerializeField] private TextMeshProUGUI enemyName;
 
     /// <summary>
-    /// enemyIndex must be in range of both the icon and loc lists; nameText is shown after " X" as
+    /// enemyIndex must be in range of both the icon and loc lists; countText is shown after " X" as
     /// the count.
     /// </summary>
-    public void SetInfo(int enemyIndex, string nameText)
+    public void SetInfo(int enemyIndex, string countText)
     {
         if (enemyIcon != null)
         {
@@ -22,7 +22,7 @@ public class EnemyInfoEntry : MonoBehaviour
 
         if (enemyName != null)
         {
-            enemyName.text = LocalizationManager.GetTranslation("Enemies/" + WaveManager.Instance.enemyNamesLoc.locs[enemyIndex]) + " X" + nameText;
+            enemyName.text = LocalizationManager.GetTranslation("Enemies/" + WaveManager.Instance.enemyNamesLoc.locs[enemyIndex]) + " X" + countText;
         }
 
         // Adds another TooltipTrigger on each call.
