@@ -175,8 +175,7 @@ public class CustomPathManager : MonoBehaviour
             
             for(int i = 0; i < allPaths.Count; ++i)
             {
-                var c = new CoroutineWithResult(this, ShowPath(i));
-                coroutineList.Add(c);
+                coroutineList.Add(new CoroutineWithResult(this, ShowPath(i)));
             }
 
             // Wait until all turn all IsDone == true
