@@ -278,7 +278,7 @@ public class Digger : UnitBase
                 isFreshBlock = false;
                 CurrentTree.NotifyBlockDug(CurrentBlock);
             }
-            Component particle = Instantiate(diggingPS, new Vector3(pickaxeHead.position.x, pickaxeHead.position.y, pickaxeHead.position.z), Quaternion.identity);
+            Component particle = Instantiate(diggingPS, pickaxeHead.position, Quaternion.identity);
             particle.transform.LookAt(transform.position);
             Destroy(particle.gameObject, 4f);
 
