@@ -23,7 +23,7 @@ public class FlagEnemy : EnemyBase
     public ParticleSystem FalgFallFinalPS;
     private List<EnemyBase> affectedAllies = new List<EnemyBase>();
     private float buffTimer = 0.0f;
-    private bool IsHeDie = false;
+    private bool hasDied = false;
 
     public override void Update()
     {
@@ -72,7 +72,7 @@ public class FlagEnemy : EnemyBase
     public override void Die()
     {
         base.Die();
-        IsHeDie = true;
+        hasDied = true;
         // The first pulse fires at once, then one every buffFrequencyDead seconds until
         // StopPostDeathBuff cancels it. These calls go by method name, so renaming a target breaks
         // them silently.
