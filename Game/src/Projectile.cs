@@ -21,10 +21,10 @@ public class Projectile : ProjectileBase
     public TurretBase myTower;
     Vector3 initialDirection;
     TurretBase.ElementType storedElement;
-    bool MoveForce = true;
+    bool keepMoving = true;
     public bool penetrating;
     public bool isExplosive;
-    bool Test = false;
+    bool flyStraight = false;
     public void Initialize(Transform target, int damage, float missChange, float lifetime, float speed, TurretBase myTower, TurretBase.ElementType element, Transform toDirection = null)
     {
         this.target = target;
@@ -38,12 +38,12 @@ public class Projectile : ProjectileBase
         Vector3 direction = Vector3.zero;
         if (this.target != null)
         {
-            direction = (target.position - transform.position);
+            direction = target.position - transform.position;
         }
 
         if (toDirection != null)
         {
-            direction = (toDirection.position - transform.position);
+            direction = toDirection.position - transform.position;
             transform.LookAt(toDirection);
         }
 
@@ -54,18 +54,18 @@ public class Projectile : ProjectileBase
         {
             missChance = .8f;
         } 
-        // Test true means a straight flight along the first direction; false means it turns to
+        // flyStraight true means a straight flight along the first direction; false means it turns to
         // face the target every frame, so a "miss" here still homes. A given direction always
         // flies straight.
         if(toDirection == null && Random.value > missChance)
         {
-            Test = true;
+            flyStraight = true;
         }
         else if(toDirection == null)
         {
-            Test = false;
+            flyStraight = false;
         }
-        else { Test = true; }
+        else { flyStraight = true; }
         // The lifetime cap applies only to projectiles that destroy themselves; others rely on
         // hits or outside cleanup.
         if (IsDestory)
@@ -86,7 +86,7 @@ public class Projectile : ProjectileBase
         transform.rotation = Quaternion.LookRotation(initialDirection);
         // A directional shot never turns to follow a target, even if one is set later.
         FolowTarget = false;
-        Test = true;
+        flyStraight = true;
         if (IsDestory)
         {
             Destroy(gameObject, lifetime);
@@ -98,7 +98,7 @@ public class Projectile : ProjectileBase
 
         // Cleared after a hit or an obstacle, so non-destroying projectiles stop where they
         // struck.
-        if (!MoveForce)
+        if (!keepMoving)
         {
             return;
         }
@@ -108,7 +108,7 @@ public class Projectile : ProjectileBase
             transform.LookAt(target);
         }
 
-        if (Test)
+        if (flyStraight)
         {
             // Move based on whether we have a target or not
             transform.position += initialDirection * speed * Time.deltaTime;
@@ -138,7 +138,7 @@ public class Projectile : ProjectileBase
                 if (enemy.damageEffect != null)
                 {
                     Quaternion damageEffectRotation = Quaternion.LookRotation(transform.forward);
-                    Transform damageEffectTransform = Instantiate(enemy.damageEffect, origin, damageEffectRotation).transform;
+                    Instantiate(enemy.damageEffect, origin, damageEffectRotation);
 
                     if (projectileCollisionEffect != null)
                     {
@@ -149,7 +149,7 @@ public class Projectile : ProjectileBase
                 ApplyEffect(enemy);
             }
             doesDamage = true;
-            MoveForce = false;
+            keepMoving = false;
             // Hitting the real target uses up a pierce charge but still destroys the projectile.
             penetratingTime--;
             if(IsDestory)
@@ -165,7 +165,7 @@ public class Projectile : ProjectileBase
                 if (enemy.damageEffect != null)
                 {
                     Quaternion damageEffectRotation = Quaternion.LookRotation(transform.forward);
-                    Transform damageEffectTransform = Instantiate(enemy.damageEffect, origin, damageEffectRotation).transform;
+                    Instantiate(enemy.damageEffect, origin, damageEffectRotation);
                 }    
                 ApplyEffect(enemy);
             }
@@ -191,7 +191,7 @@ public class Projectile : ProjectileBase
             {
                 Instantiate(projectileCollisionEffect, other.ClosestPoint(transform.position), Quaternion.identity);
             }
-            MoveForce = false;
+            keepMoving = false;
             if (IsDestory)
             {
                 Destroy(gameObject);
@@ -220,7 +220,7 @@ public class Projectile : ProjectileBase
     {
         base.ChangeTarget(newTarget);
         target = newTarget.transform;
-        Vector3 newDirection = (target.position - transform.position);
+        Vector3 newDirection = target.position - transform.position;
         // The new heading is flat, so a retargeted projectile keeps its height.
         newDirection.y = 0; // Keep movement horizontal
         initialDirection = newDirection.normalized;

@@ -18,7 +18,7 @@ public class RPGProjecctile : ProjectileBase
     private Vector3 initialDirection;
     private TurretBase.ElementType storedElement;
     private float _falloffRad;
-    private bool Test;
+    private bool flyStraight;
     public float missChance = 0.4f;
 
 	public override void Start()
@@ -65,18 +65,18 @@ public class RPGProjecctile : ProjectileBase
             missChance = 0.8f; // More likely to miss
         }
 
-        // Test true means straight flight along initialDirection; with the 0.4 default this
+        // flyStraight true means straight flight along initialDirection; with the 0.4 default this
         // happens when Random.value exceeds 0.4, about 60% of shots.
         if (toDirection == null && Random.value > missChance)
         {
-            Test = true;
+            flyStraight = true;
         }
         else if (toDirection == null)
         {
-            Test = false;
+            flyStraight = false;
         } else if (toDirection != null)
         {
-            Test = true;
+            flyStraight = true;
         }
 
         // Auto-destroy after lifetime
@@ -93,7 +93,7 @@ public class RPGProjecctile : ProjectileBase
             transform.LookAt(target);
         }
 
-        if (Test)
+        if (flyStraight)
         {
             transform.position += initialDirection * speed * Time.deltaTime;
         } else
@@ -146,10 +146,10 @@ public class RPGProjecctile : ProjectileBase
 
             foreach (var hitChargingBom in hitChargingBoms)
             {
-                ChargingBombgTower cb = hitChargingBom.GetComponent<ChargingBombgTower>();
-                if (cb != null)
+                ChargingBombgTower bombTower = hitChargingBom.GetComponent<ChargingBombgTower>();
+                if (bombTower != null)
                 {
-                    cb.ChargeBomb(5.0f, TurretBase.ElementType.None );
+                    bombTower.ChargeBomb(5.0f, TurretBase.ElementType.None );
                 }
             }
 

@@ -22,10 +22,10 @@ public class RPGWeapon : WeaponBase
         base.Shoot(shootPoint);
 
         // Fire a projectile in the forward direction of the weapon
-        GameObject obj = Instantiate(shootEffect, shootPoint.position - shootPoint.forward * 0.2f, Quaternion.identity);
+        GameObject projectile = Instantiate(shootEffect, shootPoint.position - shootPoint.forward * 0.2f, Quaternion.identity);
         // Spawned 0.2 units behind the shoot point and aimed at PlayerController.lookingPoint.
         // Damage is truncated to int.
-        obj.GetComponent<RPGProjecctile>().Initialize(null, (int)damage, 10f, projectileSpeed, null, TurretBase.ElementType.None, falloffRad, PlayerController.lookingPoint);
+        projectile.GetComponent<RPGProjecctile>().Initialize(null, (int)damage, 10f, projectileSpeed, null, TurretBase.ElementType.None, falloffRad, PlayerController.lookingPoint);
 
         if (muzzleFlash != null)
         {

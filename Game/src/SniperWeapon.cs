@@ -17,10 +17,10 @@ public class SniperWeapon : WeaponBase
         // wherever the shoot point is by then.
         await System.Threading.Tasks.Task.Delay(350);
         // Fire a projectile in the forward direction of the weapon
-        GameObject obj = Instantiate(shootEffect, shootPoint.position - shootPoint.forward * 0.2f, Quaternion.identity);
+        GameObject projectile = Instantiate(shootEffect, shootPoint.position - shootPoint.forward * 0.2f, Quaternion.identity);
 
         // Damage is truncated to int, and the target is read after the delay.
-        obj.GetComponent<Projectile>().Initialize(null, (int)damage, missChance ,10f, projectileSpeed, null, TurretBase.ElementType.None, PlayerController.lookingPoint);
+        projectile.GetComponent<Projectile>().Initialize(null, (int)damage, missChance ,10f, projectileSpeed, null, TurretBase.ElementType.None, PlayerController.lookingPoint);
 
         if (muzzleFlash != null)
         {
