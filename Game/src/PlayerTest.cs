@@ -6,7 +6,7 @@ using UnityEngine.Events;
 
 public class PlayerPowerSclles : MonoBehaviour
 {
-    private Tree Powers = new Tree();
+    private Tree savedTree = new Tree();
 
     //Class for every power index 
     public List<Scalls> PlayerPower = new List<Scalls>();
@@ -23,7 +23,7 @@ public class PlayerPowerSclles : MonoBehaviour
             // Tree Index For Power Inside
             if (item.Index == PlayerPower[0].TreeIndex)
             {
-                Powers = item;
+                savedTree = item;
                 break;
             }
         }
@@ -43,7 +43,7 @@ public class PlayerPowerSclles : MonoBehaviour
 
     private void EnableData()
     {
-        foreach (PowerItems item in Powers.Powers)
+        foreach (PowerItems item in savedTree.Powers)
         {
             foreach (Scalls power in PlayerPower)   
             {

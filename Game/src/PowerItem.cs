@@ -53,11 +53,11 @@ public class PowerItem : MonoBehaviour
 
 
         descriptonText.text = Information.Power.Description;
-        TooltipTrigger currentDescription = gameObject.GetComponent<TooltipTrigger>();
+        TooltipTrigger tooltip = gameObject.GetComponent<TooltipTrigger>();
         // Looks up the localized body under the MetaUpgrades category using the raw Description
         // text as the key.
-        currentDescription.body = LocalizationManager.GetTranslation("MetaUpgrades/"+Information.Power.Description);
-        currentDescription.title = "";
+        tooltip.body = LocalizationManager.GetTranslation("MetaUpgrades/"+Information.Power.Description);
+        tooltip.title = "";
 
 
     }

@@ -18,13 +18,13 @@ public class PowerTree : MonoBehaviour
     public TreeInfo treeInfo;
 
     //Color
-    private Color ThemColor;
+    private Color themeColor;
 
     //get manager 
     [HideInInspector]
     public TreesManager manager;
 
-    private Tree Powers = new Tree();
+    private Tree savedTree = new Tree();
     private LocalDataManeger save = new LocalDataManeger();
 
     private void OnEnable()
@@ -32,7 +32,7 @@ public class PowerTree : MonoBehaviour
         //get info state
         itemsState = treeInfo.powers;
 
-        ThemColor = treeInfo.colorFull;
+        themeColor = treeInfo.colorFull;
 
         // Reads the save file each time the tree is enabled.
         AllTrees allTrees = save.LoadData();
@@ -42,7 +42,7 @@ public class PowerTree : MonoBehaviour
         {
             if (item.Index == treeInfo.Index)
             {
-                Powers = item;
+                savedTree = item;
             }
         }
 
@@ -61,7 +61,7 @@ public class PowerTree : MonoBehaviour
                 //Set item information
                 currentItem.Information = powerState;
                 // Alpha is left at 1, ignoring the theme color's transparency.
-                currentItem.Baground.color = new Color(ThemColor.r, ThemColor.g, ThemColor.b);
+                currentItem.Baground.color = new Color(themeColor.r, themeColor.g, themeColor.b);
                 currentItem.SetInfo();
 
                 Items.Add(currentItem);
@@ -73,14 +73,14 @@ public class PowerTree : MonoBehaviour
         Items[Items.Count - 1].line.gameObject.SetActive(false);
 
         // Loaded flags are written into the manager, which PowerItem polls each frame.
-        GetDateLoad();
+        ApplySavedUnlocks();
 
     }
 
-    private void GetDateLoad()
+    private void ApplySavedUnlocks()
     {
         
-        foreach (PowerItems power in Powers.Powers)
+        foreach (PowerItems power in savedTree.Powers)
         {
             if (power.UnlockPower)
             {
