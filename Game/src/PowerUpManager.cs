@@ -58,7 +58,7 @@ public class PowerUpManager : MonoBehaviour
         }
         else
         {
-            selectedPowerUps = targetPowerUps.Select(index => allPowerUps[index]).ToList();;
+            selectedPowerUps = targetPowerUps.Select(index => allPowerUps[index]).ToList();
         }
         
         // The tutorial always overwrites the first three slots. This needs at least three selected

@@ -18,7 +18,7 @@ public class PowerUpUIItem : MonoBehaviour
     private bool waitForCombat;
     private bool combatStarted;
     private Image myHighlighter;
-    public void Setup(Sprite powerUpSprite,float powerUmultiplayier , float powerUpDuration, bool startOnCombat,string translationKey)
+    public void Setup(Sprite powerUpSprite,float powerUpMultiplier , float powerUpDuration, bool startOnCombat,string translationKey)
     {
         icon.sprite = powerUpSprite;
         duration = powerUpDuration;
@@ -27,7 +27,7 @@ public class PowerUpUIItem : MonoBehaviour
         // A new TooltipTrigger is added on each Setup call, so Setup should run once per instance.
         var tooltipTrigger = gameObject.AddComponent<TooltipTrigger>();
         // Example: "PowerUps/" + a description key, with {y}=5 and {x}=15 filled in.
-        tooltipTrigger.body = LocalizationManager.GetTranslation("PowerUps/"+translationKey).Replace("{y}",powerUmultiplayier.ToString()).Replace("{x}",powerUpDuration.ToString());
+        tooltipTrigger.body = LocalizationManager.GetTranslation("PowerUps/"+translationKey).Replace("{y}",powerUpMultiplier.ToString()).Replace("{x}",powerUpDuration.ToString());
         if (waitForCombat)
         {
             // The bar stays empty until the Defending phase begins.

@@ -133,8 +133,8 @@ public class SROptions : INotifyPropertyChanged
     {
         if (PowerUpManager.Instance != null)
         {
-            int[] newData = new int[] { 0, 1, 2 };
-            PowerUpManager.Instance.OpenPowerUpUI(newData);
+            int[] powerUpIndices = new int[] { 0, 1, 2 };
+            PowerUpManager.Instance.OpenPowerUpUI(powerUpIndices);
         }
 
     }
@@ -143,8 +143,8 @@ public class SROptions : INotifyPropertyChanged
     {
         if (PowerUpManager.Instance != null)
         {
-            int[] newData = new int[] { 3, 4, 5 };
-            PowerUpManager.Instance.OpenPowerUpUI(newData);
+            int[] powerUpIndices = new int[] { 3, 4, 5 };
+            PowerUpManager.Instance.OpenPowerUpUI(powerUpIndices);
         }
 
 
@@ -154,8 +154,8 @@ public class SROptions : INotifyPropertyChanged
     {
         if (PowerUpManager.Instance != null)
         {
-            int[] newData = new int[] { 6, 7, 8 };
-            PowerUpManager.Instance.OpenPowerUpUI(newData);
+            int[] powerUpIndices = new int[] { 6, 7, 8 };
+            PowerUpManager.Instance.OpenPowerUpUI(powerUpIndices);
         }
 
 
@@ -165,8 +165,8 @@ public class SROptions : INotifyPropertyChanged
     {
         if (PowerUpManager.Instance != null)
         {
-            int[] newData = new int[] { 9, 10, 11 };
-            PowerUpManager.Instance.OpenPowerUpUI(newData);
+            int[] powerUpIndices = new int[] { 9, 10, 11 };
+            PowerUpManager.Instance.OpenPowerUpUI(powerUpIndices);
         }
 
 
@@ -176,8 +176,8 @@ public class SROptions : INotifyPropertyChanged
     {
         if (PowerUpManager.Instance != null)
         {
-            int[] newData = new int[] { 12, 13, 14 };
-            PowerUpManager.Instance.OpenPowerUpUI(newData);
+            int[] powerUpIndices = new int[] { 12, 13, 14 };
+            PowerUpManager.Instance.OpenPowerUpUI(powerUpIndices);
         }
 
 
@@ -189,8 +189,8 @@ public class SROptions : INotifyPropertyChanged
         {
             // Repeats one index three times, so the power-up UI shows the same choice in every
             // slot.
-            int[] newData = new int[] { 15, 15, 15 };
-            PowerUpManager.Instance.OpenPowerUpUI(newData);
+            int[] powerUpIndices = new int[] { 15, 15, 15 };
+            PowerUpManager.Instance.OpenPowerUpUI(powerUpIndices);
         }
 
     }
