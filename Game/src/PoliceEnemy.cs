@@ -19,7 +19,7 @@ public class PoliceEnemy : EnemyBase
     float spawnTimer = 0f; // Timer to track spawn interval
     bool activated = false;
     List<EnemyBase> frozenEnemies = new();
-    bool StopTime = false;
+    bool isStopping = false;
     public override void Awake()
     {
         base.Awake();
@@ -34,9 +34,9 @@ public class PoliceEnemy : EnemyBase
 
         if (IsDead()) return;
 
-        // StopTime is set in Stop and cleared when the zone is deactivated, so the timer waits
+        // isStopping is set in Stop and cleared when the zone is deactivated, so the timer waits
         // while the police stops.
-        if(!StopTime)
+        if(!isStopping)
         {
             spawnTimer += Time.deltaTime;
 
@@ -93,7 +93,7 @@ public class PoliceEnemy : EnemyBase
 
         fa.SetBool("IsStartStop", false);
 
-        StopTime = true;
+        isStopping = true;
 
 
         StunForSeconds(triggerDuration);
@@ -125,7 +125,7 @@ public class PoliceEnemy : EnemyBase
 
         isTriggerActive = false;
         activated = false;
-        StopTime = false;
+        isStopping = false;
     }
 
 

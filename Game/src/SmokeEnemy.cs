@@ -10,19 +10,19 @@ public class SmokeEnemy : EnemyBase
 
     private HashSet<EnemyBase> enemiesInSmokeLastFrame = new();
 
-    bool clearEnemies = false;
+    bool enemiesCleared = false;
 
     public override void Update()
     {
         // On death this removes the smoke effect once from every enemy seen in the smoke, and
-        // clearEnemies stops it repeating.
-        if(IsDead() && !clearEnemies)
+        // enemiesCleared stops it repeating.
+        if(IsDead() && !enemiesCleared)
         {
             foreach (var enemy in enemiesInSmokeLastFrame)
             {
                 enemy.ApplySmokeEffect(false);
             }
-            clearEnemies = true;
+            enemiesCleared = true;
         }
 
         base.Update();

@@ -17,7 +17,7 @@ public class StackedEnemy : EnemyBase
 
     public override bool TakeDamage(float damage, float ArmorDealPerc, Vector3 hitPoint, Vector3 bulletDir, float explosionForce, TurretBase hitBy = null)
     {
-        bool TookBullet = base.TakeDamage(damage, ArmorDealPerc, hitPoint, bulletDir, explosionForce, hitBy);
+        bool tookDamage = base.TakeDamage(damage, ArmorDealPerc, hitPoint, bulletDir, explosionForce, hitBy);
 
         // The clamp keeps the percentage in 0 to 100. For example, 35 of 50 health is 70%, which
         // drops a goblin.
@@ -42,7 +42,7 @@ public class StackedEnemy : EnemyBase
             Destroy(gameObject);
         }
 
-        return TookBullet;
+        return tookDamage;
     }
 
     /// <summary>
@@ -53,7 +53,7 @@ public class StackedEnemy : EnemyBase
         currentHealth -= damage;
 
         // Calculate how many goblin should have fallen by now
-        float healthPercentage = (float)currentHealth / maxHealth * 100f;
+        float healthPercentage = currentHealth / maxHealth * 100f;
 
         // Compare against thresholds
         if (nextDropThresholdIndex < dropHealthPercentages.Length &&

@@ -11,10 +11,10 @@ public class SwingTrap : TrapBase
 
         // The trap's own collider stays off while swinging and comes back on in ResetSpike.
         this.gameObject.GetComponent<Collider>().enabled = false;
-        foreach (Animator anim in anim)
+        foreach (Animator animator in anim)
         {
-            anim.Play("Swinging");
-            anim.Play("Lever");
+            animator.Play("Swinging");
+            animator.Play("Lever");
         }
            
     }
