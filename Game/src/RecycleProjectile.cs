@@ -33,8 +33,7 @@ public class RecycleProjectile : ProjectileBase
         // Vertical velocity is set first and then the horizontal impulse is added, so the arc
         // height does not depend on the throw force.
         rb.linearVelocity = Vector3.up * arcHeight;
-        Vector3 throwDir = direction;
-        rb.AddForce(throwDir * BombForce, ForceMode.Impulse);
+        rb.AddForce(direction * BombForce, ForceMode.Impulse);
     }
     
     private void OnTriggerEnter(Collider other)
@@ -98,8 +97,8 @@ public class RecycleProjectile : ProjectileBase
             if (objectToSlow != null)
             {
                 GameObject slowObject = Instantiate(objectToSlow,transform.position,Quaternion.identity);
-                BoxCollider toScale = slowObject.GetComponent<BoxCollider>();
-                toScale.size = slowScale;
+                BoxCollider slowCollider = slowObject.GetComponent<BoxCollider>();
+                slowCollider.size = slowScale;
             }
 
             Destroy(gameObject); // Remove the projectile on hit

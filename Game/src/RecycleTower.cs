@@ -80,8 +80,8 @@ public class RecycleTower : TurretBase
         // the enemy.
         if (enemy.isElite && specialUpgradesApplied.Contains(1))
         {
-            var go = Instantiate(CollectorBase.Instance.pickupsPrefab[1], transform.position, Quaternion.identity);
-            go.Type = Mineral.MineralType.Tech;
+            var pickup = Instantiate(CollectorBase.Instance.pickupsPrefab[1], transform.position, Quaternion.identity);
+            pickup.Type = Mineral.MineralType.Tech;
         }
 
         // Called before the damage check and for every kill reported to this tower.
@@ -103,7 +103,7 @@ public class RecycleTower : TurretBase
         }
 
         // Explode when threshold is met
-        if (accumulatedGold >= goldCost * explosionThresholdMultiplier && !isExploded == true)
+        if (accumulatedGold >= goldCost * explosionThresholdMultiplier && !isExploded)
         {
 
             Debug.LogError("CCCCCC the goldCose: " + goldCost + " and the accumulatedGold: " + accumulatedGold + " and the number is: " + (goldCost * explosionThresholdMultiplier));
@@ -140,7 +140,6 @@ public class RecycleTower : TurretBase
         }
         Debug.Log($"Found {towers.Count} near tower");
 
-        towersInRange = new List<TurretBase>();
         towersInRange = towers;
         return towers;
     }

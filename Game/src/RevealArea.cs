@@ -86,7 +86,7 @@ public class RevealArea : MonoBehaviour
                 if (IsFarFromAll(alertPos, trapAlertPositions))
                 {
                     trapAlertPositions.Add(alertPos);
-                    GameObject trapUIPref = Instantiate(trapAlert, alertPos, Quaternion.identity);
+                    Instantiate(trapAlert, alertPos, Quaternion.identity);
                 }
             }
         }
@@ -99,7 +99,7 @@ public class RevealArea : MonoBehaviour
                 if (IsFarFromAll(alertPos, goldAlertPositions))
                 {
                     goldAlertPositions.Add(alertPos);
-                    GameObject goldUIPref = Instantiate(goldAlert, alertPos, Quaternion.identity);
+                    Instantiate(goldAlert, alertPos, Quaternion.identity);
                 }
             }
         }

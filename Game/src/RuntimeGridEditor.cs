@@ -27,8 +27,8 @@ public class RuntimeGridEditor : MonoBehaviour
         // Ensure AstarPath exists
         if (AstarPath.active == null)
         {
-            var astarObj = gameObject.AddComponent<AstarPath>();
-            astarObj.logPathResults = PathLog.None;
+            var astarPath = gameObject.AddComponent<AstarPath>();
+            astarPath.logPathResults = PathLog.None;
         }
 
         // Both graphs are added at runtime on every Start; the combat graph is added first.

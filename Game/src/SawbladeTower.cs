@@ -48,7 +48,7 @@ public class SawbladeTower : TurretBase
         switch (upgradeIndex)
         {
             case 0:
-                FirstSpecialUpgarde();
+                FirstSpecialUpgrade();
                 break;
             case 1:
                 break;
@@ -56,7 +56,7 @@ public class SawbladeTower : TurretBase
                 break;
         }
     }
-    void FirstSpecialUpgarde()
+    void FirstSpecialUpgrade()
     {
         // Sets rather than adds, so applying it twice still gives 3 jumps.
         jumps = 3;
