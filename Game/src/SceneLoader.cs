@@ -55,7 +55,7 @@ public class SceneLoader : MonoBehaviour
             //Normal updating %
             if (!waitingForSpace && loadingText != null)
             {
-                loadingText.text = $"Loading... {(Mathf.RoundToInt(realProgress * 100))}%";
+                loadingText.text = $"Loading... {Mathf.RoundToInt(realProgress * 100)}%";
             }
 
             //automatically allow during 90%

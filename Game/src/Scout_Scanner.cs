@@ -12,7 +12,7 @@ public class Scout_Scanner : MonoBehaviour
     /// </summary>
     public IEnumerator SceneScanning()
     {
-        float Timer = 0f;
+        float timer = 0f;
         float distance = 0f;
         float opacity = 1f;
 
@@ -29,14 +29,14 @@ public class Scout_Scanner : MonoBehaviour
         while (true)
         {
             // The timer runs at half speed, so the loop ends after about 3 seconds.
-            Timer += Time.deltaTime * 0.5f;
+            timer += Time.deltaTime * 0.5f;
 
-            if (Timer <= 1.5f)
+            if (timer <= 1.5f)
             {
-                // Lerp clamps at Timer 1, which is 2 seconds. After that the range stays 5 and the
-                // opacity stays 0. At Timer 0.5 the range is 2.5 and the opacity is 1.
-                distance = Mathf.Lerp(0, 5, Timer);
-                opacity = Mathf.Lerp(2, 0, Timer);
+                // Lerp clamps at timer 1, which is 2 seconds. After that the range stays 5 and the
+                // opacity stays 0. At timer 0.5 the range is 2.5 and the opacity is 1.
+                distance = Mathf.Lerp(0, 5, timer);
+                opacity = Mathf.Lerp(2, 0, timer);
                 screenMat.SetFloat("_Range", distance);
                 screenMat.SetFloat("_Opacity", opacity);
             }

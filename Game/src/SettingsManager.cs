@@ -46,7 +46,7 @@ public class SettingsManager : MonoBehaviour
     };
 
     public static SettingsManager instance;
-    private bool langaugeStarted = false;
+    private bool skipNextLanguageUpdate = false;
     /// <summary>
     /// Maps I2 language codes to logo indices; StartLanguage chooses logo indices with its own
     /// branches and does not read this dictionary.
@@ -360,7 +360,7 @@ public class SettingsManager : MonoBehaviour
         // call skip itself so a startup selection does not save and reload the scene.
         if (languageDropdown.value != targetLang)
         {
-            langaugeStarted = true;
+            skipNextLanguageUpdate = true;
             languageDropdown.value = targetLang;
         }
     }
@@ -369,10 +369,10 @@ public class SettingsManager : MonoBehaviour
     {
         // The first call after StartLanguage changed the dropdown is swallowed once and the flag
         // is cleared.
-        if (langaugeStarted)
+        if (skipNextLanguageUpdate)
         {
             Debug.Log("try to update but the bool is true !");
-            langaugeStarted = false;
+            skipNextLanguageUpdate = false;
             return;
         }
 

@@ -13,9 +13,9 @@ public class ShowUIObjects : MonoBehaviour
     public float fadeTime = .5f;
     public CanvasGroup[] elements;
     public SoundKey soundChanal;
-    bool Music = true;
-    float volum;
-    float saveVolum;
+    bool musicFadingIn = true;
+    float volume;
+    float savedVolume;
     [Header("Vaibration effect")]
     public float timeToVaibr = 0.25f;
     public float numberOfVaibr = 30f;
@@ -27,16 +27,16 @@ public class ShowUIObjects : MonoBehaviour
     {
         if (!AudioManager.Instance) return;
         // The music volume when the panel opens is saved and restored when it closes.
-        saveVolum = AudioManager.Instance.musicSource.volume;
-        volum = saveVolum;
-        Music=false;
+        savedVolume = AudioManager.Instance.musicSource.volume;
+        volume = savedVolume;
+        musicFadingIn=false;
         ShowSequence();
     }  
     void OnDisable()
     {      
-           Music =true;
-            volum = saveVolum;
-            if (AudioManager.Instance) AudioManager.Instance.SetMusicVolume(saveVolum);
+           musicFadingIn =true;
+            volume = savedVolume;
+            if (AudioManager.Instance) AudioManager.Instance.SetMusicVolume(savedVolume);
     }
     void ShowSequence()
     {
@@ -69,19 +69,19 @@ public class ShowUIObjects : MonoBehaviour
     private void Update()
     {
         if (!EditSound || !AudioManager.Instance) return;
-        if (Music)
+        if (musicFadingIn)
         {
             // The volume changes by one unit per second and is clamped to 0 to 1; from full volume
             // it takes one second to reach silence.
-            volum += Time.deltaTime;
+            volume += Time.deltaTime;
         }
         else
         {
-            volum -= Time.deltaTime;
+            volume -= Time.deltaTime;
 
         }
-        volum = Mathf.Clamp(volum,0f, 1f) ;
-        AudioManager.Instance.SetMusicVolume(volum);
+        volume = Mathf.Clamp(volume,0f, 1f) ;
+        AudioManager.Instance.SetMusicVolume(volume);
         
     }
 }

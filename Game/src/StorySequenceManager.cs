@@ -176,25 +176,25 @@ public class StorySequenceManager : MonoBehaviour
 
         int finishedCount = 0;
 
-        foreach (var e in elements)
+        foreach (var element in elements)
         {
-            if (e.delayBeforeStart > 0f) yield return new WaitForSeconds(e.delayBeforeStart);
+            if (element.delayBeforeStart > 0f) yield return new WaitForSeconds(element.delayBeforeStart);
 
             GameObject go = null;
             // instantiate prefab based on type
-            if (e.elementType == StoryElementType.Image)
+            if (element.elementType == StoryElementType.Image)
             {
                 go = Instantiate(imageElementPrefab, canvasRect);
                 var view = go.GetComponentInChildren<ImageElementView>();
                 if (view != null)
                 {
-                    view.SetImage(e.sprite);
+                    view.SetImage(element.sprite);
                     // set size or native
-                    if (e.imageSize != Vector2.zero)
+                    if (element.imageSize != Vector2.zero)
                     {
                         var rt = view.GetComponent<RectTransform>();
-                        rt.SetSizeWithCurrentAnchors(RectTransform.Axis.Horizontal, e.imageSize.x);
-                        rt.SetSizeWithCurrentAnchors(RectTransform.Axis.Vertical, e.imageSize.y);
+                        rt.SetSizeWithCurrentAnchors(RectTransform.Axis.Horizontal, element.imageSize.x);
+                        rt.SetSizeWithCurrentAnchors(RectTransform.Axis.Vertical, element.imageSize.y);
                     }
                     else
                     {
@@ -209,9 +209,8 @@ public class StorySequenceManager : MonoBehaviour
                 if (tmp != null)
                 {
                     // Read localized text:
-                    string localized = LocalizationManager.GetTranslation($"Story/{e.text}");
-                    tmp.text = localized;
-                    tmp.fontSize = e.fontSize;
+                    tmp.text = LocalizationManager.GetTranslation($"Story/{element.text}");
+                    tmp.fontSize = element.fontSize;
 
 
                 }
@@ -221,11 +220,11 @@ public class StorySequenceManager : MonoBehaviour
             // place it at normalized canvas position
             activeElements.Add(go);
             RectTransform rect = go.GetComponent<RectTransform>();
-            rect.anchorMin = e.anchorPosition;
-            rect.anchorMax = e.anchorPosition;
+            rect.anchorMin = element.anchorPosition;
+            rect.anchorMax = element.anchorPosition;
             // Min and max anchors are equal, so the element keeps its prefab size and sits at the
             // offset from that normalized point.
-            rect.anchoredPosition = e.anchoredOffset;
+            rect.anchoredPosition = element.anchoredOffset;
 
             // ensure we have a canvas group for animations
             CanvasGroup cg = go.GetComponent<CanvasGroup>();
@@ -236,29 +235,29 @@ public class StorySequenceManager : MonoBehaviour
             // optional small play sound for appear (use appearSFX or textSFX)
             if (sfxSource)
             {
-                if (e.appearSFX != null)
+                if (element.appearSFX != null)
                 {
-                    sfxSource.PlayOneShot(e.appearSFX);
+                    sfxSource.PlayOneShot(element.appearSFX);
                 }
-                else if (e.elementType == StoryElementType.Text && e.textSFX != null)
+                else if (element.elementType == StoryElementType.Text && element.textSFX != null)
                 {
-                    sfxSource.PlayOneShot(e.textSFX);
+                    sfxSource.PlayOneShot(element.textSFX);
                 }
             }
 
             // Not awaited: the stay timer starts with the fade, so a stay shorter than fadeIn
             // moves on before the element is fully visible.
-            cg.DOFade(1f, e.fadeIn).SetEase(Ease.OutQuad);
+            cg.DOFade(1f, element.fadeIn).SetEase(Ease.OutQuad);
 
             // --- stay visible (element-level view time) ---
-            if (e.stay > 0f) yield return new WaitForSeconds(e.stay);
+            if (element.stay > 0f) yield return new WaitForSeconds(element.stay);
 
             // --- animate out (if requested on element) ---
-            if (e.autoDisappear)
+            if (element.autoDisappear)
             {
                 // Only an element that fades out here blocks the next one for fadeOut; others stay
                 // on screen until the step is cleared.
-                yield return cg.DOFade(0f, e.fadeOut).WaitForCompletion();
+                yield return cg.DOFade(0f, element.fadeOut).WaitForCompletion();
             }
 
             finishedCount++;
