@@ -151,7 +151,6 @@ public class UnityAnalyticsManager : MonoBehaviour
     }
     private Dictionary<string, object> GetEventNormalParameters()
     {
-        Dictionary<string, object> param = new Dictionary<string, object>();
-        return param;
+        return new Dictionary<string, object>();
     }
 }
