@@ -31,7 +31,7 @@ public class WaveData : ScriptableObject
                 EnemyBase enemy = enemyData.enemyPrefab;
                 if (enemy != null)
                 {
-                    totalHealth += (enemy.GetCurrentHealth() * enemyData.count);
+                    totalHealth += enemy.GetCurrentHealth() * enemyData.count;
                 }
             }
         }
