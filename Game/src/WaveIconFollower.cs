@@ -204,18 +204,18 @@ public class WaveIconFollower : MonoBehaviour, IPointerEnterHandler, IPointerExi
         for (int i = enemyEntryContainor.childCount - 1; i >= 0; i--)
             Destroy(enemyEntryContainor.GetChild(i).gameObject);
 
-        foreach (KeyValuePair<int, Dictionary<int, int>> item in portalInfoMap)
+        foreach (KeyValuePair<int, Dictionary<int, int>> portalEntry in portalInfoMap)
         {
-            foreach (KeyValuePair<int, int> item2 in item.Value)
+            foreach (KeyValuePair<int, int> enemyCount in portalEntry.Value)
             {
                 // Each outer key is a portal index and each inner pair is an enemy id with its
                 // count; only this follower's portal is listed.
-                if (portalIndex == item.Key)
+                if (portalIndex == portalEntry.Key)
                 {
-                    int id = item2.Key;
-                    int count = item2.Value;
-                    EnemyInfoEntry containor = Instantiate(enemyInfoEntry, enemyEntryContainor);
-                    containor.SetInfo(id, count.ToString());
+                    int id = enemyCount.Key;
+                    int count = enemyCount.Value;
+                    EnemyInfoEntry entry = Instantiate(enemyInfoEntry, enemyEntryContainor);
+                    entry.SetInfo(id, count.ToString());
                 }
             }
         }
