@@ -72,7 +72,7 @@ public class WaveManager : MonoBehaviour
     }
     public void StartDrowLine()
     {
-        spwonpoints(Waves[currentWaveIndex]);
+        DrawPathPreviews(Waves[currentWaveIndex]);
     }
     IEnumerator StartWaveRoutine()
     {
@@ -106,7 +106,7 @@ public class WaveManager : MonoBehaviour
     {
         // The list is never cleared, so every later call runs ClearPath again on paths from
         // earlier waves.
-        foreach (pathView path in spown)
+        foreach (pathView path in drawnPaths)
         {
             StartCoroutine(path.ClearPath());
         }
@@ -115,8 +115,8 @@ public class WaveManager : MonoBehaviour
     {
         UIManager.waveCounter.text = LocalizationManager.GetTranslation("GamePlay/wave") + ": " + (currentWaveIndex + 1).ToString() + "/" + Waves.Length.ToString();
     }
-    private List<pathView> spown = new List<pathView>(); // Store spawned pathViews for cleanup later
-    void spwonpoints(WaveData waveData)
+    private List<pathView> drawnPaths = new List<pathView>(); // Store spawned pathViews for cleanup later
+    void DrawPathPreviews(WaveData waveData)
     {
         foreach (EnemySpawnData enemyData in waveData.enemies)
         {
@@ -132,7 +132,7 @@ public class WaveManager : MonoBehaviour
                     if (pathComponent != null)
                     {
                         pathComponent.StartDrowPath();
-                        spown.Add(pathComponent); // Store the pathView for cleanup later
+                        drawnPaths.Add(pathComponent); // Store the pathView for cleanup later
                     }
                 }
             }
@@ -347,8 +347,7 @@ public class WaveManager : MonoBehaviour
             randomValue -= group.spawnPercentage;
         }
 
-        int rnd = UnityEngine.Random.Range(0, spawnPointGroups.Length);
-        return spawnPointGroups[rnd];
+        return spawnPointGroups[UnityEngine.Random.Range(0, spawnPointGroups.Length)];
 
     }
 
