@@ -26,11 +26,11 @@ public class WorldToUI : MonoBehaviour
         // A null worldObject with followMouse off leaves the element where it was.
         if (!followMouse && worldObject != null)
         {
-            Vector3 worldPosition = Camera.main.WorldToScreenPoint(worldObject.position);
+            Vector3 screenPosition = Camera.main.WorldToScreenPoint(worldObject.position);
             Vector2 localPoint;
             RectTransformUtility.ScreenPointToLocalPointInRectangle(
                 canvas.transform as RectTransform,
-                worldPosition,
+                screenPosition,
 
                 canvas.worldCamera,
                 out localPoint
