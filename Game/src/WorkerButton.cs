@@ -22,10 +22,10 @@ public class WorkerButton : MonoBehaviour
     [SerializeField] private Image highlight;
 
     /// <summary>
-    /// counter indexes CollectorBase.Instance.workers; the lambdas read that list at click time,
+    /// workerIndex indexes CollectorBase.Instance.workers; the lambdas read that list at click time,
     /// not at setup.
     /// </summary>
-    public void Setup(int counter)
+    public void Setup(int workerIndex)
     {
         highlight.transform.DOScale(1.2f, 0.5f).SetLoops(-1, LoopType.Yoyo).SetEase(Ease.InOutSine);
 
@@ -44,19 +44,19 @@ public class WorkerButton : MonoBehaviour
         //right click to dequeue
         mainButton.gameObject.AddComponent<RightClickButton>().onRightClick += () =>
         {
-            CollectorBase.Instance.DequeueCollector(CollectorBase.Instance.workers[counter].type, mainButton.transform, CollectorBase.Instance.workers[counter].cost);
+            CollectorBase.Instance.DequeueCollector(CollectorBase.Instance.workers[workerIndex].type, mainButton.transform, CollectorBase.Instance.workers[workerIndex].cost);
         };
 
         mainButton.onClick.AddListener(() =>
         {
-            CollectorBase.Instance.BuildWorker(CollectorBase.Instance.workers[counter].type, CollectorBase.Instance.workers[counter].cost, workerQueueNumber, queueProgress);
+            CollectorBase.Instance.BuildWorker(CollectorBase.Instance.workers[workerIndex].type, CollectorBase.Instance.workers[workerIndex].cost, workerQueueNumber, queueProgress);
         });
 
-        workerPrice.text = CollectorBase.Instance.workers[counter].cost.ToString();
-        workerIcon.sprite = CollectorBase.Instance.workers[counter].icon;
+        workerPrice.text = CollectorBase.Instance.workers[workerIndex].cost.ToString();
+        workerIcon.sprite = CollectorBase.Instance.workers[workerIndex].icon;
 
         // The tooltip key is the worker type followed by "Description".
-        gameObject.AddComponent<TooltipTrigger>().body = LocalizationManager.GetTranslation($"Workers/{CollectorBase.Instance.workers[counter].type}Description");
+        gameObject.AddComponent<TooltipTrigger>().body = LocalizationManager.GetTranslation($"Workers/{CollectorBase.Instance.workers[workerIndex].type}Description");
     }
 
     public Button MainButton()
