@@ -23,19 +23,19 @@ public class bossBarrelEnemy : EnemyBase
     public Transform LeftFeet;
     public Transform RightFeet;
     public Effects effects;
-    AudioSource sorece { get { return GetComponent<AudioSource>(); } }
-    bool lockcode;
+    AudioSource audioSource { get { return GetComponent<AudioSource>(); } }
+    bool isJumping;
     public override void Update()
     {
         base.Update();
-        if (lockcode) return;
+        if (isJumping) return;
         _timer += Time.deltaTime;
-        // Every TimeToJump seconds it starts the jump; lockcode pauses the timer until ResetBoss
+        // Every TimeToJump seconds it starts the jump; isJumping pauses the timer until ResetBoss
         // clears it.
         if (_timer >= TimeToJump)
         {
             fa.SetBool(jump, true);
-            lockcode = true;
+            isJumping = true;
             _timer = 0;
             StunForSeconds(3.5f, false);
         }
@@ -53,8 +53,8 @@ public class bossBarrelEnemy : EnemyBase
 
         if (effects.footAudioClip != null)
         {
-            sorece.clip = effects.footAudioClip;
-            sorece.Play();
+            audioSource.clip = effects.footAudioClip;
+            audioSource.Play();
         }
     }
 
@@ -66,8 +66,8 @@ public class bossBarrelEnemy : EnemyBase
         }
         if (effects.footAudioClip != null)
         {
-            sorece.clip = effects.footAudioClip;
-            sorece.Play();
+            audioSource.clip = effects.footAudioClip;
+            audioSource.Play();
         }
     }
     /// <summary>
@@ -94,7 +94,7 @@ public class bossBarrelEnemy : EnemyBase
     }
     void ResetBoss()
     {
-        lockcode = false;
+        isJumping = false;
         fa.SetBool(jump, false);
         UnStun();
     }
@@ -108,8 +108,8 @@ public class bossBarrelEnemy : EnemyBase
         }
         if(effects.JumpHitAudioEffect != null)
         {
-            sorece.clip = effects.JumpHitAudioEffect;
-            sorece.Play();
+            audioSource.clip = effects.JumpHitAudioEffect;
+            audioSource.Play();
         }
     }
 }
