@@ -28,20 +28,20 @@ public class bowTower : TurretBase
 
         if (target != null && currentAmmo > 0)
         {
-            GameObject projoecle = Instantiate(projectoleObject, muzzle.position, Quaternion.identity);
-            Projectile Bullet = projoecle.GetComponent<Projectile>();
-            int Damage = 0;
+            GameObject projectile = Instantiate(projectoleObject, muzzle.position, Quaternion.identity);
+            Projectile bullet = projectile.GetComponent<Projectile>();
+            int damage = 0;
             // Assumes the target carries EnemyBase; elite damage only applies after the third
             // upgrade sets elite.
             if (target.GetComponent<EnemyBase>().isElite && elite)
             {
-                Damage = damageElie;
+                damage = damageElie;
             }
             else
             {
-                Damage = currentDamage;
+                damage = currentDamage;
             }
-            Bullet.Initialize(target, Damage, missChance, turretStats.lifetime, turretStats.speed, this, storedElement, null);
+            bullet.Initialize(target, damage, missChance, turretStats.lifetime, turretStats.speed, this, storedElement, null);
             currentAmmo--;
             base.AttackSingleTarget();
 

@@ -18,21 +18,21 @@ public class dotTower : TurretBase
     [SerializeField] private float ReloadTime = 1f;
     [Space(2)]
     private bool explosive;
-    private bool TimerExplosive;
+    private bool isExplosiveShot;
 
 
 
     private Animator anim => GetComponent<Animator>();
-    private Animator GardAnimator => wheel.GetComponent<Animator>();
+    private Animator wheelAnimator => wheel.GetComponent<Animator>();
 
-    private int Number;
+    private int shotCount;
 
     public override void Update()
     {
         base.Update();
-        GardAnimator.SetBool("IsShooting", anim.GetBool("IsShooting"));
+        wheelAnimator.SetBool("IsShooting", anim.GetBool("IsShooting"));
         // Mirrors the main animator's state onto the wheel's animator each frame.
-        GardAnimator.SetBool("IsReloading", anim.GetBool("IsReloading"));
+        wheelAnimator.SetBool("IsReloading", anim.GetBool("IsReloading"));
     }
 
     public override void AttackSingleTarget()
@@ -40,7 +40,7 @@ public class dotTower : TurretBase
         Debug.LogError("Attack!");
         // Counts before the pause check, so calls during pause still advance the explosive
         // cadence.
-        Number++;
+        shotCount++;
         if (PauseMenuManager.GameIsPause)
         {
             return;
@@ -49,28 +49,28 @@ public class dotTower : TurretBase
         if (target != null && currentAmmo > 0)
         {
 
-            GameObject projoecle = Instantiate(projectoleObject, muzzle.position, Quaternion.identity);
-            shootgun Bullet = projoecle.GetComponent<shootgun>();
+            GameObject projectile = Instantiate(projectoleObject, muzzle.position, Quaternion.identity);
+            shootgun bullet = projectile.GetComponent<shootgun>();
             if (explosive)
             {
-                // After the explosive upgrade, a shot is explosive once Number reaches 5, then the
+                // After the explosive upgrade, a shot is explosive once shotCount reaches 5, then the
                 // count restarts at 0.
-                if (Number < 5)
+                if (shotCount < 5)
                 {
-                    TimerExplosive = false;
+                    isExplosiveShot = false;
                 }
                 else
                 {
-                    TimerExplosive = true;
-                    Number = 0;
+                    isExplosiveShot = true;
+                    shotCount = 0;
                 }
             }
             else
             {
-                TimerExplosive = false;
+                isExplosiveShot = false;
             }
-            Bullet.getvalues(this, Numberbullets, angle, TimerExplosive);
-            Bullet.Initialize(target, currentDamage, missChance, turretStats.lifetime, turretStats.speed, this, storedElement, null);
+            bullet.getvalues(this, Numberbullets, angle, isExplosiveShot);
+            bullet.Initialize(target, currentDamage, missChance, turretStats.lifetime, turretStats.speed, this, storedElement, null);
             Debug.LogError("shot with d: " + currentDamage);
             currentAmmo--;
             base.AttackSingleTarget();
