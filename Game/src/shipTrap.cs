@@ -29,7 +29,7 @@ public class shipTrap : TrapBase
     {
         foreach (Transform point in shootPoint)
         {
-            GameObject projectile = Instantiate(bullet, point.transform.position, Quaternion.LookRotation(point.forward));
+            Instantiate(bullet, point.transform.position, Quaternion.LookRotation(point.forward));
 
             if (ShootEffect != null)
             {

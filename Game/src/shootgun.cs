@@ -11,7 +11,7 @@ public class shootgun : Projectile
     [SerializeField] private float Angle = 30f;
     public GameObject explosiveEffect;
     public float ExplosiveRadius;
-    private TurretBase turretBase1;
+    private TurretBase ownerTurret;
     private bool explosive;
 
     public override void Start()
@@ -36,7 +36,7 @@ public class shootgun : Projectile
         {
             // Calculate the angle for this bullet
             float currentAngle = startAngle + angleStep * i;
-            Vector3 direction = Quaternion.Euler(0, currentAngle, 0) * turretBase1.muzzle.forward;
+            Vector3 direction = Quaternion.Euler(0, currentAngle, 0) * ownerTurret.muzzle.forward;
 
             // Instantiate the bullet
             GameObject bulletInstance = Instantiate(bulletPrefab, transform.position, Quaternion.LookRotation(direction));
@@ -44,17 +44,17 @@ public class shootgun : Projectile
             // Initialize the bullet
             shootgun bulletProjectile = bulletInstance.GetComponent<shootgun>();
             // Pellets get zero extra bullets, so they never spawn further pellets.
-            bulletProjectile.getvalues(this.turretBase1, 0, 0, explosive);
-            bulletInstance.GetComponent<Projectile>().InitializeDirection(direction, this.turretBase1.currentDamage, missChance, turretBase1.turretStats.lifetime, turretBase1.turretStats.speed, turretBase1, turretBase1.storedElement);
+            bulletProjectile.getvalues(this.ownerTurret, 0, 0, explosive);
+            bulletInstance.GetComponent<Projectile>().InitializeDirection(direction, this.ownerTurret.currentDamage, missChance, ownerTurret.turretStats.lifetime, ownerTurret.turretStats.speed, ownerTurret, ownerTurret.storedElement);
         }
     }
 
-    public void getvalues(TurretBase turretBase, int numberBullects, float angle, bool exadixa)
+    public void getvalues(TurretBase turretBase, int extraBulletCount, float angle, bool isExplosive)
     {
-        turretBase1 = turretBase;
-        extraBullets = numberBullects;
+        ownerTurret = turretBase;
+        extraBullets = extraBulletCount;
         Angle = angle;
-        explosive = exadixa;
+        explosive = isExplosive;
     }
 
     public override void OnTriggerEnter(Collider other)
@@ -70,7 +70,7 @@ public class shootgun : Projectile
                 // Find the point on the enemy's collider where the shot hits
                 Vector3 hitPoint = other.ClosestPoint(transform.position);
 
-                enemyBase.TakeDamage(turretBase1.currentDamage, 0, hitPoint, transform.forward, explosionForce, this.turretBase1);
+                enemyBase.TakeDamage(ownerTurret.currentDamage, 0, hitPoint, transform.forward, explosionForce, this.ownerTurret);
                 if (enemyBase.damageEffect != null)
                 {
                     Quaternion towardsShotRotation = Quaternion.LookRotation(transform.forward);
@@ -101,7 +101,7 @@ public class shootgun : Projectile
             {
                 Vector3 hitPoint = other.ClosestPoint(transform.position);
 
-                enemyBase.TakeDamage(turretBase1.currentDamage, 0, hitPoint, transform.forward, explosionForce, this.turretBase1);
+                enemyBase.TakeDamage(ownerTurret.currentDamage, 0, hitPoint, transform.forward, explosionForce, this.ownerTurret);
                 if (explosive)
                 {
                     Explosive();
@@ -109,7 +109,7 @@ public class shootgun : Projectile
                 if (enemyBase.damageEffect != null)
                 {
                     Quaternion towardsShotRotation = Quaternion.LookRotation(transform.forward);
-                    Transform DamageEffectIIMG = Instantiate(enemyBase.damageEffect, hitPoint, towardsShotRotation).transform;
+                    Instantiate(enemyBase.damageEffect, hitPoint, towardsShotRotation);
                 }
                 ApplyEffect(enemyBase);
             }
@@ -174,7 +174,7 @@ public class shootgun : Projectile
             EnemyBase enemyBase = hitCollider.GetComponent<EnemyBase>();
             if (enemyBase != null)
             {
-                enemyBase.TakeDamage(this.turretBase1.currentDamage, 0, enemyBase.transform.position, enemyBase.transform.forward, explosionForce, null);
+                enemyBase.TakeDamage(this.ownerTurret.currentDamage, 0, enemyBase.transform.position, enemyBase.transform.forward, explosionForce, null);
             }
         }
     }
