@@ -19,7 +19,7 @@ public class sniperBullet : Projectile
 
     private TypeProjectile ProjectileType;
     private int EnemyNumberCanDamage;
-    private int enemyDamage;
+    private int enemiesHit;
 
     private float _damage;
 
@@ -54,9 +54,9 @@ public class sniperBullet : Projectile
         }
         else //ProjectileType == TypeProjectile.Normal
         {
-            // enemyDamage counts enemies already touched. With a limit of 2, the first two are
+            // enemiesHit counts enemies already touched. With a limit of 2, the first two are
             // damaged and the third contact destroys the bullet without damaging it.
-            if (enemyDamage < EnemyNumberCanDamage)
+            if (enemiesHit < EnemyNumberCanDamage)
             {
                 enemy.TakeDamage(_damage, 0f, other.ClosestPoint(transform.position), transform.forward, explosionForce, myTower);
             }
@@ -65,7 +65,7 @@ public class sniperBullet : Projectile
                 Destroy(gameObject);
             }
 
-            enemyDamage++;
+            enemiesHit++;
         }
 
 

@@ -23,7 +23,7 @@ public class sniperTower : TurretBase
     /// <summary>
     /// Passed to the bullet as its pierce limit; stays 1 until the second upgrade raises it.
     /// </summary>
-    private int enemyDamage = 1;
+    private int pierceLimit = 1;
  
     [Space(10)]
     [Header("Upgrade Stats")]
@@ -137,7 +137,7 @@ public class sniperTower : TurretBase
             sniperBullet bullet = projectile.GetComponent<sniperBullet>();
             // type keeps its default until an upgrade, and the first enum member is Normal, so the
             // first shots are normal bullets.
-            bullet.SetValues(type, enemyDamage, explosiveRadius, explosiveDamage, currentDamage);
+            bullet.SetValues(type, pierceLimit, explosiveRadius, explosiveDamage, currentDamage);
 
             bullet.Initialize(target, currentDamage, missChance,
                     turretStats.lifetime, turretStats.speed, this, storedElement, null);
@@ -174,7 +174,7 @@ public class sniperTower : TurretBase
     private void SecondSpecialUpgarde() 
     {
         type=sniperBullet.TypeProjectile.Normal;
-        enemyDamage = numberEnemyCanDamage;
+        pierceLimit = numberEnemyCanDamage;
     }
 
     /// <summary>
