@@ -57,7 +57,7 @@ public class looterEnemy : EnemyBase
     public GameObject droppedTechPrefab;
 
 
-    private bool getTarget = false;
+    private bool hadTarget = false;
 
     // Updated methods
     public override void Update()
@@ -104,7 +104,7 @@ public class looterEnemy : EnemyBase
 
         // Once a target has ever been assigned and is now null, the looter heads for the portal
         // (an escaping looter already did above).
-        if (getTarget && targetMineral == null && !isEscaping) EscapeToBase();
+        if (hadTarget && targetMineral == null && !isEscaping) EscapeToBase();
     }
 
     #region Private Funcs
@@ -121,7 +121,7 @@ public class looterEnemy : EnemyBase
         {
             isStealing = true;
             amountToSteal = targetMineral.amount;
-            getTarget = true;
+            hadTarget = true;
         }
         else
         {

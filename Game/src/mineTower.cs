@@ -76,7 +76,7 @@ public class MineTower : TurretBase
     /// Set by the second or third upgrade, so ammo is topped up only by whichever of the two comes
     /// first.
     /// </summary>
-    private bool lockcode = false;
+    private bool ammoToppedUp = false;
     public override void ApplySpecialUpgrade(int upgradeIndex)
     {
         // Always call the base first to release wires/level up correctly
@@ -105,10 +105,10 @@ public class MineTower : TurretBase
         ReloadAmmo = ProjectileShootNumberUpgrade;
         ProjectileShootNumber= ProjectileShootNumberUpgrade;
 
-        if(!lockcode)
+        if(!ammoToppedUp)
             currentAmmo = ProjectileShootNumberUpgrade;
 
-        lockcode = true;
+        ammoToppedUp = true;
     }
 
     /// <summary>
@@ -121,10 +121,10 @@ public class MineTower : TurretBase
         ReloadAmmo = ProjectileShootNumberUpgrade;
         ProjectileShootNumber = ProjectileShootNumberUpgrade;
 
-        if (!lockcode)
+        if (!ammoToppedUp)
             currentAmmo = ProjectileShootNumberUpgrade;
 
-        lockcode = true;
+        ammoToppedUp = true;
     }
     #endregion
 
