@@ -16,12 +16,12 @@ public class grandTowerBullet  : Projectile
 
 
     public GameObject AcidObject;
-    public void setValues(float _acidWidth, float _damageTimer, int _acidDamagePerSecond, float _acidDuration, float _PrecnetageSpeedAcid)
+    public void setValues(float _acidWidth, float _damageTimer, int _acidDamagePerSecond, float _acidDuration, float _percentageSpeedAcid)
     {
         acidWidth = _acidWidth;
         acidDamagePerSecond = _acidDamagePerSecond;
         acidDuration = _acidDuration;
-        percentageSpeedAcid = _PrecnetageSpeedAcid;
+        percentageSpeedAcid = _percentageSpeedAcid;
         damageTimer = _damageTimer;
     }
 
