@@ -148,10 +148,8 @@ public class spikeTrap : TrapBase
 
     private void ApplyDamage(EnemyBase enemy)
     {
-        float currentForce = knockbackForce;
-
         // 1. Deal Damage
-        enemy.TakeDamage(spikeDamage, 0f, enemy.transform.position, transform.up, currentForce, null);
+        enemy.TakeDamage(spikeDamage, 0f, enemy.transform.position, transform.up, knockbackForce, null);
 
         // Only enemies killed by this hit are impaled.
         if (enemy.IsDead() && enableImpaleEffect)
