@@ -16,10 +16,10 @@ public class cursorController : MonoBehaviour
 	private PointerEventData pointerData;
 	private EventSystem eventSystem;
 	private GraphicRaycaster raycaster;
-	private bool lockCode = false;
+	private bool isLocked = false;
 	private bool isPressed = false;
 	private GameObject currentHovered = null;
-	private GameObject obj;
+	private GameObject lastTarget;
 	public Slider speedSlider;
 	public string ButtonJoystickSelectName = "";
 	public string mouseHorizantal = "Mouse X";
@@ -54,7 +54,7 @@ public class cursorController : MonoBehaviour
 	{
 		// While locking(true) is in effect, the cursor position and world hit freeze, but UI
 		// events still fire at the last position.
-		if (!lockCode)
+		if (!isLocked)
 		{
 			Vector3 movement = cursorImage.position;
 			// Pixels per second are axis × sensitivity × 1000. With axis 1 and sensitivity 5 that
@@ -110,9 +110,9 @@ public class cursorController : MonoBehaviour
 		var allRaycasters = FindObjectsOfType<GraphicRaycaster>(); 
 
         
-		foreach (var gc in allRaycasters)
+		foreach (var graphicRaycaster in allRaycasters)
 		{
-			gc.Raycast(pointerData, results);
+			graphicRaycaster.Raycast(pointerData, results);
 		}
 
 	
@@ -145,7 +145,7 @@ public class cursorController : MonoBehaviour
 			// fresh enter.
 			if (isPressed && cusorMode != InputCusorMode.Joystick) MouseSelection(new RaycastResult());
 			if (isPressed && cusorMode != InputCusorMode.mouse) JoystickSelection(new RaycastResult());
-			ExecuteEvents.Execute(obj, pointerData, ExecuteEvents.pointerExitHandler);
+			ExecuteEvents.Execute(lastTarget, pointerData, ExecuteEvents.pointerExitHandler);
 			currentHovered = null;
 			pointerData.selectedObject = null;
 			pointerData.pointerEnter = null;
@@ -239,15 +239,15 @@ public class cursorController : MonoBehaviour
 
 	void HandleAllEvents(RaycastResult target, bool isDown, bool isHold, bool isUp)
 	{
-		obj = target.gameObject;
+		lastTarget = target.gameObject;
         
 		
 		// Enter goes to the new target before exit goes to the old one.
-		if (obj != currentHovered)
+		if (lastTarget != currentHovered)
 		{
-			ExecuteEvents.Execute(obj, pointerData, ExecuteEvents.pointerEnterHandler);
+			ExecuteEvents.Execute(lastTarget, pointerData, ExecuteEvents.pointerEnterHandler);
 			ExecuteEvents.Execute(currentHovered, pointerData, ExecuteEvents.pointerExitHandler);
-			currentHovered = obj;
+			currentHovered = lastTarget;
 		}
 
 		// isPressed stops a held button from repeating down. The drag receiver is captured at
@@ -255,10 +255,10 @@ public class cursorController : MonoBehaviour
 		if (isDown && !isPressed)
 		{
 			isPressed = true;
-			pointerData.pointerPress = obj;
-			pointerData.pointerDrag = ExecuteEvents.GetEventHandler<IDragHandler>(obj);
-			ExecuteEvents.Execute(obj, pointerData, ExecuteEvents.pointerDownHandler);
-			ExecuteEvents.Execute(obj, pointerData, ExecuteEvents.beginDragHandler);
+			pointerData.pointerPress = lastTarget;
+			pointerData.pointerDrag = ExecuteEvents.GetEventHandler<IDragHandler>(lastTarget);
+			ExecuteEvents.Execute(lastTarget, pointerData, ExecuteEvents.pointerDownHandler);
+			ExecuteEvents.Execute(lastTarget, pointerData, ExecuteEvents.beginDragHandler);
 		}
 		
 		if (isHold && isPressed && pointerData.pointerDrag != null)
@@ -277,7 +277,7 @@ public class cursorController : MonoBehaviour
 
 			// Up goes to the pressed object; the click only when the release is over it too.
 			ExecuteEvents.Execute(pointerData.pointerPress, pointerData, ExecuteEvents.pointerUpHandler);
-			if (obj == pointerData.pointerPress) ExecuteEvents.Execute(obj, pointerData, ExecuteEvents.pointerClickHandler);
+			if (lastTarget == pointerData.pointerPress) ExecuteEvents.Execute(lastTarget, pointerData, ExecuteEvents.pointerClickHandler);
             
 			pointerData.pointerPress = null;
 			pointerData.pointerDrag = null;
@@ -301,7 +301,7 @@ public class cursorController : MonoBehaviour
 
 	public void locking(bool value)
 	{
-		lockCode = value;
+		isLocked = value;
 	}
 
 	/// <summary>

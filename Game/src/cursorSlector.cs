@@ -66,36 +66,36 @@ public class selectMenu : MonoBehaviour
         }
     }
     //move to object once
-    bool MoveByOne;
+    bool movedThisPush;
     private void GoToItem(int index, string cursorMoveAxis, string outModeAxis)
     {
         if (lockcode) return;
         //check the input axis and move the cursor one item at a time
 
-        float Axis_J_Horizon = 0;
+        float axisValue = 0;
         if (Dircation)
         {
             // In the swapped layout the axis is negated so that pushing the stick down moves
             // forward through the list.
-            Axis_J_Horizon = -Input.GetAxis(cursorMoveAxis);
+            axisValue = -Input.GetAxis(cursorMoveAxis);
         }
         else
-            Axis_J_Horizon = Input.GetAxis(cursorMoveAxis);
+            axisValue = Input.GetAxis(cursorMoveAxis);
 
-        // MoveByOne allows one step per push; the stick must return to exactly zero before the
+        // movedThisPush allows one step per push; the stick must return to exactly zero before the
         // next step.
-        if (Axis_J_Horizon > 0 && (indexMove < uilistItems[index].lestObjectUi.Count) && !MoveByOne)
+        if (axisValue > 0 && (indexMove < uilistItems[index].lestObjectUi.Count) && !movedThisPush)
         {
             indexMove++;
-            MoveByOne = true;
+            movedThisPush = true;
         }
-        else if (Axis_J_Horizon < 0 && (indexMove > 0) && !MoveByOne)
+        else if (axisValue < 0 && (indexMove > 0) && !movedThisPush)
         {
             indexMove--;
-            MoveByOne = true;
+            movedThisPush = true;
         }
         else
-        if (Axis_J_Horizon == 0) MoveByOne=false;
+        if (axisValue == 0) movedThisPush=false;
 
         //lock the index
         indexMove = Mathf.Clamp(indexMove, 0, uilistItems[index].lestObjectUi.Count-1);
