@@ -41,10 +41,10 @@ public class pathDoor : MonoBehaviour
     }
 
     void GenerateHealth() {
-        GameObject Camera = GameObject.FindWithTag("MainCamera");
-        if (Camera != null)
+        GameObject mainCamera = GameObject.FindWithTag("MainCamera");
+        if (mainCamera != null)
         {
-            controller = Camera.GetComponent<HealthbarController>();
+            controller = mainCamera.GetComponent<HealthbarController>();
         }
         if (controller != null)
         {
@@ -68,14 +68,14 @@ public class pathDoor : MonoBehaviour
     {
         // Projectiles and effects pass through the trigger without opening the door or counting as
         // enemies.
-        if (other.tag == ("Projectile")|| other.tag == ("Effect")) return;
+        if (other.tag == "Projectile"|| other.tag == "Effect") return;
         HandlePlayerEnter(other);
         HandleEnemyEnter(other);
     }
 
     private void OnTriggerExit(Collider other)
     {
-        if (other.tag == ("Projectile") || other.tag == ("Effect")) return;
+        if (other.tag == "Projectile" || other.tag == "Effect") return;
         HandlePlayerExit(other);
         HandleEnemyExit(other);
     }
@@ -131,7 +131,7 @@ public class pathDoor : MonoBehaviour
         // Once health reaches zero further hits are ignored, so DestroyDoor runs only once.
         if (Health <= 0) return;
        
-            Health -= (amount);
+            Health -= amount;
             if (Health > 0 && !playerIn)
             {
                 // The hit animation is skipped while the player stands in the open door and on the
