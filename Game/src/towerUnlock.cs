@@ -27,13 +27,13 @@ public class TowerLockSSystem :MonoBehaviour
     }
     void getLevelIndex()
     {
-        foreach (var i  in unlockList.levelsUnlock)
+        foreach (var level  in unlockList.levelsUnlock)
         { 
             // Names levels from 1 and records each tower's level index counted from 0.
-            i.name = $"Level {unlockList.levelsUnlock.IndexOf(i)+1}";
-            foreach (var j in i.towers) {
-                j.towerBase.unlockInLevel = unlockList.levelsUnlock.IndexOf(i);
-                j.towerName = j.towerBase.turretStats.name;
+            level.name = $"Level {unlockList.levelsUnlock.IndexOf(level)+1}";
+            foreach (var tower in level.towers) {
+                tower.towerBase.unlockInLevel = unlockList.levelsUnlock.IndexOf(level);
+                tower.towerName = tower.towerBase.turretStats.name;
             }
         }
     }
@@ -41,31 +41,31 @@ public class TowerLockSSystem :MonoBehaviour
     /// <summary>
     /// Chick if the tower can build or not 
     /// </summary>
-    /// <param name="Name"></param>
-    public bool ChickTowerUnloked(Building Name)
+    /// <param name="building"></param>
+    public bool ChickTowerUnloked(Building building)
     {
         // Each check reads the file again; a tower already saved counts as unlocked.
-        foreach(var t in LoadData().towers)
+        foreach(var savedTower in LoadData().towers)
         {
-            if(t.TowerName == Name.TowerName)
+            if(savedTower.TowerName == building.TowerName)
             {
                 return true;
             }
         }
-        return ChickNewTower(Name);
+        return CheckNewTower(building);
     }
 
-    bool ChickNewTower(Building Name)
+    bool CheckNewTower(Building building)
     {
         // A tower offered in the current level is saved the first time it is checked, and later
         // checks find it in the file.
         foreach (var tower in unlockList.levelsUnlock[levelIndex].towers)
         {
-            if (tower.towerName == Name.TowerName)
+            if (tower.towerName == building.TowerName)
             {
                 var data = LoadData();
                 var towerData = new TowerUnlocker();
-                towerData.TowerName = Name.TowerName;
+                towerData.TowerName = building.TowerName;
                 towerData.Unlock = true;
                 data.towers.Add(towerData);
                 SaveData(data);
@@ -106,8 +106,7 @@ public class TowerLockSSystem :MonoBehaviour
         if (File.Exists(path))
         {
             string json = File.ReadAllText(path);
-            TowersUnlockList data = JsonUtility.FromJson<TowersUnlockList>(json);
-            return data;
+            return JsonUtility.FromJson<TowersUnlockList>(json);
         }
         else
         {
