@@ -34,26 +34,26 @@ public class uiUnlockTower : MonoBehaviour
             return;
         }
 
-        int levelInedx = MultiLevelManager.Instance.ThisLevelIndex();
+        int levelIndex = MultiLevelManager.Instance.ThisLevelIndex();
 
         // A row whose level has no entry in levelsUnlock stays empty.
         TowersUnlocked = NextTowersUnlock = new towerUnlock();
-        if (levelInedx < TowerUnlockSystem.instance.globalUnlockConfig.levelsUnlock.Count)
+        if (levelIndex < TowerUnlockSystem.instance.globalUnlockConfig.levelsUnlock.Count)
         {
-            TowersUnlocked = TowerUnlockSystem.instance.globalUnlockConfig.levelsUnlock[levelInedx];
+            TowersUnlocked = TowerUnlockSystem.instance.globalUnlockConfig.levelsUnlock[levelIndex];
         }
 
         // Level 5 shows level 7's towers as the next unlock, so index 6 is never shown as "next".
-        if (levelInedx == 5)
+        if (levelIndex == 5)
         {
-            if (levelInedx + 2 < TowerUnlockSystem.instance.globalUnlockConfig.levelsUnlock.Count)
+            if (levelIndex + 2 < TowerUnlockSystem.instance.globalUnlockConfig.levelsUnlock.Count)
             {
-                NextTowersUnlock = TowerUnlockSystem.instance.globalUnlockConfig.levelsUnlock[levelInedx + 2];
+                NextTowersUnlock = TowerUnlockSystem.instance.globalUnlockConfig.levelsUnlock[levelIndex + 2];
             }
         }
-        else if (levelInedx + 1 < TowerUnlockSystem.instance.globalUnlockConfig.levelsUnlock.Count)
+        else if (levelIndex + 1 < TowerUnlockSystem.instance.globalUnlockConfig.levelsUnlock.Count)
         {
-            NextTowersUnlock = TowerUnlockSystem.instance.globalUnlockConfig.levelsUnlock[levelInedx + 1];
+            NextTowersUnlock = TowerUnlockSystem.instance.globalUnlockConfig.levelsUnlock[levelIndex + 1];
         }
 
 
