@@ -50,8 +50,8 @@ public class TeslaCoilTower : TurretBase
     private void FireFromMuzzle(Transform muzzle)
     {
         // The chain always starts from the first enemy in the list, not from the current target.
-        Transform firstTarget = enemiesInRange[0];
-        List<Transform> targetsHit = new List<Transform>() { firstTarget };
+        Transform lastHit = enemiesInRange[0];
+        List<Transform> targetsHit = new List<Transform>() { lastHit };
 
         // maxChains counts every enemy hit including the first, so 2 means one jump; the chain
         // ends early when no unhit enemy remains.
@@ -59,10 +59,10 @@ public class TeslaCoilTower : TurretBase
         {
             // Each jump measures from the last enemy hit, so the chain can wander away from the
             // tower.
-            firstTarget = FindNearestEnemy(firstTarget, targetsHit);
-            if (firstTarget == null) break;
+            lastHit = FindNearestEnemy(lastHit, targetsHit);
+            if (lastHit == null) break;
 
-            targetsHit.Add(firstTarget);
+            targetsHit.Add(lastHit);
         }
 
         foreach (Transform enemy in targetsHit)
