@@ -11,16 +11,16 @@ public class ToCheckTowerIsBuildInRange : MonoBehaviour
     {
         if (other.CompareTag("Tower"))
         {
-            TurretBase TowerBase = other.GetComponent<TurretBase>();
+            TurretBase otherTower = other.GetComponent<TurretBase>();
 
             // Skips its own tower so it never subscribes to itself.
-            if (TowerBase && TowerBase != myTower)
+            if (otherTower && otherTower != myTower)
             {
                 if (myTower as GrandTower)
                 {                    
                     // Enter and exit must pair; a tower leaving without an exit event keeps this
                     // subscription until this range goes.
-                    TowerBase.FeedGrandTower += (myTower as GrandTower).FeedMe;
+                    otherTower.FeedGrandTower += (myTower as GrandTower).FeedMe;
                 }
                 else if (myTower as RecycleTower)
                 {
@@ -35,13 +35,13 @@ public class ToCheckTowerIsBuildInRange : MonoBehaviour
     {
         if (other.CompareTag("Tower"))
         {
-            TurretBase TowerBase = other.GetComponent<TurretBase>();
+            TurretBase otherTower = other.GetComponent<TurretBase>();
 
-            if (TowerBase && TowerBase != myTower)
+            if (otherTower && otherTower != myTower)
             {
                 if (myTower as GrandTower)
                 {
-                    TowerBase.FeedGrandTower -= (myTower as GrandTower).FeedMe;
+                    otherTower.FeedGrandTower -= (myTower as GrandTower).FeedMe;
                 }
                 else if (myTower as RecycleTower)
                 {
@@ -57,12 +57,12 @@ public class ToCheckTowerIsBuildInRange : MonoBehaviour
     // Going with its tower, the range takes that tower's handlers off the towers that stay.
     private void OnDestroy()
     {
-        foreach (TurretBase TowerBase in FindObjectsOfType<TurretBase>())
+        foreach (TurretBase tower in FindObjectsOfType<TurretBase>())
         {
             if (myTower as GrandTower)
-                TowerBase.FeedGrandTower -= (myTower as GrandTower).FeedMe;
+                tower.FeedGrandTower -= (myTower as GrandTower).FeedMe;
             else if (myTower as RecycleTower)
-                TowerBase.AddBonusToRecycleTower -= (myTower as RecycleTower).RefundNearbyExplodingTowers;
+                tower.AddBonusToRecycleTower -= (myTower as RecycleTower).RefundNearbyExplodingTowers;
         }
     }
 }
