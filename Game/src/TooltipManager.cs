@@ -101,9 +101,9 @@ public class TooltipManager : MonoBehaviour
         // ShowFor forces followMouse off by default; AnchorTo afterwards also turns it off and
         // makes Update track the anchor.
         Vector2 pos = RectTransformUtility.WorldToScreenPoint(rootCanvas.worldCamera, anchor.position);
-        var t = Show(content, title, pos, delay, offset, followMouse);
-        t.AnchorTo(anchor);
-        return t;
+        var tooltip = Show(content, title, pos, delay, offset, followMouse);
+        tooltip.AnchorTo(anchor);
+        return tooltip;
     }
 
     public void Hide(float fadeDuration = 0.12f)

@@ -80,11 +80,11 @@ public class TooltipUI : MonoBehaviour
 
     public void SetOffset(Vector2 off) { /* pas encore utilisé si on positionne directly */ }
 
-    public void SetFollow(bool f) { followMouse = f; }
+    public void SetFollow(bool follow) { followMouse = follow; }
 
-    public void AnchorTo(RectTransform rt)
+    public void AnchorTo(RectTransform anchor)
     {
-        anchorRect = rt;
+        anchorRect = anchor;
         followMouse = false;
     }
 
@@ -158,12 +158,12 @@ public class TooltipUI : MonoBehaviour
         if (leftDist < 0f) delta.x = -leftDist;
         if (rightDist > 0f) delta.x = -rightDist;
 
-        float topDist = tooltipCorners[0].y - canvasCorners[0].y;
-        float bottomDist = tooltipCorners[2].y - canvasCorners[2].y;
+        float bottomDist = tooltipCorners[0].y - canvasCorners[0].y;
+        float topDist = tooltipCorners[2].y - canvasCorners[2].y;
         // Corner 0 is bottom-left and corner 2 top-right, so these compare the bottom edges and
-        // then the top edges, despite the names.
-        if (topDist < 0f) delta.y = -topDist;
-        if (bottomDist > 0f) delta.y = -bottomDist;
+        // then the top edges.
+        if (bottomDist < 0f) delta.y = -bottomDist;
+        if (topDist > 0f) delta.y = -topDist;
 
         // applique delta
         rootRect.position += (Vector3)delta;
@@ -187,11 +187,11 @@ public class TooltipUI : MonoBehaviour
         onComplete?.Invoke();
     }
 
-    void SetAlpha(float a)
+    void SetAlpha(float alpha)
     {
         if (canvasGroup == null) canvasGroup = GetComponent<CanvasGroup>();
-        canvasGroup.alpha = a;
+        canvasGroup.alpha = alpha;
         // Below 0.01 alpha the tooltip stops blocking clicks on elements beneath it.
-        canvasGroup.blocksRaycasts = (a > 0.01f);
+        canvasGroup.blocksRaycasts = (alpha > 0.01f);
     }
 }
