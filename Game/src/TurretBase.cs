@@ -273,7 +273,7 @@ public class TurretBase : Building
     public void Stun(bool value,float timeStun)
     {
         stun = value;
-        StartCoroutine(StonTime(timeStun));
+        StartCoroutine(StunTimer(timeStun));
         if(stunEffect != null)
         {
             GameObject stone = Instantiate(stunEffect, transform.position + Vector3.up, Quaternion.identity);
@@ -282,7 +282,7 @@ public class TurretBase : Building
         }
         
     }
-    IEnumerator StonTime(float timeStun)
+    IEnumerator StunTimer(float timeStun)
     {
         yield return new WaitForSeconds(timeStun);
         stun = false;
@@ -441,8 +441,7 @@ public class TurretBase : Building
         Debug.Log("Turret upgraded to level: " + currentUpgradeLevel);
 
 
-        string type = turretStats.turretName;
-        AnalyticsEvents.Towers("Upgraded", type, currentUpgradeLevel, "sale");
+        AnalyticsEvents.Towers("Upgraded", turretStats.turretName, currentUpgradeLevel, "sale");
 
     }
 
@@ -464,9 +463,9 @@ public class TurretBase : Building
             Instantiate(turretStats.SpecialUpgradesFX[upgradeIndex],transform);
         }
 
-        coinEffects value = PlayerController.Instance.GetComponent<coinEffects>();
-        value.cost = 5;
-        value.startCoinEffect(transform.position);
+        coinEffects coinEffect = PlayerController.Instance.GetComponent<coinEffects>();
+        coinEffect.cost = 5;
+        coinEffect.startCoinEffect(transform.position);
         ObjectPlacer.Instance.achievemintBuld();
     }
     #region Da
