@@ -124,7 +124,7 @@ public class TurretUpgradeHandler : MonoBehaviour
         UpgradeUI.Instance.ShowUpgrades.SetActive(true);
         UpgradeUI.Instance.GetAllUpgradesLevels(turretBase.DamageCurrentLevel, turretBase.AttackRangeCurrentLevel, turretBase.FirerateCurrentLevel, selectedSpecialUpgrades.Count, GetComponent<TurretBase>());
         isSelected = true;
-        bool _first = false;
+        bool focusSet = false;
         myOutline.OutlineColor = selectColor;
         myOutline.enabled = true;
         UpgradeUI.Instance.worldObject = this.transform;
@@ -211,7 +211,7 @@ public class TurretUpgradeHandler : MonoBehaviour
             }
 
             // DISABLE UPGRADE SELECTION TO PROCEED TO NEXT TUTORIAL
-            _first = true;
+            focusSet = true;
             if (TutorialManager.Instance != null)
             {
                 // At tutorial step 30 only the first upgrade can be picked, so the tutorial moves
@@ -269,10 +269,10 @@ public class TurretUpgradeHandler : MonoBehaviour
 
                     // Only the first visible button gets UI focus, so gamepad navigation starts
                     // there.
-                    if (!_first)
+                    if (!focusSet)
                     {
                         UnityEngine.EventSystems.EventSystem.current.SetSelectedGameObject(btn.gameObject);
-                        _first = true;
+                        focusSet = true;
                         print(btn + "2");
                     }
                 }
@@ -391,7 +391,7 @@ public class TurretUpgradeHandler : MonoBehaviour
         // DELEGATE: Ask the system if we are using the stick
         if (JoystickAimingCursor.instance.IsUsingJoystick())
         {
-            rayOrigin = (Vector3)JoystickAimingCursor.instance.GetCursorPosition();
+            rayOrigin = JoystickAimingCursor.instance.GetCursorPosition();
         }
         else
         {
