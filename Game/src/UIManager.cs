@@ -31,7 +31,7 @@ public class UIManager : MonoBehaviour
     [Header("GameOver Settings")]
     [SerializeField] private GameOverManager gameOverPrefab;
     
-    private bool isBulidMode = false;
+    private bool isBuildMode = false;
     private int currentSelectedTower;
 
     [Header("Start Combat Button Settings")]
@@ -214,7 +214,7 @@ public class UIManager : MonoBehaviour
     {
         // A right-click leaves build mode if it is on, and otherwise only clears the tower button
         // selection.
-        if (Input.GetMouseButtonDown(1) && isBulidMode)
+        if (Input.GetMouseButtonDown(1) && isBuildMode)
         {
             ExitBuildMode();
         }
@@ -256,8 +256,8 @@ public class UIManager : MonoBehaviour
 
     public void BuildModeSwitch(bool tickOn)
     {
-        isBulidMode = tickOn;
-        OnBuildModeChanged?.Invoke((isBulidMode));
+        isBuildMode = tickOn;
+        OnBuildModeChanged?.Invoke(isBuildMode);
     }
 
     /// <summary>
@@ -334,7 +334,7 @@ public class UIManager : MonoBehaviour
 
     public bool IsBuildMode()
     {
-        return isBulidMode;
+        return isBuildMode;
     }
 
     public void UpdateLives()
@@ -527,12 +527,12 @@ public class UIManager : MonoBehaviour
     /// <summary>
     /// With the default of -1, every tower button is deselected.
     /// </summary>
-    public void DeselectTowersButton(int expect = -1)
+    public void DeselectTowersButton(int except = -1)
     {
         for (var i = 0; i < towerButtons.Count; i++)
         {
             // Deselect all except the one we want to keep selected
-            if (expect >= 0 && i == expect)
+            if (except >= 0 && i == except)
                 continue;
 
             towerButtons[i].DeSelectTower();
@@ -542,8 +542,8 @@ public class UIManager : MonoBehaviour
     // Update active icons in the bottom left corner.
     public void UpdateIconsLayout()
     {
-        var commonHolder = GameplayCanvas.transform.GetChild(0).GetChild(2).GetChild(3).GetComponent<RectTransform>();
-        ForceRebuildAllLayouts(commonHolder);
+        var unitsHolder = GameplayCanvas.transform.GetChild(0).GetChild(2).GetChild(3).GetComponent<RectTransform>();
+        ForceRebuildAllLayouts(unitsHolder);
     }
     
     /// <summary>
@@ -560,10 +560,10 @@ public class UIManager : MonoBehaviour
             LayoutRebuilder.ForceRebuildLayoutImmediate(root);
         }
 
-        foreach (Transform c in root)
+        foreach (Transform child in root)
         {
-            if (c is RectTransform rt)
-                ForceRebuildAllLayouts(rt);
+            if (child is RectTransform childRect)
+                ForceRebuildAllLayouts(childRect);
         }
     }
     
