@@ -46,7 +46,7 @@ public class UnitBase : MonoBehaviour
     [SerializeField] private UnitsSelectHandler mySelectionHandler;
     public GameObject HeadStunVFX;
     public GameObject HeadPos;
-    private GameObject VFX;
+    private GameObject stunVFX;
 
     public bool useOutline;
     public enum UnitBaseStatus { Normal,Poisoned, Electrocuted, Fired }
@@ -62,14 +62,14 @@ public class UnitBase : MonoBehaviour
         // Expects a camera tagged MainCamera that carries a HealthbarController.
         controller = GameObject.FindWithTag("MainCamera").GetComponent<HealthbarController>();
 
-        HoverAction hoverText = GetComponent<HoverAction>();
+        HoverAction hoverAction = GetComponent<HoverAction>();
         myOutline = GetComponent<Outline>();
         mySelectionHandler = GetComponent<UnitsSelectHandler>();
         // Hover outlines are hooked up only if useOutline is set before Awake runs.
-        if (hoverText != null && useOutline)
+        if (hoverAction != null && useOutline)
         {
-            hoverText.OnHoverEnter += EnableOutline;
-            hoverText.OnHoverExit += DisableOutline;
+            hoverAction.OnHoverEnter += EnableOutline;
+            hoverAction.OnHoverExit += DisableOutline;
         }
        
     }
@@ -225,7 +225,7 @@ public class UnitBase : MonoBehaviour
         UnitStatus = UnitBaseStatus.Fired;
         // Replacing a stun ends it, as its handler no longer runs.
         IsStopMoving = false;
-        if (VFX) Destroy(VFX);
+        if (stunVFX) Destroy(stunVFX);
     }
 
     private void HandleFiringEffect()
@@ -259,7 +259,7 @@ public class UnitBase : MonoBehaviour
         speed -= slowSpeed;
         // Replacing a stun ends it, as its handler no longer runs.
         IsStopMoving = false;
-        if (VFX) Destroy(VFX);
+        if (stunVFX) Destroy(stunVFX);
     }
 
     private void HandlePoisonEffect()
@@ -291,8 +291,8 @@ public class UnitBase : MonoBehaviour
         UnitStatus = UnitBaseStatus.Electrocuted;
         IsStopMoving = true;
         // A new stun replaces the VFX of one still running.
-        if (VFX) Destroy(VFX);
-        VFX = Instantiate(HeadStunVFX, HeadPos.transform.position, Quaternion.identity);
+        if (stunVFX) Destroy(stunVFX);
+        stunVFX = Instantiate(HeadStunVFX, HeadPos.transform.position, Quaternion.identity);
         return;
     }
     private void HandleElectricEffect()
@@ -312,7 +312,7 @@ public class UnitBase : MonoBehaviour
                 UnitStatus = UnitBaseStatus.Normal;
                 IsStopMoving = false;
                 // The short delay lets the stun VFX be removed slightly after the stun ends.
-                Destroy(VFX,0.1f);
+                Destroy(stunVFX,0.1f);
             }
             else
             {
@@ -377,8 +377,8 @@ public class UnitBase : MonoBehaviour
         if (labelInstance)
             Destroy(labelInstance.gameObject);
         // So does a stun VFX still running.
-        if (VFX)
-            Destroy(VFX);
+        if (stunVFX)
+            Destroy(stunVFX);
     }
 
     
