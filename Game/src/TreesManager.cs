@@ -20,7 +20,7 @@ public class TreesManager : MonoBehaviour
     // for Save Instance 
     private LocalDataManeger save = new LocalDataManeger();
 
-    private bool find;
+    private bool found;
 
 
     private void Start()
@@ -147,7 +147,7 @@ public class TreesManager : MonoBehaviour
         }
 
         // set chacking 
-        find = false;
+        found = false;
         // Save
         SaveAction(allTrees, currentTree);
 
@@ -158,7 +158,7 @@ public class TreesManager : MonoBehaviour
         {
             if (item.Index == tree.Index)
             {
-                find = true;
+                found = true;
                 // Replaces the stored list wholesale, so powers missing from the current state are
                 // dropped from the save.
                 item.Powers = tree.Powers;
@@ -168,7 +168,7 @@ public class TreesManager : MonoBehaviour
         }
 
         //save no find
-        if (!find)
+        if (!found)
         {
             trees.trees.Add(tree);
 
