@@ -241,12 +241,12 @@ public class TrapBase : MonoBehaviour
         // repeatedly during the action window.
         if (isCharged && onAction && other.gameObject.CompareTag("Enemy"))
         {
-            EnemyBase _enemyBase = other.gameObject.GetComponent<EnemyBase>();
-            if (_enemyBase != null)
+            EnemyBase enemyBase = other.gameObject.GetComponent<EnemyBase>();
+            if (enemyBase != null)
             {
                 // Elite enemies take no damage but still spawn the damage effect below.
-                if (!_enemyBase.isElite)
-                    _enemyBase.TakeDamage(1000, 0, transform.position, Vector3.forward, enemyDamage);
+                if (!enemyBase.isElite)
+                    enemyBase.TakeDamage(1000, 0, transform.position, Vector3.forward, enemyDamage);
             }
             
             // effects itself must be assigned, otherwise this throws for every enemy inside the
