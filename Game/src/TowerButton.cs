@@ -24,13 +24,13 @@ public class TowerButton : MonoBehaviour
     bool isUnlock = false;
 
     /// <summary>
-    /// Sets up one tower slot; counter indexes the tower icon, disabled-icon and prefab lists on
+    /// Sets up one tower slot; towerIndex indexes the tower icon, disabled-icon and prefab lists on
     /// ObjectPlacer, so it must be in range for all of them.
     /// </summary>
-    public void Setup(int counter, bool unlocked = true, int unlockOnLevel = -1)
+    public void Setup(int towerIndex, bool unlocked = true, int unlockOnLevel = -1)
     {
         isUnlock = unlocked;
-        buttonIndex = counter;
+        buttonIndex = towerIndex;
 
         UIHoverAction hoverAction = GetComponent<UIHoverAction>();
 
@@ -46,16 +46,16 @@ public class TowerButton : MonoBehaviour
             hoverAction.OnClick += SelectTower;
         }
 
-        // Shortcut labels are one-based: counter 0 shows "1".
-        towerShortcutText.text = (counter + 1).ToString();
-        towerIcon.sprite = !unlocked ? ObjectPlacer.Instance.disabledTowerIcons[counter] : ObjectPlacer.Instance.towerIcons[counter];
+        // Shortcut labels are one-based: towerIndex 0 shows "1".
+        towerShortcutText.text = (towerIndex + 1).ToString();
+        towerIcon.sprite = !unlocked ? ObjectPlacer.Instance.disabledTowerIcons[towerIndex] : ObjectPlacer.Instance.towerIcons[towerIndex];
 
         if (!unlocked)
         {
             towerBG.color = new Color32(126, 126, 126, 255);
         }
 
-        TurretBase towerBase = ObjectPlacer.Instance.towerPrefabs[counter];
+        TurretBase towerBase = ObjectPlacer.Instance.towerPrefabs[towerIndex];
 
         string tooltipText = "";
 
@@ -67,7 +67,7 @@ public class TowerButton : MonoBehaviour
             mainButton.onClick.RemoveAllListeners();
             mainButton.onClick.AddListener(() =>
             {
-                UIManager.Instance.SelectTower(ObjectPlacer.Instance.towerPrefabs[counter], ObjectPlacer.Instance.towerPrefabs[counter].buildingTileSize);
+                UIManager.Instance.SelectTower(ObjectPlacer.Instance.towerPrefabs[towerIndex], ObjectPlacer.Instance.towerPrefabs[towerIndex].buildingTileSize);
                 return;
             });
 
@@ -85,25 +85,25 @@ public class TowerButton : MonoBehaviour
 
 
 
-        UIManager.Instance.towerDescriptions[ObjectPlacer.Instance.towerPrefabs[counter].gameObject] = "This is " + ObjectPlacer.Instance.towerPrefabs[counter].gameObject.name + " Cost: " + ObjectPlacer.Instance.towerPrefabs[counter].goldCost;
+        UIManager.Instance.towerDescriptions[ObjectPlacer.Instance.towerPrefabs[towerIndex].gameObject] = "This is " + ObjectPlacer.Instance.towerPrefabs[towerIndex].gameObject.name + " Cost: " + ObjectPlacer.Instance.towerPrefabs[towerIndex].goldCost;
 
         // Slot 6 leaves both price labels untouched.
-        if (counter == 6) { return; }
+        if (towerIndex == 6) { return; }
         // Towers with both a gold and a tech cost show both labels; otherwise only gold is shown.
-        if (ObjectPlacer.Instance.towerPrefabs[counter].goldCost > 0 && ObjectPlacer.Instance.towerPrefabs[counter].techCost > 0)
+        if (ObjectPlacer.Instance.towerPrefabs[towerIndex].goldCost > 0 && ObjectPlacer.Instance.towerPrefabs[towerIndex].techCost > 0)
         {
-            towerGoldPriceText.text = ObjectPlacer.Instance.towerPrefabs[counter].goldCost.ToString();
+            towerGoldPriceText.text = ObjectPlacer.Instance.towerPrefabs[towerIndex].goldCost.ToString();
             towerGoldPriceText.gameObject.SetActive(true);
 
             if (towerTechPriceText != null)
             {
-                towerTechPriceText.text = ObjectPlacer.Instance.towerPrefabs[counter].techCost.ToString();
+                towerTechPriceText.text = ObjectPlacer.Instance.towerPrefabs[towerIndex].techCost.ToString();
                 towerTechPriceText.gameObject.SetActive(true);
             }
         }
         else
         {
-            towerGoldPriceText.text = ObjectPlacer.Instance.towerPrefabs[counter].goldCost.ToString();
+            towerGoldPriceText.text = ObjectPlacer.Instance.towerPrefabs[towerIndex].goldCost.ToString();
             towerGoldPriceText.gameObject.SetActive(true);
         }
     }
