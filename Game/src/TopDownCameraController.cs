@@ -13,7 +13,7 @@ public class TopDownCameraController : MonoBehaviour
 
     void Update()
     {
-        // Movement (existing)
+        // Movement
         float moveVertical = -Input.GetAxis("Vertical");
         float moveHorizontal = Input.GetAxis("Horizontal");
         // Vertical drives world X, negated, and Horizontal drives world Z, independent of camera
