@@ -191,8 +191,7 @@ public class GuardUnit : UnitBase
                 if (patrolTimer >= patrolUpdateRate)
                 {
                     patrolTimer = 0f;
-                    Vector3 dest = GetRandomReachablePointNearPlayer();
-                    MoveTo(dest);
+                    MoveTo(GetRandomReachablePointNearPlayer());
                 }
                 break;
 
@@ -299,8 +298,8 @@ public class GuardUnit : UnitBase
     void UpdateAnimations()
     {
         // The shooting animation plays only while the cooldown is over and ammo remains.
-        bool isShooting = (currentGuardState == GuardState.Combat && attackTimer <= 0 && currentAmmo > 0);
-        bool isReloading = (currentGuardState == GuardState.Reloading);
+        bool isShooting = currentGuardState == GuardState.Combat && attackTimer <= 0 && currentAmmo > 0;
+        bool isReloading = currentGuardState == GuardState.Reloading;
         bool isMoving = !myAIPath.isStopped && myAIPath.velocity.magnitude > 0.1f;
 
         animator.SetBool("IsShooting", isShooting);
@@ -320,9 +319,9 @@ public class GuardUnit : UnitBase
             Vector2 randomCircle = Random.insideUnitCircle * patrolRadius;
             // The guard's own height is used, so the nearest-node lookup searches on the guard's
             // level.
-            Vector3 guessNode = new Vector3(center.x + randomCircle.x, transform.position.y, center.z + randomCircle.y);
+            Vector3 guessPoint = new Vector3(center.x + randomCircle.x, transform.position.y, center.z + randomCircle.y);
 
-            NNInfo info = AstarPath.active.GetNearest(guessNode, NNConstraint.Default);
+            NNInfo info = AstarPath.active.GetNearest(guessPoint, NNConstraint.Default);
 
             if (info.node != null && info.node.Walkable)
             {
