@@ -12,7 +12,7 @@ public class Guard_bullet : MonoBehaviour
     [Header("Hit Effect")]
     [SerializeField] private ParticleSystem projectileCollisionEffect;
     public float explosionForce;
-    bool Test;
+    bool flyStraight;
     /// <summary>
     /// Each bullet randomly takes one of two flight modes: a straight line fixed at spawn, or
     /// turning toward the target every frame.
@@ -23,18 +23,17 @@ public class Guard_bullet : MonoBehaviour
         this.damage = damage;
         this.lifetime = lifetime;
         this.speed = speed;
-        Vector3 dir = (target.position - transform.position);
+        Vector3 dir = target.position - transform.position;
         // The vertical part is removed so straight shots travel flat.
         dir.y = 0;
         initialDirection = dir.normalized;
-        float r = Random.value;
-        if (r > 0.5f)
+        if (Random.value > 0.5f)
         {
-            Test = true;
+            flyStraight = true;
         }
         else
         {
-            Test = false;
+            flyStraight = false;
         }
 
         // The bullet removes itself after lifetime seconds, even if it never hits anything.
@@ -52,10 +51,10 @@ public class Guard_bullet : MonoBehaviour
             Destroy(gameObject);
             return;
         }
-        // Rotation follows the target in both modes. Only the Test == false branch moves along
+        // Rotation follows the target in both modes. Only the flyStraight == false branch moves along
         // that facing.
         transform.LookAt(target);
-        if (Test)
+        if (flyStraight)
         {
             transform.position += initialDirection * speed * Time.deltaTime;
         }
@@ -72,14 +71,14 @@ public class Guard_bullet : MonoBehaviour
         // assigned target's EnemyBase, not to the collider that was hit.
         if (other.transform.CompareTag("Enemy"))
         {
-            var ehealth = target.GetComponent<EnemyBase>();
-            if (ehealth != null)
+            var enemy = target.GetComponent<EnemyBase>();
+            if (enemy != null)
             {
                 Vector3 closestPoint = other.ClosestPoint(transform.position);
-                ehealth.TakeDamage(damage, 0, closestPoint, transform.forward, explosionForce);
-                if (ehealth.damageEffect != null)
+                enemy.TakeDamage(damage, 0, closestPoint, transform.forward, explosionForce);
+                if (enemy.damageEffect != null)
                 {
-                    Instantiate(ehealth.damageEffect, other.ClosestPoint(transform.position), Quaternion.identity);
+                    Instantiate(enemy.damageEffect, other.ClosestPoint(transform.position), Quaternion.identity);
 
                     if (projectileCollisionEffect != null) Instantiate(projectileCollisionEffect, other.ClosestPoint(transform.position), Quaternion.identity);
                 }
