@@ -18,13 +18,13 @@ public class ImageElementView : MonoBehaviour
 	public void SetImage(Sprite sprite)
 	{
 		icon.sprite = sprite;
-		RectTransform size = icon.rectTransform;
+		RectTransform iconRect = icon.rectTransform;
 		// Centre the anchors and pivot first. With stretched anchors, the size set below would be
 		// added to the parent's size, and an off-centre pivot would shift the picture as it
 		// resizes.
-		size.anchorMin = new Vector2(0.5f, 0.5f);
-		size.anchorMax = new Vector2(0.5f, 0.5f);
-		size.pivot = new Vector2(0.5f, 0.5f);
+		iconRect.anchorMin = new Vector2(0.5f, 0.5f);
+		iconRect.anchorMax = new Vector2(0.5f, 0.5f);
+		iconRect.pivot = new Vector2(0.5f, 0.5f);
 		// Resizes to the new sprite's own pixel size.
 		icon.SetNativeSize();
 	}
