@@ -121,13 +121,12 @@ public class JoystickAimingCursor : MonoBehaviour
         List<RaycastResult> results = new List<RaycastResult>();
         EventSystem.current.RaycastAll(pointerEventData, results);
 
-        bool handledUICLick = false;
+        bool handledUIClick = false;
 
         if (results.Count > 0)
         {
             // Only the topmost UI hit gets the event.
-            RaycastResult result = results[0];
-            GameObject currentTarget = result.gameObject;
+            GameObject currentTarget = results[0].gameObject;
 
             // Check if leftClickAction is pressed this frame
             if (leftClickAction.action.WasPressedThisFrame())
@@ -135,18 +134,18 @@ public class JoystickAimingCursor : MonoBehaviour
                 // The left button sends a click; the right button sends only pointer-down, not a
                 // click.
                 ExecuteEvents.Execute(currentTarget, pointerEventData, ExecuteEvents.pointerClickHandler);
-                handledUICLick = true;
+                handledUIClick = true;
             }
 
             if (rightClickAction.action.WasPressedThisFrame())
             {
                 ExecuteEvents.Execute(currentTarget, pointerEventData, ExecuteEvents.pointerDownHandler);
-                handledUICLick = true;
+                handledUIClick = true;
             }
         }
 
         // 3D Clicked (Only if no UI object was clicked)
-        if (!handledUICLick && leftClickAction.action.WasPressedThisFrame())
+        if (!handledUIClick && leftClickAction.action.WasPressedThisFrame())
         {
             // Simulate MouseClick on 3D Object
             Vector3 cursorPos = this.customCursor.position;
