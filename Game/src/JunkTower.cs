@@ -148,20 +148,20 @@ public class JunkTower : TurretBase
         Collider[] allBuildingsRange = Physics.OverlapSphere(transform.position, attackRange, LayerMask.GetMask("Building"));
         foreach (var col in allBuildingsRange)
         {
-            TurretBase tb = col.GetComponent<TurretBase>();
-            if (tb != null)
+            TurretBase tower = col.GetComponent<TurretBase>();
+            if (tower != null)
             {
-                JunkTower jt = tb as JunkTower;
-                if (jt != null
-                    && jt.specialUpgradesApplied.Contains(1)
-                    && jt != this)
+                JunkTower junkTower = tower as JunkTower;
+                if (junkTower != null
+                    && junkTower.specialUpgradesApplied.Contains(1)
+                    && junkTower != this)
                 {
-                    int newAmmo = (int)(jt.currentAmmo * 1.25f);
-                    if(newAmmo > jt.lastMaxAmmo)
+                    int newAmmo = (int)(junkTower.currentAmmo * 1.25f);
+                    if(newAmmo > junkTower.lastMaxAmmo)
                     {
-                        newAmmo = jt.lastMaxAmmo;
+                        newAmmo = junkTower.lastMaxAmmo;
                     }
-                    jt.currentAmmo = newAmmo;
+                    junkTower.currentAmmo = newAmmo;
                 }
             }
         }
