@@ -32,7 +32,7 @@ public class LoadingScene : MonoBehaviour
 
     private AsyncOperation _op;
     private bool SetBlackScreen = false;
-    private bool lockcode = false;
+    private bool fadeLocked = false;
     private string nextScene;
     public static LoadingScene instance;
     string activeScene;
@@ -92,7 +92,7 @@ public class LoadingScene : MonoBehaviour
                 if (LoadingState == 1 && _op != op)
                 {
                     blackScreen.gameObject.SetActive(true);
-                    lockcode = false;
+                    fadeLocked = false;
                     SetBlackScreen = true;
                     // The operation is kept so SetBlackFalse can activate it once the screen is
                     // black.
@@ -119,15 +119,15 @@ public class LoadingScene : MonoBehaviour
     private void Update()
     {
         BlackScreen();
-        FckeLoading();
+        FakeLoading();
     }
 
     float barValue = 0;
-    bool IsFackeLoad = false;
+    bool isFakeLoad = false;
 
-    void FckeLoading()
+    void FakeLoading()
     {
-        if (!IsFackeLoad)
+        if (!isFakeLoad)
             return;
         // Fills at 5 units per second; with maxValue 100 the real load starts after about 20
         // seconds.
@@ -137,14 +137,14 @@ public class LoadingScene : MonoBehaviour
         // Stops one unit short of max; the real load sets the bar to max once it is ready.
         if (barValue > Bar.maxValue - 1)
         {
-            IsFackeLoad = false;
+            isFakeLoad = false;
             StartCoroutine(LoadSceneAsync(nextScene));
         }
     }
 
     public void BlackScreen()
     {
-        if (!lockcode == true)
+        if (!fadeLocked == true)
         {
             if (blackScreen == null)
                 return;
@@ -152,17 +152,17 @@ public class LoadingScene : MonoBehaviour
             // Aims at 1.3 but triggers at 1.1, so the fade-in finishes without waiting to land on
             // exactly 1.
             float alpha = SetBlackScreen == true ? 1.3f : 0f;
-            float a = Mathf.MoveTowards(blackScreen.color.a, alpha, 4 * Time.deltaTime);
+            float newAlpha = Mathf.MoveTowards(blackScreen.color.a, alpha, 4 * Time.deltaTime);
 
-            blackScreen.color = new Color(blackScreen.color.r, blackScreen.color.g, blackScreen.color.b, a);
+            blackScreen.color = new Color(blackScreen.color.r, blackScreen.color.g, blackScreen.color.b, newAlpha);
 
-            if (SetBlackScreen == true && a >= 1.1f)
+            if (SetBlackScreen == true && newAlpha >= 1.1f)
             {
                 Bar.value = 0;   
                 SetBlackScreen = false;
-                // lockcode stops the fade loop until SetBlackFalse re-enables it after
+                // fadeLocked stops the fade loop until SetBlackFalse re-enables it after
                 // TimeToBlackScreenGo seconds.
-                lockcode = true;
+                fadeLocked = true;
                 Invoke("SetBlackFalse", TimeToBlackScreenGo);
                 if (LoadingState != 0)
                 {   
@@ -180,16 +180,16 @@ public class LoadingScene : MonoBehaviour
                     NextSceneButton.gameObject.SetActive(false);
                 }
             }
-            else if (SetBlackScreen == false && a <= 0f)
+            else if (SetBlackScreen == false && newAlpha <= 0f)
             {
                 blackScreen.gameObject.SetActive(false);
-                lockcode = true;
+                fadeLocked = true;
 
                 if (LoadingState == 1)
                 {
                     LoadingState++;
                     Bar.gameObject.SetActive(true);
-                    IsFackeLoad = true;
+                    isFakeLoad = true;
 
                     if (buttonToOpenNewScene) 
                         NextSceneButton.gameObject.SetActive(true);  
@@ -205,7 +205,7 @@ public class LoadingScene : MonoBehaviour
 
     void SetBlackFalse()
     {
-        lockcode = false;
+        fadeLocked = false;
 
         SceneManager.UnloadSceneAsync(LoadingSceneName);
 
@@ -224,7 +224,7 @@ public class LoadingScene : MonoBehaviour
         if (_op != null)
         {
             blackScreen.gameObject.SetActive(true);
-            lockcode = false;
+            fadeLocked = false;
             SetBlackScreen = true;
             // State 0 makes the next full fade hide the bar and button, and the fade-out unload
             // the loading scene.
