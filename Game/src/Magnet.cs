@@ -9,7 +9,7 @@ public class Magnet : MonoBehaviour
     {
         // Needs a parent that has EnemyBase; projectiles that touch this trigger are redirected to
         // that enemy.
-        myEnemyBase = (transform.parent).GetComponent<EnemyBase>();
+        myEnemyBase = transform.parent.GetComponent<EnemyBase>();
     }
 
     private void OnTriggerEnter(Collider other)

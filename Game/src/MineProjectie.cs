@@ -26,7 +26,7 @@ public class MineProjectie :Projectile
     Vector3 TargetPosition;
 
     bool StartFly;
-    bool ExplosionForce;
+    bool applyForce;
 
 
 
@@ -42,7 +42,7 @@ public class MineProjectie :Projectile
 
     public void getTarget(Transform target ,MineTower _tower ,float offset, float _zoneRate  = 3, bool Force = false)
     {
-        ExplosionForce = Force;
+        applyForce = Force;
         offsetTarget = offset;
         TargetPosition = target.position;
         zoneRate = _zoneRate;
@@ -103,9 +103,9 @@ public class MineProjectie :Projectile
 
     private void EnemyExplosiveForce()
     {
-        foreach (var Collider in Physics.OverlapSphere(transform.position, zoneRate))
+        foreach (var hitCollider in Physics.OverlapSphere(transform.position, zoneRate))
         {
-            EnemyBase enemyBase = Collider.GetComponent<EnemyBase>();
+            EnemyBase enemyBase = hitCollider.GetComponent<EnemyBase>();
             // Damage is dealt to every enemy in the zone; the push only when the force flag is set.
             if (enemyBase != null)
             {
@@ -117,7 +117,7 @@ public class MineProjectie :Projectile
                 forcePoint.y = 0;
 
                 // Damage and push the enemy away from the mine
-                enemyBase.TakeDamage(damage, 0, (enemyBase.transform.position), direction, ExplosionForce ? ExplosiveForce : 0, null);
+                enemyBase.TakeDamage(damage, 0, enemyBase.transform.position, direction, applyForce ? ExplosiveForce : 0, null);
             }
         }
     }
