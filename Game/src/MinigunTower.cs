@@ -35,8 +35,7 @@ public class MinigunTower : TurretBase
            
             GameObject projectile = Instantiate(projectilePrefab, muzzle.position, Quaternion.identity);
 
-            Projectile proj = projectile.GetComponent<Projectile>();
-            proj.Initialize(target, currentDamage, fireMissChance, turretStats.lifetime, turretStats.speed, this, storedElement);
+            projectile.GetComponent<Projectile>().Initialize(target, currentDamage, fireMissChance, turretStats.lifetime, turretStats.speed, this, storedElement);
 
             currentAmmo--;
             base.AttackSingleTarget();
