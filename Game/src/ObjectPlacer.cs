@@ -72,9 +72,9 @@ public class ObjectPlacer : MonoBehaviour
     public List<DecoyTower> decoyTowers = new List<DecoyTower>();
 
     private bool firstFrame = true;
-    private bool notUpgeade = true;
+    private bool notUpgraded = true;
 
-    int NumberUpgead = 0;
+    int maxLevelCount = 0;
     private bool allmax = false;
 
     // Initialize the singleton instance
@@ -231,9 +231,8 @@ public class ObjectPlacer : MonoBehaviour
 
             // Assumes every tower prefab is a TurretBase with turretStats set, since the name is
             // read without a null check.
-            TurretBase turret = (newObj as TurretBase);
-            string tName = turret.turretStats.turretName;
-            AnalyticsEvents.Towers("built",tName,turret.currentUpgradeLevel);
+            TurretBase turret = newObj as TurretBase;
+            AnalyticsEvents.Towers("built",turret.turretStats.turretName,turret.currentUpgradeLevel);
 
             
             
@@ -243,19 +242,19 @@ public class ObjectPlacer : MonoBehaviour
             int gold = towerPrefabs[currentObjectIndex].goldCost;
             int tech = towerPrefabs[currentObjectIndex].techCost;
             
-            float goldCout = EconomyManager.Instance.GetMineralAmount("Gold");
-            float TechCount = EconomyManager.Instance.GetMineralAmount("Tech");
+            float goldCount = EconomyManager.Instance.GetMineralAmount("Gold");
+            float techCount = EconomyManager.Instance.GetMineralAmount("Tech");
 
             // The can't-afford sound and messages play only for a real shortfall; an invalid tile
             // with enough funds stays silent.
-            if (goldCout < gold || TechCount < tech)
+            if (goldCount < gold || techCount < tech)
             {
                 AudioManager.Instance.PlaySFX(SoundKey.UI_CantAfford);
-                if (goldCout < gold)
+                if (goldCount < gold)
                 {
                     UIManager.Instance.NotEnoughGold();
                 }
-                if (TechCount < tech)
+                if (techCount < tech)
                 {
                     UIManager.Instance.NotEnoughTech();
                 }
@@ -329,20 +328,20 @@ public class ObjectPlacer : MonoBehaviour
                 {
                     if (item.Value.GetComponent<TurretBase>().levelMax())
                     {
-                        notUpgeade = false;
-                        NumberUpgead++;
+                        notUpgraded = false;
+                        maxLevelCount++;
                     }
                 }
 
                 // Example: four placed towers with four at max level set allmax; three of four
                 // reset the count to zero.
-                if (NumberUpgead >= placedObjects.Count)
+                if (maxLevelCount >= placedObjects.Count)
                 {
                     allmax = true;
                 }
                 else
                 {
-                    NumberUpgead = 0;
+                    maxLevelCount = 0;
                 }
             }
         }
@@ -358,12 +357,12 @@ public class ObjectPlacer : MonoBehaviour
         {
             if (item.Value.GetComponent<TurretBase>().currentUpgradeLevel > 0)
             {
-                notUpgeade = false;
+                notUpgraded = false;
                 break;
             }
         }
 
-        if (notUpgeade && AchievementsManager.Instance)
+        if (notUpgraded && AchievementsManager.Instance)
         {
             AchievementsManager.Instance.UnlockSteamAchievement("NEW_ACHIEVEMENT_1_8");
         }
@@ -506,15 +505,15 @@ public class ObjectPlacer : MonoBehaviour
         float currentAlpha = lr.startColor.a;
         
         // Update RGB but keep the current alpha.
-        Color nextRC = newRingColor; nextRC.a = currentAlpha;
-        lr.startColor = lr.endColor = nextRC;
+        Color nextRingColor = newRingColor; nextRingColor.a = currentAlpha;
+        lr.startColor = lr.endColor = nextRingColor;
         
         if (previewRadiusFill != null)
         {
             var mat = previewRadiusFill.GetComponent<MeshRenderer>().material;
-            float pAlpha = mat.color.a;
-            Color pFC = newFillColor; pFC.a = pAlpha;
-            mat.color = pFC;
+            float fillAlpha = mat.color.a;
+            Color nextFillColor = newFillColor; nextFillColor.a = fillAlpha;
+            mat.color = nextFillColor;
         }
     }
 
