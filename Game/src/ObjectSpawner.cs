@@ -26,7 +26,7 @@ public class ObjectSpawner : MonoBehaviour
                     {
                         // Reading .material makes a per-renderer material instance, so this white,
                         // fully opaque tint leaves the prefab's shared material unchanged.
-                        childRenderer.material.color = new Color(1f, 1f, 1f, 1f);
+                        childRenderer.material.color = Color.white;
                     }
                 }
             }
