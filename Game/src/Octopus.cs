@@ -11,22 +11,22 @@ public class Octopus : TrapBase
     /// <summary>
     /// Stops a new swing from starting until ResetSpike clears the flag from an animation event.
     /// </summary>
-    private bool lockcode = false;
+    private bool swingLocked = false;
     public override void action()
     {
         base.action();
-        if (!lockcode)
+        if (!swingLocked)
         {
             // The int overload excludes the upper bound, so hitIndex is 0 or 1.
             int hitIndex = Random.Range(0,2);
 
-            foreach (Animator anim in anim)
+            foreach (Animator animator in anim)
             {
-                anim.SetTrigger("hitting");
-                anim.SetInteger("hit", hitIndex);
+                animator.SetTrigger("hitting");
+                animator.SetInteger("hit", hitIndex);
             }
 
-            lockcode = true;
+            swingLocked = true;
         }
     }
 
@@ -35,7 +35,7 @@ public class Octopus : TrapBase
     public override void ResetSpike() //animation events to reset the trap
     {
         base.ResetSpike();
-        lockcode = false;
+        swingLocked = false;
     }
 
     /// <summary>
