@@ -16,7 +16,7 @@ public class pathView : MonoBehaviour
     Seeker seeker;
     LineRenderer lineRenderer;
     Material runtimeMat;
-    int numbner = 0;
+    int drawnPointCount = 0;
 
     private void Awake()
     {
@@ -32,8 +32,7 @@ public class pathView : MonoBehaviour
 
     public void StartDrowPath()
     {
-        var endscollector = CollectorBase.Instance;
-        endPoint = endscollector.transform;
+        endPoint = CollectorBase.Instance.transform;
         seeker.StartPath(transform.position, endPoint.position, OnPathComplete);
     }
 
@@ -60,7 +59,7 @@ public class pathView : MonoBehaviour
             point.y += 0.15f;
 
             lineRenderer.SetPosition(i, point);
-            numbner++;
+            drawnPointCount++;
 
             // Tiling updates only after the seventh point, so the first few segments keep the
             // material's tiling.
@@ -110,23 +109,23 @@ public class pathView : MonoBehaviour
 
     public IEnumerator ClearPath()
     {
-        List<Vector3> point = new List<Vector3>();
+        List<Vector3> points = new List<Vector3>();
 
         for (int i = 0; i < lineRenderer.positionCount; i++)
         {
-            point.Add(lineRenderer.GetPosition(i));
+            points.Add(lineRenderer.GetPosition(i));
         }
 
-        while (point.Count > 0)
+        while (points.Count > 0)
         {
             // Removes from the start so the line shrinks from the origin toward the goal, one
             // point per drawSpeed.
-            point.RemoveAt(0);
+            points.RemoveAt(0);
 
-            lineRenderer.positionCount = point.Count;
+            lineRenderer.positionCount = points.Count;
 
-            if (point.Count > 0)
-                lineRenderer.SetPositions(point.ToArray());
+            if (points.Count > 0)
+                lineRenderer.SetPositions(points.ToArray());
 
             yield return new WaitForSeconds(drawSpeed);
         }
