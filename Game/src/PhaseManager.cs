@@ -81,7 +81,7 @@ public class PhaseManager : MonoBehaviour
             // While the tutorial is before step 23, the countdown and its UI update are skipped
             // entirely.
             if (TutorialManager.Instance != null && TutorialManager.CurrentStepNumber < 23) return;
-            phaseTimer -= 1 * Time.deltaTime;
+            phaseTimer -= Time.deltaTime;
             UIManager.Instance.UpdatePhaseTimer(phaseTimer.ToString("0"));
             // Below 5 seconds a tick plays about once per second. oneSecondTimer is never reset on
             // phase change, so the first tick can come early.
