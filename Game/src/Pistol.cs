@@ -25,10 +25,10 @@ public class Pistol : WeaponBase
         base.Shoot(shootPoint);
 
         // Fire a projectile in the forward direction of the weapon
-        GameObject obj = Instantiate(shootEffect, shootPoint.position - shootPoint.forward * 0.2f, Quaternion.identity);
+        GameObject projectileObj = Instantiate(shootEffect, shootPoint.position - shootPoint.forward * 0.2f, Quaternion.identity);
         // Damage is truncated to int, and the projectile flies toward
         // PlayerController.lookingPoint.
-        obj.GetComponent<Projectile>().Initialize(null, (int)damage, missChance ,10f, projectileSpeed, null, TurretBase.ElementType.None, PlayerController.lookingPoint);
+        projectileObj.GetComponent<Projectile>().Initialize(null, (int)damage, missChance ,10f, projectileSpeed, null, TurretBase.ElementType.None, PlayerController.lookingPoint);
 
         if (muzzleFlash != null)
         {
