@@ -100,10 +100,10 @@ public class PlayerController : MonoBehaviour
 
     public void DiggingSpeedPower(int indexInList) 
     {
-        string animatorVName = "miningSpeed";
-        float animationAmount = GetComponent<Animator>().GetFloat(animatorVName);
-        float v = animationAmount + PowersSclles.Percentage(animationAmount, PowersSclles.PlayerPower[indexInList].power.PowerValue);
-        GetComponent<Animator>().SetFloat(animatorVName, v);
+        string speedParameter = "miningSpeed";
+        float animationAmount = GetComponent<Animator>().GetFloat(speedParameter);
+        float newAmount = animationAmount + PowersSclles.Percentage(animationAmount, PowersSclles.PlayerPower[indexInList].power.PowerValue);
+        GetComponent<Animator>().SetFloat(speedParameter, newAmount);
     }
 
 
