@@ -3,25 +3,25 @@ using System.IO;
 
 public class LocalDataManeger
 {
-    private string filePathmenu;
+    private string filePath;
 
     public void SaveData(AllTrees dataList)
     {
         // Always the same file, so every tree shares one save written in full on each call.
-        filePathmenu = Path.Combine(Application.persistentDataPath + "/data.json");
+        filePath = Path.Combine(Application.persistentDataPath + "/data.json");
 
         string dataJson = JsonUtility.ToJson(dataList, true);
-        File.WriteAllText(filePathmenu, dataJson);
+        File.WriteAllText(filePath, dataJson);
 
-        Debug.Log(" saved  " + filePathmenu);
+        Debug.Log(" saved  " + filePath);
     }
     public AllTrees LoadData()
     {
-        filePathmenu = Path.Combine(Application.persistentDataPath + "/data.json");
+        filePath = Path.Combine(Application.persistentDataPath + "/data.json");
 
-        if (File.Exists(filePathmenu))
+        if (File.Exists(filePath))
         {
-            string saveString = File.ReadAllText(filePathmenu);
+            string saveString = File.ReadAllText(filePath);
 
             AllTrees playerSave = JsonUtility.FromJson<AllTrees>(saveString);
 
