@@ -65,7 +65,7 @@ public class MineProjectie :Projectile
         //Position
         Vector3 NewPos = Vector3.Lerp(tower.muzzle.position, TargetPosition , t );
         float distanceTillTarget = Vector3.Distance(TargetPosition, tower.muzzle.position);
-        float distanceTillTargetgranades = Vector3.Distance(TargetPosition, transform.position);
+        float grenadeDistanceToTarget = Vector3.Distance(TargetPosition, transform.position);
 
 
         // Percentage of StartDis by which the muzzle-to-target distance is shorter; scales the arc
@@ -83,7 +83,7 @@ public class MineProjectie :Projectile
         transform.Rotate(4, 0, 0);
 
         // The fuse only counts down while within 1 unit of the landing point.
-        if (distanceTillTargetgranades <= 1)
+        if (grenadeDistanceToTarget <= 1)
         {
             timeToExplosive -= Time.deltaTime;
             
