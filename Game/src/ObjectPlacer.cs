@@ -26,7 +26,7 @@ public class ObjectPlacer : MonoBehaviour
     public Dictionary<Vector3, GameObject> placedObjects = new Dictionary<Vector3, GameObject>();
 
     public int currentObjectIndex = 0;
-    private int builingTileRad = 0;
+    private int buildingTileRad = 0;
     private Vector3 lastTilePosition = Vector3.zero;
     private Vector3 lastHighlightedPosition;
 
@@ -670,6 +670,6 @@ public class ObjectPlacer : MonoBehaviour
 
     public void SetBuildingTileSize(int tileSize)
     {
-        builingTileRad = tileSize;
+        buildingTileRad = tileSize;
     }
 }
