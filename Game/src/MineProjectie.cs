@@ -26,7 +26,7 @@ public class MineProjectie :Projectile
     Vector3 TargetPosition;
 
     bool StartFly;
-    bool ExplosionForce;
+    bool applyForce;
 
 
 
@@ -42,7 +42,7 @@ public class MineProjectie :Projectile
 
     public void getTarget(Transform target ,MineTower _tower ,float offset, float _zoneRate  = 3, bool Force = false)
     {
-        ExplosionForce = Force;
+        applyForce = Force;
         offsetTarget = offset;
         TargetPosition = target.position;
         zoneRate = _zoneRate;
@@ -65,7 +65,7 @@ public class MineProjectie :Projectile
         //Position
         Vector3 NewPos = Vector3.Lerp(tower.muzzle.position, TargetPosition , t );
         float distanceTillTarget = Vector3.Distance(TargetPosition, tower.muzzle.position);
-        float distanceTillTargetgranades = Vector3.Distance(TargetPosition, transform.position);
+        float grenadeDistanceToTarget = Vector3.Distance(TargetPosition, transform.position);
 
 
         // Percentage of StartDis by which the muzzle-to-target distance is shorter; scales the arc
@@ -83,7 +83,7 @@ public class MineProjectie :Projectile
         transform.Rotate(4, 0, 0);
 
         // The fuse only counts down while within 1 unit of the landing point.
-        if (distanceTillTargetgranades <= 1)
+        if (grenadeDistanceToTarget <= 1)
         {
             timeToExplosive -= Time.deltaTime;
             
@@ -103,9 +103,9 @@ public class MineProjectie :Projectile
 
     private void EnemyExplosiveForce()
     {
-        foreach (var Collider in Physics.OverlapSphere(transform.position, zoneRate))
+        foreach (var hitCollider in Physics.OverlapSphere(transform.position, zoneRate))
         {
-            EnemyBase enemyBase = Collider.GetComponent<EnemyBase>();
+            EnemyBase enemyBase = hitCollider.GetComponent<EnemyBase>();
             // Damage is dealt to every enemy in the zone; the push only when the force flag is set.
             if (enemyBase != null)
             {
@@ -117,7 +117,7 @@ public class MineProjectie :Projectile
                 forcePoint.y = 0;
 
                 // Damage and push the enemy away from the mine
-                enemyBase.TakeDamage(damage, 0, (enemyBase.transform.position), direction, ExplosionForce ? ExplosiveForce : 0, null);
+                enemyBase.TakeDamage(damage, 0, enemyBase.transform.position, direction, applyForce ? ExplosiveForce : 0, null);
             }
         }
     }
