@@ -58,28 +58,28 @@ public class GrandTower : TurretBase
         switch (upgradeIndex)
         {
             case 0:
-                FirstSpecialUpgarde();
+                FirstSpecialUpgrade();
                 break;
             case 1:
-                SecondSpecialUpgarde();
+                SecondSpecialUpgrade();
                 break;
             case 2:
-                ThirdSpecialUpgarde();
+                ThirdSpecialUpgrade();
                 break;
 
             default:
                 break;
         }
     }
-    private void FirstSpecialUpgarde()
+    private void FirstSpecialUpgrade()
     {
         acidWidth = UpgrateAcidWidth;
     }
-    void SecondSpecialUpgarde()
+    void SecondSpecialUpgrade()
     {
         percentageSpeedAcid = UpgratePercentageSpeedAcid;
     }
-    void ThirdSpecialUpgarde()
+    void ThirdSpecialUpgrade()
     {
         hasThirdUpgrade = true;
     }

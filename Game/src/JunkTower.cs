@@ -108,24 +108,24 @@ public class JunkTower : TurretBase
         switch (upgradeIndex)
         {
             case 0:
-                FirstSpecialUpgarde();
+                FirstSpecialUpgrade();
                 break;
             case 1:
-                SecondSpecialUpgarde();
+                SecondSpecialUpgrade();
                 break;
             case 2:
-                 ThirdSpecialUpgarde();
+                 ThirdSpecialUpgrade();
                 break;
         }
     }
 
-    void FirstSpecialUpgarde()
+    void FirstSpecialUpgrade()
     {
         // With the default values this cuts the break time from 10 to 5 seconds.
         breakDuration = breakDurationAfterUpgrade;
     }
 
-    void SecondSpecialUpgarde()
+    void SecondSpecialUpgrade()
     {
         // Doubles the refill amount and refills at once, e.g. 20 becomes 40 and the tower gets 40
         // rounds now.
@@ -134,7 +134,7 @@ public class JunkTower : TurretBase
         ammoText.text = currentAmmo.ToString();
     }
 
-    void ThirdSpecialUpgarde()
+    void ThirdSpecialUpgrade()
     {
         attackCooldown = attackCoolDownUpgrade;
     }

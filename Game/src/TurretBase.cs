@@ -466,7 +466,7 @@ public class TurretBase : Building
         coinEffects coinEffect = PlayerController.Instance.GetComponent<coinEffects>();
         coinEffect.cost = 5;
         coinEffect.startCoinEffect(transform.position);
-        ObjectPlacer.Instance.achievemintBuld();
+        ObjectPlacer.Instance.CheckBuildAchievements();
     }
     #region Da
 

@@ -54,13 +54,13 @@ public class bowTower : TurretBase
         switch (upgradeIndex)
         {
             case 0:
-                FirstSpecialUpgarde();
+                FirstSpecialUpgrade();
                 break;
             case 1:
-                SecondSpecialUpgarde();
+                SecondSpecialUpgrade();
                 break;
             case 2:
-                ThirdSpecialUpgarde();
+                ThirdSpecialUpgrade();
                 break;
 
             default:
@@ -68,11 +68,11 @@ public class bowTower : TurretBase
         }
 
     }
-    private void FirstSpecialUpgarde()
+    private void FirstSpecialUpgrade()
     {
         attackRange = AttackRange;
     }
-    void SecondSpecialUpgarde()
+    void SecondSpecialUpgrade()
     {
         reloadingTime = reloadTime;
         // A reload time of 1 or less also resets attackCooldown, letting the tower attack at once.
@@ -81,7 +81,7 @@ public class bowTower : TurretBase
             attackCooldown = 0;
         }
     }
-    void ThirdSpecialUpgarde()
+    void ThirdSpecialUpgrade()
     {
         currentDamage = EnemyDamage;
         elite = true;

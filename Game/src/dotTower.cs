@@ -84,31 +84,31 @@ public class dotTower : TurretBase
         switch (upgradeIndex)
         {
             case 0:
-                FirstSpecialUpgarde();
+                FirstSpecialUpgrade();
                 break;
             case 1:
-                SecondSpecialUpgarde();
+                SecondSpecialUpgrade();
                 break;
             case 2:
-                ThirdSpecialUpgarde();
+                ThirdSpecialUpgrade();
                 break;
 
             default:
                 break;
         }
     }
-    private void FirstSpecialUpgarde()
+    private void FirstSpecialUpgrade()
     {
         angle = angleShot;
         Numberbullets = NumberbulletsPerShot;
     }
 
 
-    void SecondSpecialUpgarde()
+    void SecondSpecialUpgrade()
     {
         reloadingTime = ReloadTime;
     }
-    void ThirdSpecialUpgarde()
+    void ThirdSpecialUpgrade()
     {
         explosive = true;
     }

@@ -84,14 +84,14 @@ public class MineTower : TurretBase
 
         switch (upgradeIndex)
         {
-            case 0: FirstSpecialUpgarde();  break;
-            case 1: SecondSpecialUpgarde(); break;
-            case 2: ThirdSpecialUpgarde();  break;
+            case 0: FirstSpecialUpgrade();  break;
+            case 1: SecondSpecialUpgrade(); break;
+            case 2: ThirdSpecialUpgrade();  break;
 
         }
     }
 
-    private void FirstSpecialUpgarde()
+    private void FirstSpecialUpgrade()
     {
         reloadingTime = reloadTimeUpgrade;
     }
@@ -100,7 +100,7 @@ public class MineTower : TurretBase
     /// Ammo per reload and volley size both become ProjectileShootNumberUpgrade, 3 by default, so
     /// one trigger covers the whole reload.
     /// </summary>
-    private void SecondSpecialUpgarde()
+    private void SecondSpecialUpgrade()
     {
         ReloadAmmo = ProjectileShootNumberUpgrade;
         ProjectileShootNumber= ProjectileShootNumberUpgrade;
@@ -115,7 +115,7 @@ public class MineTower : TurretBase
     /// Gives the same ammo and volley change as the second upgrade and also turns on explosive
     /// force for the mines.
     /// </summary>
-    private void ThirdSpecialUpgarde()
+    private void ThirdSpecialUpgrade()
     {
         ExlosiceForce = true;
         ReloadAmmo = ProjectileShootNumberUpgrade;

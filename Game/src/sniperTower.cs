@@ -155,14 +155,14 @@ public class sniperTower : TurretBase
 
         switch (upgradeIndex)
         {
-            case 0: FirstSpecialUpgarde(); break;
-            case 1: SecondSpecialUpgarde(); break;
-            case 2: ThirdSpecialUpgarde(); break;
+            case 0: FirstSpecialUpgrade(); break;
+            case 1: SecondSpecialUpgrade(); break;
+            case 2: ThirdSpecialUpgrade(); break;
             
         }
     }
 
-    private void FirstSpecialUpgarde()
+    private void FirstSpecialUpgrade()
     {
         attackCooldown = coolDown;
         reloadingTime = Reloadspeed;
@@ -171,7 +171,7 @@ public class sniperTower : TurretBase
     /// <summary>
     /// Normal bullets now pierce numberEnemyCanDamage enemies, 2 by default.
     /// </summary>
-    private void SecondSpecialUpgarde() 
+    private void SecondSpecialUpgrade() 
     {
         type=sniperBullet.TypeProjectile.Normal;
         pierceLimit = numberEnemyCanDamage;
@@ -181,7 +181,7 @@ public class sniperTower : TurretBase
     /// Only the type changes; the pierce count from the second upgrade no longer applies, since
     /// explosive bullets ignore it.
     /// </summary>
-    private void ThirdSpecialUpgarde()
+    private void ThirdSpecialUpgrade()
     {
         type = sniperBullet.TypeProjectile.Explosive;
     }
