@@ -211,7 +211,7 @@ public class PhaseManager : MonoBehaviour
             UIManager.uiToChangeColor[i].DOColor(Color.green, 0.5f).SetEase(Ease.InSine);
         }
         
-        WaveManager.Instance.StartDrowLine();
+        WaveManager.Instance.StartDrawLine();
         UIManager.Instance.EnablePreparingPhaseUI();
         
         // With auto-start on, this recurses straight into SwitchPhase(Defending), so Preparing

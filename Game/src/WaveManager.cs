@@ -70,7 +70,7 @@ public class WaveManager : MonoBehaviour
             Destroy(gameObject);
         }
     }
-    public void StartDrowLine()
+    public void StartDrawLine()
     {
         DrawPathPreviews(Waves[currentWaveIndex]);
     }
