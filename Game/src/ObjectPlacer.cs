@@ -173,7 +173,7 @@ public class ObjectPlacer : MonoBehaviour
             // The counter is raised before the achievement check so the check sees the tower being
             // built now.
             TowerBuilt++;
-            achievemintBuld();
+            CheckBuildAchievements();
             Building newObj = Instantiate(towerPrefabs[currentObjectIndex], snappedPosition, Quaternion.identity);
             var effectsComponent = PlayerController.Instance.gameObject.GetComponent<coinEffects>();
             
@@ -301,7 +301,7 @@ public class ObjectPlacer : MonoBehaviour
     /// Runs after every build; the second achievement needs every grid slot filled and every placed
     /// tower at max level.
     /// </summary>
-    public void achievemintBuld()
+    public void CheckBuildAchievements()
     {
         if (NumberTowerBuiltToAchievement <= TowerBuilt && AchievementsManager.Instance)
         {
