@@ -29,7 +29,7 @@ public class AngryEnemy : EnemyBase
         {
             Stun(); // stop move
             isCrazy = true;
-            fa.SetBool("AngryActvited", true);
+            animator.SetBool("AngryActvited", true);
         }
 
         return killed;
@@ -40,7 +40,7 @@ public class AngryEnemy : EnemyBase
         UnStun(); // cheack inside function
         // The speed change takes effect only after UpdateEnemySpeed.
         enemyMovementSpeed = crazySpeed;
-        fa.SetBool("IsAngry", true);
+        animator.SetBool("IsAngry", true);
         UpdateEnemySpeed();
     }
 

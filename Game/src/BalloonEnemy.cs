@@ -89,7 +89,7 @@ public class BalloonEnemy : EnemyBase
         Stun();
         isFlying = false; 
         fly(false);
-        fa.SetBool("IsFalling", true);
+        animator.SetBool("IsFalling", true);
         // Invoke looks up methods by name, so renaming Getup or Walking stops this sequence
         // without an error.
         Invoke("Getup", 1f);
@@ -97,15 +97,15 @@ public class BalloonEnemy : EnemyBase
 
     void Getup()
     {
-        fa.SetBool("IsFalling", false);
-        fa.SetBool("IsGetup", true);
+        animator.SetBool("IsFalling", false);
+        animator.SetBool("IsGetup", true);
         Invoke("Walking", 0.4f);
     }
 
     void Walking()
     {
-        fa.SetBool("IsGetup", false);
-        fa.SetBool("IsWalking", true); // Walk cycle in blend tree
+        animator.SetBool("IsGetup", false);
+        animator.SetBool("IsWalking", true); // Walk cycle in blend tree
         EnablePathfinding();
         UnStun();
         // The collider stays off from the fall until walking resumes, 1.4 seconds in total.

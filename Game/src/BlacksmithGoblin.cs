@@ -36,7 +36,7 @@ public class BlacksmithGoblin : EnemyBase
     {
         // Stops the goblin for the repair animation; Reset turns movement back on three seconds
         // later.
-        fa.SetBool("Repair", true);
+        animator.SetBool("Repair", true);
         myAIPath.canMove = false;
         if (repairEffectPrefab != null)
         {
@@ -62,7 +62,7 @@ public class BlacksmithGoblin : EnemyBase
 
     void Reset()
     {
-        fa.SetBool("Repair", false);
+        animator.SetBool("Repair", false);
         myAIPath.canMove = true;
     }
 }

@@ -44,14 +44,14 @@ public class DrumEnemy : EnemyBase
             // early.
             StunForSeconds(buffDurationDrum + waitUntilStartBeating, false);
             timer = 0;
-            fa.SetTrigger("StartDrum");
+            animator.SetTrigger("StartDrum");
         }
 
         if (timer >= waitUntilStartBeating && isBuffing == true && isBeating == false)
         {
             timer = 0;
             isBeating = true;
-            fa.SetTrigger("Beating");
+            animator.SetTrigger("Beating");
         }
 
         // Finish clears isBuffing and isBeating, so the next drum cycle starts waitUntilStart
@@ -61,7 +61,7 @@ public class DrumEnemy : EnemyBase
             timer = 0;
             isBuffing = false;
             isBeating = false;
-            fa.SetTrigger("Finish");
+            animator.SetTrigger("Finish");
             UnStun();
         }
 

@@ -55,7 +55,7 @@ public class EnemyBase : MonoBehaviour
     private float electricDamageDuration = 0f;      // 持續時間
     private float electricDamageElapsed = 0f;       // 已經過的時間
     private bool isDamagedByRecycle;                // 是否被回收塔碰過
-    protected Animator fa;
+    protected Animator animator;
     private RecycleTower recycleTowerHitMe;         // hit me
     private bool moneyAccumulated;                  // 金錢是否已累積
     private List<float> hitTimestamps = new List<float>(); // 存儲擊中該敵人的時間戳
@@ -92,7 +92,7 @@ public class EnemyBase : MonoBehaviour
         currentHealth = maxHealth;
         currentArmor = armor;
         enemyMovementSpeed = speed;
-        fa = GetComponent<Animator>();
+        animator = GetComponent<Animator>();
         myAIPath = GetComponent<AIPath>();
         myTargetSetter = GetComponent<AIDestinationSetter>();
         groundCheck = this.transform;
@@ -183,16 +183,16 @@ public class EnemyBase : MonoBehaviour
         }
         // Pausing disables AIPath and the Animator; both are turned back on once unpaused, so an
         // AIPath turned off by a stun stays off. Without an Animator neither branch runs.
-        if (PauseMenuManager.GameIsPause && myAIPath.enabled && fa != null)
+        if (PauseMenuManager.GameIsPause && myAIPath.enabled && animator != null)
         {
             myAIPath.enabled = false;
-            fa.enabled = false;
+            animator.enabled = false;
         }
 
-        else if (PauseMenuManager.GameIsPause == false && myAIPath.enabled == false && fa != null && fa.enabled == false)
+        else if (PauseMenuManager.GameIsPause == false && myAIPath.enabled == false && animator != null && animator.enabled == false)
         {
             myAIPath.enabled = true;
-            fa.enabled = true;
+            animator.enabled = true;
         }
 
 
@@ -484,7 +484,7 @@ public class EnemyBase : MonoBehaviour
             // 嘗試獲取 RagdollActivator 並啟用 Ragdoll
             RagdollActivator ragdollActivator = GetComponent<RagdollActivator>();
             // FlagEnemy and Goblin play a death animation in Die instead of a ragdoll.
-            if (fa != null && ragdollActivator && !(this is FlagEnemy) && !(this is Goblin))
+            if (animator != null && ragdollActivator && !(this is FlagEnemy) && !(this is Goblin))
             {
                 // 計算施力方向與大小
                 Vector3 force = bulletDir * explosionForce;
@@ -540,12 +540,12 @@ public class EnemyBase : MonoBehaviour
         //關掉碰撞
         GetComponent<BoxCollider>().enabled = false;
         //播放動畫
-        if (fa != null)
+        if (animator != null)
         {
             if (this is FlagEnemy || this is Goblin)
             {
-                fa.speed = 1;
-                fa.SetBool("IsDead", true);
+                animator.speed = 1;
+                animator.SetBool("IsDead", true);
                 // Only these two types are destroyed after disappearAfter seconds; the others rely
                 // on code elsewhere.
                 Destroy(gameObject, disappearAfter);
@@ -663,9 +663,9 @@ public class EnemyBase : MonoBehaviour
         // forceStun keeps UnStun from clearing the stun until the timer runs out in Update.
         forceStun = true;
         stunTimer = duration;
-        if (disableAnim && fa != null)
+        if (disableAnim && animator != null)
         {
-            fa.speed = 0;
+            animator.speed = 0;
         }
 
         myAIPath.maxSpeed = 0; // 停止移動
@@ -764,8 +764,8 @@ public class EnemyBase : MonoBehaviour
             }
             stunTimer = 0f;
             isStuned = false;
-            if (fa != null)
-                fa.speed = 1;
+            if (animator != null)
+                animator.speed = 1;
         }
 
         if(this is RopeEnemy)

@@ -88,7 +88,7 @@ public class FlagEnemy : EnemyBase
     void StopPostDeathBuff()
     {
         CancelInvoke("ApplyBuffFromDroppedFlag");
-        fa.SetBool("IsFlagFalled", true);
+        animator.SetBool("IsFlagFalled", true);
         // The object lasts six seconds after the buff ends, leaving time for the fall animation.
         Destroy(gameObject,6);
     }
@@ -110,7 +110,7 @@ public class FlagEnemy : EnemyBase
     }
     public void FlagFall()
     {
-        fa.SetBool("IsStartWaving", true);
+        animator.SetBool("IsStartWaving", true);
     }
     public void FlagFallFinal()
     {

@@ -23,7 +23,7 @@ public class KingEnemy : EnemyBase
         if (timer >= interval && givingArmor == false)
         {
             givingArmor = true;
-            fa.SetTrigger("Buff");
+            animator.SetTrigger("Buff");
         }
 
         base.Update();
@@ -33,7 +33,7 @@ public class KingEnemy : EnemyBase
     {
         base.Die();
         int rand = Random.Range(0, 2);
-        fa.SetTrigger("Death" + rand.ToString());
+        animator.SetTrigger("Death" + rand.ToString());
         Destroy(gameObject, 5);
     }
 

@@ -16,7 +16,7 @@ public class MagEnemy : EnemyBase
         {
             Stun();
             isShieled = true;
-            fa.SetTrigger("ShieldActvited");
+            animator.SetTrigger("ShieldActvited");
         }
 
         return isDead;
@@ -27,14 +27,14 @@ public class MagEnemy : EnemyBase
         UnStun();
         // Scales current health, not max health. Example: 40 health left becomes 60.
         currentHealth *= 1.5f;
-        fa.SetBool("ShieldWalk", true);
+        animator.SetBool("ShieldWalk", true);
     }
 
     public override void Die()
     {
         base.Die();
         int rand = Random.Range(0, 2);
-        fa.SetTrigger("Death" + rand.ToString());
+        animator.SetTrigger("Death" + rand.ToString());
         Destroy(gameObject, disappearAfter);
     }
 

@@ -10,9 +10,9 @@ public class MagnetEnemy : EnemyBase
 
         if(Random.Range(0,2) == 0)
         {
-            fa.Play("Walk0");
+            animator.Play("Walk0");
         }
-        else { fa.Play("Walk1"); }
+        else { animator.Play("Walk1"); }
     }
 
 
@@ -24,7 +24,7 @@ public class MagnetEnemy : EnemyBase
         // seconds before it is destroyed.
         myMagnet.enabled = false;
         int rand = Random.Range(0, 2);
-        fa.SetTrigger("Death" + rand.ToString());
+        animator.SetTrigger("Death" + rand.ToString());
         Destroy(gameObject, 5);
     }
 }

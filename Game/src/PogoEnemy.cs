@@ -15,7 +15,7 @@ public class PogoEnemy : EnemyBase
     {
         base.Awake();
 
-        fa = GetComponent<Animator>();
+        animator = GetComponent<Animator>();
     }
 
     // Updated methods
@@ -26,11 +26,11 @@ public class PogoEnemy : EnemyBase
             // LongJumpAnimationStart resets the counter.
             if(jumpCounter >= 3)
             {
-                fa.SetTrigger("JumpLong");
+                animator.SetTrigger("JumpLong");
                 return;
             }
 
-            fa.SetTrigger("Jump");
+            animator.SetTrigger("Jump");
         }
     }
 

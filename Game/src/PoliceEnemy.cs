@@ -47,7 +47,7 @@ public class PoliceEnemy : EnemyBase
                 {
                     spawnTimer = 0f;
 
-                    fa.SetBool("IsStartStop", true);
+                    animator.SetBool("IsStartStop", true);
                 }
             }
         }
@@ -87,11 +87,11 @@ public class PoliceEnemy : EnemyBase
     public void Stop()
     {
         //animations
-        fa.SetBool("IsStopped", true);
+        animator.SetBool("IsStopped", true);
 
         ActivateTriggerZone();
 
-        fa.SetBool("IsStartStop", false);
+        animator.SetBool("IsStartStop", false);
 
         isStopping = true;
 
@@ -121,7 +121,7 @@ public class PoliceEnemy : EnemyBase
 
         frozenEnemies.Clear();
 
-        fa.SetBool("IsStopped", false);
+        animator.SetBool("IsStopped", false);
 
         isTriggerActive = false;
         activated = false;

@@ -34,7 +34,7 @@ public class bossBarrelEnemy : EnemyBase
         // clears it.
         if (_timer >= TimeToJump)
         {
-            fa.SetBool(jump, true);
+            animator.SetBool(jump, true);
             isJumping = true;
             _timer = 0;
             StunForSeconds(3.5f, false);
@@ -95,7 +95,7 @@ public class bossBarrelEnemy : EnemyBase
     void ResetBoss()
     {
         isJumping = false;
-        fa.SetBool(jump, false);
+        animator.SetBool(jump, false);
         UnStun();
     }
     void jumpEffect()

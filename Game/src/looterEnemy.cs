@@ -148,8 +148,8 @@ public class looterEnemy : EnemyBase
     {
         // Runs after the spotted reaction delay. A spotted looter moves at twice looterSpeed.
         myAIPath.maxSpeed = looterSpeed * 2f;
-        fa.SetBool("isRunning", true);
-        fa.SetBool("isWalking", false);
+        animator.SetBool("isRunning", true);
+        animator.SetBool("isWalking", false);
         // If carrying stolen loot, escape with it
         if (targetMineral != null && isGrabed)
         {
@@ -172,7 +172,7 @@ public class looterEnemy : EnemyBase
         // Stop Speed during spotting triger transitions 
 
         myAIPath.maxSpeed = 0;
-        fa.SetTrigger("spotted");
+        animator.SetTrigger("spotted");
 
 
         Invoke(nameof(StartRunningAfterSpot), spottedReactionDuration);
@@ -191,7 +191,7 @@ public class looterEnemy : EnemyBase
         if (!isSpotted)
         {
             myAIPath.maxSpeed = looterSpeed;
-            fa.SetBool("isWalking", true);
+            animator.SetBool("isWalking", true);
         }
 
 
@@ -219,8 +219,8 @@ public class looterEnemy : EnemyBase
 
             //  ensure is on
             myAIPath.maxSpeed = isSpotted ? looterSpeed * 2f : looterSpeed * 1.5f;
-            fa.SetBool("isRunning", true);
-            fa.SetBool("isWalking", false);
+            animator.SetBool("isRunning", true);
+            animator.SetBool("isWalking", false);
         }
     }
 
@@ -297,9 +297,9 @@ public class looterEnemy : EnemyBase
 
                 transform.GetChild(1).gameObject.SetActive(false);
                 DropStolenItem();
-                fa.speed = 1.0f;
+                animator.speed = 1.0f;
 
-                fa.SetBool("IsDead", true);
+                animator.SetBool("IsDead", true);
 
                 // Close Portal
                 if (portal) portal.GetComponent<LotterPortal>()?.ClosePortalAndDestroy();
