@@ -18,7 +18,6 @@ public class PogoEnemy : EnemyBase
         animator = GetComponent<Animator>();
     }
 
-    // Updated methods
     protected override void Move()
     {
         if (isGrounded)

@@ -59,7 +59,6 @@ public class looterEnemy : EnemyBase
 
     private bool hadTarget = false;
 
-    // Updated methods
     public override void Update()
     {
         // Nothing runs without a portal, not even the shrink below.
